@@ -1,0 +1,3 @@
+namespace Lorbefen.BrimeNia.Core
+{
+}

@@ -1,0 +1,7 @@
+namespace SolleVik.Core
+{
+    /// <summary>
+    /// Handler signature for control point change notifications.
+    /// </summary>
+    public delegate void ControlPointChangedEventHandler(object sender, ControlPointChangedEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace SolleVik.Core
+{
+    /// <summary>
+    /// Handler signature taking CustomLayerRenderEventArgs.
+    /// </summary>
+    public delegate void CustomLayerRenderEventHandler(object sender, CustomLayerRenderEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace SolleVik.Core
+{
+    /// <summary>
+    /// Handler signature taking DrawToolTipsEventArgs.
+    /// </summary>
+    public delegate void DrawTooltipsEventHandler(object sender, DrawToolTipsEventArgs e);
+}

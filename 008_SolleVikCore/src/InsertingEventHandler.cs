@@ -1,0 +1,4 @@
+namespace SolleVik.Core
+{
+    public delegate void InsertingEventHandler(object sender, InsertingEventArgs e);
+}

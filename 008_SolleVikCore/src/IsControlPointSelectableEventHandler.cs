@@ -1,0 +1,4 @@
+namespace SolleVik.Core
+{
+    public delegate void IsControlPointSelectableEventHandler(object sender, IsControlPointSelectableEventArgs e);
+}

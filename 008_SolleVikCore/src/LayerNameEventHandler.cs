@@ -1,0 +1,7 @@
+namespace SolleVik.Core
+{
+    /// <summary>
+    /// Handler signature taking LayerNameEventArgs.
+    /// </summary>
+    public delegate void LayerNameEventHandler(object sender, LayerNameEventArgs e);
+}
