@@ -1,0 +1,5 @@
+namespace VideoTimeline.Undo
+{
+    /// <summary>The kind of change one undo step reverts.</summary>
+    public enum UndoAction { Insert, Delete, Transform }
+}
