@@ -1,7 +1,5 @@
 using System;
-using StringManager;
-
-using Lorbefen.BrimeNia.StringManager.Resources.Languages;
+using Lorbefen.BrimeNia.StringManager;
 namespace Lorbefen.BrimeNia.Core.Expressions
 {
     public class ShapeOpExpr : Function

@@ -1,0 +1,12 @@
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>
+    /// Member order sets the underlying values.
+    /// </summary>
+    public enum ArcStyle
+    {
+		Opened,
+		Pie,
+		Chord
+	}
+}

@@ -1,0 +1,314 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>
+    /// Base of every shape of a layer: its points (a Vector, possibly of several parts), bounds, transformation
+    /// matrix and styles; the shape classes draw it, hit-test it and store it.
+    /// </summary>
+    public abstract class BaseShape : ICloneable
+    {
+        /// <summary>PointCode result when the point does not touch the shape.</summary>
+        public const int PICKED_NONE = -3;
+
+        private Vector _Points;
+        private RectReal _Bounds = RectReal.Invalid;
+        private MatrixReal _TransformMatrix = new MatrixReal(true);
+        private int _Oid = -1;
+        private string _Name = string.Empty;
+
+        protected BaseShape(int numPts, bool canGrow)
+        {
+            _Points = new Vector(Math.Max(numPts, 1));
+            _Points.CanGrow = canGrow;
+        }
+
+        protected BaseShape(BaseType type, bool canGrow) : this(1, canGrow)
+        {
+        }
+
+        protected BaseShape(PointReal[] points, bool canGrow) : this(points.Length, true)
+        {
+            _Points.AddPoints(points);
+            _Points.CanGrow = canGrow;
+        }
+
+        #region Properties
+
+        public Vector Points
+        {
+            get { return _Points; }
+        }
+
+        /// <summary>The points the shape is drawn with (curves and texts compute them from Points).</summary>
+        public Vector DrawPoints
+        {
+            get { return GetDrawPoints(); }
+        }
+
+        public RectReal Bounds
+        {
+            get { return _Bounds; }
+            set { _Bounds = value; }
+        }
+
+        public MatrixReal TransformMatrix
+        {
+            get { return _TransformMatrix; }
+            set { _TransformMatrix = value ?? new MatrixReal(true); }
+        }
+
+        /// <summary>The record number of the shape in its layer (-1 when not stored).</summary>
+        public int Oid
+        {
+            get { return _Oid; }
+            set { _Oid = value; }
+        }
+
+        public string Name
+        {
+            get { return _Name; }
+            set { _Name = value ?? string.Empty; }
+        }
+
+        /// <summary>The slot of the shape's class in Globals.RegisteredShapes; 0 for a shape without geometry.</summary>
+        public int ShapeIndex
+        {
+            get { return Math.Max(0, Globals.GetShapeIndex(GetType())); }
+        }
+
+        public int TypeID
+        {
+            get { return ShapeIndex; }
+        }
+
+        public PenStyle PenStyle
+        {
+            get { return GetPenStyle(); }
+            set { SetPenStyle(value); }
+        }
+
+        public BrushStyle BrushStyle
+        {
+            get { return GetBrushStyle(); }
+            set { SetBrushStyle(value); }
+        }
+
+        public SymbolStyle SymbolStyle
+        {
+            get { return GetSymbolStyle(); }
+            set { SetSymbolStyle(value); }
+        }
+
+        public FontStyle FontStyle
+        {
+            get { return GetFontStyle(); }
+        }
+
+        #endregion
+
+        #region Overridables
+
+        protected virtual Vector GetDrawPoints() { return _Points; }
+        protected virtual PenStyle GetPenStyle() { return null; }
+        protected virtual void SetPenStyle(PenStyle value) { }
+        protected virtual BrushStyle GetBrushStyle() { return null; }
+        protected virtual void SetBrushStyle(BrushStyle value) { }
+        protected virtual SymbolStyle GetSymbolStyle() { return null; }
+        protected virtual void SetSymbolStyle(SymbolStyle value) { }
+        protected virtual FontStyle GetFontStyle() { return null; }
+
+        /// <summary>Takes the default styles of the preferences.</summary>
+        public virtual void Initialize() { }
+
+        /// <summary>Draws the shape; a shape without geometry draws nothing.</summary>
+        public virtual void Draw(Grapher grapher, ref Bitmap bitmap, Graphics graphics, RectReal clipArea, Region region, ShapeDrawMode drawMode) { }
+
+        public virtual bool IsClosed() { return false; }
+
+        public virtual bool ContainsValidInfo() { return _Points.Count > 0; }
+
+        /// <summary>Bounds of the transformed draw points.</summary>
+        public virtual void UpdateBounds(Grapher grapher)
+        {
+            Vector pts = DrawPoints;
+            if (pts == null || pts.Count == 0)
+            {
+                _Bounds = RectReal.Invalid;
+                return;
+            }
+            RectReal r = RectReal.Invalid;
+            for (int i = 0; i < pts.Count; i++)
+            {
+                PointReal p = MatrixReal.TransformPoint2D(pts[i], _TransformMatrix);
+                Globals.MinBound(ref r.Emin, p);
+                Globals.MaxBound(ref r.Emax, p);
+            }
+            _Bounds = r;
+        }
+
+        /// <summary>Moves the points by the transformation matrix and resets it.</summary>
+        public virtual void ApplyTransform(Grapher grapher)
+        {
+            if (_TransformMatrix.IsEqualTo(MatrixReal.IDENTITY_MATRIX2D)) return;
+            for (int i = 0; i < _Points.Count; i++)
+                _Points[i] = MatrixReal.TransformPoint2D(_Points[i], _TransformMatrix);
+            _TransformMatrix.SetToIdentity();
+            UpdateBounds(grapher);
+        }
+
+        public virtual Vector GetControlPoints(Grapher grapher)
+        {
+            return new Vector(_Points);
+        }
+
+        public virtual ControlPointType GetControlPointType(int index)
+        {
+            return (index >= 0 && index < _Points.Count) ? ControlPointType.Node : ControlPointType.None;
+        }
+
+        public virtual void UpdateControlPoint(Grapher grapher, int index, PointReal value)
+        {
+            if (index >= 0 && index < _Points.Count)
+            {
+                _Points[index] = value;
+                UpdateBounds(grapher);
+            }
+        }
+
+        public virtual void UpdateExtensionFromControlPts(Grapher grapher)
+        {
+            UpdateBounds(grapher);
+        }
+
+        /// <summary>Computes the draw points of a shape placed by one point (texts).</summary>
+        public virtual void DoPolyPoints(Grapher grapher, PointReal xy, bool byCenter) { }
+
+        /// <summary>The centre of gravity of the draw points (of the bounds when there are none).</summary>
+        public virtual void Centroid(out double x, out double y)
+        {
+            Vector pts = DrawPoints;
+            PointReal c;
+            if (pts.Count == 0)
+                c = _Bounds.Center;
+            else
+            {
+                Globals.FindCG(pts, out c, IsClosed() && pts.Count > 2);
+                c = MatrixReal.TransformPoint2D(c, _TransformMatrix);
+            }
+            x = c.X;
+            y = c.Y;
+        }
+
+        /// <summary>
+        /// Hit test: the index of a control point near <paramref name="point"/>, or PICKED_NONE (-3) when none is;
+        /// the shape classes then test their segments and interior.
+        /// </summary>
+        public virtual int PointCode(PointReal point, double aperture, ref double distance, bool selectPickingInside, bool useDrawPoints)
+        {
+            Vector pts = useDrawPoints ? DrawPoints : _Points;
+            for (int i = 0; i < pts.Count; i++)
+            {
+                double d = 0;
+                if (Globals.IsNearPoint2D(point, MatrixReal.TransformPoint2D(pts[i], _TransformMatrix), aperture, ref d))
+                {
+                    distance = d;
+                    return i;
+                }
+            }
+            return PICKED_NONE;
+        }
+
+        public virtual bool FullyContains(BaseShape shape) { return false; }
+        public virtual bool Contains(BaseShape shape) { return false; }
+        public virtual bool Intersects(BaseShape shape) { return false; }
+        public virtual bool ContainsCentroid(BaseShape shape) { return false; }
+        public virtual bool Outside(BaseShape shape) { return false; }
+        public virtual bool FullyOutside(BaseShape shape) { return false; }
+
+        #endregion
+
+        #region Helpers
+
+        public bool IsVisibleInRect(RectReal clipArea)
+        {
+            return Globals.IsRectVisible(_Bounds, clipArea);
+        }
+
+        /// <summary>Draws the control points as small squares.</summary>
+        public virtual void DrawControlPoints(Grapher grapher, Graphics graphics, Color color)
+        {
+            Vector cps = GetControlPoints(grapher);
+            using (Pen pen = new Pen(color))
+                for (int i = 0; i < cps.Count; i++)
+                {
+                    Point p = grapher.RealToPoint(MatrixReal.TransformPoint2D(cps[i], _TransformMatrix));
+                    graphics.DrawRectangle(pen, p.X - 3, p.Y - 3, 6, 6);
+                }
+        }
+
+        protected bool CheckIsOnePoint(BaseShape shape)
+        {
+            return shape.Points.Count == 1;
+        }
+
+        /// <summary>True when the outlines of both shapes cross (or the one-point shape lies on this outline).</summary>
+        public bool IntersectShape(BaseShape shape)
+        {
+            if (!_Bounds.Overlaps(shape.Bounds)) return false;
+            if (CheckIsOnePoint(shape))
+            {
+                double dist = 0;
+                return DrawPoints.PointOnPolyLine2D(shape.Points[0], ref dist, Globals.Preferences.TouchLimit, TransformMatrix) == -1;
+            }
+            foreach (Vector a in Globals.GetListOfVectors(this))
+                foreach (Vector b in Globals.GetListOfVectors(shape))
+                {
+                    Vector va = a, vb = b;
+                    if (IsClosed() && va.Count > 0 && va[0] != va[va.Count - 1]) { va = new Vector(va); va.Add(va[0]); }
+                    if (shape.IsClosed() && vb.Count > 0 && vb[0] != vb[vb.Count - 1]) { vb = new Vector(vb); vb.Add(vb[0]); }
+                    if (Globals.VectIntersect(va, vb, null, false, false)) return true;
+                }
+            return false;
+        }
+
+        public virtual object Clone()
+        {
+            BaseShape shape = Globals.CreateShape(GetType(), Math.Max(1, _Points.Count));
+            using (MemoryStream st = new MemoryStream())
+            {
+                BinaryWriter w = new BinaryWriter(st);
+                SaveToStream(w);
+                st.Seek(0, SeekOrigin.Begin);
+                shape.LoadFromStream(new BinaryReader(st));
+            }
+            shape.Oid = _Oid;
+            shape.Name = _Name;
+            return shape;
+        }
+
+        #endregion
+
+        #region I/O
+
+        public virtual void SaveToStream(BinaryWriter w)
+        {
+            _Points.SaveToStream(w);
+            _TransformMatrix.SaveToStream(w);
+        }
+
+        public virtual void LoadFromStream(BinaryReader r)
+        {
+            bool canGrow = _Points.CanGrow;
+            _Points.CanGrow = true;
+            _Points.LoadFromStream(r);
+            _Points.CanGrow = canGrow;
+            _TransformMatrix.LoadFromStream(r);
+            UpdateBounds(null);
+        }
+
+        #endregion
+    }
+}

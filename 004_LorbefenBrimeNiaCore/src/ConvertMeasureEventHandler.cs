@@ -1,0 +1,7 @@
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>
+    /// Handler signature taking ConvertMeasureEventArgs.
+    /// </summary>
+    public delegate void ConvertMeasureEventHandler(object sender, ConvertMeasureEventArgs e);
+}

@@ -1,0 +1,12 @@
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>
+    /// Cartesian comes first, so it is the default value for headers.
+    /// </summary>
+    public enum CoordSystem
+    {
+        Cartesian,
+        LatLon,
+        Projection
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>
+    /// Handler signature taking CreateRubberPenEventArgs.
+    /// </summary>
+    public delegate void CreateRubberPenEventHandler(object sender, CreateRubberPenEventArgs e);
+}

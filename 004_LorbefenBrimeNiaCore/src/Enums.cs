@@ -1,0 +1,71 @@
+// Enumerations the core's files name; their members are the ones the files (and part 007) use.
+namespace Lorbefen.BrimeNia.Core {
+    /// <summary>How a pen draws its line.</summary>
+    public enum LineStyle { None, Solid, UseDashStyle }
+
+    /// <summary>How a shape is drawn.</summary>
+    public enum ShapeDrawMode {
+        Normal, RubberPen, Selection,
+        Default, None, Draw, DrawFast, DrawFull, DrawNormal, DrawObject, DrawCentralProject,
+        AntiAliased, Display, ExportAvi, Full, Release, Select, Selected, SelectionHighlight
+    }
+
+    /// <summary>The spatial test between a shape and a query shape.</summary>
+    public enum SpatialRelation {
+        Intersects, Contains, Contained, FullyContains, FullyContained, ContainsCentroid, Outside, FullyOutside
+    }
+
+    public enum TransformType { None, Translate, Rotate, Scale }
+
+    public enum ProgressStage { Starting, Updating, Message, Ending }
+
+    /// <summary>Which shapes a print or paint pass draws.</summary>
+    public enum PrintMode { All, Selection, ExcludeSelection }
+
+    public enum PolygonClipOperation { Difference, Intersection, Xor, Union, Split }
+
+    public enum ScaleUnits { Cms, Mms }
+
+    public enum ResizePosition { UpperLeft, UpperRight, LowerLeft, LowerRight }
+
+    /// <summary>Where a label stands against its shape.</summary>
+    public enum TextPosition {
+        Center, CenterUp, CenterDown, CenterLeft, CenterRight, UpperLeft, UpperRight, LowerLeft, LowerRight,
+        Smart, SmartTop, SmartCenter, SmartBottom
+    }
+
+    public enum LinearGradientDirection { Horizontal, Vertical, ForwardDiagonal, BackwardDiagonal }
+
+    public enum RadialGradientPosition { Center, FirstQuadrant, SecondQuadrant, ThirdQuadrant, FourthQuadrant }
+
+    /// <summary>What the draw cursor paints while the mouse moves.</summary>
+    public enum MouseDrawElements { FullScreenCursor, Line, PolyLineConstantFirstPoint }
+
+    /// <summary>The unit a Unit value is measured in.</summary>
+    public enum UnitType { World, Pixel, Points }
+
+    /// <summary>The kind of a shape, given by the shape classes to their base.</summary>
+    public enum BaseType { None, Point, Polyline, Polygon, Rectangle, Ellipse, Arc, Text, Place, Table }
+}
+
+namespace Lorbefen.BrimeNia.Core.Expressions {
+    /// <summary>Where a LIKE pattern piece must match.</summary>
+    public enum LikePos { None, Left, Middle, Right }
+
+    public enum LikeCode { Single = 0, OnlyUnderscores = 1 }
+
+    public enum ExpressionType { Boolean, Integer, Float, String }
+
+    /// <summary>Operators of the expression language.</summary>
+    public enum Operator {
+        EQ, NEQ, LT, LTE, GT, GTE, And, Or, Not, Xor, Plus, Minus, Mult, Divide, Div, Mod, Shl, Shr, Exp
+    }
+
+    public enum MathFunction { Abs, ArcTan, Cos, Exp, Frac, Int, Ln, Pi, Power, Round, Sin, Sqr, Sqrt, Trunc }
+
+    /// <summary>The shape values SHAPE(...) reads.</summary>
+    public enum ShapeOperator {
+        Area, Perimeter, CentroidX, CentroidY, MinExtentX, MinExtentY, MaxExtentX, MaxExtentY,
+        Color, FillColor, LayerName, Type, PointsList
+    }
+}

@@ -1,0 +1,4 @@
+namespace Lorbefen.BrimeNia.Core
+{
+    public delegate void IsControlPointSelectableEventHandler(object sender, IsControlPointSelectableEventArgs e);
+}

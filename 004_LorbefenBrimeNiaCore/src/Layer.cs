@@ -1,0 +1,4 @@
+namespace Lorbefen.BrimeNia.Core {
+    public class Layer { }
+    public interface IShapeEnumerator { }
+}
