@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using Lorbefen.BrimeNia.Core;
 using Lorbefen.BrimeNia.Core.Projections;
-using Lorbefen.BrimeNia.Core.Globals;
 
 using Lorbefen.BrimeNia.WinForms;
 using Lorbefen.BrimeNia.WinForms.Api;

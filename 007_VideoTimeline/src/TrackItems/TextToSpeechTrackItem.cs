@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using VideoTimeline.Engine;
 using VideoTimeline.TracksCore;
-using VideoTimeline.Utils;
 using VideoTimeline.Encoders;
 
 namespace VideoTimeline.TrackItems
