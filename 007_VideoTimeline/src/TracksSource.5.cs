@@ -44,7 +44,7 @@ using System.Threading;
 
 namespace VideoTimeline
 {
-    public class TracksSource
+    public partial class TracksSource
     {
         
 
