@@ -40,6 +40,7 @@ namespace Lorbefen.BrimeNia.Core
         public Vector Points
         {
             get { return _Points; }
+            set { _Points = value; }
         }
 
         /// <summary>The points the shape is drawn with (curves and texts compute them from Points).</summary>
@@ -231,6 +232,41 @@ namespace Lorbefen.BrimeNia.Core
         #endregion
 
         #region Helpers
+
+        /// <summary>True when the transformation matrix is not the identity.</summary>
+        public bool HasTransform()
+        {
+            return !_TransformMatrix.IsEqualTo(MatrixReal.IDENTITY_MATRIX2D);
+        }
+
+        public void BeginUpdate()
+        {
+            _Points.BeginUpdate();
+        }
+
+        public void EndUpdate()
+        {
+            _Points.EndUpdate();
+            UpdateBounds(null);
+        }
+
+        public void EndUpdate(Grapher grapher)
+        {
+            _Points.EndUpdate();
+            UpdateBounds(grapher);
+        }
+
+        /// <summary>Takes the geometry and styles of another shape of the same class.</summary>
+        public virtual void CopyFrom(BaseShape shape)
+        {
+            using (MemoryStream st = new MemoryStream())
+            {
+                BinaryWriter w = new BinaryWriter(st);
+                shape.SaveToStream(w);
+                st.Seek(0, SeekOrigin.Begin);
+                LoadFromStream(new BinaryReader(st));
+            }
+        }
 
         public bool IsVisibleInRect(RectReal clipArea)
         {

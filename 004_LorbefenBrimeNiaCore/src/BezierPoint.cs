@@ -14,7 +14,9 @@ namespace Lorbefen.BrimeNia.Core
 	{
 		Parallel,
 		Orthogonal,
-		Free
+		Free,
+		/// <summary>Both handles on one line through the point.</summary>
+		Tangent
 	}
 	/// <summary>
 	/// class for storing definition of bezier control point.

@@ -11,6 +11,10 @@ namespace Lorbefen.BrimeNia.Core
 		First = 1,
 		Second = 2,
 		NotVisible = 4,
-		Visible = 8
+		Visible = 8,
+		/// <summary>The first point was moved onto the clip border (same as First).</summary>
+		V0_CLIP = First,
+		/// <summary>The second point was moved onto the clip border (same as Second).</summary>
+		V1_CLIP = Second
 	}
 }

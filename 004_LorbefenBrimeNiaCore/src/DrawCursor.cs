@@ -3,7 +3,7 @@ namespace Lorbefen.BrimeNia.Core
 	public class DrawCursor
 	{
 		#region Class Members
-        private PointReal _cursorPos = null;
+        private PointReal _cursorPos = PointReal.Invalid;
         private MouseDrawElements _mouseDrawElements;
 		#endregion
 

@@ -7,6 +7,7 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
+using System.Reflection;
 using Lorbefen.BrimeNia.Core.Expressions;
 using Lorbefen.BrimeNia.StringManager;
 
@@ -16,6 +17,19 @@ namespace Lorbefen.BrimeNia.Core
     /// Geometry helpers, the shape registry and the shared preferences of the core (taken over from part 008's Globals,
     /// keeping the members this library and its users call).
     /// </summary>
+    /// <summary>One slot of the shape registry: the class stored under the slot's index, and its name.</summary>
+    public class ShapeRegistration
+    {
+        public Type Type;
+        public string Name;
+
+        public ShapeRegistration(Type type, string name)
+        {
+            Type = type;
+            Name = name;
+        }
+    }
+
     public static class Globals
     {
         /// <summary>A full turn in degrees.</summary>
@@ -92,49 +106,44 @@ namespace Lorbefen.BrimeNia.Core
         /// <summary>
         /// Registered shapes list
         /// </summary>
-        public static Dictionary<int, Type> RegisteredShapes = new Dictionary<int, Type>();
+        public static List<ShapeRegistration> RegisteredShapes = new List<ShapeRegistration>(new ShapeRegistration[] {
+            new ShapeRegistration(typeof(NoneShape), "None"), new ShapeRegistration(typeof(PointShape), "Point"),
+            new ShapeRegistration(typeof(PolygonShape), "Polygon"), new ShapeRegistration(typeof(RectangleShape), "Rectangle"),
+            new ShapeRegistration(typeof(EllipseShape), "Ellipse"), new ShapeRegistration(typeof(ArcShape), "Arc"),
+            new ShapeRegistration(typeof(TextShape), "Text"), new ShapeRegistration(typeof(TextExShape), "TextEx"),
+            new ShapeRegistration(typeof(PlaceShape), "Place") });
 
         /// <summary>
-        /// Register shape type
+        /// Register shape type (a new slot at the end; a type already registered keeps its slot).
         /// </summary>
         public static void RegisterShape(Type type)
         {
-            // Types that do not create a BaseShape, or create one that is not a BaseShape, are skipped.
-            // The type must have a public parameterless constructor.
-            BaseShape t = Activator.CreateInstance(type) as BaseShape;
-            if (t == null) 
-                return;
-            // Dictionary.Add throws ArgumentException when the TypeID is already registered, so
-            // each TypeID can be registered only once.
-            RegisteredShapes.Add(t.TypeID, type);
-        } 
-
-        /// <summary>
-        /// Register shape type
-        /// </summary>
-        public static void RegisterShape(BaseShape shape)
-        {
-            RegisteredShapes.Add(shape.TypeID, shape.GetType());
+            if (GetShapeIndex(type) < 0) RegisteredShapes.Add(new ShapeRegistration(type, type.Name));
         }
 
         /// <summary>
-        /// Get shape type from typeID
+        /// The slot of a shape type in RegisteredShapes, or -1.
+        /// </summary>
+        public static int GetShapeIndex(Type type)
+        {
+            return RegisteredShapes.FindIndex(r => r.Type == type);
+        }
+
+        /// <summary>
+        /// Get shape type from its slot.
         /// </summary>
         public static Type GetShapeType(int typeID)
         {
-            Type t;
-            return RegisteredShapes.TryGetValue(typeID, out t) == true ? t : null;
+            return typeID >= 0 && typeID < RegisteredShapes.Count ? RegisteredShapes[typeID].Type : null;
         }
 
         /// <summary>
-        /// Create shape from typeID. 
+        /// Create shape from its slot. 
         /// </summary>
         public static BaseShape CreateShape(int typeID, int numPoints)
         {
-            Type t;
-            // At least one point is requested, so a constructor that takes a point count always
-            // receives a positive value.
-            return RegisteredShapes.TryGetValue(typeID, out t) == true ? CreateShape(t, Math.Max(1, numPoints)) : null;
+            Type t = GetShapeType(typeID);
+            return t != null ? CreateShape(t, Math.Max(1, numPoints)) : null;
         }
 
         /// <summary>
@@ -1644,6 +1653,30 @@ namespace Lorbefen.BrimeNia.Core
             if (underline) fontStyle |= FontStyle.Underline;
             if (strikeOut) fontStyle |= FontStyle.Strikeout;
             return fontStyle;
+        }
+            /// <summary>ClipLine2D on coordinates: the line (x0, y0)-(x1, y1) is clipped in place.</summary>
+        public static ClipCodes ClipLine2D(RectReal clip, ref double x0, ref double y0, ref double x1, ref double y1)
+        {
+            PointReal p0 = new PointReal(x0, y0), p1 = new PointReal(x1, y1);
+            ClipCodes c = ClipLine2D(clip, ref p0, ref p1);
+            x0 = p0.X; y0 = p0.Y; x1 = p1.X; y1 = p1.Y;
+            return c;
+        }
+
+        public static ClipCodes ClipLineLeftRight2D(RectReal clip, ref double x0, ref double y0, ref double x1, ref double y1)
+        {
+            PointReal p0 = new PointReal(x0, y0), p1 = new PointReal(x1, y1);
+            ClipCodes c = ClipLineLeftRight2D(clip, ref p0, ref p1);
+            x0 = p0.X; y0 = p0.Y; x1 = p1.X; y1 = p1.Y;
+            return c;
+        }
+
+        public static ClipCodes ClipLineUpBottom2D(RectReal clip, ref double x0, ref double y0, ref double x1, ref double y1)
+        {
+            PointReal p0 = new PointReal(x0, y0), p1 = new PointReal(x1, y1);
+            ClipCodes c = ClipLineUpBottom2D(clip, ref p0, ref p1);
+            x0 = p0.X; y0 = p0.Y; x1 = p1.X; y1 = p1.Y;
+            return c;
         }
     }
 }

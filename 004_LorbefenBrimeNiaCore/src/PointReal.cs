@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Xml;
 
 namespace Lorbefen.BrimeNia.Core {
     /// <summary>
@@ -29,6 +31,42 @@ namespace Lorbefen.BrimeNia.Core {
 
         public bool IsInvalid() {
             return X <= RectReal.MINCOORD || Y <= RectReal.MINCOORD || double.IsNaN(X) || double.IsNaN(Y);
+        }
+
+        /// <summary>Equal within Globals.TOL_EPSILON on both coordinates.</summary>
+        public bool IsFuzzEqualTo(PointReal p) {
+            return Math.Abs(X - p.X) <= 0.00000001 && Math.Abs(Y - p.Y) <= 0.00000001;
+        }
+
+        public bool IsEqualTo(PointReal p) {
+            return this == p;
+        }
+
+        public void SaveToStream(BinaryWriter w) {
+            w.Write(X);
+            w.Write(Y);
+        }
+
+        public void LoadFromStream(BinaryReader r) {
+            X = r.ReadDouble();
+            Y = r.ReadDouble();
+        }
+
+        public void SaveToXml(XmlWriter writer, string localName) {
+            writer.WriteStartElement(localName);
+            writer.WriteElementString("X", XmlConvert.ToString(X));
+            writer.WriteElementString("Y", XmlConvert.ToString(Y));
+            writer.WriteEndElement();
+        }
+
+        public void LoadFromXml(XmlReader reader, string localName) {
+            while (reader.Read()) {
+                if (reader.NodeType == XmlNodeType.Element) {
+                    if (string.Compare(reader.LocalName, "X", true) == 0) X = XmlConvert.ToDouble(reader.ReadString());
+                    else if (string.Compare(reader.LocalName, "Y", true) == 0) Y = XmlConvert.ToDouble(reader.ReadString());
+                } else if (reader.NodeType == XmlNodeType.EndElement && string.Compare(reader.LocalName, localName, true) == 0)
+                    return;
+            }
         }
 
         public static bool operator ==(PointReal p1, PointReal p2) {

@@ -5,7 +5,7 @@ namespace Lorbefen.BrimeNia.Core
 {
     /// <summary>
     /// Disk-backed R-tree over one layer's features: nodes are read by page oid through
-    /// RTreeNode.ReadFromDb, and the root oid and depth are written back via the layer header
+    /// RTreeNode.Read, and the root oid and depth are written back via the layer header
     /// whenever the root changes.
     /// </summary>
     public class RTree
@@ -98,12 +98,12 @@ namespace Lorbefen.BrimeNia.Core
         RTreeNode ChooseLeaf(RectReal r)
         {
             RTreeNode node = new RTreeNode(this);
-            node.ReadFromDb(RootOid);
+            node.Read(RootOid);
 
             while (!node.IsLeaf())
             {
                 int childPageNo = node.BestEntry(r);
-                node.ReadFromDb(childPageNo);
+                node.Read(childPageNo);
             }
             return node;
         }
@@ -117,14 +117,14 @@ namespace Lorbefen.BrimeNia.Core
         RTreeNode ChooseNode(RectReal r, int lev)
         {
             RTreeNode node = new RTreeNode(this);
-            node.ReadFromDb(RootOid);
+            node.Read(RootOid);
 
             int i = Depth;
 
             while (i > lev)
             {
                 int childPageNo = node.BestEntry(r);
-                node.ReadFromDb(childPageNo);
+                node.Read(childPageNo);
                 i--;
             }
             return node;
@@ -151,7 +151,7 @@ namespace Lorbefen.BrimeNia.Core
                 Depth++;
                 // After a root split the old root page records the new root as its parent, so the
                 // old root is read to learn the new root oid.
-                RootNode.ReadFromDb(RootOid);
+                RootNode.Read(RootOid);
                 RootOid = RootNode.Page.Parent;	// new root node
                 // The header must be rewritten, or the next load would still open the old root and
                 // see the old depth.
@@ -183,7 +183,7 @@ namespace Lorbefen.BrimeNia.Core
 
             if (result == ROOT_CHANGED) {
                 Depth++;
-                RootNode.ReadFromDb(RootOid);
+                RootNode.Read(RootOid);
                 RootOid = RootNode.Page.Parent;// new root node
                                    
                 WriteHeader();
@@ -209,7 +209,7 @@ namespace Lorbefen.BrimeNia.Core
             RTreeNode l = new RTreeNode(this);
             ObjList OrphList = new ObjList();
             
-            l.ReadFromDb(this.RootOid);
+            l.Read(this.RootOid);
             
             // FindLeaf leaves l positioned at the leaf holding (r, o), which Delete then works on.
             if (l.FindLeaf(r, o) == NOT_FOUND)
@@ -227,10 +227,10 @@ namespace Lorbefen.BrimeNia.Core
             // deleted and depth drops by one.
             if (result == ROOT_CHANGED) {
                 Depth--;
-                RootNode.ReadFromDb(RootOid);
+                RootNode.Read(RootOid);
                 RootOid = RootNode.Page.Entries[0].Child;// new root node
-                RootNode.DeleteFromDb();
-                RootNode.ReadFromDb(RootOid); // new root node
+                RootNode.DeleteThisNode();
+                RootNode.Read(RootOid); // new root node
 
                 WriteHeader();
             }
@@ -264,14 +264,14 @@ namespace Lorbefen.BrimeNia.Core
 
         public bool Search(RectReal r, List<int> ol, bool useMinDrawLimit)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             RootNode.OverlapSearch(r, ol, useMinDrawLimit);
             return (ol.Count > 0);
         }
 
         public bool Search(RectReal r, List<int> ol)
         {
-            RootNode.ReadFromDb(this.RootOid);
+            RootNode.Read(this.RootOid);
             RootNode.OverlapSearch(r, ol);
             return (ol.Count > 0);
         }
@@ -419,7 +419,7 @@ namespace Lorbefen.BrimeNia.Core
                         break;
                     }
                     RTreeNode newNode = new RTreeNode(this);
-                    newNode.ReadFromDb(tmpBr.Oid);
+                    newNode.Read(tmpBr.Oid);
                     K_NN_NodeSearch(newNode, query, nn, k);
                 }
                 ABL.Clear();
@@ -431,7 +431,7 @@ namespace Lorbefen.BrimeNia.Core
         #region K_NN_Search
         public IntegerList K_NN_Search(PointReal query, int k)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
 
             NN nn = new NN();
             // Every slot starts with oid -3 and infinite distance, so fewer than k hits leave -3
@@ -466,7 +466,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public int K_NN_Search(PointReal query)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
 
             NN nn = new NN();
             nn.oid = -3; //-3 is empty
@@ -511,7 +511,7 @@ namespace Lorbefen.BrimeNia.Core
                         break;
                     }
                     RTreeNode newNode = new RTreeNode(this);
-                    newNode.ReadFromDb(tmpBr.Oid);
+                    newNode.Read(tmpBr.Oid);
                     K_NN_NodeSearch_Dist(newNode, query, dist, list);
                 }
                 ABL.Clear();
@@ -522,7 +522,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public IntegerList K_NN_Search_Dist(PointReal query, double dist)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
 
             IntegerList list = new IntegerList();
 
@@ -538,7 +538,7 @@ namespace Lorbefen.BrimeNia.Core
         public void GetAllLeafNodes(IntegerList ol)
         {
             ol.Clear();
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             RootNode.GetAllLeafNodes(ol);
         }
 
@@ -549,7 +549,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public RectReal RootExtent()
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             return RootNode.GetNodeMbb();
         }
 
@@ -559,7 +559,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public double FillFactor(ref int nodeCount, ref int entries)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             nodeCount = 0;
             entries = 0;
             RootNode.FillFactor(ref nodeCount, ref entries);
@@ -569,7 +569,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public void FindArea(CompareOperator compare, double area1, double area2, List<int> ol)
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             RootNode.FindArea(compare, area1, area2, ol);
         }
 
@@ -578,7 +578,7 @@ namespace Lorbefen.BrimeNia.Core
         //---------------------------------------------------------------------------
         public bool IsEmpty()
         {
-            RootNode.ReadFromDb(RootOid);
+            RootNode.Read(RootOid);
             return RootNode.Page.FullEntries == 0;
         }
 

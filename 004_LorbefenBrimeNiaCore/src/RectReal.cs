@@ -83,6 +83,10 @@ namespace Lorbefen.BrimeNia.Core {
             return Overlaps(r);
         }
 
+        public bool IsFullInsideRect(RectReal r) {
+            return IsFullInsideBounds(r);
+        }
+
         public bool IsInsideRect(RectReal r) {
             return IsFullInsideBounds(r);
         }
