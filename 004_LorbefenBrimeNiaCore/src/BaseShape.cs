@@ -268,20 +268,84 @@ namespace Lorbefen.BrimeNia.Core
             }
         }
 
+        /// <summary>The area of a closed shape (Globals.Area2D over its parts); 0 for an open one.</summary>
+        public double Area
+        {
+            get
+            {
+                return IsClosed() ? Math.Abs(Globals.Area2D(DrawPoints)) : 0;
+            }
+        }
+
+        /// <summary>The length of the outline (closed parts include their closing side).</summary>
+        public double Perimeter
+        {
+            get
+            {
+                double l = 0;
+                foreach (Vector v in Globals.GetListOfVectors(this))
+                {
+                    for (int i = 1; i < v.Count; i++) l += Globals.Dist2D(v[i - 1], v[i]);
+                    if (IsClosed() && v.Count > 2 && v[0] != v[v.Count - 1]) l += Globals.Dist2D(v[v.Count - 1], v[0]);
+                }
+                return l;
+            }
+        }
+
+        /// <summary>True when the point lies inside the outline or on it.</summary>
+        protected bool IsPointInsideMe(double x, double y)
+        {
+            double d;
+            return DrawPoints.PointInPolygon2D(new PointReal(x, y), out d, 0, TransformMatrix) >= -2;
+        }
+
+        /// <summary>Tests this shape against another by a spatial relation.</summary>
+        public bool CompareTo(BaseShape shape, SpatialRelation relation)
+        {
+            switch (relation)
+            {
+                case SpatialRelation.Intersects: return Intersects(shape);
+                case SpatialRelation.Contains: return Contains(shape);
+                case SpatialRelation.Contained: return shape.Contains(this);
+                case SpatialRelation.FullyContains: return FullyContains(shape);
+                case SpatialRelation.FullyContained: return shape.FullyContains(this);
+                case SpatialRelation.ContainsCentroid: return ContainsCentroid(shape);
+                case SpatialRelation.Outside: return Outside(shape);
+                case SpatialRelation.FullyOutside: return FullyOutside(shape);
+            }
+            return false;
+        }
+
         public bool IsVisibleInRect(RectReal clipArea)
         {
             return Globals.IsRectVisible(_Bounds, clipArea);
         }
 
-        /// <summary>Draws the control points as small squares.</summary>
-        public virtual void DrawControlPoints(Grapher grapher, Graphics graphics, Color color)
+        /// <summary>
+        /// Draws the control points as small filled squares (the move/rotate handles only when
+        /// <paramref name="showTransformPoints"/>, points of no type only when <paramref name="showDisabled"/>),
+        /// numbered unless <paramref name="hideNumbers"/>.
+        /// </summary>
+        public virtual void DrawControlPoints(bool showDisabled, Grapher grapher, Graphics graphics, RectReal clipArea,
+            bool showTransformPoints, bool hideNumbers, Color penColor, Color fillColor)
         {
             Vector cps = GetControlPoints(grapher);
-            using (Pen pen = new Pen(color))
+            int half = Math.Max(2, Globals.Preferences.ControlPointsWidth / 2);
+            using (Pen pen = new Pen(penColor))
+            using (Brush brush = new SolidBrush(fillColor))
+            using (Font font = new Font(FontFamily.GenericSansSerif, 7))
                 for (int i = 0; i < cps.Count; i++)
                 {
-                    Point p = grapher.RealToPoint(MatrixReal.TransformPoint2D(cps[i], _TransformMatrix));
-                    graphics.DrawRectangle(pen, p.X - 3, p.Y - 3, 6, 6);
+                    ControlPointType type = GetControlPointType(i);
+                    if (type == ControlPointType.None && !showDisabled) continue;
+                    if ((type == ControlPointType.Move || type == ControlPointType.Rotate) && !showTransformPoints) continue;
+                    PointReal pr = MatrixReal.TransformPoint2D(cps[i], _TransformMatrix);
+                    if (!Globals.IsPointInBox2D(pr, clipArea)) continue;
+                    Point p = grapher.RealToPoint(pr);
+                    Rectangle r = new Rectangle(p.X - half, p.Y - half, 2 * half, 2 * half);
+                    graphics.FillRectangle(brush, r);
+                    graphics.DrawRectangle(pen, r);
+                    if (!hideNumbers) graphics.DrawString(i.ToString(), font, Brushes.Black, r.Right, r.Bottom);
                 }
         }
 

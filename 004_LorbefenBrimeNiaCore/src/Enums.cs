@@ -54,11 +54,20 @@ namespace Lorbefen.BrimeNia.Core.Expressions {
 
     public enum LikeCode { Single = 0, OnlyUnderscores = 1 }
 
-    public enum ExpressionType { Boolean, Integer, Float, String }
+    /// <summary>What the points of a VECTOR(...) argument stand for.</summary>
+    public enum VectorType { Polyline, Polygon, Buffer }
+
+    /// <summary>What the third argument of QUERY_LAYER is.</summary>
+    public enum queryLayerKind { FixedRecords, AllRecords, QueryVector, QueryScope, QueryLayer, ComplexExpression }
+
+    /// <summary>Value types, from the widest to the narrowest: every type reads as String, Integer reads as Float, Boolean as Integer.</summary>
+    public enum ExpressionType { String, Float, Integer, Boolean }
 
     /// <summary>Operators of the expression language.</summary>
+    [System.Flags]
     public enum Operator {
-        EQ, NEQ, LT, LTE, GT, GTE, And, Or, Not, Xor, Plus, Minus, Mult, Divide, Div, Mod, Shl, Shr, Exp
+        EQ = 1, NEQ = 2, LT = 4, LTE = 8, GT = 16, GTE = 32, And = 64, Or = 128, Not = 256, Xor = 512,
+        Plus = 1024, Minus = 2048, Mult = 4096, Divide = 8192, Div = 16384, Mod = 32768, Shl = 65536, Shr = 131072, Exp = 262144
     }
 
     public enum MathFunction { Abs, ArcTan, Cos, Exp, Frac, Int, Ln, Pi, Power, Round, Sin, Sqr, Sqrt, Trunc }

@@ -15,6 +15,13 @@ namespace Lorbefen.BrimeNia.Core
     {
         private String _Name = "Verdana";
         private Color _Color = Color.Black;
+        private BrushStyle _BrushStyle = new BrushStyle();
+
+        /// <summary>The brush the text is filled with.</summary>
+        public BrushStyle BrushStyle
+        {
+            get { return _BrushStyle; }
+        }
 
         public String Name
         {
@@ -38,6 +45,7 @@ namespace Lorbefen.BrimeNia.Core
             _Name = Source.Name;
             _Style = Source.Style;
             _Color = Source.Color;
+            _BrushStyle.CopyFrom(Source.BrushStyle);
         }
 
         public void LoadFromStream(System.IO.BinaryReader reader)
@@ -51,6 +59,7 @@ namespace Lorbefen.BrimeNia.Core
             int ivalue = reader.ReadInt32();
             _Style = (System.Drawing.FontStyle)ivalue;
             _Color = Color.FromArgb(reader.ReadInt32());
+            _BrushStyle.LoadFromStream(reader);
         }
 
         public void SaveToStream(System.IO.BinaryWriter writer)
@@ -64,6 +73,7 @@ namespace Lorbefen.BrimeNia.Core
             int ivalue = (int)_Style;
             writer.Write(ivalue);
             writer.Write(_Color.ToArgb());
+            _BrushStyle.SaveToStream(writer);
         }
 
         public void LoadFromXml(System.Xml.XmlReader reader, String localName)

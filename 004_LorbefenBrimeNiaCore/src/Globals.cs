@@ -30,8 +30,26 @@ namespace Lorbefen.BrimeNia.Core
         }
     }
 
+    /// <summary>One coordinate unit: its id, its length in metres and its name.</summary>
+    public struct ProjectionUnits
+    {
+        public CoordUnits id;
+        public double to_meter;
+        public string name;
+
+        public ProjectionUnits(CoordUnits id, double toMeter, string name)
+        {
+            this.id = id;
+            this.to_meter = toMeter;
+            this.name = name;
+        }
+    }
+
     public static class Globals
     {
+        /// <summary>Radians in one degree.</summary>
+        public const double DegToRad = Math.PI / 180.0;
+
         /// <summary>A full turn in degrees.</summary>
         public const double Deg360 = 360.0;
 
@@ -39,6 +57,206 @@ namespace Lorbefen.BrimeNia.Core
         public const double Rad2Deg = 180.0 / Math.PI;
 
         public static readonly MatrixReal IDENTITY_MATRIX2D = MatrixReal.IDENTITY_MATRIX2D;
+
+        /// <summary>The coordinate units, indexed by CoordUnits: id, metres per unit and name.</summary>
+        public static readonly ProjectionUnits[] ProjectionUnits;
+
+        static Globals()
+        {
+            Array projUnits = Enum.GetValues(typeof(CoordUnits));
+            ProjectionUnits = new ProjectionUnits[projUnits.Length];
+            double factor;
+            string name;
+            foreach (CoordUnits unit in projUnits)
+            {
+                factor = 0;
+                name = null;
+                switch (unit)
+                {
+                    case CoordUnits.m:
+                        // Factors convert one unit to metres. Degrees use a factor of 1 and are
+                        // not converted.
+                        factor = 1;
+                        name = "Meter";
+                        break;
+                    case CoordUnits.km:
+                        factor = 1000;
+                        name = "Kilometer";
+                        break;
+                    case CoordUnits.dm:
+                        factor = 0.1d;
+                        name = "Decimeter";
+                        break;
+                    case CoordUnits.cm:
+                        factor = 0.01d;
+                        name = "Centimeter";
+                        break;
+                    case CoordUnits.mm:
+                        factor = 0.001d;
+                        name = "Millimeter";
+                        break;
+                    case CoordUnits.kmi:
+                        factor = 1852;
+                        name = "International Nautical Mile";
+                        break;
+                    case CoordUnits.inch:
+                        factor = 0.0254d;
+                        name = "International Inch";
+                        break;
+                    case CoordUnits.ft:
+                        factor = 0.3048d;
+                        name = "International Foot";
+                        break;
+                    case CoordUnits.yd:
+                        factor = 0.9144d;
+                        name = "International Yard";
+                        break;
+                    case CoordUnits.mi:
+                        factor = 1609.344d;
+                        name = "International Statute Mile";
+                        break;
+                    case CoordUnits.fath:
+                        factor = 1.8288d;
+                        name = "International Fathom";
+                        break;
+                    case CoordUnits.ch:
+                        factor = 20.1168d;
+                        name = "International Chain";
+                        break;
+                    case CoordUnits.link:
+                        factor = 0.201168d;
+                        name = "International Link";
+                        break;
+                    case CoordUnits.us_in:
+                        factor = 0.0254000508001d;
+                        name = "U.S. Surveyor's Inch";
+                        break;
+                    case CoordUnits.us_ft:
+                        factor = 0.304800609601219d;
+                        name = "U.S. Surveyor's Foot";
+                        break;
+                    case CoordUnits.us_yd:
+                        factor = 0.914401828803658d;
+                        name = "U.S. Surveyor's Yard";
+                        break;
+                    case CoordUnits.us_ch:
+                        factor = 20.11684023368047d;
+                        name = "U.S. Surveyor's Chain";
+                        break;
+                    case CoordUnits.us_mi:
+                        factor = 1609.347218694437d;
+                        name = "U.S. Surveyor's Statute Mile";
+                        break;
+                    case CoordUnits.ind_yd:
+                        factor = 0.91439523d;
+                        name = "Indian Yard";
+                        break;
+                    case CoordUnits.ind_ft:
+                        factor = 0.30479841d;
+                        name = "Indian Foot";
+                        break;
+                    case CoordUnits.ind_ch:
+                        factor = 20.11669506d;
+                        name = "Indian Chain";
+                        break;
+                    case CoordUnits.degrees:
+                        factor = 1;
+                        name = "Degrees";
+                        break;
+                }
+                // The array is indexed by the enum's integer value. This assumes CoordUnits values
+                // run from 0 without gaps.
+                ProjectionUnits[(int)unit] = new ProjectionUnits(unit, factor, name);
+            }
+        }
+
+        /// <summary>
+        /// An angle in radians from text: a plain number, a number with a trailing R, or degrees, minutes and
+        /// seconds marked by D, ' and " (a trailing S or W makes it negative).
+        /// </summary>
+        public static double DMSToRad(string ins)
+        {
+            int i, j, k, cp;
+            char sign;
+            string StrTemp = ins.Trim().ToUpper();
+            string s;
+            double x, y;
+            if (StrTemp.Length == 0)
+                return 0;
+            // A plain number is returned without conversion.
+            if (double.TryParse(StrTemp, out x))
+                return x;
+            // A trailing R marks a plain number, which is returned without conversion.
+            if (StrTemp.Length > 1 && StrTemp[StrTemp.Length - 1] == 'R')
+            {
+                if (double.TryParse(StrTemp.Substring(0, StrTemp.Length - 1), out x))
+                    return x;
+            }
+            // The sign defaults to positive. A leading minus makes the result negative, and a
+            // trailing S or W letter overrides the sign below.
+            sign = StrTemp[0];
+            if (sign != '+' && sign != '-') sign = '+';
+            i = 0;
+            j = i;
+            x = 0;
+            k = 0;
+            while (i < StrTemp.Length)
+            {
+                // Each D, ' or " marker ends a number. That number is scaled by the factor of its
+                // marker and added to the result.
+                if (StrTemp[i] == 'D' || StrTemp[i] == '\'' || StrTemp[i] == '"')
+                {
+                    y = double.Parse(StrTemp.Substring(j, i - j));
+                    switch (StrTemp[i])
+                    {
+                        case 'D': x += y * 0.0174532925199433D;
+                            k = 1;
+                            break;
+                        case '\'': x += y * 0.0002908882086657216D;
+                            k = 2;
+                            break;
+                        case '"': x += y * 4.84813681109536E-06D;
+                            k = 3;
+                            break;
+                    }
+                    j = i + 1;
+                }
+                i++;
+            }
+            if (j < StrTemp.Length)
+            {
+                // check if letter ortogonal
+                cp = "NnEeSsWw".IndexOf(StrTemp[StrTemp.Length - 1]);
+                // The case-insensitive compass letters give the sign: N and E count as positive, S
+                // and W as negative. Because the input is upper-cased first, only the upper-case
+                // entries can match.
+                if (cp >= 0)
+                {
+                    s = StrTemp.Substring(j, StrTemp.Length - j - 1);
+                    sign = cp >= 4 ? '-' : '+';
+                }
+                else
+                    s = StrTemp.Substring(j, StrTemp.Length - j);
+
+                if (s.Length > 0)
+                {
+                    y = double.Parse(s);
+                    // Trailing digits with no marker take the unit after the last marker that was
+                    // seen, for example minutes after a D.
+                    switch (k)
+                    {
+                        case 0: x += y * 0.0174532925199433D;
+                            break;
+                        case 1: x += y * 0.0002908882086657216D;
+                            break;
+                        case 2: x += y * 4.84813681109536E-06D;
+                            break;
+                    }
+                }
+            }
+            if (sign == '-') x = -x;
+            return x;
+        }
 
         public static PointReal Point2D(double x, double y) { return new PointReal(x, y); }
 
@@ -107,11 +325,11 @@ namespace Lorbefen.BrimeNia.Core
         /// Registered shapes list
         /// </summary>
         public static List<ShapeRegistration> RegisteredShapes = new List<ShapeRegistration>(new ShapeRegistration[] {
-            new ShapeRegistration(typeof(NoneShape), "None"), new ShapeRegistration(typeof(PointShape), "Point"),
+            new ShapeRegistration(typeof(NoneShape), "None"), new ShapeRegistration(typeof(PointShape), "Point"), new ShapeRegistration(typeof(PolylineShape), "Polyline"),
             new ShapeRegistration(typeof(PolygonShape), "Polygon"), new ShapeRegistration(typeof(RectangleShape), "Rectangle"),
             new ShapeRegistration(typeof(EllipseShape), "Ellipse"), new ShapeRegistration(typeof(ArcShape), "Arc"),
             new ShapeRegistration(typeof(TextShape), "Text"), new ShapeRegistration(typeof(TextExShape), "TextEx"),
-            new ShapeRegistration(typeof(PlaceShape), "Place") });
+            new ShapeRegistration(typeof(PlaceShape), "Place"), new ShapeRegistration(typeof(ImageShape), "Image") });
 
         /// <summary>
         /// Register shape type (a new slot at the end; a type already registered keeps its slot).
@@ -193,14 +411,14 @@ namespace Lorbefen.BrimeNia.Core
         public static BaseShape CreateBufferFromShape(BaseShape shape, int curvePoints, double width)
         {
             BaseShape buffer = null;
-            if (shape is PointShape || shape is MarkerShape)
+            if (shape is PointShape)
             {
                 PointReal pt = shape.Points[0];
                 buffer = new EllipseShape(new PointReal(pt.X - width / 2, pt.Y - width / 2),
                     new PointReal(pt.X + width / 2, pt.Y + width / 2));
-                buffer.UpdateBounds();
+                buffer.UpdateBounds(null);
             }
-            else if (shape is PolylineShape || shape is PolygonShape || shape is SplineShape || shape is RectangleShape || shape is ArcShape || shape is EllipseShape)
+            else if (shape is PolylineShape || shape is PolygonShape || shape is RectangleShape || shape is ArcShape || shape is EllipseShape)
             {
                 // Multi-part shapes and shapes with fewer than two draw points are not buffered.
                 // An empty three-point polygon is returned instead.
@@ -242,10 +460,10 @@ namespace Lorbefen.BrimeNia.Core
                     {
                         tempBuffer = new ArcShape(pt1_ccw[1], pt1[1], pt1_cw[1]);
                         ((ArcShape)tempBuffer).NumPointsInCurve = curvePoints;
-                        tempBuffer.UpdateBounds();
+                        tempBuffer.UpdateBounds(null);
                         BaseShape tempBuffer2 = new ArcShape(pt2_ccw[1], pt2[1], pt2_cw[1]);
                         ((ArcShape)tempBuffer2).NumPointsInCurve = curvePoints;
-                        tempBuffer2.UpdateBounds();
+                        tempBuffer2.UpdateBounds(null);
                         PointReal[] pts = new PointReal[1];
                         pts[0] = PointReal.Empty;
                         // The polygon is built from a one-point array and then cleared so that it
@@ -290,13 +508,13 @@ namespace Lorbefen.BrimeNia.Core
                         // four perpendicular corner points, closed by repeating the first point.
                         if (vec.Count == 2)
                         {
-                            PointReal[] pts = new PointReal[5];
-                            pts[0] = pt1_ccw[1];
-                            pts[1] = pt1_cw[1];
-                            pts[2] = pt2_ccw[1];
-                            pts[3] = pt2_cw[1];
-                            pts[4] = pt1_ccw[1];
-                            return new PolygonShape(pts);
+                            PointReal[] box = new PointReal[5];
+                            box[0] = pt1_ccw[1];
+                            box[1] = pt1_cw[1];
+                            box[2] = pt2_ccw[1];
+                            box[3] = pt2_cw[1];
+                            box[4] = pt1_ccw[1];
+                            return new PolygonShape(box);
                         }
                         if (j == 0)
                         {
@@ -319,8 +537,8 @@ namespace Lorbefen.BrimeNia.Core
                                     vectt.Clear();
                                     vect1.Clear();
                                     vectt_cw.Clear();
-                                    vect1.AddPoints(pt1_cw[1], pt2_ccw[1]);
-                                    vectt_cw.AddPoints(pt1_cw[2], pt2_ccw[2]);
+                                    vect1.AddPoints(new PointReal[] { pt1_cw[1], pt2_ccw[1] });
+                                    vectt_cw.AddPoints(new PointReal[] { pt1_cw[2], pt2_ccw[2] });
                                     // If the offset lines do not meet, the neighbour's own corner
                                     // is used. This keeps the quad defined even when the segments
                                     // are collinear within tolerance.
@@ -335,8 +553,8 @@ namespace Lorbefen.BrimeNia.Core
                                     vectt.Clear();
                                     vect1.Clear();
                                     vectt_cw.Clear();
-                                    vect1.AddPoints(pt1_ccw[1], pt2_cw[1]);
-                                    vectt_cw.AddPoints(pt1_ccw[2], pt2_cw[2]);
+                                    vect1.AddPoints(new PointReal[] { pt1_ccw[1], pt2_cw[1] });
+                                    vectt_cw.AddPoints(new PointReal[] { pt1_ccw[2], pt2_cw[2] });
                                     prevant2 = VectIntersect(vect1, vectt_cw, vectt, false, false) ? vectt[0] : pt1_ccw[2];
                                 }
                                 pt11 = prevant1;
@@ -372,16 +590,16 @@ namespace Lorbefen.BrimeNia.Core
                                 vectt.Clear();
                                 vect1.Clear();
                                 vectt_cw.Clear();
-                                vect1.AddPoints(pt1_cw[1], pt2_ccw[1]);
-                                vectt_cw.AddPoints(pt1_cw[2], pt2_ccw[2]);
+                                vect1.AddPoints(new PointReal[] { pt1_cw[1], pt2_ccw[1] });
+                                vectt_cw.AddPoints(new PointReal[] { pt1_cw[2], pt2_ccw[2] });
                                 pt22 = VectIntersect(vect1, vectt_cw, vectt, false, false) ? vectt[0] : pt1_cw[2];
                             }
 
                             vectt.Clear();
                             vect1.Clear();
                             vectt_cw.Clear();
-                            vect1.AddPoints(pt1_ccw[1], pt2_cw[1]);
-                            vectt_cw.AddPoints(pt1_ccw[2], pt2_cw[2]);
+                            vect1.AddPoints(new PointReal[] { pt1_ccw[1], pt2_cw[1] });
+                            vectt_cw.AddPoints(new PointReal[] { pt1_ccw[2], pt2_cw[2] });
                             pt22_cw = VectIntersect(vect1, vectt_cw, vectt, false, false) ? vectt[0] : pt1_ccw[2];
                         }
                         else
@@ -608,7 +826,7 @@ namespace Lorbefen.BrimeNia.Core
             }
             catch (Exception E)
             {
-                Preferences.OnGeneralError(E);
+                Preferences.OnGeneralError(E, false);
                 return 1000;
             }
         }
@@ -1452,7 +1670,7 @@ namespace Lorbefen.BrimeNia.Core
         public static void GisError(string errStr)
         {
             Exception E = new Exception(errStr);
-            Preferences.OnGeneralError(E);
+            Preferences.OnGeneralError(E, false);
         }
 
         /// <summary>
@@ -1607,13 +1825,13 @@ namespace Lorbefen.BrimeNia.Core
             writer.Write(clr.ToArgb());
         }
 
-        public static void SaveFontStyleToXml(XmlWriter writer,string localName, FontStyle fontStyle)
+        public static void SaveFontStyleToXml(XmlWriter writer,string localName, System.Drawing.FontStyle fontStyle)
         {
             writer.WriteStartElement(localName);
-            bool bold = (fontStyle & FontStyle.Bold) != 0;
-            bool italic = (fontStyle & FontStyle.Italic) != 0;
-            bool underline = (fontStyle & FontStyle.Underline) != 0 ;
-            bool strikeOut = (fontStyle & FontStyle.Strikeout) != 0;
+            bool bold = (fontStyle & System.Drawing.FontStyle.Bold) != 0;
+            bool italic = (fontStyle & System.Drawing.FontStyle.Italic) != 0;
+            bool underline = (fontStyle & System.Drawing.FontStyle.Underline) != 0 ;
+            bool strikeOut = (fontStyle & System.Drawing.FontStyle.Strikeout) != 0;
             writer.WriteElementString("Bold", XmlConvert.ToString(bold));
             writer.WriteElementString("Italic", XmlConvert.ToString(italic));
             writer.WriteElementString("Underline", XmlConvert.ToString(underline));
@@ -1621,7 +1839,7 @@ namespace Lorbefen.BrimeNia.Core
             writer.WriteEndElement();
         }
 
-        public static FontStyle LoadFontStyleFromXml(XmlReader reader, string localName)
+        public static System.Drawing.FontStyle LoadFontStyleFromXml(XmlReader reader, string localName)
         {
             bool bold = false, italic = false, underline = false, strikeOut = false;
             while (reader.Read())
@@ -1647,11 +1865,11 @@ namespace Lorbefen.BrimeNia.Core
                     break;
                 }
             }
-            FontStyle fontStyle = FontStyle.Regular;
-            if (bold) fontStyle |= FontStyle.Bold;
-            if (italic) fontStyle |= FontStyle.Italic;
-            if (underline) fontStyle |= FontStyle.Underline;
-            if (strikeOut) fontStyle |= FontStyle.Strikeout;
+            System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
+            if (bold) fontStyle |= System.Drawing.FontStyle.Bold;
+            if (italic) fontStyle |= System.Drawing.FontStyle.Italic;
+            if (underline) fontStyle |= System.Drawing.FontStyle.Underline;
+            if (strikeOut) fontStyle |= System.Drawing.FontStyle.Strikeout;
             return fontStyle;
         }
             /// <summary>ClipLine2D on coordinates: the line (x0, y0)-(x1, y1) is clipped in place.</summary>

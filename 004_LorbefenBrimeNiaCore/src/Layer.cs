@@ -21,6 +21,8 @@ namespace Lorbefen.BrimeNia.Core
         int NumPoints { get; }
         RectReal Bounds { get; }
         BaseShape LoadShape();
+        /// <summary>Loads the row's geometry into an existing shape of the row's kind.</summary>
+        void LoadShape(BaseShape shape);
         bool MoveNext();
         void Reset();
         void CancelFilter();
@@ -62,7 +64,7 @@ namespace Lorbefen.BrimeNia.Core
             PenColor = Color.Black;
             PenWeight = 1;
             BrushColor = Color.White;
-            LabelRenderer = new LabelCreator();
+            LabelRenderer = new LabelRenderer(this);
         }
 
         #region Header
@@ -96,7 +98,19 @@ namespace Lorbefen.BrimeNia.Core
         public Color BrushColor { get; set; }
         public bool SetBrushTransparent { get; set; }
         public Thematics Thematics { get { return _Thematics; } }
-        public LabelCreator LabelRenderer { get; set; }
+        public LabelRenderer LabelRenderer { get; set; }
+
+        /// <summary>True for the columns the storage keeps for itself (oid, geometry, bounds...).</summary>
+        public static bool IsSystemColumn(string columnName)
+        {
+            switch (columnName.ToLowerInvariant())
+            {
+                case "oid": case "shapeindex": case "isshapedeleted": case "xmin": case "ymin": case "xmax": case "ymax":
+                case "numpoints": case "numparts": case "geometry":
+                    return true;
+            }
+            return false;
+        }
 
         /// <summary>True unless a visibility range is on and the map scale is outside it.</summary>
         public bool IsInZoomRange(Grapher grapher)
@@ -278,6 +292,46 @@ namespace Lorbefen.BrimeNia.Core
         #endregion
     }
 
+    /// <summary>Draws the labels of a layer's shapes (the text its LabelCreator's expression gives for each shape).</summary>
+    public class LabelRenderer
+    {
+        private Layer _layer;
+        private LabelCreator _creator = new LabelCreator();
+        private BaseShape _textShape;
+
+        public LabelRenderer(Layer layer) { _layer = layer; }
+
+        public LabelCreator LabelCreator { get { return _creator; } }
+
+        /// <summary>Labels are drawn only while enabled (and the creator has an expression).</summary>
+        public bool Enabled { get; set; }
+
+        public bool HasRenderer(Grapher grapher)
+        {
+            return Enabled && !string.IsNullOrEmpty(_creator.LabelExpression);
+        }
+
+        public bool Prepare(Grapher grapher, Graphics graphics, RectReal clipArea, IShapeEnumerator enumerator)
+        {
+            return _creator.Prepare(_layer, grapher, graphics, clipArea, enumerator);
+        }
+
+        public void Draw(int oid, BaseShape shape, Grapher grapher, Graphics graphics, RectReal clipArea, Region region, ShapeDrawMode mode)
+        {
+            BaseShape label = _creator.CreateLabelShape(_textShape, _layer, oid, shape, grapher, graphics, clipArea);
+            if (label == null) return;
+            _textShape = label;
+            Bitmap bitmap = null;
+            label.Draw(grapher, ref bitmap, graphics, clipArea, region, ShapeDrawMode.Normal);
+        }
+
+        public void UnPrepare(Grapher grapher, Graphics graphics, RectReal clipArea)
+        {
+            _creator.UnPrepare(_layer, grapher, graphics, clipArea);
+            _textShape = null;
+        }
+    }
+
     /// <summary>The current row of a layer.</summary>
     public class LayerRow
     {
@@ -322,6 +376,7 @@ namespace Lorbefen.BrimeNia.Core
         public int NumPoints { get { return _layer.DataSource.LayerCurrentRowGetNumPoints(_layer, _data); } }
         public RectReal Bounds { get { return _layer.DataSource.LayerCurrentRowGetBounds(_layer, _data); } }
         public BaseShape LoadShape() { return _layer.DataSource.LayerCurrentRowLoadShape(_layer, _data); }
+        public void LoadShape(BaseShape shape) { _layer.DataSource.LayerCurrentRowLoadShape(_layer, shape, _data); }
 
         public bool MoveNext()
         {

@@ -101,6 +101,36 @@ namespace Lorbefen.BrimeNia.Core
     {
         public bool Enabled = false;
         public int MinPoints = 100;
-        public double Pixeles = 1;
+        public float Pixeles = 1;
+    }
+}
+
+namespace Lorbefen.BrimeNia.Core
+{
+    /// <summary>A shape of a layer, named by the layer and the shape's oid.</summary>
+    public struct LayerOidPair : System.IComparable
+    {
+        private Layer _Layer;
+        private int _Oid;
+
+        public LayerOidPair(Layer layer, int oid)
+        {
+            _Layer = layer;
+            _Oid = oid;
+        }
+
+        public Layer Layer { get { return _Layer; } }
+        public int Oid { get { return _Oid; } }
+
+        /// <summary>The layer name followed by the oid in 8 digits, so pairs sort by layer, then oid.</summary>
+        public override string ToString()
+        {
+            return string.Format("{0}{1:00000000}", _Layer != null ? _Layer.Name : string.Empty, _Oid);
+        }
+
+        public int CompareTo(object obj)
+        {
+            return string.CompareOrdinal(ToString(), obj.ToString());
+        }
     }
 }

@@ -88,7 +88,7 @@ namespace Lorbefen.BrimeNia.Core
                         newRenderer = new AreaRenderer();
                         break;
                     case 2:
-                        newRenderer = new MarkerRenderer();
+                        newRenderer = new SymbolRenderer();
                         break;
                     case 3:
                         newRenderer = new CustomRenderer();
@@ -118,7 +118,7 @@ namespace Lorbefen.BrimeNia.Core
                 byte renderType = 5;
                 if (renderer.GetType().Equals( typeof(LineRenderer))) renderType = 0;
                 else if (renderer.GetType().Equals(typeof(AreaRenderer))) renderType = 1;
-                else if (renderer.GetType().Equals(typeof(MarkerRenderer))) renderType = 2;
+                else if (renderer.GetType().Equals(typeof(SymbolRenderer))) renderType = 2;
                 else if (renderer.GetType().Equals(typeof(CustomRenderer))) renderType = 3;
                 w.Write(renderType);
                 renderer.SaveToStream(w);

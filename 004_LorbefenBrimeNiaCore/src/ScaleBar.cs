@@ -373,15 +373,15 @@ namespace Lorbefen.BrimeNia.Core
 			// rebuilds correctly. Keep this order in step with SaveToStream.
 			this._fontColor = System.Drawing.Color.FromArgb(cr, cg, cb, alpha);
 
-			FontStyle style = FontStyle.Regular;
+			System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
 			if (fontBold)
-				style |= FontStyle.Bold;
+				style |= System.Drawing.FontStyle.Bold;
 			if (fontItalic)
-				style |= FontStyle.Italic;
+				style |= System.Drawing.FontStyle.Italic;
 			if (fontUnderline)
-				style |= FontStyle.Underline;
+				style |= System.Drawing.FontStyle.Underline;
 			if (fontStrikeout)
-				style |= FontStyle.Strikeout;
+				style |= System.Drawing.FontStyle.Strikeout;
 			// The font is rebuilt only after all its parts are read. A null name comes from a zero
 			// flag byte, and the font is created with that null name.
 			this._font = new Font(fontName, fontSize, style, GraphicsUnit.Point);
@@ -413,7 +413,7 @@ namespace Lorbefen.BrimeNia.Core
 			// These are the fallbacks for elements missing from the document. Font size falls back
 			// to 9 here, while the field initialiser uses 7.
 			string fontName = "Arial";
-			FontStyle style = FontStyle.Regular;
+			System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
 			float size = 9;
 			float lx = 0.0f;
 			float ly = 0.0f;

@@ -137,7 +137,7 @@ namespace Lorbefen.BrimeNia.Core
             if (this.Count > 0)
                 return;
             Symbol symbol = new Symbol(this);
-            Shape shape = new RectangleShape(new PointReal(0, 0), new PointReal(10, 10));
+            BaseShape shape = new RectangleShape(new PointReal(0, 0), new PointReal(10, 10));
             shape.PenStyle.Style = LineStyle.Solid;
             shape.PenStyle.Color = System.Drawing.Color.Black;
             symbol.Add(shape);
@@ -301,4 +301,26 @@ namespace Lorbefen.BrimeNia.Core
         #endregion
     }
 
+
+    /// <summary>The header of a symbols file: its id, version and number of symbols.</summary>
+    public class SymbolsHeader
+    {
+        public int HeaderID;
+        public int Version;
+        public int RecordCount;
+
+        public void LoadFromStream(BinaryReader r)
+        {
+            HeaderID = r.ReadInt32();
+            Version = r.ReadInt32();
+            RecordCount = r.ReadInt32();
+        }
+
+        public void SaveToStream(BinaryWriter w)
+        {
+            w.Write(HeaderID);
+            w.Write(Version);
+            w.Write(RecordCount);
+        }
+    }
 }

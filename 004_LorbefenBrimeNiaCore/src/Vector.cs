@@ -625,7 +625,7 @@ namespace Lorbefen.BrimeNia.Core
 			// Fewer than 3 points cannot enclose an area. In Normal mode, a missing, null or
 			// transparent brush with no custom brush draws only the outline.
 			if (Count < 3 || drawMode == ShapeDrawMode.Normal && 
-				(brush == null || (((brush.Style == BrushType.Null) || (brush.Color == Color.Transparent)) &&  (brush.CustomBrush == null))))
+				(brush == null || (((brush.Style == FillStyle.None) || (brush.Color == Color.Transparent)) &&  (brush.CustomBrush == null))))
 			{
 				if (Count > 1)
 					DrawOpened(grapher, graphics, clip, extent, pen, matrix, drawMode);
@@ -821,7 +821,7 @@ namespace Lorbefen.BrimeNia.Core
 		{
 			// Normal mode draws nothing when there is no pen, or when the pen is Null and has no
 			// custom pen.
-			if (Count < 2 || drawMode == ShapeDrawMode.Normal && (pen == null || (pen.Style == PenType.Null) && pen.CustomPen == null))
+			if (Count < 2 || drawMode == ShapeDrawMode.Normal && (pen == null || (pen.Style == LineStyle.None) && pen.CustomPen == null))
 				return;
 			int i;
 			int partNum = 0;
