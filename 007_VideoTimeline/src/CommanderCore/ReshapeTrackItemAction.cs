@@ -67,6 +67,11 @@ namespace VideoTimeline.CommanderCore
 
 		protected void OnEditVertex(TrackItem trackItem, Int32 pp, ref Boolean changed)
 			{
+			EditVertexEventHandler handler = (EditVertexEventHandler)Events[EditVertexEventKey];
+			if (handler == null) return;
+			EditVertexEventArgs e = new EditVertexEventArgs(trackItem, pp);
+			handler(this, e);
+			changed = e.Changed;
 			}
 
 		public Boolean OnIsEditVertex()

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Lorbefen.BrimeNia.Core;
+using VideoTimeline.CommanderCore;
+using VideoTimeline.Engine;
+using VideoTimeline.TrackItems;
+using VideoTimeline.TracksCore;
+using VideoTimeline.Undo;
+
+namespace VideoTimeline
+{
+    /// <summary>The band of one track on the timeline: the track's lane across the view.</summary>
+    public class BackgroundTrack
+    {
+        public BackgroundTrack(Track track, RectReal bounds) { Track = track; Bounds = bounds; }
+        public Track Track { get; private set; }
+        public RectReal Bounds { get; private set; }
+    }
+
+    /// <summary>
+    /// The timeline view of a TracksSource: each track is a lane (time along X, in milliseconds),
+    /// its items are drawn in it, selected ones with their selected look. A TrackCommander listens
+    /// to its mouse, key and paint events; actions draw their temporary items through the rubber
+    /// list. The control keeps the selection and the undo and redo pools of the edits made on it.
+    /// </summary>
+    public class TrackControl : UserControl
+    {
+        /// <summary>The mouse draw elements the control tells apart.</summary>
+        public static class DrawElements
+        {
+            public const MouseDrawElements ActionCursor = MouseDrawElements.ActionCursor;
+        }
+
+        private class RubberEntry
+        {
+            public TrackItem Item;
+            public bool ShowDisabled, ShowControlPoints, ShowTransformPoints;
+        }
+
+        private readonly Grapher _Grapher = new Grapher(96, 96);
+        private readonly TracksSelection _Selection;
+        private readonly TrackUndoPool _Undo;
+        private readonly TrackRedoPool _Redo;
+        private readonly List<RubberEntry> _RubberList = new List<RubberEntry>();
+        private TracksSource _TracksSource;
+
+        public TrackControl()
+        {
+            DoubleBuffered = true;
+            BackColor = Color.White;
+            _Selection = new TracksSelection(this);
+            _Undo = new TrackUndoPool(this);
+            _Redo = new TrackRedoPool(this);
+            GridSnapSepX = GridSnapSepY = 1000;
+            GuideSnapAperture = new Point(4, 4);
+            _Grapher.SetViewPort(new Size(Math.Max(1, Width), Math.Max(1, Height)));
+        }
+
+        public Grapher Grapher { get { return _Grapher; } }
+        public TracksSelection Selection { get { return _Selection; } }
+        public TrackUndoPool Undo { get { return _Undo; } }
+        public TrackRedoPool Redo { get { return _Redo; } }
+        public bool HideVertexNumber { get; set; }
+        public bool SnapToGuides { get; set; }
+        public bool SnapToGrid { get; set; }
+        public bool StackedSelect { get; set; }
+        public double GridSnapSepX { get; set; }
+        public double GridSnapSepY { get; set; }
+        /// <summary>Half size, in pixels, of the box around item edges that snaps the pointer.</summary>
+        public Point GuideSnapAperture { get; set; }
+
+        /// <summary>The project shown; it learns its control so items can reach the lanes.</summary>
+        public TracksSource TracksSource
+        {
+            get { return _TracksSource; }
+            set
+            {
+                _TracksSource = value;
+                if (value != null) value.TrackControl = this;
+                _Selection.Clear();
+                Invalidate();
+            }
+        }
+
+        public event PaintEventHandler AfterPaint;
+        public event EventHandler SelectionChanged;
+        public event TrackItemEventHandler TrackItemDblClick;
+
+        public bool OnIsSelectionChanged() { return SelectionChanged != null; }
+        public void OnSelectionChanged() { if (SelectionChanged != null) SelectionChanged(this, EventArgs.Empty); }
+
+        public void OnTrackitemDblClick(Track track, int oid)
+        {
+            if (TrackItemDblClick != null) TrackItemDblClick(this, new TrackItemEventArgs(track, oid));
+        }
+
+        /// <summary>The lane of the track, across the visible time.</summary>
+        public BackgroundTrack GetBackgroundTrack(Track track)
+        {
+            double yMin, yMax;
+            _TracksSource.GetTrackItemYPos(track.Index, out yMin, out yMax);
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            return new BackgroundTrack(track, new RectReal(view.Xmin, yMin, view.Xmax, yMax));
+        }
+
+        public bool FindTrackItem(double x, double y, int aperture, string trackName, out Track track, out int oid, out int nPoint, List<TrackOidPair> list, FindOptions options)
+        {
+            return Utils.FindTrackItem(this, x, y, aperture, trackName, out track, out oid, out nPoint, list, options);
+        }
+
+        /// <summary>The item when exactly one is selected, else null.</summary>
+        public TrackItem GetCurrentOneSelectedTrackItem(out Track track, out int oid)
+        {
+            track = null;
+            oid = -1;
+            if (_Selection.SelectedCount != 1) return null;
+            foreach (KeyValuePair<Track, List<int>> pair in _Selection)
+            {
+                if (pair.Value.Count == 0) continue;
+                track = pair.Key;
+                oid = pair.Value[0];
+                return track.LoadTrackItem(oid);
+            }
+            return null;
+        }
+
+        public void Add2RubberList(TrackItem item, bool showDisabledControlPoints, bool showControlPoints, bool showTransformPoints)
+        {
+            _RubberList.Add(new RubberEntry { Item = item, ShowDisabled = showDisabledControlPoints, ShowControlPoints = showControlPoints, ShowTransformPoints = showTransformPoints });
+        }
+
+        public void ClearRubberList() { _RubberList.Clear(); }
+        public void InvalidateIfRubberList() { if (_RubberList.Count > 0) Invalidate(); }
+        public void RefreshIfRubberList() { if (_RubberList.Count > 0) Refresh(); }
+
+        /// <summary>Draws the whole view again.</summary>
+        public void Repaint() { Refresh(); }
+
+        /// <summary>Draws the given world area again, at the next paint.</summary>
+        public void RepaintRect(RectReal area)
+        {
+            if (area.IsInvalid()) return;
+            Rectangle r = _Grapher.RealToRect(Globals.ReorderRect2D(area));
+            r = Rectangle.FromLTRB(Math.Min(r.Left, r.Right), Math.Min(r.Top, r.Bottom), Math.Max(r.Left, r.Right), Math.Max(r.Top, r.Bottom));
+            r.Inflate(2, 2);
+            Invalidate(r);
+        }
+
+        /// <summary>Draws the given world area again now.</summary>
+        public void RefreshRect(RectReal area)
+        {
+            RepaintRect(area);
+            Update();
+        }
+
+        /// <summary>Moves the view by the given world distances.</summary>
+        public void Panning(double deltaX, double deltaY)
+        {
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            _Grapher.SetViewTo(new RectReal(view.Xmin + deltaX, view.Ymin + deltaY, view.Xmax + deltaX, view.Ymax + deltaY));
+            Invalidate();
+        }
+
+        protected override void OnResize(EventArgs e)
+        {
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            _Grapher.SetViewPort(new Size(Math.Max(1, Width), Math.Max(1, Height)));
+            if (!view.IsInvalid()) _Grapher.SetViewTo(view);
+            base.OnResize(e);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            g.Clear(BackColor);
+            RectReal clipArea = _Grapher.RectToReal(e.ClipRectangle);
+            if (_TracksSource != null)
+            {
+                foreach (Track track in _TracksSource.Tracks)
+                {
+                    if (!track.IsOpened || !track.Visible) continue;
+                    TrackItemStorageEnumerator items = track.GetTrackItemStorageEnumerator();
+                    try
+                    {
+                        foreach (TrackItemStorage storage in items)
+                        {
+                            if (storage.IsDeleted) continue;
+                            TrackItem item = storage.LoadTrackItem();
+                            ShapeDrawMode mode = _Selection.IsSelected(track, storage.Oid) ? ShapeDrawMode.Selected : ShapeDrawMode.Normal;
+                            item.Draw(track, _Grapher, g, clipArea, mode);
+                        }
+                    }
+                    finally
+                    {
+                        items.Dispose();
+                    }
+                }
+            }
+            base.OnPaint(e);
+            foreach (RubberEntry r in _RubberList)
+            {
+                r.Item.Draw(null, _Grapher, g, clipArea, ShapeDrawMode.Normal);
+                if (r.ShowControlPoints)
+                    r.Item.DrawControlPoints(r.ShowDisabled, _Grapher, g, clipArea, r.ShowTransformPoints, HideVertexNumber,
+                        TimelineGlobals.Preferences.ControlPointsPenColor, TimelineGlobals.Preferences.ControlPointNodeStartFillColor);
+            }
+            if (AfterPaint != null) AfterPaint(this, e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _Undo.Dispose();
+                _Redo.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
