@@ -33,3 +33,22 @@ namespace VideoTimeline.Timeline.ShapesTimeline { }
 namespace VideoTimeline.Util { }
 namespace VideoTimeline.WinForms { }
 namespace DirectShowLib { }
+namespace VideoTimeline.Html5Canvas { }
+
+// Namespaces of the 004 library (Lorbefen.BrimeNia) that 007's using lines name and that 004 does
+// not declare yet. 007 takes no type from them; the empty declarations only let the using lines
+// resolve, and they can go once 004 declares these namespaces.
+namespace Lorbefen.BrimeNia.WinForms { }
+namespace Lorbefen.BrimeNia.WinForms.Actions { }
+namespace Lorbefen.BrimeNia.WinForms.Api { }
+namespace Lorbefen.BrimeNia.WinForms.Extensions { }
+namespace Lorbefen.BrimeNia.WinForms.Forms { }
+namespace Lorbefen.BrimeNia.WinForms.Graphics { }
+namespace Lorbefen.BrimeNia.WinForms.Layers { }
+namespace Lorbefen.BrimeNia.WinForms.Map { }
+namespace Lorbefen.BrimeNia.WinForms.TypeEditors { }
+namespace Lorbefen.BrimeNia.Symbology { }
+namespace Lorbefen.BrimeNia.VectorRender { }
+namespace Lorbefen.BrimeNia.Core.Serialize { }
+namespace Lorbefen.BrimeNia.Core.Projections { }
+namespace Lorbefen.Tools.String { }
