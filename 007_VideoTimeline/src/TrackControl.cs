@@ -30,7 +30,7 @@ namespace VideoTimeline
         /// <summary>The mouse draw elements the control tells apart.</summary>
         public static class DrawElements
         {
-            public const MouseDrawElements ActionCursor = MouseDrawElements.ActionCursor;
+            public const CommanderCore.MouseDrawElements ActionCursor = CommanderCore.MouseDrawElements.ActionCursor;
         }
 
         private class RubberEntry
@@ -218,5 +218,87 @@ namespace VideoTimeline
             }
             base.Dispose(disposing);
         }
+    }
+
+    /// <summary>Hit tests of timeline items.</summary>
+    public static class Miscel
+    {
+        /// <summary>
+        /// Finds the item under (x, y) within aperture pixels, in the named track (any track when
+        /// empty) or the listed ones. With a list, every hit is added to it; the result is the first hit.
+        /// </summary>
+        public static bool FindTrackItem(TracksSource source, Grapher grapher, RectReal visualWindow, double x, double y, int aperture, string trackName,
+            out Track resultTrack, out int resultOid, out int resultNumPoint, List<TrackOidPair> list, FindOptions options, List<string> selectedLayers, List<int> discardShapes)
+        {
+            resultTrack = null;
+            resultOid = -1;
+            resultNumPoint = -1;
+            double d = grapher.DistToRealX(aperture);
+            PointReal p = new PointReal(x, y);
+            foreach (Track track in source.Tracks)
+            {
+                if (!track.Visible || (!string.IsNullOrEmpty(trackName) && string.Compare(track.Name, trackName, true) != 0)
+                    || (selectedLayers != null && !selectedLayers.Contains(track.Name)))
+                    continue;
+                using (TrackItemStorageEnumerator e = track.GetTrackItemStorageEnumerator(new RectReal(x - d, y - d, x + d, y + d)))
+                    foreach (TrackItemStorage tis in e)
+                    {
+                        if (tis.IsDeleted || (discardShapes != null && discardShapes.Contains(tis.Oid)))
+                            continue;
+                        TrackItem item = tis.LoadTrackItem();
+                        double distance = 0;
+                        int code = item.PointCode(p, d, ref distance, TimelineGlobals.Preferences.SelectPickingInside, false);
+                        if (code == -3 && !item.Bounds.IsPointInside(p))
+                            continue;
+                        if (resultTrack == null)
+                        {
+                            resultTrack = track;
+                            resultOid = tis.Oid;
+                            resultNumPoint = code;
+                        }
+                        if (list == null)
+                            return true;
+                        list.Add(new TrackOidPair(track, tis.Oid));
+                    }
+            }
+            return resultTrack != null;
+        }
+
+        public static bool DrawFindTrackItem(MediaDraw.DrawTracks.DrawTrackControl gm, Grapher grapher, RectReal visualWindow, double x, double y, int aperture, string trackName,
+            out MediaDraw.DrawTracks.DrawTrack resultTrack, out int resultOid, out int resultNumPoint, List<MediaDraw.DrawTracks.DrawTrackOidPair> list, FindOptions options, List<string> selectedLayers, List<int> discardShapes)
+        {
+            List<TrackOidPair> hits = list != null ? new List<TrackOidPair>() : null;
+            Track track;
+            bool found = FindTrackItem(gm.TracksSource, grapher, visualWindow, x, y, aperture, trackName, out track, out resultOid, out resultNumPoint, hits, options, selectedLayers, discardShapes);
+            resultTrack = track as MediaDraw.DrawTracks.DrawTrack;
+            if (hits != null)
+                foreach (TrackOidPair h in hits)
+                    list.Add(new MediaDraw.DrawTracks.DrawTrackOidPair(h.Track as MediaDraw.DrawTracks.DrawTrack, h.Oid));
+            return found;
+        }
+    }
+}
+
+namespace VideoTimeline.MediaDraw.DrawTracks
+{
+    using VideoTimeline.Engine;
+
+    /// <summary>A track of the draw-track editor: a Track under the name its editor files use.</summary>
+    public class DrawTrack : Track
+    {
+        public DrawTrack(Tracks tracks, string name) : base(tracks, name) { }
+    }
+
+    /// <summary>A draw track and one of its item oids.</summary>
+    public struct DrawTrackOidPair
+    {
+        public DrawTrackOidPair(DrawTrack track, int oid) { Track = track; Oid = oid; }
+        public DrawTrack Track;
+        public int Oid;
+    }
+
+    /// <summary>The draw-track editor control: a TrackControl under the name its editor files use.</summary>
+    public class DrawTrackControl : TrackControl
+    {
     }
 }

@@ -1,46 +1,39 @@
+using System;
 using System.IO;
+using VideoTimeline.Engine;
 using VideoTimeline.TrackItems;
 using VideoTimeline.TracksCore;
-using VideoTimeline.Engine;
 
 namespace VideoTimeline.Undo
 {
     /// <summary>
-    /// One redo step: the records an undo step replaced, kept in memory in the layout the undo
-    /// records use (action, track name, oid, and for Transform the item as it was before the undo).
-    /// Redo applies them again: an undone delete is deleted again, an undone insert is recalled,
-    /// an undone transform gets its item back.
+    /// One redo step: the records an undo replaced (same layout as TrackUndoSingle's), kept in
+    /// memory; Redo applies them again.
     /// </summary>
-    public class TrackRedoSingle
+    public class TrackRedoSingle : IDisposable
     {
         private TrackControl _TracksControl;
         private MemoryStream _Stream;
         private BinaryWriter _Writer;
         private int _Count;
-        private bool _Open;
-
-        private bool _MustReset = true;
-        public bool MustReset
-        {
-            get { return _MustReset; }
-            set { _MustReset = value; }
-        }
 
         public TrackRedoSingle(TrackControl control)
         {
             _TracksControl = control;
+        }
+
+        public bool MustReset { get; set; } = true;
+
+        public void BeginRedo()
+        {
             _Stream = new MemoryStream();
             _Writer = new BinaryWriter(_Stream);
+            _Count = 0;
         }
 
-        internal void BeginRedo()
+        /// <summary>Records the item as it is now, before the undo changes it.</summary>
+        public void AddRedo(Track track, int oid, UndoAction action)
         {
-            _Open = true;
-        }
-
-        internal void AddRedo(Track track, int oid, UndoAction action)
-        {
-            if (!_Open) return;
             TrackItem item = null;
             if (action == UndoAction.Transform)
             {
@@ -59,49 +52,46 @@ namespace VideoTimeline.Undo
             _Count++;
         }
 
-        internal void EndRedo()
+        public void EndRedo()
         {
-            _Open = false;
+            _Writer.Flush();
         }
 
-        internal void Redo()
+        /// <summary>Deletes again what the undo brought back, brings back what it deleted, and restores transformed items.</summary>
+        public void Redo()
         {
+            if (_Stream == null) return;
             _Stream.Position = 0;
             BinaryReader reader = new BinaryReader(_Stream);
             for (int i = 0; i < _Count; i++)
             {
                 UndoAction action = (UndoAction)reader.ReadByte();
-                string name = reader.ReadString();
+                Track track = _TracksControl.TracksSource.Tracks.TrackByName(reader.ReadString());
                 int oid = reader.ReadInt32();
                 TrackItem item = null;
                 if (action == UndoAction.Transform)
                 {
                     int count = reader.ReadInt32();
-                    int type = reader.ReadInt32();
-                    item = TimelineGlobals.CreateTrackItem(type, count);
+                    item = TimelineGlobals.CreateTrackItem(reader.ReadInt32(), count);
                     item.LoadFromStream(reader);
                 }
-                Track track = _TracksControl.TracksSource.Tracks.TrackByName(name);
                 if (track == null) continue;
                 switch (action)
                 {
-                    case UndoAction.Delete:
-                        track.DeleteTrackItem(oid);
-                        break;
-                    case UndoAction.Insert:
-                        track.Recall(oid);
-                        break;
-                    case UndoAction.Transform:
-                        track.UpdateTrackItem(oid, item);
-                        break;
+                    case UndoAction.Delete: track.DeleteTrackItem(oid); break;
+                    case UndoAction.Insert: track.Recall(oid); break;
+                    case UndoAction.Transform: track.UpdateTrackItem(oid, item); break;
                 }
             }
         }
 
-        internal void Close()
+        public void Close()
         {
-            _Writer.Close();
-            _Count = 0;
+            if (_Stream != null) _Stream.Dispose();
+            _Stream = null;
+            _Writer = null;
         }
+
+        public void Dispose() { Close(); }
     }
 }

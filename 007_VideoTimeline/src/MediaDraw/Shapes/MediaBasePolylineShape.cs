@@ -248,4 +248,19 @@ namespace VideoTimeline.MediaDraw.Shapes
             PenStyle.Thickness = 2.0f;
         }
     }
+
+    /// <summary>A picture drawn into its four points (warp) rather than an upright rectangle.</summary>
+    public class MediaImageWarpShape : MediaImageShape
+    {
+    }
+
+    /// <summary>A video drawn into its four points (warp).</summary>
+    public class MediaVideoWarpShape : MediaVideoShape
+    {
+    }
+
+    /// <summary>A picture shape whose purpose is its image filter.</summary>
+    public class MediaImageFiltersShape : MediaImageShape
+    {
+    }
 }
