@@ -23,6 +23,24 @@ namespace Lorbefen.BrimeNia.Core
         {
             _Points = new Vector(Math.Max(numPts, 1));
             _Points.CanGrow = canGrow;
+            _Points.Change = new ValueChanged(PointsChanged);
+        }
+
+        private bool _InPointsChanged;
+
+        /// <summary>The bounds follow the points: every change of the point list updates them.</summary>
+        private void PointsChanged()
+        {
+            if (_InPointsChanged) return;
+            _InPointsChanged = true;
+            try
+            {
+                UpdateBounds(null);
+            }
+            finally
+            {
+                _InPointsChanged = false;
+            }
         }
 
         protected BaseShape(BaseType type, bool canGrow) : this(1, canGrow)
@@ -40,7 +58,11 @@ namespace Lorbefen.BrimeNia.Core
         public Vector Points
         {
             get { return _Points; }
-            set { _Points = value; }
+            set
+            {
+                _Points = value;
+                if (_Points != null) _Points.Change = new ValueChanged(PointsChanged);
+            }
         }
 
         /// <summary>The points the shape is drawn with (curves and texts compute them from Points).</summary>

@@ -281,6 +281,7 @@ namespace Lorbefen.BrimeNia.Core
 		{
 			if (string.IsNullOrEmpty(FileName) || !File.Exists(FileName)) return;
 			if (IsOpened) Close();
+			else _Storage.Tables.Clear(); // a new Cad holds the blank tables of Initialize
 			_Storage.ReadXml(FileName, XmlReadMode.ReadSchema);
 			DoOpen();
 		}//Open

@@ -52,7 +52,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions {
     /// <summary>Where a LIKE pattern piece must match.</summary>
     public enum LikePos { None, Left, Middle, Right }
 
-    public enum LikeCode { Single = 0, OnlyUnderscores = 1 }
+    /// <summary>What follows a LIKE pattern piece: nothing (0), one character ('_'), any text ('%'); or a pattern of literals and '_' only.</summary>
+    public enum LikeCode { None = 0, Single, Multiple, OnlyUnderscores }
 
     /// <summary>What the points of a VECTOR(...) argument stand for.</summary>
     public enum VectorType { Polyline, Polygon, Buffer }

@@ -65,6 +65,8 @@ namespace Lorbefen.BrimeNia.Core
             PenWeight = 1;
             BrushColor = Color.White;
             LabelRenderer = new LabelRenderer(this);
+            // A new layer joins its collection on top of the others.
+            if (layers != null) layers.Add(this);
         }
 
         #region Header
@@ -156,9 +158,22 @@ namespace Lorbefen.BrimeNia.Core
 
         public IShapeEnumerator GetEnumerator() { return new LayerEnumerator(this); }
 
-        /// <summary>Limits the current row to the records for which <paramref name="expression"/> is true.</summary>
+        private List<int> _Scope;
+
+        /// <summary>The records the layer is limited to (by DefineScope/DefinePolygonScope), or null; new enumerators walk only these.</summary>
+        public List<int> Scope { get { return _Scope; } }
+
+        private void SetScope(List<int> ol)
+        {
+            _Scope = ol;
+            SetFilter(new List<int>(ol));
+            First();
+        }
+
+        /// <summary>Limits the layer to the records for which <paramref name="expression"/> is true.</summary>
         public bool DefineScope(string expression)
         {
+            _Scope = null;
             List<int> ol = new List<int>();
             IShapeEnumerator en = GetEnumerator();
             ExpressionSolver solver = new ExpressionSolver(this, en);
@@ -166,14 +181,14 @@ namespace Lorbefen.BrimeNia.Core
             en.Reset();
             while (en.MoveNext())
                 if (!en.IsDeleted && solver.Expression.AsBoolean) ol.Add(en.Oid);
-            SetFilter(ol);
-            First();
+            SetScope(ol);
             return true;
         }
 
         /// <summary>Limits the current row to the records standing in <paramref name="relation"/> to the polygon (and matching the expression, when one is given).</summary>
         public bool DefinePolygonScope(BaseShape polygon, string expression, SpatialRelation relation)
         {
+            _Scope = null;
             List<int> ol = new List<int>();
             IShapeEnumerator en = GetEnumerator();
             ExpressionSolver solver = null;
@@ -182,6 +197,7 @@ namespace Lorbefen.BrimeNia.Core
                 solver = new ExpressionSolver(this, en);
                 if (!solver.ParseExpression(expression) || solver.Expression.ExpressionType != ExpressionType.Boolean) return false;
             }
+            polygon.UpdateBounds(null);
             if (relation == SpatialRelation.Outside || relation == SpatialRelation.FullyOutside) en.Reset();
             else en.SetGraphicFilter(polygon.Bounds, false);
             ShapeFilter filter = new ShapeFilter(relation, polygon);
@@ -193,12 +209,15 @@ namespace Lorbefen.BrimeNia.Core
                 if (solver != null && !solver.Expression.AsBoolean) continue;
                 ol.Add(en.Oid);
             }
-            SetFilter(ol);
-            First();
+            SetScope(ol);
             return true;
         }
 
-        public void CancelScope() { CancelFilter(); }
+        public void CancelScope()
+        {
+            _Scope = null;
+            CancelFilter();
+        }
 
         #endregion
 
@@ -362,6 +381,7 @@ namespace Lorbefen.BrimeNia.Core
         private Layer _layer;
         private EnumeratorData _data;
         private bool _started;
+        private bool _ownFilter;
 
         public LayerEnumerator(Layer layer)
         {
@@ -380,17 +400,23 @@ namespace Lorbefen.BrimeNia.Core
 
         public bool MoveNext()
         {
-            if (!_started) { _layer.DataSource.LayerFirst(_layer, _data); _started = true; }
+            if (!_started)
+            {
+                // Without a filter of its own, the enumerator walks the layer's scope.
+                if (!_ownFilter && _layer.Scope != null) _layer.DataSource.LayerSetFilter(_layer, new List<int>(_layer.Scope), _data);
+                _layer.DataSource.LayerFirst(_layer, _data);
+                _started = true;
+            }
             else _layer.DataSource.LayerNext(_layer, _data);
             return !_layer.DataSource.LayerEof(_layer, _data);
         }
 
         public void Reset() { _started = false; }
 
-        public void CancelFilter() { _layer.DataSource.LayerCancelFilter(_layer, _data); _started = false; }
+        public void CancelFilter() { _layer.DataSource.LayerCancelFilter(_layer, _data); _started = false; _ownFilter = false; }
 
-        public void SetGraphicFilter(RectReal visualArea) { _layer.DataSource.LayerSetGraphicFilter(_layer, visualArea, _data); _started = false; }
+        public void SetGraphicFilter(RectReal visualArea) { _layer.DataSource.LayerSetGraphicFilter(_layer, visualArea, _data); _started = false; _ownFilter = true; }
 
-        public void SetGraphicFilter(RectReal visualArea, bool useMinDrawLimit) { _layer.DataSource.LayerSetGraphicFilter(_layer, visualArea, useMinDrawLimit, _data); _started = false; }
+        public void SetGraphicFilter(RectReal visualArea, bool useMinDrawLimit) { _layer.DataSource.LayerSetGraphicFilter(_layer, visualArea, useMinDrawLimit, _data); _started = false; _ownFilter = true; }
     }
 }

@@ -324,7 +324,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                         {
                             string v = _val;
                             Next();
-                            return new StringLiteral(v);
+                            // The literal takes the text with its delimiters.
+                            return new StringLiteral("'" + v + "'");
                         }
                     case Tok.LPar:
                         {

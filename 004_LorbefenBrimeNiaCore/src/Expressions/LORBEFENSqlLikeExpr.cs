@@ -120,14 +120,14 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                                 LikeItem = LikeList.Add();
                                 LikeItem.LikeText = Substr.ToString();
                                 LikeItem.LikePos = LikePos.Left;
-                                LikeItem.LikeCode = (LikeCode)((Str1[i] == '_') ? 0 : LikeCode.OnlyUnderscores);
+                                LikeItem.LikeCode = (Str1[i] == '_') ? LikeCode.Single : LikeCode.Multiple;
                             }    
                             else
                             {
                                 LikeItem = LikeList.Add();
                                 LikeItem.LikeText = Substr.ToString();
                                 LikeItem.LikePos = LikePos.Middle;
-                                LikeItem.LikeCode =(LikeCode)((Str1[i] == '_') ? 0 : LikeCode.OnlyUnderscores);
+                                LikeItem.LikeCode = (Str1[i] == '_') ? LikeCode.Single : LikeCode.Multiple;
                             }
                         }
                         Substr = new StringBuilder();
@@ -147,6 +147,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 {
                     LikeItem = LikeList.Add();
                     LikeItem.LikePos = LikePos.Right;
+                    LikeItem.LikeCode = LikeCode.Multiple;
                     LikeItem.LikeText = Substr.ToString();
                 }
             }
