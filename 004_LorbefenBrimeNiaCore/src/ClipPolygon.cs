@@ -253,7 +253,7 @@ namespace Lorbefen.BrimeNia.Core
             return inside;
         }
 
-        /// <summary>Joins the kept pieces end to start into closed rings; at a vertex with several ways on, the sharpest right turn is taken.</summary>
+        /// <summary>Joins the kept pieces end to start into closed rings; at a vertex with several ways on, the sharpest left turn is taken, so rings that touch at a vertex stay apart.</summary>
         private static List<List<PointReal>> Chain(List<Edge> edges)
         {
             List<List<PointReal>> rings = new List<List<PointReal>>();
@@ -267,7 +267,7 @@ namespace Lorbefen.BrimeNia.Core
                 while (!Same(current.B, first.A) && guard-- > 0)
                 {
                     Edge next = null;
-                    double best = double.MaxValue;
+                    double best = double.MinValue;
                     double inAngle = Math.Atan2(current.B.Y - current.A.Y, current.B.X - current.A.X);
                     foreach (Edge e in edges)
                     {
@@ -276,7 +276,7 @@ namespace Lorbefen.BrimeNia.Core
                         double turn = outAngle - inAngle;
                         while (turn <= -Math.PI) turn += 2 * Math.PI;
                         while (turn > Math.PI) turn -= 2 * Math.PI;
-                        if (turn < best) { best = turn; next = e; }
+                        if (turn > best) { best = turn; next = e; }
                     }
                     if (next == null) break;
                     next.Used = true;

@@ -80,15 +80,16 @@ namespace Lorbefen.BrimeNia.Core
         public void ZoomWindow(RectReal area)
         {
             if (area.IsInvalid()) return;
-            _Grapher.SetViewTo(area);
+            RectReal current = _Grapher.VisualWindow;
+            // The first window sets the scales; later ones zoom from the current view.
+            if (current.Width == 0 || current.Height == 0) _Grapher.SetWindow(area);
+            else _Grapher.SetViewTo(area);
         }
 
         /// <summary>Paints the whole view on a new bitmap of the viewport size.</summary>
         public void Repaint()
         {
-            RectReal vp = _Grapher.ViewportArea;
-            int w = Math.Max(1, (int)Math.Round(vp.Width)), h = Math.Max(1, (int)Math.Round(vp.Height));
-            Bitmap bitmap = new Bitmap(w, h);
+            Bitmap bitmap = NewBitmap();
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.Clear(BackColor);
@@ -105,8 +106,7 @@ namespace Lorbefen.BrimeNia.Core
                 Repaint();
                 return;
             }
-            RectReal vp = _Grapher.ViewportArea;
-            Bitmap bitmap = new Bitmap(Math.Max(1, (int)Math.Round(vp.Width)), Math.Max(1, (int)Math.Round(vp.Height)));
+            Bitmap bitmap = NewBitmap();
             Graphics g = Graphics.FromImage(bitmap);
             g.Clear(BackColor);
             _Pending = bitmap;
@@ -114,6 +114,13 @@ namespace Lorbefen.BrimeNia.Core
         }
 
         private Bitmap _Pending;
+
+        /// <summary>A bitmap of the viewport's size (the viewport runs top-down, so its height is negative).</summary>
+        private Bitmap NewBitmap()
+        {
+            RectReal vp = _Grapher.ViewportArea;
+            return new Bitmap(Math.Max(1, (int)Math.Round(Math.Abs(vp.Width))), Math.Max(1, (int)Math.Round(Math.Abs(vp.Height))));
+        }
 
         /// <summary>Called when an asynchronous paint has finished: its bitmap becomes the view's.</summary>
         public void EndRepaint()

@@ -339,6 +339,9 @@ namespace Lorbefen.BrimeNia.Core
         {
             BaseShape label = _creator.CreateLabelShape(_textShape, _layer, oid, shape, grapher, graphics, clipArea);
             if (label == null) return;
+            // A label shows its text only, without the box of the text shape.
+            if (label.BrushStyle != null) label.BrushStyle.Style = FillStyle.None;
+            if (label.PenStyle != null) label.PenStyle.Style = LineStyle.None;
             _textShape = label;
             Bitmap bitmap = null;
             label.Draw(grapher, ref bitmap, graphics, clipArea, region, ShapeDrawMode.Normal);

@@ -230,6 +230,41 @@ namespace Lorbefen.BrimeNia.Core
 				Points=tmp;
 			}
 		}
+		/// <summary>
+		/// Draws the box (with the shape's pen and brush) and then the text, filled with the font's brush (black
+		/// when the font has none), turned by Angle about the base point.
+		/// </summary>
+		public override void Draw(Grapher grapher, ref System.Drawing.Bitmap bitmap, System.Drawing.Graphics graphics,
+			RectReal clipArea, System.Drawing.Region region, ShapeDrawMode drawMode)
+		{
+			base.Draw(grapher, ref bitmap, graphics, clipArea, region, drawMode);
+			if (string.IsNullOrEmpty(this.Text) || grapher == null) return;
+			System.Drawing.Point origin;
+			using (GraphicsPath gp = GetPath(grapher, out origin))
+			{
+				if (Angle != 0 || HasTransform())
+				{
+					PointReal basePoint = Globals.TransformPoint2D(Points[0], TransformMatrix);
+					System.Drawing.PointF p0 = grapher.RealToPointF(basePoint);
+					using (Matrix m = new Matrix())
+					{
+						m.Translate(p0.X, p0.Y);
+						m.Rotate(-(float)(Angle * Globals.Rad2Deg));
+						gp.Transform(m);
+					}
+				}
+				System.Drawing.Brush brush = this.FontStyle.BrushStyle.CreateBrush();
+				try
+				{
+					graphics.FillPath(brush ?? System.Drawing.Brushes.Black, gp);
+				}
+				finally
+				{
+					if (brush != null) brush.Dispose();
+				}
+			}
+		}
+
 		public GraphicsPath GetPath(Grapher grapher, out System.Drawing.Point origin)
 		{
 			float fontHeightInPoints=(float)(this.FontHeightInPoints *

@@ -1,0 +1,95 @@
+using System;
+using System.Drawing;
+using Lorbefen.BrimeNia.Core;
+using Xunit;
+
+namespace Marketing.Tests.Lorbefen
+{
+    public class ClipAndDrawTests
+    {
+        static PolygonShape Square(double x, double y, double size)
+        {
+            PolygonShape sq = new PolygonShape(new PointReal[] {
+                new PointReal(x, y), new PointReal(x + size, y), new PointReal(x + size, y + size), new PointReal(x, y + size), new PointReal(x, y) });
+            sq.UpdateBounds(null);
+            return sq;
+        }
+
+        [Fact]
+        public void PolygonClipping()
+        {
+            Cad cad = new Cad();
+            BaseShape a = Square(0, 0, 10), b = Square(5, 5, 10);
+            Assert.Equal(175, cad.ShapeUnion(a, b).Area, 6);
+            Assert.Equal(25, cad.ShapeIntersect(a, b).Area, 6);
+            Assert.Equal(75, cad.ShapeDifference(a, b).Area, 6);
+            BaseShape xor = cad.ShapeXor(a, b);
+            Assert.Equal(2, xor.Points.Parts.Count);
+            Assert.Equal(150, xor.Area, 6);
+        }
+
+        [Fact]
+        public void ClippingAMultiPartShapeIsRefused()
+        {
+            Cad cad = new Cad();
+            BaseShape twoParts = Square(0, 0, 10);
+            twoParts.Points.AddPoints(Square(20, 0, 10).Points);
+            twoParts.Points.Parts.Add(0);
+            twoParts.Points.Parts.Add(5);
+            Assert.ThrowsAny<Exception>(() => cad.ShapeUnion(twoParts, Square(5, 5, 10)));
+        }
+
+        [Fact]
+        public void VectorIndexOutOfBoundsIsReported()
+        {
+            Vector v = new Vector(new PointReal[] { new PointReal(0, 0), new PointReal(1, 1) });
+            v.CanGrow = false;
+            Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
+        }
+    
+        static AreaRenderer Fill(string expression, Color color)
+        {
+            AreaRenderer r = new AreaRenderer();
+            r.Expression = expression;
+            r.BrushStyle.Style = FillStyle.Solid;
+            r.BrushStyle.Color = color;
+            return r;
+        }
+
+        [Fact]
+        public void LayerIsRenderedWithThematicAndLabels()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            DBColumnCollection cols = new DBColumnCollection();
+            cols.Add("Name", typeof(string), 20);
+            cols.Add("Pop", typeof(int), 0);
+            Layer layer = cad.Layers[cad.AddLayer("Towns", cols)];
+            foreach (var t in new[] { Tuple.Create(0.0, "Alpha", 5), Tuple.Create(60.0, "Beta", 12) })
+            {
+                DBColumnCollection values = new DBColumnCollection();
+                values.Add("Name", typeof(string), 20).Value = t.Item2;
+                values.Add("Pop", typeof(int), 0).Value = t.Item3;
+                layer.AddShape(Square(t.Item1, t.Item1, 40), values);
+            }
+            Thematic th = new Thematic();
+            th.Enabled = true;
+            th.Renderers.Add(Fill("Pop > 10", Color.Red));
+            th.Renderers.Add(Fill("Pop <= 10", Color.Lime));
+            layer.Thematics.Add(th);
+            layer.LabelRenderer.Enabled = true;
+            layer.LabelRenderer.LabelCreator.LabelExpression = "Name";
+            GraphicMaster gm = new GraphicMaster(cad);
+            gm.SetSize(new Size(100, 100));
+            gm.ZoomWindow(new RectReal(0, 0, 100, 100));
+            gm.Repaint();
+            Bitmap bmp = gm.Bitmap;
+            Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(95, 5).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(5, 95).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(50, 50).ToArgb());
+            int dark = 0;
+            for (int x = 0; x < 40; x++) for (int y = 60; y < 100; y++) if (bmp.GetPixel(x, y).G < 100) dark++;
+            Assert.True(dark > 10, "label text drawn");
+        }
+    }
+}
