@@ -1,0 +1,83 @@
+using System;
+using System.Drawing;
+using System.IO;
+using Lorbefen.BrimeNia.Core;
+using Xunit;
+
+namespace Marketing.Tests.Lorbefen
+{
+    public class ViewTests
+    {
+        static Cad Drawing(out Layer layer, out int a, out int b)
+        {
+            Cad cad = new Cad();
+            cad.New();
+            layer = cad.Layers[cad.AddLayer("Roads")];
+            a = layer.AddShape(new PolylineShape(new PointReal[] { new PointReal(0, 0), new PointReal(10, 10) }));
+            b = layer.AddShape(new PolylineShape(new PointReal[] { new PointReal(50, 50), new PointReal(80, 60) }));
+            return cad;
+        }
+
+        [Fact]
+        public void SelectionKeepsShapesAndBounds()
+        {
+            Layer layer; int a, b;
+            Cad cad = Drawing(out layer, out a, out b);
+            GraphicMaster gm = new GraphicMaster(cad);
+            int changes = 0;
+            gm.SelectionChanged += (s, e) => changes++;
+            gm.Selection.Add(layer, b);
+            Assert.True(gm.Selection.IsSelected(layer, b));
+            Assert.False(gm.Selection.IsSelected(layer, a));
+            Assert.Equal(new RectReal(50, 50, 80, 60), gm.Selection.GetBounds());
+            cad.DeleteLayer("Roads");
+            Assert.Equal(0, gm.Selection.SelectedCount);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void ScaleBarIsPaintedOnTheMap()
+        {
+            Layer layer; int a, b;
+            Cad cad = Drawing(out layer, out a, out b);
+            GraphicMaster gm = new GraphicMaster(cad);
+            gm.SetSize(new Size(300, 200));
+            gm.ZoomWindow(new RectReal(0, 0, 3000, 2000));
+            ScaleBar bar = new ScaleBar();
+            bar.Location = new PointF(10, 10);
+            using (Bitmap bmp = new Bitmap(300, 200))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                bar.PaintTo(gm.Grapher, g, cad);
+                Assert.True(bar.Size.Width > 0 && bar.Size.Width < 300);
+                int dark = 0;
+                for (int x = 0; x < 300; x++) for (int y = 0; y < 200; y++) if (bmp.GetPixel(x, y).R < 128) dark++;
+                Assert.True(dark > 20);
+            }
+        }
+
+        [Fact]
+        public void SymbolsFileRoundTrip()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "sym_" + Guid.NewGuid().ToString("N") + ".sym");
+            try
+            {
+                Symbols symbols = new Symbols();
+                Symbol star = new Symbol(symbols);
+                star.Name = "Star";
+                star.Add(new PolygonShape(new PointReal[] { new PointReal(0, 0), new PointReal(4, 0), new PointReal(2, 3), new PointReal(0, 0) }));
+                symbols.Add(star);
+                symbols.SaveToFile(file);
+                Symbols read = new Symbols();
+                read.LoadFromFile(file);
+                Assert.Equal(symbols.Count, read.Count);
+                Assert.Equal("Star", read[read.Count - 1].Name);
+                Assert.Equal(new RectReal(0, 0, 4, 3), read["Star"].Bounds);
+                File.WriteAllBytes(file, new byte[12]);
+                Assert.ThrowsAny<Exception>(() => new Symbols().LoadFromFile(file));
+            }
+            finally { File.Delete(file); }
+        }
+    }
+}
