@@ -80,11 +80,41 @@ namespace Lorbefen.BrimeNia.Core
     /// <summary>A list of doubles (guides, thematic thresholds, widths).</summary>
     public class DoubleList : List<double>
     {
+        public DoubleList() { }
+
+        public DoubleList(int capacity) : base(capacity) { }
+
+        /// <summary>Grows (with zeros) or shrinks the list to <paramref name="count"/> values.</summary>
+        public void SetCount(int count)
+        {
+            if (count < Count) RemoveRange(count, Count - count);
+            while (Count < count) Add(0);
+        }
+
+        public void LoadFromStream(System.IO.BinaryReader r)
+        {
+            Clear();
+            int n = r.ReadInt32();
+            for (int i = 0; i < n; i++) Add(r.ReadDouble());
+        }
+
+        public void SaveToStream(System.IO.BinaryWriter w)
+        {
+            w.Write(Count);
+            foreach (double d in this) w.Write(d);
+        }
     }
 
     /// <summary>Oids marked by a spatial query: key the oid, value true when the oid matched.</summary>
     public class SparseArray : System.Collections.Hashtable
     {
         public SparseArray(int capacity) : base(capacity) { }
+
+        /// <summary>A cell of a two-dimensional sparse array (the row and column make one key).</summary>
+        public object this[int row, int col]
+        {
+            get { return this[((long)row << 32) | (uint)col]; }
+            set { this[((long)row << 32) | (uint)col] = value; }
+        }
     }
 }

@@ -329,7 +329,7 @@ namespace Lorbefen.BrimeNia.Core
             new ShapeRegistration(typeof(PolygonShape), "Polygon"), new ShapeRegistration(typeof(RectangleShape), "Rectangle"),
             new ShapeRegistration(typeof(EllipseShape), "Ellipse"), new ShapeRegistration(typeof(ArcShape), "Arc"),
             new ShapeRegistration(typeof(TextShape), "Text"), new ShapeRegistration(typeof(TextExShape), "TextEx"),
-            new ShapeRegistration(typeof(PlaceShape), "Place"), new ShapeRegistration(typeof(ImageShape), "Image"), new ShapeRegistration(typeof(SplineShape), "Spline"), new ShapeRegistration(typeof(GroupShape), "Group") });
+            new ShapeRegistration(typeof(PlaceShape), "Place"), new ShapeRegistration(typeof(ImageShape), "Image"), new ShapeRegistration(typeof(SplineShape), "Spline"), new ShapeRegistration(typeof(GroupShape), "Group"), new ShapeRegistration(typeof(TableShape), "Table") });
 
         /// <summary>
         /// Register shape type (a new slot at the end; a type already registered keeps its slot).
