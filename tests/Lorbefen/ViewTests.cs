@@ -79,5 +79,33 @@ namespace Marketing.Tests.Lorbefen
             }
             finally { File.Delete(file); }
         }
+    
+        [Fact]
+        public void ShapesOfEveryKindAreStoredAndLoaded()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            Layer layer = cad.Layers[cad.AddLayer("All")];
+            PointReal p = new PointReal(1, 2), q = new PointReal(11, 12), r = new PointReal(21, 2);
+            TableShape table = new TableShape(p, q);
+            table.RowCount = 2;
+            table.ColCount = 2;
+            BaseShape[] shapes = {
+                new PointShape(p), new PlaceShape(p), new PolylineShape(new[] { p, q, r }), new PolygonShape(new[] { p, q, r, p }),
+                new RectangleShape(p, q), new EllipseShape(p, q), new ArcShape(p, q, r), new TextShape(p, "hello", 10, 0),
+                new SplineShape(new[] { p, q, r, new PointReal(30, 30) }), table };
+            foreach (BaseShape s in shapes)
+            {
+                s.Initialize();
+                s.UpdateBounds(null);
+                BaseShape back = layer.LoadShape(layer.AddShape(s));
+                Assert.IsType(s.GetType(), back);
+                Assert.Equal(s.Bounds, back.Bounds);
+            }
+            PolygonShape moved = (PolygonShape)layer.LoadShape(4);
+            moved.UpdateControlPoint(null, 1, new PointReal(40, 40));
+            layer.UpdateShape(4, moved);
+            Assert.Equal(new RectReal(1, 2, 40, 40), layer.LoadShape(4).Bounds);
+        }
     }
 }
