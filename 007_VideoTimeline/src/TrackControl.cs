@@ -131,6 +131,18 @@ namespace VideoTimeline
             _RubberList.Add(new RubberEntry { Item = item, ShowDisabled = showDisabledControlPoints, ShowControlPoints = showControlPoints, ShowTransformPoints = showTransformPoints });
         }
 
+        public void Add2RubberList(List<TrackItem> items, bool showDisabledControlPoints, bool showControlPoints, bool showTransformPoints)
+        {
+            foreach (TrackItem item in items)
+                Add2RubberList(item, showDisabledControlPoints, showControlPoints, showTransformPoints);
+        }
+
+        /// <summary>Adds an outline only (no control points).</summary>
+        public void Add2RubberList(TrackItem item)
+        {
+            Add2RubberList(item, false, false, false);
+        }
+
         public void ClearRubberList() { _RubberList.Clear(); }
         public void InvalidateIfRubberList() { if (_RubberList.Count > 0) Invalidate(); }
         public void RefreshIfRubberList() { if (_RubberList.Count > 0) Refresh(); }

@@ -14,6 +14,13 @@ namespace VideoTimeline.CommanderCore
         ActionCursor = 8
     }
 
+    /// <summary>What a track item is created with before a stored item is loaded into it.</summary>
+    public static class TrackItemPhases
+    {
+        /// <summary>The point count of a new item: its start and end.</summary>
+        public const int Points = 2;
+    }
+
     /// <summary>
     /// The commands a TrackCommander runs itself: each name maps to the action pushed for it.
     /// </summary>

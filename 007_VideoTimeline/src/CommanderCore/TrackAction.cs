@@ -40,6 +40,8 @@ namespace VideoTimeline.CommanderCore
         public bool CanBeSuspended { get; set; } = true;
         public bool SnapAlways { get; set; }
         public MouseDrawElements MouseDrawElements { get; set; }
+        /// <summary>The kind of input the command line expects while the action runs.</summary>
+        public InputType ExpectedDataType { get; set; }
         public string DefaultKeyboardInput { get; set; } = string.Empty;
         /// <summary>A command string handed to the action that resumes when this one finishes.</summary>
         public string InfoForPrevious { get; set; }

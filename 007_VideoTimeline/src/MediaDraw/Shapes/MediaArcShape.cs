@@ -228,7 +228,7 @@ namespace VideoTimeline.MediaDraw.Shapes
             // The sweep is always the positive gap from start to end in the rotation direction,
             // wrapping through 2π. For example, clockwise with start 0.5 and end 1.0 gives 2π −
             // 0.5. Counter-clockwise the result is negated.
-            if (RotatesClockWise())
+            if (Points.RotatesClockWise())
             {
                 nativeSweepAngle = dEndAngle > dStartAngle ? 2 * Math.PI - (dEndAngle - dStartAngle) : dStartAngle - dEndAngle;
             }

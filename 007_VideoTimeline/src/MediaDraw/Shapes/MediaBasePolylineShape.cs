@@ -116,7 +116,7 @@ namespace VideoTimeline.MediaDraw.Shapes
         private TextGlow _Glow = new TextGlow();
         private MediaTextExShape _TextShape = new MediaTextExShape();
 
-        public MediaPolygonShape() : base() { }
+        public MediaPolygonShape() : base(3) { }
         public MediaPolygonShape(int numPts) : base(numPts) { }
         public MediaPolygonShape(PointReal[] pts) : base(pts) { }
         public MediaPolygonShape(Vector vector) : base(vector) { }
@@ -234,7 +234,7 @@ namespace VideoTimeline.MediaDraw.Shapes
     /// </summary>
     public class MediaPolygonGuideShape : MediaPolygonShape
     {
-        public MediaPolygonGuideShape() : base() { Init(); }
+        public MediaPolygonGuideShape() : base(3) { Init(); }
         public MediaPolygonGuideShape(int numPts) : base(numPts) { Init(); }
         public MediaPolygonGuideShape(PointReal[] pts) : base(pts) { Init(); }
         public MediaPolygonGuideShape(Vector vector) : base(vector) { Init(); }
@@ -261,6 +261,11 @@ namespace VideoTimeline.MediaDraw.Shapes
 
     /// <summary>A picture shape whose purpose is its image filter.</summary>
     public class MediaImageFiltersShape : MediaImageShape
+    {
+    }
+
+    /// <summary>The media form of the core group (replaces it in the shape registry).</summary>
+    public class MediaGroupShape : GroupShape
     {
     }
 }

@@ -345,7 +345,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                 ClipPolygon.PolygonClip(PolygonClipOperation.INTERSECTION, users, origs, results, null);
                 if (results.Count == 0)
                     return;
-                Vector points = results[0].Points;
+                Vector clipPoints = results[0].Points;
 
                 // Only untransformed shapes with an outline effect go through OutlineText, which
                 // supports extruded, diffused or plain drop shadows. Everything else goes through
@@ -356,7 +356,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                     {
                         
                         List<Point> ptsa = new List<Point>();
-                        foreach (var pt in (List<PointReal>)points)
+                        foreach (var pt in (List<PointReal>)clipPoints)
                         {
                             ptsa.Add(grapher.RealToPoint(pt));
                         }
@@ -365,7 +365,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                         brushShape = null;
                         if (BrushStyle.CustomBrush == null && BrushStyle.Style == FillStyle.Textured)
                         {
-                            brushShape = BrushStyle.CreateGradientBrush(BrushStyle.GradientParameters, grapher.RealToRect(points.Bounds));
+                            brushShape = BrushStyle.CreateGradientBrush(BrushStyle.GradientParameters, grapher.RealToRect(clipPoints.Bounds));
 
                         }
                         else
@@ -420,15 +420,15 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                     brushShape = null;
                     if (BrushStyle.CustomBrush == null && BrushStyle.Style == FillStyle.Textured)
                     {
-                        brushShape = BrushStyle.CreateGradientBrush(BrushStyle.GradientParameters, grapher.RealToRect(points.Bounds));
+                        brushShape = BrushStyle.CreateGradientBrush(BrushStyle.GradientParameters, grapher.RealToRect(clipPoints.Bounds));
                         BrushStyle.CustomBrush = brushShape;
                     }
 
-                    points.DrawClosed(grapher, graphics, clipArea, this.Bounds, PenStyle, BrushStyle, TransformMatrix, ShapeDrawMode.None);
+                    clipPoints.DrawClosed(grapher, graphics, clipArea, this.Bounds, PenStyle, BrushStyle, TransformMatrix, ShapeDrawMode.None);
 
                     if (drawMode != ShapeDrawMode.None)
                     {
-                        points.DrawClosed(grapher, graphics, clipArea, this.Bounds, PenStyle, BrushStyle, TransformMatrix, drawMode);
+                        clipPoints.DrawClosed(grapher, graphics, clipArea, this.Bounds, PenStyle, BrushStyle, TransformMatrix, drawMode);
                     }
 
                     if (brushShape != null)
