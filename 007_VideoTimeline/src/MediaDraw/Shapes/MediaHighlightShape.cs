@@ -124,7 +124,7 @@ namespace VideoTimeline.MediaDraw.Shapes
       _Visible = reader.ReadByte() != 0;
 
       // Bounds are recomputed from the points just read by the base class.
-      UpdateBounds();
+      UpdateBounds(null);
     }
 
     /// <summary>
