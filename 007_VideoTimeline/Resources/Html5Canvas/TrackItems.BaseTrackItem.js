@@ -22,10 +22,10 @@ defineItem('TextTrackItem', null, function () { this.textShape = new TextShape()
 defineItem('SubtitlesTrackItem', null, function () { this.textShape = new TextShape(); this.subtitles = []; }, function (ctx, g, t) {
     for (var i = 0; i < this.subtitles.length; i++) {
         var s = this.subtitles[i];
-        if (t >= s.start && t <= s.end) { this.textShape.text = s.text; this.textShape.draw(ctx, g, t); }
+        if (t >= s.start && t <= s.end) { this.textShape.text = s.dialog; this.textShape.draw(ctx, g, t); }
     }
 });
-function Subtitle(start, end, text) { this.start = start; this.end = end; this.text = text; }
+function Subtitle(start, end, dialog) { this.start = start; this.end = end; this.dialog = dialog; }
 // Audio plays through an HTML5 audio element started when its item starts.
 defineItem('AudioTrackItem', null, function () { this.audio = null; }, function (ctx, g, t) {
     if (this.audio && this.audio.paused && t < 100) { try { this.audio.currentTime = 0; this.audio.play(); } catch (e) { } }

@@ -28,6 +28,12 @@ namespace VideoTimeline.FlintSharp
             return result;
         }
 
+        /// <summary>A random whole number from min to max, both included.</summary>
+        public static int RandomInt(int min, int max)
+        {
+            return Random.Next(min, max + 1);
+        }
+
         /// <summary>A random value between min and max.</summary>
         internal static float Between(float min, float max)
         {

@@ -32,6 +32,9 @@ namespace VideoTimeline.FlintSharp.Emitters
 
         public bool Running { get; private set; }
 
+        /// <summary>Not started, or started and every particle has died.</summary>
+        public bool Finished { get { return !Running || _Particles.Count == 0; } }
+
         public List<Particle> Particles { get { return _Particles; } }
 
         public void AddInitializer(Initializer initializer)

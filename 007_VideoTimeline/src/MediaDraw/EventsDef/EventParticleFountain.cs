@@ -176,7 +176,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 _EmitterCenter = Grapher.RealToPoint(GuideArea.Bounds.Center);
 
                 // Screen size is set to the track size before the emitter is started.
-                Utils.ScreenSize = new SizeF(TracksSource.Width, TracksSource.Height);
+                FlintSharp.Utils.ScreenSize = new SizeF(TracksSource.Width, TracksSource.Height);
                 _Renderer.ParticleShape = _Shape;
                 _emitters.Add(_emitter);
                 _emitter.Counter = new Steady(50f);
@@ -207,7 +207,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
         //---------------------------------------------------------------
         public override void Update(TimeSpan ts, double position, Graphics graphics)
         {
-            Utils.RunningTime = (float)ts.TotalSeconds;
+            FlintSharp.Utils.RunningTime = (float)ts.TotalSeconds;
             // In sequential playback the emitter is stepped by the time since the last frame;
             // otherwise it is run ahead to the requested time so seeking gives the same state.
             if (TimelineGlobals.PlayingSequentially)

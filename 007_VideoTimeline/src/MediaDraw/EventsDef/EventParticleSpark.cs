@@ -256,7 +256,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
 				// The particle system uses screen size and mouse position globals, so they are set
 				// before emitting.
-				Utils.ScreenSize = new SizeF( TracksSource.Width, TracksSource.Height );
+				FlintSharp.Utils.ScreenSize = new SizeF( TracksSource.Width, TracksSource.Height );
 				BaseShape shape = Layer.LoadShape( Oid );
 				_Renderer.ParticleShape = shape;
 
@@ -301,7 +301,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
 		public override void Update( TimeSpan ts, double position, Graphics graphics )
 		{
-            Utils.RunningTime = (float)ts.TotalSeconds;
+            FlintSharp.Utils.RunningTime = (float)ts.TotalSeconds;
 			// Position is not clamped here, unlike the transform event. Values above 1 run the
 			// segment walk to the last segment.
 			double _PathPos = _PathLen * position;
@@ -363,7 +363,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 			}
 			// The path point is converted from world to screen coordinates before it drives the
 			// emitter.
-			Utils.MousePos = Grapher.RealToPointF( new PointReal( sx, sy ) );
+			FlintSharp.Utils.MousePos = Grapher.RealToPointF( new PointReal( sx, sy ) );
 			float _t = 0f;
 			if ( _TimeLast < 0 )
 			{

@@ -295,6 +295,74 @@ namespace VideoTimeline.MediaDraw.EventsDef
         /// <summary>Milliseconds the system runs before it is first shown.</summary>
         public double RunAhead { get; set; }
         public string CompositeOperation { get; set; } = "source-over";
+        /// <summary>
+        /// The particle zone a zone setting describes, in pixels of grapher when transformCoords is
+        /// set (map units otherwise). An area or polyline guide named by the setting takes the place
+        /// of its stored coordinates; a guide that is missing gives null.
+        /// </summary>
+        public static FlintSharp.Zones.IZone CreateZone(Grapher grapher, DataSource ds, ZoneInfo info, bool transformCoords)
+        {
+            Func<PointReal, PointF> pt = p => transformCoords ? grapher.RealToPointF(p) : new PointF((float)p.X, (float)p.Y);
+            Func<string, BaseShape> guide = name =>
+            {
+                Layer l;
+                int i;
+                return string.IsNullOrEmpty(name) ? null : ds.FindShapeByName(name, out l, out i);
+            };
+            switch (CustomParticleUtils.GetZoneId(info))
+            {
+                case ZoneId.Disc:
+                case ZoneId.DiscSector:
+                    {
+                        DiscZoneInfo d = info as DiscZoneInfo;
+                        DiscSectorZoneInfo ds2 = info as DiscSectorZoneInfo;
+                        string name = d != null ? d.AreaGuide : ds2.AreaGuide;
+                        BaseShape g = guide(name);
+                        if (!string.IsNullOrEmpty(name) && g == null) return null;
+                        PointF c = pt(g != null ? g.Bounds.Center : (d != null ? d.Center : ds2.Center));
+                        if (d != null) return new FlintSharp.Zones.DiscZone(c, d.OuterRadius, d.InnerRadius);
+                        return new FlintSharp.Zones.DiscSectorZone(c, ds2.OuterRadius, ds2.InnerRadius, (float)(ds2.MinAngle * Math.PI / 180), (float)(ds2.MaxAngle * Math.PI / 180));
+                    }
+                case ZoneId.Line:
+                    {
+                        LineZoneInfo l = (LineZoneInfo)info;
+                        BaseShape g = guide(l.PolylineGuide);
+                        if (!string.IsNullOrEmpty(l.PolylineGuide) && g == null) return null;
+                        return g != null && g.Points.Count > 1 ? new FlintSharp.Zones.LineZone(pt(g.Points[0]), pt(g.Points[1])) : new FlintSharp.Zones.LineZone(pt(l.Point1), pt(l.Point2));
+                    }
+                case ZoneId.Rectangle:
+                case ZoneId.LinearRectangle:
+                    {
+                        RectangleZoneInfo r = info as RectangleZoneInfo;
+                        LinearRectangleZoneInfo lr = info as LinearRectangleZoneInfo;
+                        string name = r != null ? r.AreaGuide : lr.AreaGuide;
+                        BaseShape g = guide(name);
+                        if (!string.IsNullOrEmpty(name) && g == null) return null;
+                        RectReal b = g != null ? g.Bounds : (r != null ? r.Rectangle : lr.Rectangle);
+                        PointF a = pt(b.Emin), z = pt(b.Emax);
+                        return new FlintSharp.Zones.RectangleZone(Math.Min(a.X, z.X), Math.Min(a.Y, z.Y), Math.Max(a.X, z.X), Math.Max(a.Y, z.Y));
+                    }
+                case ZoneId.MultiZone:
+                    {
+                        FlintSharp.Zones.MultiZone m = new FlintSharp.Zones.MultiZone();
+                        foreach (ZoneInfo z in ((MultiZoneInfo)info).Zones)
+                        {
+                            FlintSharp.Zones.IZone sub = CreateZone(grapher, ds, z, transformCoords);
+                            if (sub == null) return null;
+                            m.AddZone(sub);
+                        }
+                        return m;
+                    }
+                default:
+                    {
+                        PointZoneInfo p = (PointZoneInfo)info;
+                        BaseShape g = guide(p.AreaGuide);
+                        if (!string.IsNullOrEmpty(p.AreaGuide) && g == null) return null;
+                        return new FlintSharp.Zones.PointZone(pt(g != null ? g.Bounds.Center : p.Point));
+                    }
+            }
+        }
+
         public ActionInfo TurnAwayFromMouseAction { get { return Actions.Find(a => a is TurnAwayFromAnimationPathInfo); } }
         public ActionInfo TurnTowardsMouseAction { get { return Actions.Find(a => a is TurnTowardsAnimationPathInfo); } }
 

@@ -17,6 +17,21 @@ namespace VideoTimeline.MediaDraw.Shapes
         public TextDropShadow DropShadow { get; } = new TextDropShadow();
         public TextGlow Glow { get; } = new TextGlow();
 
+        public Color FillColor { get { return BrushStyle.Color; } set { BrushStyle.Color = value; } }
+        public Color FillColor2 { get { return BrushStyle.GradientParameters.ToColor; } set { BrushStyle.GradientParameters.ToColor = value; } }
+        public FillStyle FillStyle { get { return BrushStyle.Style; } set { BrushStyle.Style = value; } }
+        public float FillOpacity { get { return BrushStyle.Color.A / 255f; } set { BrushStyle.Color = Color.FromArgb((int)Math.Round(value * 255), BrushStyle.Color); } }
+        public float FillOpacity2 { get { return FillColor2.A / 255f; } set { FillColor2 = Color.FromArgb((int)Math.Round(value * 255), FillColor2); } }
+        public GradientStyle FillGradientStyle { get { return BrushStyle.GradientParameters.GradientStyle; } set { BrushStyle.GradientParameters.GradientStyle = value; } }
+        public LinearGradientDirection FillLinearGradientDirection { get { return BrushStyle.GradientParameters.LinearGradientDirection; } set { BrushStyle.GradientParameters.LinearGradientDirection = value; } }
+        public RadialGradientPosition FillRadialGradientOrigin { get { return BrushStyle.GradientParameters.RadialGradientPosition; } set { BrushStyle.GradientParameters.RadialGradientPosition = value; } }
+        public Color StrokeColor { get { return PenStyle.Color; } set { PenStyle.Color = value; } }
+        public float StrokeThickness { get { return PenStyle.Thickness; } set { PenStyle.Thickness = value; } }
+        public LineStyle StrokeStyle { get { return PenStyle.Style; } set { PenStyle.Style = value; } }
+        public float StrokeOpacity { get { return PenStyle.Color.A / 255f; } set { PenStyle.Color = Color.FromArgb((int)Math.Round(value * 255), PenStyle.Color); } }
+        public double RotatedWidth { get { return Bounds.Width; } }
+        public double RotatedHeight { get { return Bounds.Height; } }
+
         public void SetOpacity(float opacity)
         {
             int a = (int)Math.Round(opacity * 255f);
@@ -38,6 +53,9 @@ namespace VideoTimeline.MediaDraw.Shapes
     /// <summary>The media form of the core polygon (replaces it in the shape registry).</summary>
     public class MediaPolygonShape : PolygonShape, IMediaShape
     {
+        /// <summary>The text written in the polygon.</summary>
+        public MediaTextExShape TextShape { get; } = new MediaTextExShape();
+
         public MediaPolygonShape() : base(3) { }
         public MediaPolygonShape(int numPts) : base(numPts) { }
         public MediaPolygonShape(PointReal[] pts) : base(pts) { }
@@ -47,6 +65,21 @@ namespace VideoTimeline.MediaDraw.Shapes
         public OutlineEffect OutlineEffect { get; set; }
         public TextDropShadow DropShadow { get; } = new TextDropShadow();
         public TextGlow Glow { get; } = new TextGlow();
+
+        public Color FillColor { get { return BrushStyle.Color; } set { BrushStyle.Color = value; } }
+        public Color FillColor2 { get { return BrushStyle.GradientParameters.ToColor; } set { BrushStyle.GradientParameters.ToColor = value; } }
+        public FillStyle FillStyle { get { return BrushStyle.Style; } set { BrushStyle.Style = value; } }
+        public float FillOpacity { get { return BrushStyle.Color.A / 255f; } set { BrushStyle.Color = Color.FromArgb((int)Math.Round(value * 255), BrushStyle.Color); } }
+        public float FillOpacity2 { get { return FillColor2.A / 255f; } set { FillColor2 = Color.FromArgb((int)Math.Round(value * 255), FillColor2); } }
+        public GradientStyle FillGradientStyle { get { return BrushStyle.GradientParameters.GradientStyle; } set { BrushStyle.GradientParameters.GradientStyle = value; } }
+        public LinearGradientDirection FillLinearGradientDirection { get { return BrushStyle.GradientParameters.LinearGradientDirection; } set { BrushStyle.GradientParameters.LinearGradientDirection = value; } }
+        public RadialGradientPosition FillRadialGradientOrigin { get { return BrushStyle.GradientParameters.RadialGradientPosition; } set { BrushStyle.GradientParameters.RadialGradientPosition = value; } }
+        public Color StrokeColor { get { return PenStyle.Color; } set { PenStyle.Color = value; } }
+        public float StrokeThickness { get { return PenStyle.Thickness; } set { PenStyle.Thickness = value; } }
+        public LineStyle StrokeStyle { get { return PenStyle.Style; } set { PenStyle.Style = value; } }
+        public float StrokeOpacity { get { return PenStyle.Color.A / 255f; } set { PenStyle.Color = Color.FromArgb((int)Math.Round(value * 255), PenStyle.Color); } }
+        public double RotatedWidth { get { return Bounds.Width; } }
+        public double RotatedHeight { get { return Bounds.Height; } }
 
         public void SetOpacity(float opacity)
         {
