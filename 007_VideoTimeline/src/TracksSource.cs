@@ -159,12 +159,12 @@ namespace VideoTimeline
         /// <summary>
         /// Returns a handler that replaces shape content at paint time with live data for time ts:
         /// video frames from the readers, audio spectrum images, bound image files, and bracketed
-        /// text placeholders. Setting e.Cancel stops the shape's own painting after the handler has
+        /// text placeholders. Clearing e.CanShow stops the shape's own painting after the handler has
         /// drawn it.
         /// </summary>
         internal static BeforePaintShapeEventHandler GetBeforePaintShapeDelegate(TimeSpan ts)
         {
-            BeforePaintShapeEventHandler bpsh = new BeforePaintShapeEventHandler((MemoryCad cad, BeforePaintEventArgs e)=>
+            BeforePaintShapeEventHandler bpsh = new BeforePaintShapeEventHandler((object cad, BeforePaintShapeEventArgs e)=>
             {
 
                 // With no readers open, the handler does nothing at all, including for image and
@@ -200,7 +200,7 @@ namespace VideoTimeline
 
                         mvs.RenderWarpTrasparentImage(frame);
                         mvs.Invalidate();
-                        e.Cancel = true;
+                        e.CanShow = false;
                         return;
                     }
                     // When no frame is decoded the shape is left to paint itself normally.
@@ -225,7 +225,7 @@ namespace VideoTimeline
                         lock(mas.SpectrumBmpLock)
                             spectrum = mas.SpectrumBmp;
                         mas.RenderWarpTrasparentImage(spectrum);
-                        e.Cancel = true;
+                        e.CanShow = false;
                         return;
                     }
                     return;

@@ -116,7 +116,7 @@ namespace VideoTimeline.TrackItems
             // starts before the visible area.
             if (bounds.Xmin != this.Bounds.Xmin)
             {
-                Assembly oAssembly = typeof(VideoTimeline.TracksCore.TracksSource).Assembly;
+                Assembly oAssembly = typeof(VideoTimeline.TracksSource).Assembly;
                 // The resource name must match the embedded file's full manifest name; when it is
                 // not found the arrow is silently skipped.
                 Stream strRead = oAssembly.GetManifestResourceStream("VideoTimeline.Resources.left_arrow.png");

@@ -27,7 +27,7 @@ namespace VideoTimeline.MediaDraw.Shapes
     /// <summary>
     /// Defines the text outline
     /// </summary>
-    private OutlineEffect _TextEffect = null;
+    private OutlineEffect _TextEffect = OutlineEffect.None;
 
     /// <summary>
     /// The text is also hidden, when this is set to false
