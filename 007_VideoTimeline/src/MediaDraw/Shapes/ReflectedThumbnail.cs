@@ -1,31 +1,33 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
 namespace VideoTimeline.MediaDraw.Shapes
 {
-    /// <summary>
-    /// The mirror image shown under a picture: its bottom rows turned upside down, fading out.
-    /// </summary>
+    /// <summary>Mirror reflections of pictures, as drawn under image shapes.</summary>
     public static class ReflectedThumbnail
     {
         /// <summary>
-        /// Returns a bitmap as wide as the source and length rows high: the source's bottom rows
-        /// flipped, opaque at the top (less the given gap of transparent rows) and fully
-        /// transparent at the bottom.
+        /// The bottom length rows of the picture flipped upside down, fading from half opacity at
+        /// the top to transparent at the bottom, after a gap of offset rows.
         /// </summary>
-        public static Bitmap CreateReflectedBitmap(Bitmap source, int length, int gap)
+        public static Bitmap CreateReflectedBitmap(Bitmap source, int length, int offset)
         {
             length = Math.Max(1, Math.Min(length, source.Height));
-            Bitmap result = new Bitmap(source.Width, length + gap, PixelFormat.Format32bppArgb);
+            Bitmap result = new Bitmap(source.Width, length + offset, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(result))
+            {
+                g.DrawImage(source, new Rectangle(0, offset + length, source.Width, -length),
+                    new Rectangle(0, source.Height - length, source.Width, length), GraphicsUnit.Pixel);
+            }
             for (int y = 0; y < length; y++)
             {
-                int alpha = 255 - (255 * y / length);
-                int sy = source.Height - 1 - y;
-                for (int x = 0; x < source.Width; x++)
+                double keep = 0.5 * (1 - (double)y / length);
+                for (int x = 0; x < result.Width; x++)
                 {
-                    Color c = source.GetPixel(x, sy);
-                    result.SetPixel(x, y + gap, Color.FromArgb(c.A * alpha / 255, c));
+                    Color c = result.GetPixel(x, offset + y);
+                    result.SetPixel(x, offset + y, Color.FromArgb((int)(c.A * keep), c));
                 }
             }
             return result;
