@@ -114,6 +114,11 @@ namespace Marketing.Tests.Lorbefen
             Layer zones = cad.Layers["Zones"];
             AddZone(zones, 15, -5, 40, 40);
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "QUERY_LAYER(Towns, Intersects, Zones)").ToArray());
+            Assert.Equal(new[] { a }, cad.QueryExpression("Towns", "QUERY_VECTOR(Towns, Intersects, VECTOR(-1, -1, 5, 5))").ToArray());
+            cad.UdfCheck += (s, e) => { e.Accept = e.Identifier == "TWICE"; e.DataType = global::Lorbefen.BrimeNia.Core.Expressions.ExpressionType.Integer; };
+            cad.UdfSolve += (s, e) => { e.Value = (2 * e.Parameters.AsInteger(0)).ToString(); };
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "TWICE(Pop) = 24").ToArray());
+            Assert.Equal(new[] { a }, cad.QueryBuffer(new PolylineShape(new[] { new PointReal(-3, 5), new PointReal(-1, 5) }), "Towns", null, SpatialRelation.Intersects, 8, 4).ToArray());
         }
 
         static void AddZone(Layer layer, double x0, double y0, double x1, double y1)
