@@ -91,5 +91,27 @@ namespace Marketing.Tests.Lorbefen
             for (int x = 0; x < 40; x++) for (int y = 60; y < 100; y++) if (bmp.GetPixel(x, y).G < 100) dark++;
             Assert.True(dark > 10, "label text drawn");
         }
+    
+        [Fact]
+        public void ThematicRangesSplitTheValues()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            DBColumnCollection cols = new DBColumnCollection();
+            cols.Add("Pop", typeof(int), 0);
+            Layer layer = cad.Layers[cad.AddLayer("Towns", cols)];
+            for (int i = 0; i < 6; i++)
+            {
+                DBColumnCollection v = new DBColumnCollection();
+                v.Add("Pop", typeof(int), 0).Value = i * 10;
+                layer.AddShape(Square(i * 20, 0, 10), v);
+            }
+            Thematic th = new Thematic();
+            th.CreateAutomaticThematicRange(layer, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            Assert.Equal(3, th.Renderers.Count);
+            th.RecalculateFrequency(layer);
+            Assert.Equal(2, th.Renderers[0].Frequency);
+            Assert.Equal(Color.Red.ToArgb(), ((AreaRenderer)th.Renderers[2]).BrushStyle.Color.ToArgb());
+        }
     }
 }

@@ -463,6 +463,13 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 if (upper == "FALSE") return new BooleanLiteral(false);
                 if (upper == "PI") return new MathExpression(new ParameterCollection(), MathFunction.Pi);
                 Layer layer = _s._Layer;
+                // A name may be qualified by its layer: "Towns.Name".
+                int layerDot = name.IndexOf('.');
+                if (layerDot > 0 && FindLayer(name.Substring(0, layerDot)) != null && (layer == null || layer.Columns[name] == null))
+                {
+                    layer = FindLayer(name.Substring(0, layerDot));
+                    name = name.Substring(layerDot + 1);
+                }
                 if (layer != null)
                 {
                     string column = name, path = null;
@@ -475,7 +482,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                         col = layer.Columns[column];
                     }
                     if (col != null)
-                        return new NativeExpr(new ParameterCollection(), layer, col, path, _s._Current);
+                        return new NativeExpr(new ParameterCollection(), layer, col, path, layer == _s._Layer ? _s._Current : null);
                 }
                 return Udf(name, new ParameterCollection());
             }
