@@ -114,11 +114,14 @@ namespace Lorbefen.BrimeNia.Core
             return false;
         }
 
-        /// <summary>True unless a visibility range is on and the map scale is outside it.</summary>
+        /// <summary>
+        /// True unless a visibility range is on and the map scale (the grapher's XScale, as for thematics) is outside
+        /// it; a range whose maximum is not above its minimum counts as unset.
+        /// </summary>
         public bool IsInZoomRange(Grapher grapher)
         {
-            if (!ZoomRange.Enabled || grapher == null) return true;
-            double scale = grapher.CurrentParams.VisualWindow.Width;
+            if (!ZoomRange.Enabled || grapher == null || ZoomRange.RangeMax <= ZoomRange.RangeMin) return true;
+            double scale = grapher.CurrentParams.XScale;
             return scale >= ZoomRange.RangeMin && scale <= ZoomRange.RangeMax;
         }
 

@@ -8,17 +8,17 @@ namespace Lorbefen.BrimeNia.StringManager
         public static string DataSource_NoMultiPart { get { return "The shape has more than one part."; } }
         public static string DataSource_NotClosed { get { return "The shape is not closed."; } }
         public static string Database_LayerNotFound { get { return "Layer not found."; } }
-        public static string Expression_Bool { get { return "The expression is not boolean."; } }
+        public static string Expression_Bool { get { return "Expression of type {0} cannot be read as boolean."; } }
         public static string Expression_ErrThirdParam { get { return "Wrong third parameter."; } }
         public static string Expression_InvalidParams { get { return "Invalid parameters for {0}."; } }
         public static string Expression_NotRelationalOp { get { return "{0} is not a relational operator."; } }
-        public static string Expression_OpIncompatible { get { return "Incompatible operands."; } }
+        public static string Expression_OpIncompatible { get { return "{0}: operator {1} does not apply to {2}."; } }
         public static string Expression_ParseError { get { return "Expression parse error: {0}"; } }
         public static string Expression_WrongArgs { get { return "Wrong arguments."; } }
-        public static string Expression_WrongFloat { get { return "Cannot read the value as a number."; } }
+        public static string Expression_WrongFloat { get { return "Expression of type {0} cannot be read as float."; } }
         public static string Expression_WrongForBool { get { return "Operator {0} cannot compare boolean values."; } }
-        public static string Expression_WrongInt { get { return "Cannot read the value as an integer."; } }
-        public static string Expression_WrongString { get { return "Cannot read the value as text."; } }
+        public static string Expression_WrongInt { get { return "Expression of type {0} cannot be read as integer."; } }
+        public static string Expression_WrongString { get { return "Expression of type {0} cannot be read as string."; } }
         public static string Layer_UpdatingExtension { get { return "Updating the extent of layer {0}"; } }
         public static string Layer_WrongExpression { get { return "Wrong layer expression."; } }
         public static string ReshapeAction_Delete { get { return "Delete point"; } }
