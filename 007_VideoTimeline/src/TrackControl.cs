@@ -46,10 +46,12 @@ namespace VideoTimeline
         public bool SnapToGuides { get; set; }
         public double GridSnapSepX { get; set; } = 100;
         public double GridSnapSepY { get; set; } = 1;
-        public int GuideSnapAperture { get; set; } = 5;
+        public Point GuideSnapAperture { get; set; } = new Point(5, 5);
         public double TrackHeight { get { return TracksSource != null ? TracksSource.TrackHeight : 50; } }
 
         public event EventHandler SelectionChanged;
+        /// <summary>Raised after the control and its rubber items are painted.</summary>
+        public event PaintEventHandler AfterPaint;
 
         public bool OnIsSelectionChanged() { return SelectionChanged != null; }
 
@@ -105,7 +107,7 @@ namespace VideoTimeline
         public void RefreshRect(RectReal rect) { Invalidate(Grapher.RealToRect(rect)); }
 
         /// <summary>Draws the rubber items over the tracks.</summary>
-        public void DrawElements(Graphics graphics)
+        public void DrawRubberItems(Graphics graphics)
         {
             foreach (TrackItem item in _RubberList)
                 item.Draw(null, Grapher, graphics, Grapher.CurrentParams.VisualWindow, ShapeDrawMode.RubberPen);
@@ -114,7 +116,8 @@ namespace VideoTimeline
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            DrawElements(e.Graphics);
+            DrawRubberItems(e.Graphics);
+            if (AfterPaint != null) AfterPaint(this, e);
         }
     }
 

@@ -790,7 +790,7 @@ namespace VideoTimeline.CommanderCore {
 				{
 					// The action's own cursor is used when it draws its cursor or the full view
 					// cursor is off; otherwise the draw cross.
-					if ((action.MouseDrawElements & TrackControl.DrawElements.ActionCursor) != 0 || !UseFullViewCursor)
+					if ((action.MouseDrawElements & MouseDrawElements.ActionCursor) != 0 || !UseFullViewCursor)
 						_TrackControl.Cursor = action.Cursor;
 					else
 						_TrackControl.Cursor = GlobalResources.crDrawCross;
@@ -843,7 +843,7 @@ namespace VideoTimeline.CommanderCore {
 			// action as CurrentAction.
 			KillAction(ref terminatingCommand);
 			
-			if ((CurrentAction.MouseDrawElements & TrackControl.DrawElements.ActionCursor) == TrackControl.DrawElements.ActionCursor)
+			if ((CurrentAction.MouseDrawElements & MouseDrawElements.ActionCursor) == MouseDrawElements.ActionCursor)
 				_TrackControl.Cursor = CurrentAction.Cursor;
 			else
 				_TrackControl.Cursor = Cursors.Cross;

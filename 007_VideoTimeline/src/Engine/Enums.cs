@@ -18,3 +18,12 @@ namespace VideoTimeline.MediaDraw.DrawTracks
     /// <summary>The transformation a drag of the default action applies.</summary>
     public enum TransformType { None, Translation, Rotation, Scaling }
 }
+
+namespace VideoTimeline.Engine
+{
+    /// <summary>Point counts of timeline items: every timed item is a start and an end point.</summary>
+    public static class TrackItemPhases
+    {
+        public const int Points = 2;
+    }
+}
