@@ -27,12 +27,6 @@ namespace VideoTimeline
     /// </summary>
     public class TrackControl : UserControl
     {
-        /// <summary>The mouse draw elements the control tells apart.</summary>
-        public static class DrawElements
-        {
-            public const CommanderCore.MouseDrawElements ActionCursor = CommanderCore.MouseDrawElements.ActionCursor;
-        }
-
         private class RubberEntry
         {
             public TrackItem Item;
@@ -70,6 +64,7 @@ namespace VideoTimeline
         public double GridSnapSepY { get; set; }
         /// <summary>Half size, in pixels, of the box around item edges that snaps the pointer.</summary>
         public Point GuideSnapAperture { get; set; }
+        public double TrackHeight { get { return TracksSource != null ? TracksSource.TrackHeight : 50; } }
 
         /// <summary>The project shown; it learns its control so items can reach the lanes.</summary>
         public TracksSource TracksSource
