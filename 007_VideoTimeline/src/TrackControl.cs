@@ -71,13 +71,19 @@ namespace VideoTimeline
         }
 
         /// <summary>The only selected item, or null when the selection holds none or several.</summary>
-        public TrackItem GetCurrentOneSelectedTrackItem()
+        public TrackItem GetCurrentOneSelectedTrackItem(out Track track, out int oid)
         {
+            track = null;
+            oid = -1;
             if (Selection.SelectedCount != 1)
                 return null;
             foreach (KeyValuePair<Track, List<int>> m in Selection)
-                foreach (int oid in m.Value)
-                    return m.Key.LoadTrackItem(oid);
+                foreach (int id in m.Value)
+                {
+                    track = m.Key;
+                    oid = id;
+                    return track.LoadTrackItem(oid);
+                }
             return null;
         }
 
@@ -87,6 +93,11 @@ namespace VideoTimeline
         }
 
         public void Add2RubberList(TrackItem item, bool locked, bool showControlPoints, bool showVertexNumbers)
+        {
+            _RubberList.Add(item);
+        }
+
+        public void Add2RubberList(TrackItem item)
         {
             _RubberList.Add(item);
         }
@@ -103,6 +114,25 @@ namespace VideoTimeline
         public void RefreshIfRubberList() { if (_RubberList.Count > 0) Refresh(); }
 
         public void Repaint() { Invalidate(); }
+
+        public void RepaintRect(RectReal rect) { RefreshRect(rect); }
+
+        /// <summary>Moves the visible window by dx, dy map units.</summary>
+        public void Panning(double dx, double dy)
+        {
+            RectReal w = Grapher.CurrentParams.VisualWindow;
+            Grapher.SetWindow(w.Xmin + dx, w.Xmax + dx, w.Ymin + dy, w.Ymax + dy);
+            Invalidate();
+        }
+
+        /// <summary>Raised when an item is double-clicked.</summary>
+        public event TrackItemEventHandler TrackItemDoubleClick;
+
+        public void OnTrackitemDblClick(Track track, int oid)
+        {
+            if (TrackItemDoubleClick != null)
+                TrackItemDoubleClick(this, new TrackItemEventArgs(track, oid));
+        }
 
         public void RefreshRect(RectReal rect) { Invalidate(Grapher.RealToRect(rect)); }
 

@@ -37,6 +37,10 @@ namespace VideoTimeline.CommanderCore
         public TrackAction ChainedTo { get; set; }
         public string DefaultKeyboardInput { get; set; } = string.Empty;
         public MouseDrawElements MouseDrawElements { get; set; }
+        /// <summary>Points given to this action snap to the grid and guides even without the snap key.</summary>
+        public bool SnapAlways { get; set; }
+        /// <summary>What typed input the action takes.</summary>
+        public InputType ExpectedDataType { get; set; }
         /// <summary>The last point clicked in this action (map units), if any.</summary>
         public PointReal? LastClicked { get; set; }
         /// <summary>Where the full-view cursor is drawn (map units).</summary>

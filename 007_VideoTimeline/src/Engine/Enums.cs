@@ -1,7 +1,7 @@
 namespace VideoTimeline.Engine
 {
-    /// <summary>How a selection frame picks items: Normal and Window take items inside it, Intersect items it touches.</summary>
-    public enum GroupMode { Normal, Window, Intersect }
+    /// <summary>How a selection frame picks items: Normal and Window take items inside it, Intersect items it touches; GroupMode_AdditionalAll adds to the selection.</summary>
+    public enum GroupMode { Normal, Window, Intersect, GroupMode_AdditionalAll }
 }
 
 namespace VideoTimeline.CommanderCore
