@@ -6,132 +6,89 @@ using Lorbefen.BrimeNia.Core;
 
 namespace VideoTimeline.CommanderCore
 {
+    /// <summary>What the control draws for the current action while the pointer moves (flags).</summary>
+    [Flags]
+    public enum MouseDrawElements
+    {
+        None = 0,
+        Line = 1,
+        PolyLineConstantFirstPoint = 2,
+        FullScreenCursor = 4,
+        ActionCursor = 8
+    }
+
     /// <summary>
-    /// Base of the interactive tools a TrackCommander runs on a TrackControl. The commander hands
-    /// the control's input to the current action through the On* methods; an action reacts through
-    /// the matching events, and sets Finished when its work is done so the commander pops it.
+    /// One interactive command of a TrackCommander (select, move, add, reshape...): while it is
+    /// the current action it receives the control's mouse, key, focus and paint events, until it
+    /// is Finished. An action may leave a command for the one beneath it (InfoForPrevious) or
+    /// hand over to another (ChainedTo).
     /// </summary>
     public class TrackAction : Component
     {
-        private static readonly object MouseDownEventKey = new object();
-        private static readonly object MouseMoveEventKey = new object();
-        private static readonly object MouseUpEventKey = new object();
-        private static readonly object KeyPressEventKey = new object();
-        private static readonly object KeyDownEventKey = new object();
-        private static readonly object KeyUpEventKey = new object();
-        private static readonly object PaintEventKey = new object();
-        private static readonly object AfterPaintEventKey = new object();
-        private static readonly object DoubleClickEventKey = new object();
-        private static readonly object GotFocusEventKey = new object();
-        private static readonly object LostFocusEventKey = new object();
-        private static readonly object InitializeEventKey = new object();
-        private static readonly object FinalizedEventKey = new object();
-        private static readonly object SuspendEventKey = new object();
-        private static readonly object ContinueEventKey = new object();
-
-        private string _Caption = string.Empty;
-
         public TrackCommander Commander { get; set; }
+        public string ActionID { get; set; }
+        public string Caption { get; set; }
+        public string CommandName { get; set; }
+        public Cursor Cursor { get; set; } = Cursors.Default;
         public bool Finished { get; set; }
         public bool Finishing { get; set; }
-        public string ActionID { get; set; }
-        public string CommandName { get; set; }
-        public Cursor Cursor { get; set; } = Cursors.Cross;
         public bool CanBeSuspended { get; set; } = true;
-        public bool SnapAlways { get; set; }
-        public MouseDrawElements MouseDrawElements { get; set; }
-        /// <summary>The kind of input the command line expects while the action runs.</summary>
-        public InputType ExpectedDataType { get; set; }
-        public string DefaultKeyboardInput { get; set; } = string.Empty;
-        /// <summary>A command string handed to the action that resumes when this one finishes.</summary>
         public string InfoForPrevious { get; set; }
-        /// <summary>An action that takes this one's place when it finishes.</summary>
         public TrackAction ChainedTo { get; set; }
+        public string DefaultKeyboardInput { get; set; } = string.Empty;
+        public MouseDrawElements MouseDrawElements { get; set; }
+        /// <summary>Points given to this action snap to the grid and guides even without the snap key.</summary>
+        public bool SnapAlways { get; set; }
+        /// <summary>What typed input the action takes.</summary>
+        public InputType ExpectedDataType { get; set; }
+        /// <summary>The last point clicked in this action (map units), if any.</summary>
         public PointReal? LastClicked { get; set; }
+        /// <summary>Where the full-view cursor is drawn (map units).</summary>
         public PointReal FullViewCursorPos { get; set; }
 
-        /// <summary>The caption of the command line while the action runs; setting it updates the commander's.</summary>
-        public string Caption
+        public event MouseEventHandler MouseDown, MouseMove, MouseUp;
+        public event KeyEventHandler KeyDown, KeyUp;
+        public event KeyPressEventHandler KeyPress;
+        public event PaintEventHandler Paint, AfterPaint;
+        public event EventHandler Initialize, Finalized, DoubleClick, GotFocus, LostFocus, SuspendOperation, ContinueOperation;
+
+        public void OnMouseDown(object sender, MouseButtons button, int clicks, Point p, int delta) { if (MouseDown != null) MouseDown(sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta)); }
+        public void OnMouseMove(object sender, MouseButtons button, int clicks, Point p, int delta) { if (MouseMove != null) MouseMove(sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta)); }
+        public void OnMouseUp(object sender, MouseButtons button, int clicks, Point p, int delta) { if (MouseUp != null) MouseUp(sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta)); }
+        public void OnKeyPress(object sender, char keyChar) { if (KeyPress != null) KeyPress(sender, new KeyPressEventArgs(keyChar)); }
+        public void OnKeyDown(object sender, Keys keyData) { if (KeyDown != null) KeyDown(sender, new KeyEventArgs(keyData)); }
+        public void OnKeyUp(object sender, Keys keyData) { if (KeyUp != null) KeyUp(sender, new KeyEventArgs(keyData)); }
+        public void OnGotFocus(object sender) { if (GotFocus != null) GotFocus(sender, EventArgs.Empty); }
+        public void OnLostFocus(object sender) { if (LostFocus != null) LostFocus(sender, EventArgs.Empty); }
+        public void OnDoubleClick(object sender) { if (DoubleClick != null) DoubleClick(sender, EventArgs.Empty); }
+        public void OnPaint(object sender, Graphics graphics, Rectangle clip) { if (Paint != null) Paint(sender, new PaintEventArgs(graphics, clip)); }
+        public void OnAfterPaint(object sender, Graphics graphics, Rectangle clip) { if (AfterPaint != null) AfterPaint(sender, new PaintEventArgs(graphics, clip)); }
+
+        /// <summary>Starts the action: it is not finished until it says so.</summary>
+        public void OnInitialize()
         {
-            get { return _Caption; }
-            set
-            {
-                _Caption = value;
-                if (Commander != null && object.ReferenceEquals(Commander.CurrentAction, this))
-                    Commander.Caption = value;
-            }
+            Finished = Finishing = false;
+            if (Initialize != null) Initialize(this, EventArgs.Empty);
         }
 
-        /// <summary>Sends a message to the commander's status line.</summary>
-        public string StatusMessage
+        public void OnFinalized()
         {
-            get { return null; }
-            set { if (Commander != null) Commander.StatusMessage = value; }
+            if (Finalized != null) Finalized(this, EventArgs.Empty);
         }
 
-        public event MouseEventHandler MouseDown { add { Events.AddHandler(MouseDownEventKey, value); } remove { Events.RemoveHandler(MouseDownEventKey, value); } }
-        public event MouseEventHandler MouseMove { add { Events.AddHandler(MouseMoveEventKey, value); } remove { Events.RemoveHandler(MouseMoveEventKey, value); } }
-        public event MouseEventHandler MouseUp { add { Events.AddHandler(MouseUpEventKey, value); } remove { Events.RemoveHandler(MouseUpEventKey, value); } }
-        public event KeyPressEventHandler KeyPress { add { Events.AddHandler(KeyPressEventKey, value); } remove { Events.RemoveHandler(KeyPressEventKey, value); } }
-        public event KeyEventHandler KeyDown { add { Events.AddHandler(KeyDownEventKey, value); } remove { Events.RemoveHandler(KeyDownEventKey, value); } }
-        public event KeyEventHandler KeyUp { add { Events.AddHandler(KeyUpEventKey, value); } remove { Events.RemoveHandler(KeyUpEventKey, value); } }
-        public event PaintEventHandler Paint { add { Events.AddHandler(PaintEventKey, value); } remove { Events.RemoveHandler(PaintEventKey, value); } }
-        public event PaintEventHandler AfterPaint { add { Events.AddHandler(AfterPaintEventKey, value); } remove { Events.RemoveHandler(AfterPaintEventKey, value); } }
-        public event EventHandler DoubleClick { add { Events.AddHandler(DoubleClickEventKey, value); } remove { Events.RemoveHandler(DoubleClickEventKey, value); } }
-        public event EventHandler GotFocus { add { Events.AddHandler(GotFocusEventKey, value); } remove { Events.RemoveHandler(GotFocusEventKey, value); } }
-        public event EventHandler LostFocus { add { Events.AddHandler(LostFocusEventKey, value); } remove { Events.RemoveHandler(LostFocusEventKey, value); } }
-        public event EventHandler Initialize { add { Events.AddHandler(InitializeEventKey, value); } remove { Events.RemoveHandler(InitializeEventKey, value); } }
-        public event EventHandler Finalized { add { Events.AddHandler(FinalizedEventKey, value); } remove { Events.RemoveHandler(FinalizedEventKey, value); } }
-        public event EventHandler Suspend { add { Events.AddHandler(SuspendEventKey, value); } remove { Events.RemoveHandler(SuspendEventKey, value); } }
-        public event EventHandler Continue { add { Events.AddHandler(ContinueEventKey, value); } remove { Events.RemoveHandler(ContinueEventKey, value); } }
-
-        private void Raise(object key, object sender, EventArgs e)
-        {
-            Delegate handler = Events[key];
-            if (handler != null) handler.DynamicInvoke(sender, e);
-        }
-
-        public void OnMouseDown(object sender, MouseButtons button, int clicks, Point p, int delta)
-        {
-            Raise(MouseDownEventKey, sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta));
-        }
-        public void OnMouseMove(object sender, MouseButtons button, int clicks, Point p, int delta)
-        {
-            Raise(MouseMoveEventKey, sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta));
-        }
-        public void OnMouseUp(object sender, MouseButtons button, int clicks, Point p, int delta)
-        {
-            Raise(MouseUpEventKey, sender, new MouseEventArgs(button, clicks, p.X, p.Y, delta));
-        }
-        public void OnKeyPress(object sender, char keyChar) { Raise(KeyPressEventKey, sender, new KeyPressEventArgs(keyChar)); }
-        public void OnKeyDown(object sender, Keys keyData) { Raise(KeyDownEventKey, sender, new KeyEventArgs(keyData)); }
-        public void OnKeyUp(object sender, Keys keyData) { Raise(KeyUpEventKey, sender, new KeyEventArgs(keyData)); }
-        public void OnPaint(object sender, Graphics graphics, Rectangle clip) { Raise(PaintEventKey, sender, new PaintEventArgs(graphics, clip)); }
-        public void OnAfterPaint(object sender, Graphics graphics, Rectangle clip) { Raise(AfterPaintEventKey, sender, new PaintEventArgs(graphics, clip)); }
-        public void OnDoubleClick(object sender) { Raise(DoubleClickEventKey, sender, EventArgs.Empty); }
-        public void OnGotFocus(object sender) { Raise(GotFocusEventKey, sender, EventArgs.Empty); }
-        public void OnLostFocus(object sender) { Raise(LostFocusEventKey, sender, EventArgs.Empty); }
-        public void OnInitialize() { Raise(InitializeEventKey, this, EventArgs.Empty); }
-        public void OnFinalized() { Raise(FinalizedEventKey, this, EventArgs.Empty); }
-        public void DoSuspendOperation() { Raise(SuspendEventKey, this, EventArgs.Empty); }
-        public void DoContinueOperation() { Raise(ContinueEventKey, this, EventArgs.Empty); }
-
-        /// <summary>
-        /// A command string sent to the action (typed, or handed on by a finishing action). The base
-        /// action knows none and leaves processed unchanged.
-        /// </summary>
-        public virtual void OnActionDoCommand(string command, ref bool processed)
+        /// <summary>A command left by the action that finished above this one; handled tells whether it was taken.</summary>
+        public virtual void OnActionDoCommand(string command, ref bool handled)
         {
         }
 
-        /// <summary>
-        /// The full view cursor is drawn by the control over its picture; the action asks for a
-        /// repaint of the rubber items at the cursor position.
-        /// </summary>
+        public void DoSuspendOperation() { if (SuspendOperation != null) SuspendOperation(this, EventArgs.Empty); }
+        public void DoContinueOperation() { if (ContinueOperation != null) ContinueOperation(this, EventArgs.Empty); }
+
+        /// <summary>Draws the cross-hair over the whole control at FullViewCursorPos when the action asks for it.</summary>
         public void DrawFullViewCursor()
         {
-            if (Commander != null && Commander.TrackControl != null)
-                Commander.TrackControl.InvalidateIfRubberList();
+            if ((MouseDrawElements & MouseDrawElements.FullScreenCursor) != 0 && Commander != null && Commander.TrackControl != null)
+                Commander.TrackControl.Invalidate();
         }
     }
 }

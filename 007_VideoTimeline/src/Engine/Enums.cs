@@ -1,6 +1,6 @@
 namespace VideoTimeline.Engine
 {
-    /// <summary>How a selection frame picks items: Normal and Window take items inside it, Intersect items it touches.</summary>
+    /// <summary>How a selection frame picks items: Normal and Window take items inside it, Intersect items it touches; GroupMode_AdditionalAll adds to the selection.</summary>
     public enum GroupMode { Normal, Window, Intersect, GroupMode_AdditionalAll }
 }
 
