@@ -178,11 +178,9 @@ namespace VideoTimeline
             base.OnResize(e);
         }
 
-        protected override void OnPaint(PaintEventArgs e)
+        /// <summary>Draws the items of the visible tracks, selected ones with the selected look.</summary>
+        protected virtual void DrawItems(Graphics graphics, RectReal clipArea)
         {
-            Graphics g = e.Graphics;
-            g.Clear(BackColor);
-            RectReal clipArea = _Grapher.RectToReal(e.ClipRectangle);
             if (_TracksSource != null)
             {
                 foreach (Track track in _TracksSource.Tracks)
@@ -196,7 +194,7 @@ namespace VideoTimeline
                             if (storage.IsDeleted) continue;
                             TrackItem item = storage.LoadTrackItem();
                             ShapeDrawMode mode = _Selection.IsSelected(track, storage.Oid) ? ShapeDrawMode.Selected : ShapeDrawMode.Normal;
-                            item.Draw(track, _Grapher, g, clipArea, mode);
+                            item.Draw(track, _Grapher, graphics, clipArea, mode);
                         }
                     }
                     finally
@@ -205,6 +203,14 @@ namespace VideoTimeline
                     }
                 }
             }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            g.Clear(BackColor);
+            RectReal clipArea = _Grapher.RectToReal(e.ClipRectangle);
+            DrawItems(g, clipArea);
             base.OnPaint(e);
             foreach (RubberEntry r in _RubberList)
             {
@@ -271,41 +277,39 @@ namespace VideoTimeline
             return resultTrack != null;
         }
 
+        /// <summary>
+        /// Finds the event row under (x, y) within aperture pixels in a draw-track editor: the
+        /// first row whose item is hit. The oid of a row is the index of its event. With a list,
+        /// every hit is added to it.
+        /// </summary>
         public static bool DrawFindTrackItem(MediaDraw.DrawTracks.DrawTrackControl gm, Grapher grapher, RectReal visualWindow, double x, double y, int aperture, string trackName,
             out MediaDraw.DrawTracks.DrawTrack resultTrack, out int resultOid, out int resultNumPoint, List<MediaDraw.DrawTracks.DrawTrackOidPair> list, FindOptions options, List<string> selectedLayers, List<int> discardShapes)
         {
-            List<TrackOidPair> hits = list != null ? new List<TrackOidPair>() : null;
-            Track track;
-            bool found = FindTrackItem(gm.TracksSource, grapher, visualWindow, x, y, aperture, trackName, out track, out resultOid, out resultNumPoint, hits, options, selectedLayers, discardShapes);
-            resultTrack = track as MediaDraw.DrawTracks.DrawTrack;
-            if (hits != null)
-                foreach (TrackOidPair h in hits)
-                    list.Add(new MediaDraw.DrawTracks.DrawTrackOidPair(h.Track as MediaDraw.DrawTracks.DrawTrack, h.Oid));
-            return found;
+            resultTrack = null;
+            resultOid = -1;
+            resultNumPoint = -1;
+            double d = grapher.DistToRealX(aperture);
+            PointReal p = new PointReal(x, y);
+            foreach (MediaDraw.DrawTracks.DrawTrack track in gm.Source)
+            {
+                if (discardShapes != null && discardShapes.Contains(track.EventIndex))
+                    continue;
+                TrackItem item = track.GetDrawTrackItem(gm);
+                if (item == null || !item.Bounds.IsPointInside(p))
+                    continue;
+                double distance = 0;
+                int code = item.PointCode(p, d, ref distance, true, false);
+                if (resultTrack == null)
+                {
+                    resultTrack = track;
+                    resultOid = track.EventIndex;
+                    resultNumPoint = code;
+                }
+                if (list == null)
+                    return true;
+                list.Add(new MediaDraw.DrawTracks.DrawTrackOidPair(track, track.EventIndex));
+            }
+            return resultTrack != null;
         }
-    }
-}
-
-namespace VideoTimeline.MediaDraw.DrawTracks
-{
-    using VideoTimeline.Engine;
-
-    /// <summary>A track of the draw-track editor: a Track under the name its editor files use.</summary>
-    public class DrawTrack : Track
-    {
-        public DrawTrack(Tracks tracks, string name) : base(tracks, name) { }
-    }
-
-    /// <summary>A draw track and one of its item oids.</summary>
-    public struct DrawTrackOidPair
-    {
-        public DrawTrackOidPair(DrawTrack track, int oid) { Track = track; Oid = oid; }
-        public DrawTrack Track;
-        public int Oid;
-    }
-
-    /// <summary>The draw-track editor control: a TrackControl under the name its editor files use.</summary>
-    public class DrawTrackControl : TrackControl
-    {
     }
 }

@@ -8,6 +8,7 @@ using Lorbefen.BrimeNia.WinForms;
 using VideoTimeline.CommanderCore;
 using VideoTimeline.Engine;
 using VideoTimeline.TrackItems;
+using MouseDrawElements = VideoTimeline.CommanderCore.MouseDrawElements;
 
 namespace VideoTimeline.MediaDraw.DrawTracks
 {
