@@ -107,5 +107,35 @@ namespace Marketing.Tests.Lorbefen
             layer.UpdateShape(4, moved);
             Assert.Equal(new RectReal(1, 2, 40, 40), layer.LoadShape(4).Bounds);
         }
+    
+        [Fact]
+        public void UnitsZoomLevelsAndPreferences()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            cad.CoordUnits = CoordUnits.km;
+            Assert.Equal("Kilometer", cad.UnitsLongVerb());
+            Assert.Equal(2.5, cad.DistanceToMapUnits(2500, CoordUnits.m), 9);
+            // One degree of longitude at the latitude of the drawing's centre (50), in km.
+            Assert.InRange(cad.DistanceToMapUnits(1, CoordUnits.degrees), 71, 72.5);
+            ZoomLevelCalculator zoom = new ZoomLevelCalculator(20);
+            int level = zoom.CalculateZoomLevelForBounds(new RectReal(-10, -10, 10, 10), new Size(256, 256));
+            Assert.True(zoom.CalculateBoundsForZoomLevel(level, new Size(256, 256)).Width >= 20);
+            string file = Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N") + ".xml");
+            int old = Globals.Preferences.ApertureWidth;
+            try
+            {
+                Globals.Preferences.ApertureWidth = 17;
+                Globals.Preferences.SaveToFile(file);
+                Globals.Preferences.ApertureWidth = 3;
+                Globals.Preferences.LoadFromFile(file);
+                Assert.Equal(17, Globals.Preferences.ApertureWidth);
+            }
+            finally
+            {
+                Globals.Preferences.ApertureWidth = old;
+                File.Delete(file);
+            }
+        }
     }
 }
