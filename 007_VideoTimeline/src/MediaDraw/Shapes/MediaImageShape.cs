@@ -510,6 +510,12 @@ namespace VideoTimeline.MediaDraw.Shapes
             }
         }
 
+        /// <summary>The picture comes from a caption channel: a field name is set.</summary>
+        public bool IsBindingCaptionChannels
+        {
+            get { return !string.IsNullOrEmpty(_FieldName); }
+        }
+
         public string NewImageName
         {
             get
