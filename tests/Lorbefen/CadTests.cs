@@ -64,7 +64,7 @@ namespace Marketing.Tests.Lorbefen
             layer.Go(b);
             layer.CurrentRow["Pop"] = 7;
             layer.CurrentRow.SaveDBColumnsChanges();
-            Assert.Equal(7, Convert.ToInt32(cad.QueryExpression("Towns", "Name = 'B'").Count == 1 ? layer.CurrentRow["Pop"] : -1));
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop = 7").ToArray());
             Assert.True(layer.DeleteShape(a));
             Assert.True(layer.IsDeleted(a));
             Assert.True(layer.Recall(a));
