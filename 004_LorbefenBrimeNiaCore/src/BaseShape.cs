@@ -172,6 +172,12 @@ namespace Lorbefen.BrimeNia.Core
             _Bounds = r;
         }
 
+        /// <summary>Bounds without a grapher (the sizes of texts are not measured).</summary>
+        public void UpdateBounds()
+        {
+            UpdateBounds(null);
+        }
+
         /// <summary>Moves the points by the transformation matrix and resets it.</summary>
         public virtual void ApplyTransform(Grapher grapher)
         {

@@ -61,6 +61,11 @@ namespace Lorbefen.BrimeNia.Core
             get { return Find(c => string.Compare(c.ColumnName, name, true) == 0); }
         }
 
+        public DBColumn Add(string columnName, Type dataType)
+        {
+            return Add(columnName, dataType, 0);
+        }
+
         public DBColumn Add(string columnName, Type dataType, int size)
         {
             DBColumn col = new DBColumn(columnName, dataType, size);

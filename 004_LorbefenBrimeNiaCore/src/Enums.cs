@@ -3,11 +3,15 @@ namespace Lorbefen.BrimeNia.Core {
     /// <summary>How a pen draws its line.</summary>
     public enum LineStyle { None, Solid, UseDashStyle }
 
-    /// <summary>How a shape is drawn.</summary>
+    /// <summary>
+    /// How a shape is drawn: normally, as rubber-band feedback, or highlighted as selected. The other names are
+    /// the ones part 007's shapes use for the same three modes; Release is a normal draw that keeps the text height.
+    /// </summary>
     public enum ShapeDrawMode {
-        Normal, RubberPen, Selection,
-        Default, None, Draw, DrawFast, DrawFull, DrawNormal, DrawObject, DrawCentralProject,
-        AntiAliased, Display, ExportAvi, Full, Release, Select, Selected, SelectionHighlight
+        Normal = 0, RubberPen = 1, Selection = 2, Release = 3,
+        Default = Normal, None = Normal, Draw = Normal, DrawFast = Normal, DrawFull = Normal, DrawNormal = Normal,
+        DrawObject = Normal, DrawCentralProject = Normal, AntiAliased = Normal, Display = Normal, ExportAvi = Normal, Full = Normal,
+        Select = Selection, Selected = Selection, SelectionHighlight = Selection
     }
 
     /// <summary>The spatial test between a shape and a query shape.</summary>

@@ -258,6 +258,9 @@ namespace Lorbefen.BrimeNia.Core
             return x;
         }
 
+        /// <summary>Radians to degrees.</summary>
+        public static double RadToDegree(double radians) { return radians * Rad2Deg; }
+
         public static PointReal Point2D(double x, double y) { return new PointReal(x, y); }
 
         public static RectReal Rect2D(double xmin, double ymin, double xmax, double ymax) { return new RectReal(xmin, ymin, xmax, ymax); }

@@ -21,6 +21,34 @@ namespace Lorbefen.BrimeNia.Core
         public int FullEntries;
         public bool IsLeaf = true;
         public RTreeEntry[] Entries = new RTreeEntry[MaxEntries];
+
+        /// <summary>Reads the page as SaveToStream writes it: parent, leaf flag, count, then each used entry.</summary>
+        public void LoadFromStream(System.IO.BinaryReader r)
+        {
+            Parent = r.ReadInt32();
+            IsLeaf = r.ReadBoolean();
+            FullEntries = r.ReadInt32();
+            for (int i = 0; i < FullEntries; i++)
+            {
+                Entries[i].R = new RectReal(r.ReadDouble(), r.ReadDouble(), r.ReadDouble(), r.ReadDouble());
+                Entries[i].Child = r.ReadInt32();
+            }
+        }
+
+        public void SaveToStream(System.IO.BinaryWriter w)
+        {
+            w.Write(Parent);
+            w.Write(IsLeaf);
+            w.Write(FullEntries);
+            for (int i = 0; i < FullEntries; i++)
+            {
+                w.Write(Entries[i].R.Xmin);
+                w.Write(Entries[i].R.Ymin);
+                w.Write(Entries[i].R.Xmax);
+                w.Write(Entries[i].R.Ymax);
+                w.Write(Entries[i].Child);
+            }
+        }
     }
 
     /// <summary>Constants of the layer storage.</summary>
