@@ -77,10 +77,12 @@ namespace Lorbefen.BrimeNia.Core
             set { _Bounds = value; }
         }
 
+        /// <summary>The pending transformation. The shape keeps a copy of the matrix it is given, so changing it in place
+        /// (MatrixTransform, ApplyTransform, loading) never touches a matrix shared with others, such as the identity.</summary>
         public MatrixReal TransformMatrix
         {
             get { return _TransformMatrix; }
-            set { _TransformMatrix = value ?? new MatrixReal(true); }
+            set { _TransformMatrix = value == null ? new MatrixReal(true) : new MatrixReal(value); }
         }
 
         /// <summary>The record number of the shape in its layer (-1 when not stored).</summary>
@@ -89,6 +91,15 @@ namespace Lorbefen.BrimeNia.Core
             get { return _Oid; }
             set { _Oid = value; }
         }
+
+        /// <summary>How the shape is composed over what is drawn before it, as a canvas composite operation.</summary>
+        public string CompositeOperation
+        {
+            get { return _CompositeOperation; }
+            set { _CompositeOperation = string.IsNullOrEmpty(value) ? "source-over" : value; }
+        }
+
+        private string _CompositeOperation = "source-over";
 
         public string Name
         {
@@ -176,6 +187,12 @@ namespace Lorbefen.BrimeNia.Core
         public void UpdateBounds()
         {
             UpdateBounds(null);
+        }
+
+        /// <summary>Adds a transformation to the shape's pending matrix (applied before it).</summary>
+        public void MatrixTransform(MatrixReal m)
+        {
+            if (m != null) MatrixReal.Matrix3x3PreMultiply(m, TransformMatrix);
         }
 
         /// <summary>Moves the points by the transformation matrix and resets it.</summary>

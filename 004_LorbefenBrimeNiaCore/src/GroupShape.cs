@@ -37,7 +37,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public void Clear()
         {
-            this.TransformMatrix = MatrixReal.IDENTITY_MATRIX2D;
+            this.TransformMatrix = new MatrixReal(true);
             this.Shapes.Clear();
         }
         public void Add(BaseShape shape)

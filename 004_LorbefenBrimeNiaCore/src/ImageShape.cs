@@ -82,6 +82,17 @@ namespace Lorbefen.BrimeNia.Core
             base.Draw(grapher, ref bitmap, graphics, clipArea, region, drawMode);
         }
 
+        /// <summary>The picture as a quoted script string holding a PNG data URL ('data:image/png;base64,...'); empty without a picture.</summary>
+        public static string ToDataUrl(Image image)
+        {
+            if (image == null) return string.Empty;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                image.Save(ms, ImageFormat.Png);
+                return "'data:image/png;base64," + Convert.ToBase64String(ms.ToArray()) + "'";
+            }
+        }
+
         public override void LoadFromStream(BinaryReader r)
         {
             base.LoadFromStream(r);

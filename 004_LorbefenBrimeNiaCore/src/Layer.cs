@@ -23,6 +23,8 @@ namespace Lorbefen.BrimeNia.Core
         BaseShape LoadShape();
         /// <summary>Loads the row's geometry into an existing shape of the row's kind.</summary>
         void LoadShape(BaseShape shape);
+        /// <summary>Stores a changed shape in the row the enumerator stands on.</summary>
+        void UpdateShape(BaseShape shape);
         bool MoveNext();
         void Reset();
         void CancelFilter();
@@ -403,6 +405,7 @@ namespace Lorbefen.BrimeNia.Core
         public RectReal Bounds { get { return _layer.DataSource.LayerCurrentRowGetBounds(_layer, _data); } }
         public BaseShape LoadShape() { return _layer.DataSource.LayerCurrentRowLoadShape(_layer, _data); }
         public void LoadShape(BaseShape shape) { _layer.DataSource.LayerCurrentRowLoadShape(_layer, shape, _data); }
+        public void UpdateShape(BaseShape shape) { _layer.DataSource.LayerCurrentRowUpdateShape(_layer, shape, _data); }
 
         public bool MoveNext()
         {

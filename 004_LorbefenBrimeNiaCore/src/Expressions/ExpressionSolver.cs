@@ -80,6 +80,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
             public RectReal Bounds { get { return E != null ? E.Bounds : L.CurrentRow.Bounds; } }
             public BaseShape LoadShape() { return E != null ? E.LoadShape() : L.CurrentRow.LoadShape(); }
             public void LoadShape(BaseShape shape) { if (E != null) E.LoadShape(shape); else L.DataSource.LayerCurrentRowLoadShape(L, shape, L.EnumData); }
+            public void UpdateShape(BaseShape shape) { if (E != null) E.UpdateShape(shape); else L.CurrentRow.UpdateShape(shape); }
             public bool MoveNext() { return E != null && E.MoveNext(); }
             public void Reset() { if (E != null) E.Reset(); }
             public void CancelFilter() { if (E != null) E.CancelFilter(); else L.CancelFilter(); }
