@@ -179,16 +179,11 @@ namespace VideoTimeline.MediaDraw.DrawTracks
         }
 
         [Description("This event is fired immediately before the command has finished executing.")]
-        public event AfterCommandEventHandler AfterCommand
+        public event DrawAfterCommandEventHandler AfterCommand
         {
             add { Events.AddHandler(AfterCommandEventKey, value); }
             remove { Events.RemoveHandler(AfterCommandEventKey, value); }
         }
-        /// <summary>
-        /// The handler is looked up as DrawAfterCommandEventHandler, while the event is declared
-        /// with AfterCommandEventHandler. A handler attached through AfterCommand is only called
-        /// when it matches that type.
-        /// </summary>
         public void OnAfterCommand(DrawTrackAction action, string actionID)
         {
             var handler = Events[AfterCommandEventKey] as DrawAfterCommandEventHandler;
