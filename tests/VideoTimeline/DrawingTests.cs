@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using Lorbefen.BrimeNia.Core;
 using VideoTimeline.MediaDraw.Shapes;
+using VideoTimeline.MemCad;
 using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
@@ -45,6 +47,51 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(50, 50).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(14, 14).ToArgb());
             }
+        }
+
+        [Fact]
+        public void MemoryCadSavesAndOpensItsLayersShapesAndTree()
+        {
+            MemoryCad cad = new MemoryCad();
+            cad.New();
+            cad.AddLayer("Canvas");
+            Layer layer = cad.Layers["Canvas"];
+            int near = layer.AddShape(new RectangleShape(new PointReal(10, 20), new PointReal(60, 80)));
+            layer.AddShape(new RectangleShape(new PointReal(200, 200), new PointReal(250, 260)));
+
+            // Saved and opened as an animator keeps its canvas: the map header, then each layer.
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            cad.UpdateDataTables();
+            cad.MapData.SaveToStream(writer);
+            writer.Write(cad.MemoryLayers.Count);
+            foreach (KeyValuePair<string, MemoryLayer> l in cad.MemoryLayers)
+            {
+                writer.Write((byte)1);
+                writer.Write(l.Key);
+                l.Value.SaveToStream(writer);
+            }
+            stream.Position = 0;
+            BinaryReader reader = new BinaryReader(stream);
+            MemoryCad copy = new MemoryCad();
+            copy.MapData.LoadFromStream(reader);
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                string name = reader.ReadByte() != 0 ? reader.ReadString() : string.Empty;
+                MemoryLayer memLayer = new MemoryLayer();
+                memLayer.LoadFromStream(reader);
+                copy.MemoryLayers.Add(name, memLayer);
+            }
+            copy.DoOpen();
+
+            Layer back = copy.Layers["Canvas"];
+            Assert.Equal(2, back.GetRowCount());
+            Assert.Equal(new RectReal(10, 20, 60, 80), back.LoadShape(near).Bounds);
+            IShapeEnumerator found = back.GetEnumerator();
+            found.SetGraphicFilter(new RectReal(50, 70, 55, 75));
+            List<int> oids = new List<int>();
+            while (found.MoveNext()) oids.Add(found.Oid);
+            Assert.Equal(new[] { near }, oids);
         }
     }
 }

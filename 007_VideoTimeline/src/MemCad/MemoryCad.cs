@@ -210,8 +210,8 @@ namespace VideoTimeline.MemCad {
             OnBeforeOpen();
 
             // Better if set default options
-            CoordSystem = CoordSystem.Local;
-            CoordUnits = CoordUnits.Meters;
+            CoordSystem = CoordSystem.Cartesian;
+            CoordUnits = CoordUnits.m;
             FileName = string.Empty;
 
             for (int i = 0; i < GraphicMasters.Count; i++)
