@@ -8,15 +8,6 @@ using SolleVik.Core;
 namespace SolleVik.Core
 {
 	/// <summary>
-	/// Control Point Tangent Type.
-	/// </summary>
-	public enum BezierTangentType
-	{
-		Parallel,
-		Orthogonal,
-		Free
-	}
-	/// <summary>
 	/// class for storing definition of bezier control point.
 	/// </summary>
 	public class BezierPoint : IComparable

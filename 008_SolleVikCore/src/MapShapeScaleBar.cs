@@ -97,15 +97,15 @@ namespace SolleVik.Core
 		/// <summary>
 		/// Stores the font style.
 		/// </summary>
-		private FontStyle _FontStyle;
+		private System.Drawing.FontStyle _FontStyle;
 
 		/// <summary>
 		/// The text font style.
 		/// </summary>
 		/// <seealso cref="_FontStyle"/>
 		[Description("Font style")]
-		[DefaultValue(FontStyle.Regular)]
-		public FontStyle FontStyle
+		[DefaultValue(System.Drawing.FontStyle.Regular)]
+		public System.Drawing.FontStyle FontStyle
 		{
 			get { return _FontStyle; }
 			set { _FontStyle = value; }
@@ -587,7 +587,7 @@ namespace SolleVik.Core
 		  this._FontName = (r.ReadByte() == 0 ? "Arial" : r.ReadString());
 		  this._FontColor = Globals.ReadColor(r);
 		  this._FontSize = r.ReadSingle();
-		  this._FontStyle = (FontStyle)r.ReadInt32();
+		  this._FontStyle = (System.Drawing.FontStyle)r.ReadInt32();
 		  this._BackColor = Globals.ReadColor(r);
 		  // Enums travel as one byte, so their values must stay within 0 to 255.
 		  this._Appearance = (BarAppearance)r.ReadByte();

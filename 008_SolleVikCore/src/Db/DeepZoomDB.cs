@@ -3,6 +3,7 @@ using System.IO;
 using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
+using SolleVik.DataAccess;
 
 namespace SolleVik.Core.Db
 {

@@ -1,0 +1,90 @@
+using System;
+
+namespace SolleVik.Core
+{
+    /// <summary>
+    /// A rectangle in real (map) coordinates, held by its lower (Emin) and upper (Emax) corners.
+    /// </summary>
+    [Serializable]
+    public struct RectReal
+    {
+        public PointReal Emin;
+        public PointReal Emax;
+
+        public RectReal(double xmin, double ymin, double xmax, double ymax)
+        {
+            Emin = new PointReal(xmin, ymin);
+            Emax = new PointReal(xmax, ymax);
+        }
+
+        /// <summary>
+        /// The rectangle spanned by two corners, given in any order.
+        /// </summary>
+        public RectReal(PointReal p1, PointReal p2)
+        {
+            Emin = new PointReal(Math.Min(p1.X, p2.X), Math.Min(p1.Y, p2.Y));
+            Emax = new PointReal(Math.Max(p1.X, p2.X), Math.Max(p1.Y, p2.Y));
+        }
+
+        public static readonly RectReal Empty = new RectReal(0, 0, 0, 0);
+        public static readonly RectReal Invalid = new RectReal(1e100, 1e100, -1e100, -1e100);
+        public static readonly RectReal Default = new RectReal(0, 0, 100, 100);
+
+        public double Xmin { get { return Emin.X; } set { Emin.X = value; } }
+        public double Ymin { get { return Emin.Y; } set { Emin.Y = value; } }
+        public double Xmax { get { return Emax.X; } set { Emax.X = value; } }
+        public double Ymax { get { return Emax.Y; } set { Emax.Y = value; } }
+
+        public double Width { get { return Emax.X - Emin.X; } }
+        public double Height { get { return Emax.Y - Emin.Y; } }
+
+        public PointReal Center { get { return new PointReal((Emin.X + Emax.X) / 2, (Emin.Y + Emax.Y) / 2); } }
+
+        public bool IsEmpty { get { return Emin.X == 0 && Emin.Y == 0 && Emax.X == 0 && Emax.Y == 0; } }
+
+        /// <summary>
+        /// True while no point has been taken in (lower corner past the upper one).
+        /// </summary>
+        public bool IsInvalid { get { return Emin.X > Emax.X || Emin.Y > Emax.Y; } }
+
+        public bool Contains(PointReal p)
+        {
+            return p.X >= Emin.X && p.X <= Emax.X && p.Y >= Emin.Y && p.Y <= Emax.Y;
+        }
+
+        public bool Contains(RectReal r)
+        {
+            return r.Emin.X >= Emin.X && r.Emax.X <= Emax.X && r.Emin.Y >= Emin.Y && r.Emax.Y <= Emax.Y;
+        }
+
+        public bool Intersects(RectReal r)
+        {
+            return !(r.Emin.X > Emax.X || r.Emax.X < Emin.X || r.Emin.Y > Emax.Y || r.Emax.Y < Emin.Y);
+        }
+
+        /// <summary>Swaps the coordinates so that Emin holds the lower ones.</summary>
+        public void Normalize()
+        {
+            if (Emin.X > Emax.X) { double t = Emin.X; Emin.X = Emax.X; Emax.X = t; }
+            if (Emin.Y > Emax.Y) { double t = Emin.Y; Emin.Y = Emax.Y; Emax.Y = t; }
+        }
+
+        /// <summary>True when this rectangle lies inside r (edges may touch).</summary>
+        public bool IsInsideRect(RectReal r)
+        {
+            return r.Contains(this);
+        }
+
+        /// <summary>True when this rectangle lies strictly inside r.</summary>
+        public bool IsFullInsideRect(RectReal r)
+        {
+            return Emin.X > r.Emin.X && Emax.X < r.Emax.X && Emin.Y > r.Emin.Y && Emax.Y < r.Emax.Y;
+        }
+
+        public static bool operator ==(RectReal a, RectReal b) { return a.Emin == b.Emin && a.Emax == b.Emax; }
+        public static bool operator !=(RectReal a, RectReal b) { return !(a == b); }
+        public override bool Equals(object obj) { return obj is RectReal && this == (RectReal)obj; }
+        public override int GetHashCode() { return Emin.GetHashCode() ^ (Emax.GetHashCode() * 17); }
+        public override string ToString() { return Emin + "-" + Emax; }
+    }
+}
