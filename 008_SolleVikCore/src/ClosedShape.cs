@@ -141,7 +141,7 @@ namespace SolleVik.Core
                 for (int i = 0; i < l1.Count; i++)
                 {
                     for (int j = 0; j < shape.Points.Count; j++)
-                        if (l1[i].PointInPolygon2D(shape.Points[j], out d, Globals.Preferences.TouchLimit, Globals.IDENTITY_MATRIX2D) == -2)
+                        if (l1[i].PointInPolygon2D(shape.Points[j], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D) == -2)
                         {
                             c++;
                             break;
@@ -166,7 +166,7 @@ namespace SolleVik.Core
 						{
 							int c=0, j;
 							for (j=0; j<shape.DrawPoints.Count; j++)
-								if (this.DrawPoints.PointInPolygon2D(shape.DrawPoints[j], out d, Globals.Preferences.TouchLimit, Globals.IDENTITY_MATRIX2D)!=-2) c++;
+								if (this.DrawPoints.PointInPolygon2D(shape.DrawPoints[j], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)!=-2) c++;
 							return c==shape.DrawPoints.Count;
 						}
 					}
@@ -190,7 +190,7 @@ namespace SolleVik.Core
 							{
 								Vector v=l1[i];
 								for (int k=0; k<v.Count; k++)
-									if (l2[j].PointOnPolyLine2D(v[k], ref dd, Globals.Preferences.TouchLimit, Globals.IDENTITY_MATRIX2D)!=-1)
+									if (l2[j].PointOnPolyLine2D(v[k], ref dd, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)!=-1)
 									{
 										c++;
 									}

@@ -52,6 +52,21 @@ namespace SolleVik.Core
     /// <summary>Unit a Unit value is measured in.</summary>
     public enum UnitType { World, Pixel, Points }
 
+    /// <summary>Hit-test results of Vector.PointInPolygon2D / PointOnPolyLine2D (node hits are 0 and up).</summary>
+    public enum PointStatus { ptsOutside = -3, ptsInside = -2, ptsInsidePolyLine = -1 }
+
+    /// <summary>Hit-test results of shapes, on the same scale as PointStatus.</summary>
+    public enum GEOIntersectionType { None = -3, Outside = -3, InsideInterior = -2, OnBorder = -1 }
+
+    /// <summary>Hit-test results of groups, on the same scale as PointStatus.</summary>
+    public enum EnumControlPointPosition { NoHit = -3, ControlPointCenter = -2, ControlPointPath = -1 }
+
+    /// <summary>Type ids of the basic shapes (Globals.RegisterBasicShapes registers them in this order).</summary>
+    public enum ShapeType { Point = 1, Marker, Polyline, Polygon, Rectangle, Arc, Ellipse, Image, Spline, Table, Group, Text, TextEx, Block, Map }
+
+    /// <summary>Kinds of part a shape is built from; a marker reserves room for a line's points.</summary>
+    public enum PartType { Point = 1, Line = 2 }
+
     /// <summary>Notified when a Vector changes.</summary>
     public delegate void ValueChanged();
 

@@ -11,7 +11,7 @@ namespace SolleVik.Core
     {
         protected override int GetTypeID()
         {
-            return (int)EnumShapeTypes.Group;
+            return (int)ShapeType.Group;
         }
 
         private List<Shape> _shapes = new List<Shape>();

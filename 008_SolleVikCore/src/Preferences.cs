@@ -98,7 +98,7 @@ namespace SolleVik.Core
         private string _ImagesPath = String.Empty;
         private string _BlocksPath = String.Empty;
         private int _GNumPoint;
-        private PointReal _GRotatePoint = PointReal.Invalid;
+        private PointReal? _GRotatePoint;
 
         /// <summary> style for arc shapes</summary>
         private ArcStyle _arcStyle;
@@ -180,7 +180,7 @@ namespace SolleVik.Core
 			_MapGrid = new MapGrid();
             _MapGrid.Color = Color.Silver;
             // The map grid defaults to a step of one unit in both directions.
-            _MapGrid.Step = Globals.Point2D(1, 1);
+            _MapGrid.Step = new PointReal(1, 1);
 			SetDefaults();
 		} 
         #endregion
@@ -276,6 +276,35 @@ namespace SolleVik.Core
         /// Returns the Default Brush Style to be assigned to new shapes
         /// </summary>
         [Description("Default brush style for new shapes")]
+        /// <summary>
+        /// The default styles under their short names (Default.PenStyle is DefPenStyle, ...).
+        /// </summary>
+        public DefaultStyles Default
+        {
+            get { return new DefaultStyles(this); }
+        }
+
+        public class DefaultStyles
+        {
+            private readonly Preferences _Owner;
+            public DefaultStyles(Preferences owner) { _Owner = owner; }
+            public PenStyle PenStyle { get { return _Owner.DefPenStyle; } }
+            public BrushStyle BrushStyle { get { return _Owner.DefBrushStyle; } }
+            public FontStyle FontStyle { get { return _Owner.DefFontStyle; } }
+            public SymbolStyle SymbolStyle { get { return _Owner.DefSymbolStyle; } }
+        }
+
+        private ImageList _ImageList = new ImageList();
+
+        /// <summary>
+        /// The images marker shapes index into.
+        /// </summary>
+        public ImageList ImageList
+        {
+            get { return _ImageList; }
+            set { _ImageList = value; }
+        }
+
         public BrushStyle DefBrushStyle
         {
             get { return _DefBrushStyle; }
@@ -588,7 +617,7 @@ namespace SolleVik.Core
             set { _GNumPoint = value; }
         }
 
-        public PointReal GRotatePoint
+        public PointReal? GRotatePoint
         {
             get { return _GRotatePoint; }
             set { _GRotatePoint = value; }
@@ -1660,8 +1689,7 @@ namespace SolleVik.Core
             // A negative font height is used as the default here. Font heights are not reduced
             // with Math.Abs anywhere in this class.
             DefFontHeight = -9;
-            DefFontStyle.BrushStyle.Style = FillStyle.Solid;
-            DefFontStyle.BrushStyle.Color = Color.Black;
+            DefFontStyle.Color = Color.Black;
 
             ShowText = true;
             ControlPointsWidth = 12;
@@ -1699,6 +1727,14 @@ namespace SolleVik.Core
 				// reaching this point.
 				throw ex;
 			}
+		}
+
+		/// <summary>
+		/// Reports an error as fatal.
+		/// </summary>
+		public void OnGeneralError(Exception ex)
+		{
+			OnGeneralError(ex, true);
 		}
 
 		/// <summary>

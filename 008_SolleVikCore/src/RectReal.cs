@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Xml;
 
 namespace SolleVik.Core
 {
@@ -45,7 +47,7 @@ namespace SolleVik.Core
         /// <summary>
         /// True while no point has been taken in (lower corner past the upper one).
         /// </summary>
-        public bool IsInvalid { get { return Emin.X > Emax.X || Emin.Y > Emax.Y; } }
+        public bool IsInvalid() { return Emin.X > Emax.X || Emin.Y > Emax.Y; }
 
         public bool Contains(PointReal p)
         {
@@ -60,6 +62,50 @@ namespace SolleVik.Core
         public bool Intersects(RectReal r)
         {
             return !(r.Emin.X > Emax.X || r.Emax.X < Emin.X || r.Emin.Y > Emax.Y || r.Emax.Y < Emin.Y);
+        }
+
+        public bool IsPointInside(PointReal p)
+        {
+            return Contains(p);
+        }
+
+        /// <summary>The overlap of the two rectangles (invalid when they do not meet).</summary>
+        public RectReal IntersectRect(RectReal r)
+        {
+            return new RectReal(Math.Max(Emin.X, r.Emin.X), Math.Max(Emin.Y, r.Emin.Y), Math.Min(Emax.X, r.Emax.X), Math.Min(Emax.Y, r.Emax.Y));
+        }
+
+        public void LoadFromStream(BinaryReader reader)
+        {
+            Emin.LoadFromStream(reader);
+            Emax.LoadFromStream(reader);
+        }
+
+        public void SaveToStream(BinaryWriter writer)
+        {
+            Emin.SaveToStream(writer);
+            Emax.SaveToStream(writer);
+        }
+
+        public void LoadFromXml(XmlReader reader, string localName)
+        {
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.Element)
+                {
+                    if (String.Compare(reader.LocalName, "Emin", true) == 0) Emin.LoadFromXml(reader, "Emin");
+                    else if (String.Compare(reader.LocalName, "Emax", true) == 0) Emax.LoadFromXml(reader, "Emax");
+                }
+                else if (reader.NodeType == XmlNodeType.EndElement && String.Compare(localName, reader.LocalName, true) == 0) return;
+            }
+        }
+
+        public void SaveToXml(XmlWriter writer, string localName)
+        {
+            writer.WriteStartElement(localName);
+            Emin.SaveToXml(writer, "Emin");
+            Emax.SaveToXml(writer, "Emax");
+            writer.WriteEndElement();
         }
 
         /// <summary>Swaps the coordinates so that Emin holds the lower ones.</summary>

@@ -185,6 +185,12 @@ namespace SolleVik.Core
             c = MatrixReal.TransformPoint2D(new PointReal(x / pts.Count, y / pts.Count), _TransformMatrix);
         }
 
+        /// <summary>True when the transform is not the identity.</summary>
+        public bool HasTransform()
+        {
+            return !_TransformMatrix.IsEqualTo(MatrixReal.IDENTITY_MATRIX2D);
+        }
+
         /// <summary>Centroid as two coordinates.</summary>
         public void Centroid(out double x, out double y)
         {

@@ -140,24 +140,24 @@ namespace SolleVik.Core
 				double realHeight=this.FontHeightInPoints;
 
 				points[0]=Points[0];
-				points[1]=Globals.Point2D(points[0].X, points[0].Y-realHeight);
-				points[2]=Globals.Point2D(points[0].X+realHeight, points[0].Y);
+				points[1]=new PointReal(points[0].X, points[0].Y-realHeight);
+				points[2]=new PointReal(points[0].X+realHeight, points[0].Y);
 				if (Angle!=0)
 				{
-					MatrixReal m=Globals.Rotate2D(Angle, points[0]);
-					points[1]=Globals.TransformPoint2D(points[1], m);
-					points[2]=Globals.TransformPoint2D(points[2], m);
+					MatrixReal m=MatrixReal.Rotate2D(Angle, points[0]);
+					points[1]=MatrixReal.TransformPoint2D(points[1], m);
+					points[2]=MatrixReal.TransformPoint2D(points[2], m);
 				}
 				if (this.HasTransform())
 				{
 					MatrixReal m=this.TransformMatrix;
 					for (int i=0; i<=2; i++)
-						points[i]=Globals.TransformPoint2D(points[i], m);
+						points[i]=MatrixReal.TransformPoint2D(points[i], m);
 				}
 				Angle=Globals.Angle2D(points[0], points[2]);
 				Points[0]=points[0];
 
-				TransformMatrix=Globals.IDENTITY_MATRIX2D;
+				TransformMatrix=MatrixReal.IDENTITY_MATRIX2D;
 			}
 			finally
 			{
@@ -246,13 +246,13 @@ namespace SolleVik.Core
 			double width=_Width==0 ? realHeight : _Width;
 			PointReal[] points=new PointReal[3];
 			points[0]=Points[0];
-			points[1]=Globals.Point2D(points[0].X, points[0].Y-realHeight);
-			points[2]=Globals.Point2D(points[0].X+width, points[0].Y);
+			points[1]=new PointReal(points[0].X, points[0].Y-realHeight);
+			points[2]=new PointReal(points[0].X+width, points[0].Y);
 			if (Angle!=0)
 			{
-				MatrixReal m=Globals.Rotate2D(Angle, points[0]);
-				points[1]=Globals.TransformPoint2D(points[1], m);
-				points[2]=Globals.TransformPoint2D(points[2], m);
+				MatrixReal m=MatrixReal.Rotate2D(Angle, points[0]);
+				points[1]=MatrixReal.TransformPoint2D(points[1], m);
+				points[2]=MatrixReal.TransformPoint2D(points[2], m);
 			}
 			float h=grapher.RealToDistY(Globals.Dist2D(points[0],points[1]));
 			double fontAngle=Globals.Angle2D(points[0], points[2]);
@@ -328,22 +328,22 @@ namespace SolleVik.Core
 					case 8:
 						// Translates so the centroid lands on Value.
 						Centroid(out midBottom.X, out midBottom.Y);
-						m=Globals.Translate2D(Value.X-midBottom.X, Value.Y-midBottom.Y);
+						m=MatrixReal.Translate2D(Value.X-midBottom.X, Value.Y-midBottom.Y);
 						for (int i=0; i<currPoints.Count; i++)
-							currPoints[i]=Globals.TransformPoint2D(currPoints[i], m);
+							currPoints[i]=MatrixReal.TransformPoint2D(currPoints[i], m);
 						break;
 					case 9:
 						// The handle lies halfway between the centroid and the midpoint of edge 2
 						// to 3. The box turns about the centroid by the change in handle angle,
 						// and Angle is then read from edge 0 to 3.
 						Centroid(out midBottom.X, out midBottom.Y);
-						a=Globals.Point2D((currPoints[2].X+currPoints[3].X)/2, (currPoints[2].Y+currPoints[3].Y)/2);
-						b=Globals.Point2D((midBottom.X+a.X)/2, (midBottom.Y+a.Y)/2);
+						a=new PointReal((currPoints[2].X+currPoints[3].X)/2, (currPoints[2].Y+currPoints[3].Y)/2);
+						b=new PointReal((midBottom.X+a.X)/2, (midBottom.Y+a.Y)/2);
 						double ang0=Globals.Angle2D(b, midBottom);
 						double ang=Globals.Angle2D(Value, midBottom);
-						m=Globals.Rotate2D(ang-ang0, midBottom);
+						m=MatrixReal.Rotate2D(ang-ang0, midBottom);
 						for (int i=0; i<currPoints.Count; i++)
-							currPoints[i]=Globals.TransformPoint2D(currPoints[i], m);
+							currPoints[i]=MatrixReal.TransformPoint2D(currPoints[i], m);
 						this.Angle=Globals.Angle2D(currPoints[0], currPoints[3]);
 						break;
 				}
@@ -453,16 +453,16 @@ namespace SolleVik.Core
 					p.Y -= h / 2;
 				}
 				Points[0] = p;
-				Points[1] = Globals.Point2D(p.X, p.Y - h);
-				Points[2] = Globals.Point2D(p.X + w, Points[1].Y);
-				Points[3] = Globals.Point2D(Points[2].X, p.Y);
+				Points[1] = new PointReal(p.X, p.Y - h);
+				Points[2] = new PointReal(p.X + w, Points[1].Y);
+				Points[3] = new PointReal(Points[2].X, p.Y);
 				
 				if(this.Angle!=0)
 				{
-					MatrixReal m=Globals.Rotate2D(this.Angle, p);
-					Points[1]=Globals.TransformPoint2D(Points[1], m);
-					Points[2]=Globals.TransformPoint2D(Points[2], m);
-					Points[3]=Globals.TransformPoint2D(Points[3], m);
+					MatrixReal m=MatrixReal.Rotate2D(this.Angle, p);
+					Points[1]=MatrixReal.TransformPoint2D(Points[1], m);
+					Points[2]=MatrixReal.TransformPoint2D(Points[2], m);
+					Points[3]=MatrixReal.TransformPoint2D(Points[3], m);
 				}
 				Points[4] = Points[0];
 			}

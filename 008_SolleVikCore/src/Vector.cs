@@ -476,7 +476,7 @@ namespace SolleVik.Core
             Changed();
         }
 
-        public void AddPoints(PointReal[] items)
+        public void AddPoints(params PointReal[] items)
         {
             if ((!CanGrow) && (items.Length > Count))
             {
