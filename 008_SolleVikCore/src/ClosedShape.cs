@@ -330,7 +330,8 @@ namespace SolleVik.Core
 		{
 			double X, Y;
 			shape.Centroid(out X, out Y);
-			return IsPointInsideMe(X, Y);
+			double distance;
+			return DrawPoints.PointInPolygon2D(new PointReal(X, Y), out distance, 0, TransformMatrix) >= Globals.PICKED_INTERIOR;
 		}
 
 		public override bool Outside(Shape shape)

@@ -10,6 +10,10 @@ namespace SolleVik.Core
 		Move = 1 << 2,
 		Rotate = 1 << 3,
 		Segment = 1 << 4,
-		Bezier = 1 << 5
+		Bezier = 1 << 5,
+		/// <summary>Drawn as a circle (a frame's centre handle).</summary>
+		Circle = 1 << 6,
+		/// <summary>Drawn as a hollow square (a frame's corner and side handles).</summary>
+		RectHollow = 1 << 7
 	}
 }

@@ -67,6 +67,9 @@ namespace SolleVik.Core
     /// <summary>Kinds of part a shape is built from; a marker reserves room for a line's points.</summary>
     public enum PartType { Point = 1, Line = 2 }
 
+    /// <summary>Points a shape kind starts with (a group keeps the two corners of its box).</summary>
+    public enum MinimumElements { Group = 2 }
+
     /// <summary>Notified when a Vector changes.</summary>
     public delegate void ValueChanged();
 
@@ -90,7 +93,7 @@ namespace SolleVik.Core
     {
         public bool Enabled = true;
         public int MinPoints = 10;
-        public double Pixeles = 1;
+        public float Pixeles = 1;
     }
 }
 

@@ -459,13 +459,13 @@ namespace SolleVik.Core
                         // four perpendicular corner points, closed by repeating the first point.
                         if (vec.Count == 2)
                         {
-                            PointReal[] pts = new PointReal[5];
-                            pts[0] = pt1_ccw[1];
-                            pts[1] = pt1_cw[1];
-                            pts[2] = pt2_ccw[1];
-                            pts[3] = pt2_cw[1];
-                            pts[4] = pt1_ccw[1];
-                            return new PolygonShape(pts);
+                            PointReal[] quad = new PointReal[5];
+                            quad[0] = pt1_ccw[1];
+                            quad[1] = pt1_cw[1];
+                            quad[2] = pt2_ccw[1];
+                            quad[3] = pt2_cw[1];
+                            quad[4] = pt1_ccw[1];
+                            return new PolygonShape(quad);
                         }
                         if (j == 0)
                         {
@@ -2700,13 +2700,13 @@ namespace SolleVik.Core
             stringFormat.Trimming = (StringTrimming)val;
         }
 
-        public static void SaveFontStyleToXml(XmlWriter writer,string localName, FontStyle fontStyle)
+        public static void SaveFontStyleToXml(XmlWriter writer,string localName, System.Drawing.FontStyle fontStyle)
         {
             writer.WriteStartElement(localName);
-            bool bold = (fontStyle & FontStyle.Bold) != 0;
-            bool italic = (fontStyle & FontStyle.Italic) != 0;
-            bool underline = (fontStyle & FontStyle.Underline) != 0 ;
-            bool strikeOut = (fontStyle & FontStyle.Strikeout) != 0;
+            bool bold = (fontStyle & System.Drawing.FontStyle.Bold) != 0;
+            bool italic = (fontStyle & System.Drawing.FontStyle.Italic) != 0;
+            bool underline = (fontStyle & System.Drawing.FontStyle.Underline) != 0 ;
+            bool strikeOut = (fontStyle & System.Drawing.FontStyle.Strikeout) != 0;
             writer.WriteElementString("Bold", XmlConvert.ToString(bold));
             writer.WriteElementString("Italic", XmlConvert.ToString(italic));
             writer.WriteElementString("Underline", XmlConvert.ToString(underline));
@@ -2714,7 +2714,7 @@ namespace SolleVik.Core
             writer.WriteEndElement();
         }
 
-        public static FontStyle LoadFontStyleFromXml(XmlReader reader, string localName)
+        public static System.Drawing.FontStyle LoadFontStyleFromXml(XmlReader reader, string localName)
         {
             bool bold = false, italic = false, underline = false, strikeOut = false;
             while (reader.Read())
@@ -2740,11 +2740,11 @@ namespace SolleVik.Core
                     break;
                 }
             }
-            FontStyle fontStyle = FontStyle.Regular;
-            if (bold) fontStyle |= FontStyle.Bold;
-            if (italic) fontStyle |= FontStyle.Italic;
-            if (underline) fontStyle |= FontStyle.Underline;
-            if (strikeOut) fontStyle |= FontStyle.Strikeout;
+            System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
+            if (bold) fontStyle |= System.Drawing.FontStyle.Bold;
+            if (italic) fontStyle |= System.Drawing.FontStyle.Italic;
+            if (underline) fontStyle |= System.Drawing.FontStyle.Underline;
+            if (strikeOut) fontStyle |= System.Drawing.FontStyle.Strikeout;
             return fontStyle;
         }
 

@@ -224,7 +224,7 @@ namespace SolleVik.Core
             WriteShape(obj as IShapeStorage, shape);
             int oid = _Storage.AddShapeStorageObject(obj);
             _RTree.Insert(shape.Bounds, oid);
-            _Bounds = _Bounds.IsInvalid() ? shape.Bounds : RTree.Extent_rect(_Bounds, shape.Bounds);
+            _Bounds = _Bounds.IsInvalid ? shape.Bounds : RTree.Extent_rect(_Bounds, shape.Bounds);
             return oid;
         }
 
@@ -238,7 +238,7 @@ namespace SolleVik.Core
             WriteShape(s, shape);
             _Storage.UpdateShapeStorageObject(obj);
             _RTree.Update(old, oid, shape.Bounds);
-            _Bounds = _Bounds.IsInvalid() ? shape.Bounds : RTree.Extent_rect(_Bounds, shape.Bounds);
+            _Bounds = _Bounds.IsInvalid ? shape.Bounds : RTree.Extent_rect(_Bounds, shape.Bounds);
         }
 
         /// <summary>Marks a record deleted and takes it out of the R-tree.</summary>
@@ -404,7 +404,7 @@ namespace SolleVik.Core
                 IShapeStorage s = obj as IShapeStorage;
                 if (s == null) continue;
                 RectReal b = new RectReal(s.Xmin, s.Ymin, s.Xmax, s.Ymax);
-                r = r.IsInvalid() ? b : RTree.Extent_rect(r, b);
+                r = r.IsInvalid ? b : RTree.Extent_rect(r, b);
             }
             return r;
         }

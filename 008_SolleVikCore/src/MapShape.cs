@@ -254,7 +254,7 @@ namespace SolleVik.Core
         /// </summary>
         public override void Draw(Grapher grapher, Graphics graphics, RectReal clipArea, DrawMode mode)
         {
-            if ((mode != DrawMode.dmNormal) || this.Gis == null || DrawingUnitsX == 0 || DrawingUnitsY == 0 || PlottedUnitsX == 0 || PlottedUnitsY == 0)
+            if ((mode != DrawMode.Normal) || this.Gis == null || DrawingUnitsX == 0 || DrawingUnitsY == 0 || PlottedUnitsX == 0 || PlottedUnitsY == 0)
             {
                 base.Draw(grapher, graphics, clipArea, mode);
                 return;

@@ -35,7 +35,7 @@ namespace SolleVik.Core
 
         public bool IsEmpty { get { return X == 0 && Y == 0; } }
 
-        public bool IsInvalid() { return X == -1e100 && Y == -1e100; }
+        public bool IsInvalid { get { return X == -1e100 && Y == -1e100; } }
 
         /// <summary>Equal within 0.00000001 on each axis.</summary>
         public bool FuzzEquals(PointReal p)

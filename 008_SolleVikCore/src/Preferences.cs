@@ -33,7 +33,7 @@ namespace SolleVik.Core
         /// <summary> defaul brush style </summary>
         private BrushStyle _DefBrushStyle = new BrushStyle();
         /// <summary> defaul symbol style </summary>
-        private SymbolStyle _DefSymbolStyle = new SymbolStyle();
+        private MarkerStyle _DefSymbolStyle = new MarkerStyle();
         /// <summary> default font style </summary>
         private FontStyle _DefFontStyle = new FontStyle();
         /// <summary> defaul fontheight </summary>
@@ -291,15 +291,15 @@ namespace SolleVik.Core
             public PenStyle PenStyle { get { return _Owner.DefPenStyle; } }
             public BrushStyle BrushStyle { get { return _Owner.DefBrushStyle; } }
             public FontStyle FontStyle { get { return _Owner.DefFontStyle; } }
-            public SymbolStyle SymbolStyle { get { return _Owner.DefSymbolStyle; } }
+            public MarkerStyle SymbolStyle { get { return _Owner.DefSymbolStyle; } }
         }
 
-        private ImageList _ImageList = new ImageList();
+        private System.Windows.Forms.ImageList _ImageList;
 
         /// <summary>
-        /// The images marker shapes index into.
+        /// The host's image list that image names of the form "[IL]_n" index into (none by default).
         /// </summary>
-        public ImageList ImageList
+        public System.Windows.Forms.ImageList ImageList
         {
             get { return _ImageList; }
             set { _ImageList = value; }
@@ -314,7 +314,7 @@ namespace SolleVik.Core
         /// Returns the Default Symbol Style to be assigned to new shapes
         /// </summary>
         [Description("Default symbol style for new shapes")]
-        public SymbolStyle DefSymbolStyle
+        public MarkerStyle DefSymbolStyle
         {
             get { return _DefSymbolStyle; }
         }
@@ -1684,7 +1684,7 @@ namespace SolleVik.Core
             DefPenStyle.Color = Color.Black;
             DefPenStyle.DashStyle = DashStyle.Solid;
             DefSymbolStyle.Index = 0;
-            DefSymbolStyle.Height = 0;
+            DefSymbolStyle.Size = SizeF.Empty;
             DefFontStyle.Name = "Arial";
             // A negative font height is used as the default here. Font heights are not reduced
             // with Math.Abs anywhere in this class.

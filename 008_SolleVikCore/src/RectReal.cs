@@ -47,7 +47,7 @@ namespace SolleVik.Core
         /// <summary>
         /// True while no point has been taken in (lower corner past the upper one).
         /// </summary>
-        public bool IsInvalid() { return Emin.X > Emax.X || Emin.Y > Emax.Y; }
+        public bool IsInvalid { get { return Emin.X > Emax.X || Emin.Y > Emax.Y; } }
 
         public bool Contains(PointReal p)
         {
@@ -62,6 +62,15 @@ namespace SolleVik.Core
         public bool Intersects(RectReal r)
         {
             return !(r.Emin.X > Emax.X || r.Emax.X < Emin.X || r.Emin.Y > Emax.Y || r.Emax.Y < Emin.Y);
+        }
+
+        /// <summary>Grows the rectangle by dx on the left and right and dy at the bottom and top.</summary>
+        public void Inflate(double dx, double dy)
+        {
+            Emin.X -= dx;
+            Emin.Y -= dy;
+            Emax.X += dx;
+            Emax.Y += dy;
         }
 
         public bool IsPointInside(PointReal p)

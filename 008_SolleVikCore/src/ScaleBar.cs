@@ -212,11 +212,11 @@ namespace SolleVik.Core {
             byte A = r.ReadByte();
             this._FontColor = Color.FromArgb(R, G, B, A);
 
-            FontStyle fs = FontStyle.Regular;
-            if (bold) fs |= FontStyle.Bold;
-            if (italic) fs |= FontStyle.Italic;
-            if (underline) fs |= FontStyle.Underline;
-            if (strike) fs |= FontStyle.Strikeout;
+            System.Drawing.FontStyle fs = System.Drawing.FontStyle.Regular;
+            if (bold) fs |= System.Drawing.FontStyle.Bold;
+            if (italic) fs |= System.Drawing.FontStyle.Italic;
+            if (underline) fs |= System.Drawing.FontStyle.Underline;
+            if (strike) fs |= System.Drawing.FontStyle.Strikeout;
             // The font is rebuilt in points because SaveToStream stores SizeInPoints, whatever
             // unit the saved font used.
             this._Font = new Font(n, size, fs, GraphicsUnit.Point);
@@ -245,7 +245,7 @@ namespace SolleVik.Core {
         /// </summary>
         public void LoadFromXml(System.Xml.XmlReader reader, string localName) {
             string fontName = "Arial";
-            FontStyle fontStyle = FontStyle.Regular;
+            System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
             float fontSize = 9F;
             float locX = 0F;
             float locY = 0F;

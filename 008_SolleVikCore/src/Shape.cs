@@ -31,6 +31,11 @@ namespace SolleVik.Core
         public Vector Points
         {
             get { return _Points; }
+            protected set
+            {
+                _Points = value;
+                if (_Points.Change == null) _Points.Change = new ValueChanged(this.UpdateBounds);
+            }
         }
 
         /// <summary>The points as drawn (curves and arcs expanded); the stored points by default.</summary>
@@ -49,6 +54,13 @@ namespace SolleVik.Core
         {
             get { return _TransformMatrix; }
             set { _TransformMatrix = value ?? new MatrixReal(true); }
+        }
+
+        /// <summary>A name the user gives the shape (groups and blocks are found by it).</summary>
+        public string Name
+        {
+            get { return _Text; }
+            set { _Text = value ?? string.Empty; }
         }
 
         public int TypeID
@@ -185,6 +197,12 @@ namespace SolleVik.Core
             c = MatrixReal.TransformPoint2D(new PointReal(x / pts.Count, y / pts.Count), _TransformMatrix);
         }
 
+        /// <summary>True when the points run clockwise.</summary>
+        public bool RotatesClockWise()
+        {
+            return _Points.RotatesClockWise();
+        }
+
         /// <summary>True when the transform is not the identity.</summary>
         public bool HasTransform()
         {
@@ -241,7 +259,7 @@ namespace SolleVik.Core
         /// <summary>
         /// True when the outlines of the two shapes cross or touch.
         /// </summary>
-        protected bool IntersectShape(Shape shape)
+        public bool IntersectShape(Shape shape)
         {
             if (!Bounds.Intersects(shape.Bounds)) return false;
             if (CheckIsOnePoint(shape))
@@ -258,6 +276,31 @@ namespace SolleVik.Core
         #endregion
 
         #region I/O
+
+        /// <summary>
+        /// Takes the points, transform and styles of a shape of the same type (through its
+        /// stream form) and its name.
+        /// </summary>
+        public virtual void CopyFrom(Shape source)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                BinaryWriter w = new BinaryWriter(ms);
+                source.SaveToStream(w);
+                w.Flush();
+                ms.Position = 0;
+                LoadFromStream(new BinaryReader(ms));
+            }
+            Name = source.Name;
+        }
+
+        /// <summary>A new shape of the same type holding a copy of this one.</summary>
+        public Shape Clone()
+        {
+            Shape shape = Globals.CreateShape(GetType(), _Points.Count);
+            shape.CopyFrom(this);
+            return shape;
+        }
 
         /// <summary>
         /// Writes the points and the transform; derived shapes append their own data.

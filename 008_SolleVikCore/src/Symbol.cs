@@ -49,18 +49,18 @@ public class Symbol
     public PointReal Centroid { get { return _Centroid; } set { _Centroid = value; } }
 
     /// <summary>
-    /// Gets or sets the InsertionPoint.
+    /// The point the symbol is placed by; null while none is set (the centroid is used then).
     /// </summary>
-    public PointReal InsertionPoint
+    public PointReal? InsertionPoint
     {
-        // With no insertion point set, this follows the centroid and moves whenever UpdateBounds
-        // recomputes the bounds.
-        get => _insertionPoint.IsInvalid()
-            ? _Centroid
-            : _insertionPoint;
-        // Setting the current centroid stores Invalid, so the point keeps tracking the centroid
-        // instead of freezing its value.
-        set => _insertionPoint = value == Centroid ? PointReal.Invalid : value;
+        get => _insertionPoint.IsInvalid ? (PointReal?)null : _insertionPoint;
+        set => _insertionPoint = value ?? PointReal.Invalid;
+    }
+
+    /// <summary>The insertion point when set, else the centroid.</summary>
+    public PointReal GetValidInsertionPoint()
+    {
+        return _insertionPoint.IsInvalid ? _Centroid : _insertionPoint;
     }
 
     #region Constructor / Destructor
@@ -153,7 +153,7 @@ public class Symbol
         for (int i = 0; i < count; i++)
         {
             Shape shape = _Shapes[i];
-            int index = shape.ShapeIndex;
+            int index = shape.TypeID;
             w.Write(index);
             shape.SaveToStream(w);
         }
@@ -278,8 +278,7 @@ public class Symbol
             // and restored along with a null matrix.
             RectReal saveBounds = shape.Bounds;
             shape.TransformMatrix = matrix;
-            var bitmap = (Bitmap)null;
-            shape.Draw(grapher, ref bitmap, graphics, clip, null, drawMode);
+            shape.Draw(grapher, graphics, clip, drawMode);
             shape.TransformMatrix = null;
             shape.Bounds = saveBounds;
         }
@@ -287,7 +286,7 @@ public class Symbol
 
     private static void DoDrawSymbol(Grapher grapher, Graphics graphics, Symbol symbol, Rectangle rect, bool isSelected, Color fillColor, int index, bool showIndex, bool showHexa, bool showName, bool clear, bool edged)
     {
-        grapher.ViewsHistory.Clear();
+        grapher.ViewHistory.Clear();
         Rectangle rt = rect;
         // Selected cells are not filled, so whatever is already painted there stays.
         if (clear && !isSelected)
@@ -323,7 +322,7 @@ public class Symbol
         }
         // The label is still drawn for an empty symbol or invalid bounds; only the shapes are
         // skipped.
-        if (symbol.Count == 0 || symbol.Bounds.IsInvalid()) return;
+        if (symbol.Count == 0 || symbol.Bounds.IsInvalid) return;
         grapher.SetViewPort(r1.Left, r1.Top, r1.Right - 1, r1.Bottom - 1);
         // A margin of 1/20 of the size goes on each side: a width of 100 gives 5 units left and
         // right.

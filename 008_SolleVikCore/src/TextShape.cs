@@ -43,6 +43,46 @@ namespace SolleVik.Core
 				UpdateBounds();
 			}
 		}
+		/// <summary>The text height; without a grapher it is taken as real units.</summary>
+		public double FontHeight
+		{
+			get { return this._FontHeightInPoints; }
+			set { FontHeightInPoints = (float)value; }
+		}
+
+		/// <summary>When set, the text is drawn as an outline path.</summary>
+		public bool DrawAsPath { get; set; }
+
+		/// <summary>Measures the text with the grapher and rebuilds the box from the base point.</summary>
+		public void CalcMeasures(Grapher grapher)
+		{
+			if (Points.Count == 0) return;
+			CalcWidth(grapher);
+			DoPolyPoints(grapher, Points[0], false);
+		}
+
+		/// <summary>Draws the box styles, then the text along the base line.</summary>
+		public override void Draw(Grapher grapher, System.Drawing.Graphics graphics, RectReal clipArea, DrawMode mode)
+		{
+			base.Draw(grapher, graphics, clipArea, mode);
+			if (string.IsNullOrEmpty(this._Text) || Points.Count < 4) return;
+			System.Drawing.Point origin;
+			using (GraphicsPath path = GetPath(grapher, out origin))
+			{
+				if (Angle != 0)
+				{
+					System.Drawing.Drawing2D.Matrix m = new System.Drawing.Drawing2D.Matrix();
+					System.Drawing.Point b = grapher.RealToPoint(Points[0]);
+					m.Translate(b.X, b.Y);
+					m.Rotate((float)(-Angle * 180 / Math.PI));
+					path.Transform(m);
+				}
+				System.Drawing.Color color = mode == DrawMode.Selection ? Globals.Preferences.SelectionPenColor : this._FontStyle.Color;
+				using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color))
+					graphics.FillPath(brush, path);
+			}
+		}
+
 		public double Angle 
 		{
 			get { return this._Angle; }
@@ -70,10 +110,10 @@ namespace SolleVik.Core
 		/// <param name="text">The text.</param>
 		/// <param name="fontHeightInPoints">The font height in Points.</param>
 		/// <param name="angle">The angle.</param>
-		public TextShape(PointReal p, string text, float fontHeightInPoints, double angle) : base(5, true)
+		public TextShape(PointReal p, string text, double fontHeightInPoints, double angle) : base(5, true)
 		{
 			this._FontStyle.Name = Globals.Preferences.DefFontStyle.Name;
-			this._FontHeightInPoints = fontHeightInPoints;
+			this._FontHeightInPoints = (float)fontHeightInPoints;
 			// Width starts equal to the font height until CalcWidth measures the text.
 			this._Width = fontHeightInPoints;
 			this._Angle = angle;
@@ -254,7 +294,7 @@ namespace SolleVik.Core
 				points[1]=MatrixReal.TransformPoint2D(points[1], m);
 				points[2]=MatrixReal.TransformPoint2D(points[2], m);
 			}
-			float h=grapher.RealToDistY(Globals.Dist2D(points[0],points[1]));
+			float h=grapher.RealToPixelsY(Globals.Dist2D(points[0],points[1]));
 			double fontAngle=Globals.Angle2D(points[0], points[2]);
 			// The origin is the pixel base point only when unrotated; otherwise it is 0,0. The
 			// Arial fallback is stored into FontStyle.Name, not just used here.
@@ -415,9 +455,9 @@ namespace SolleVik.Core
 				// extended text may wrap, plain text is measured on a single line
 				TextFormatFlags tff=(this is TextExShape)?TextFormatFlags.WordBreak:TextFormatFlags.SingleLine;
 				System.Drawing.Size sz=TextRenderer.MeasureText(this._Text, f,new System.Drawing.Size(1000,1000), tff);
-				this._Width=grapher.DistToRealX(sz.Width + 2);
+				this._Width=grapher.PixelsToRealX(sz.Width + 2);
 				if(this is TextExShape)
-					((TextExShape)this).Height=grapher.DistToRealY(sz.Height) + hh;
+					((TextExShape)this).Height=grapher.PixelsToRealY(sz.Height) + hh;
 			}
 		}
 

@@ -248,7 +248,7 @@ namespace SolleVik.Core
         /// Renderers are tried in list order. The first whose Draw returns true claims the shape,
         /// so list order sets priority.
         /// </summary>
-        public void DrawShapeToRenderers(Layer layer, int recordNo, Shape shape, Grapher grapher, Graphics graphics, RectReal clipArea, Region region, DrawMode mode)
+        public void DrawShape(Layer layer, int recordNo, Shape shape, Grapher grapher, Graphics graphics, RectReal clipArea, DrawMode mode, ShapeItem item)
         {
             if (Enabled && IsInZoomRange(grapher))
             {
@@ -256,7 +256,7 @@ namespace SolleVik.Core
                 {
                     BaseRenderer renderer = Renderers[i];
 
-                    if (renderer.Draw(layer, recordNo, shape, grapher, graphics, clipArea, region, mode))
+                    if (renderer.Draw(layer, recordNo, shape, grapher, graphics, clipArea, mode, item))
                     {
                         break;
                     }
@@ -286,12 +286,9 @@ namespace SolleVik.Core
             }
             try
             {
-                IShapeEnumerator enumerator = layer.GetEnumerator();
-                enumerator.Reset();
-
-                while (enumerator.MoveNext())
+                foreach (ShapeItem item in layer.GetShapeItems())
                 {
-                    if (enumerator.IsDeleted)
+                    if (item.IsDeleted)
                         continue;
 
                     i = 0;
@@ -300,7 +297,7 @@ namespace SolleVik.Core
                         renderer = Renderers[i];
                         if (renderer.Solver != null)
                         {
-                            renderer.Solver.Enumerator = enumerator;
+                            renderer.Solver.ShapeItem = item;
                             if (renderer.Solver.Expression.AsBoolean)
                             {
                                 renderer.Frequency++;
@@ -316,7 +313,7 @@ namespace SolleVik.Core
 				for (; i < Renderers.Count; i++)
 				{
 					renderer = Renderers[i];
-					renderer.UnPrepare(layer, null, null, RectReal.Empty);
+					renderer.Unprepare(layer, null, null, RectReal.Empty);
 				}
             }
         }
@@ -375,7 +372,7 @@ namespace SolleVik.Core
             ExpressionSolver solver;
 
             // other
-            DataSource ds = layer.Layers.DataSource;
+            Gis ds = layer.Gis;
 
             // expression
             if (fieldName == null || fieldName.Length == 0)
@@ -410,18 +407,15 @@ namespace SolleVik.Core
             try
             {
                 i = 0;
-                IShapeEnumerator enumerator = layer.GetEnumerator();
-                enumerator.Reset();
-
-                while (enumerator.MoveNext())
+                foreach (ShapeItem item in layer.GetShapeItems())
                 {
                     i++;
                     ds.UpdateProgress(i);
 
-                    if (enumerator.IsDeleted)
+                    if (item.IsDeleted)
                         continue;
 
-                    solver.Enumerator = enumerator;
+                    solver.ShapeItem = item;
                     expr = solver.Expression.AsString;
                     // Blank and whitespace-only values are skipped and get no renderer.
                     if (expr.Trim().Length > 0)
@@ -550,7 +544,7 @@ namespace SolleVik.Core
                     }
                     else if (rendererType == 3)
                     {
-                        SymbolRenderer areaRenderer = new SymbolRenderer();
+                        MarkerRenderer areaRenderer = new MarkerRenderer();
 
                         areaRenderer.Expression = string.Format("{0}=\"{1}\"", expressionStr, list[i]);
                         areaRenderer.Legend = list[i];
@@ -639,7 +633,7 @@ namespace SolleVik.Core
 
             DoubleList list;
 
-            DataSource ds = layer.Layers.DataSource;
+            Gis ds = layer.Gis;
             ExpressionSolver solver = new ExpressionSolver(layer);
             try
             {
@@ -667,17 +661,16 @@ namespace SolleVik.Core
             count = 0;
             try
             {
-                IShapeEnumerator enumerator = layer.GetEnumerator();
                 i = 0;
-                while (enumerator.MoveNext())
+                foreach (ShapeItem item in layer.GetShapeItems())
                 {
                     i++;
                     ds.UpdateProgress(i);
 
-                    if (enumerator.IsDeleted)
+                    if (item.IsDeleted)
                         continue;
 
-                    solver.Enumerator = enumerator;
+                    solver.ShapeItem = item;
                     value = solver.Expression.AsFloat;
                     // Every live record's value is kept, including zeros skipped below. Positional
                     // banding uses this full list.
@@ -688,7 +681,6 @@ namespace SolleVik.Core
                         // Zeros are left out of the min/max only. They are still in the list.
                         if (ignoreZero && value == 0)
                         {
-                            layer.Next();
                             continue;
                         }
 
@@ -906,7 +898,7 @@ namespace SolleVik.Core
                 }
                 else if (rendererType == 3)
                 {
-                    SymbolRenderer areaRenderer = new SymbolRenderer();
+                    MarkerRenderer areaRenderer = new MarkerRenderer();
 
                     areaRenderer.Expression = rendererStr;
                     areaRenderer.Legend = legendStr;

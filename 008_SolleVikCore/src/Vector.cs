@@ -793,7 +793,7 @@ namespace SolleVik.Core
             ClipCodes cl = new ClipCodes();
             // Fewer than three points, or a normal fill with no visible brush, is drawn as an
             // outline only; a single point draws nothing.
-            if (Count < 3 || (mode == DrawMode.Normal) && (brush == null || (brush.Style == BrushStyles.Transparent || brush.Color == Color.Transparent) && brush.CustomBrush == null))
+            if (Count < 3 || (mode == DrawMode.Normal) && (brush == null || (brush.Style == FillStyle.None || brush.Color == Color.Transparent) && brush.CustomBrush == null))
             {
                 if (Count > 1)
                     DrawAsOpened(grapher, graphics, clip, extent, pen, matrix, mode);
@@ -1023,7 +1023,7 @@ namespace SolleVik.Core
             // Fewer than two points, or a transparent style with no custom pen in normal mode,
             // draws nothing; the alpha test reads pen even in other modes, so pen must not be
             // null.
-            if ((Count < 2) || (mode == DrawMode.Normal) && (pen == null || (pen.Style == PenStyles.Transparent && pen.CustomPen == null)) || pen.Color.A == 0) return;
+            if ((Count < 2) || (mode == DrawMode.Normal) && (pen == null || (pen.Style == LineStyle.None && pen.CustomPen == null)) || pen.Color.A == 0) return;
             
             Int32 k;
             Int32 part = 0;

@@ -370,6 +370,9 @@ namespace SolleVik.Core.Expressions
             if (upper == "PI") return new MathExpression(new ParameterCollection(), MathFunction.Pi);
             if (_Layer != null)
             {
+                // A field may be qualified with its layer's name: Towns.POP.
+                if (name.StartsWith(_Layer.Name + ".", StringComparison.OrdinalIgnoreCase))
+                    name = name.Substring(_Layer.Name.Length + 1);
                 CustomField field = _Layer.CustomFields[name];
                 if (field != null) return new CustomFieldExpr(new ParameterCollection(), _Layer, field, this);
             }

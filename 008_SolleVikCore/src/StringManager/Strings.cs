@@ -26,6 +26,9 @@ namespace SolleVik.StringManager
         public static string Progress_SelectingLayer { get { return "Selecting layer "; } }
         public static string Symbols_InvalidFile { get { return "Not a symbols file."; } }
         public static string Symbols_VersionMismatch { get { return "The symbols file version is not supported."; } }
+        public static string Thresholds_NullExpression { get { return "No field or expression given."; } }
+        public static string Thresholds_Calculating { get { return "Reading values..."; } }
+        public static string Thresholds_CalculatingRanges { get { return "Calculating ranges..."; } }
         public static string Vector_OutOfBounds { get { return "Index out of bounds."; } }
     }
 }
