@@ -52,6 +52,8 @@ namespace SolleVik.Core
         /// </summary>
         public void LoadFromStream(BinaryReader reader)
         {
+            // The version written first by SaveToStream.
+            reader.ReadInt16();
             _Header.LoadFromStream(reader);
 
             int count = reader.ReadInt32();

@@ -336,7 +336,8 @@ namespace SolleVik.Core.Expressions
                     return new FloatLiteral(double.Parse(t.Value, CultureInfo.InvariantCulture));
                 case TokKind.Text:
                     Next();
-                    return new StringLiteral(t.Value);
+                    // StringLiteral takes the token with its quotes.
+                    return new StringLiteral("'" + t.Value + "'");
                 case TokKind.Symbol:
                     if (Accept("("))
                     {

@@ -30,6 +30,7 @@ namespace SolleVik.Core.GMap.Internals
             Queue.Enqueue(key);
             base.Add(key, value);
             memoryCacheSize += value.Length;
+            RemoveMemoryOverload();
         }
         
         void Remove(RawTile key)

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using SolleVik.Core;
+using SolleVik.Core.Db;
+using SolleVik.Core.Expressions;
+using SolleVik.Core.GMap;
+using SolleVik.Core.GMap.Internals;
+using SolleVik.Core.GMap.Projections;
+using Xunit;
+
+namespace Marketing.Tests.SolleVik
+{
+    public class JobTests
+    {
+        private static string TempFile(string ext)
+        {
+            return Path.Combine(Path.GetTempPath(), "sollevik_" + Guid.NewGuid().ToString("N") + ext);
+        }
+
+        private static List<string> Names(Layer layer, IEnumerable<int> oids)
+        {
+            List<string> names = new List<string>();
+            foreach (int oid in oids) names.Add((string)layer.GetShapeItem(oid)["Name"]);
+            return names;
+        }
+
+        [Fact]
+        public void RTree_SearchesByArea_AndFindsNearest()
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            List<int> found = new List<int>();
+            towns.RTree.Search(new RectReal(5, 5, 25, 25), found);
+            found.Sort();
+            Assert.Equal(new[] { "Brno", "Cork" }, Names(towns, found));
+            Assert.Equal(new[] { "Dax", "Erie" }, Names(towns, towns.RTree.K_NN_Search(new PointReal(36, 37), 2)));
+
+            // Deleting takes the record out of the index.
+            towns.DeleteShape(2);
+            found.Clear();
+            towns.RTree.Search(new RectReal(5, 5, 25, 25), found);
+            Assert.Equal(new[] { "Cork" }, Names(towns, found));
+        }
+
+        [Theory]
+        [InlineData("Name IN ('Brno', 'Erie')", "Brno,Erie")]
+        [InlineData("Pop BETWEEN 200 AND 300", "Brno,Cork")]
+        [InlineData("Name LIKE '%r%'", "Brno,Cork,Erie")]
+        [InlineData("Name NOT LIKE 'D_x'", "Alba,Brno,Cork,Erie")]
+        [InlineData("IIF(Pop > 300, 'big', 'small') = 'big'", "Dax,Erie")]
+        [InlineData("FORMAT('{0}-{1}', Name, Pop) = 'Cork-300'", "Cork")]
+        [InlineData("DECODE(Pop, 100, 'one', 500, 'five', 'other') <> 'other'", "Alba,Erie")]
+        [InlineData("Pop / 100 + Area * 2 > 9 AND NOT Name = 'Alba'", "Brno,Cork,Dax")]
+        [InlineData("Intersects = 0 OR Pop * 2 = 1000", "Alba,Brno,Cork,Dax,Erie")]
+        public void Expressions_SelectShapes(string expression, string expected)
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            List<string> names = new List<string>();
+            foreach (ShapeItem item in towns.GetShapeItems(expression)) names.Add((string)item["Name"]);
+            Assert.Equal(expected, string.Join(",", names));
+        }
+
+        [Fact]
+        public void Expressions_SyntaxError_IsReported()
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            Assert.ThrowsAny<Exception>(() => new ExpressionSolver(towns).ParseExpression("Pop > > 3"));
+            Assert.ThrowsAny<Exception>(() => new ExpressionSolver(towns).ParseExpression("Unknown(1)"));
+        }
+
+        [Fact]
+        public void Sorting_ByFieldsDescending()
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            ExpressionSolver solver = new ExpressionSolver(towns);
+            solver.ParseExpression("ORDER BY Area DESC");
+            List<int> oids = new List<int> { 3, 1, 5, 2 };
+            Globals.SortOrderList(towns, solver, oids);
+            Assert.Equal(new[] { "Alba", "Brno", "Cork", "Erie" }, Names(towns, oids));
+        }
+
+        private static GraphicMaster View(Gis gis)
+        {
+            GraphicMaster gm = new GraphicMaster(gis);
+            gm.Grapher.SetViewPort(new Size(100, 100));
+            gm.Grapher.SetWindow(new RectReal(0, 0, 50, 50));
+            return gm;
+        }
+
+        [Fact]
+        public void MapUtils_SelectsAndHitTests()
+        {
+            Layer towns, zones;
+            Gis gis = TestMap.Create(out towns, out zones);
+            GraphicMaster gm = View(gis);
+            MapUtils.RectangleSelect(gm, -1, -1, 21, 21, "Towns", "Pop > 100", SpatialRelation.Contains);
+            List<int> selected = gm.Selection[towns];
+            selected.Sort();
+            Assert.Equal(new[] { "Brno", "Cork" }, Names(towns, selected));
+
+            Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
+            Layer hitLayer;
+            int oid, numPoint;
+            Assert.True(MapUtils.FindShape(gm, screen.X, screen.Y, out hitLayer, out oid, out numPoint));
+            Assert.Equal("Zones", hitLayer.Name);
+            Assert.Equal(2, oid);
+            screen = gm.Grapher.RealToPoint(new PointReal(48, 2));
+            Assert.False(MapUtils.FindShape(gm, screen.X, screen.Y, out hitLayer, out oid, out numPoint));
+        }
+
+        [Fact]
+        public void Clipping_PolyClipExAndClipToArea()
+        {
+            Shape union = Globals.PolyClipEx(TestMap.Square(0, 0, 10), TestMap.Square(5, 0, 10), PolygonClipOperation.Union);
+            union.UpdateBounds();
+            Assert.Equal(new RectReal(0, 0, 15, 10), union.Bounds);
+            Shape inter = Globals.PolyClipEx(TestMap.Square(0, 0, 10), TestMap.Square(5, 5, 10), PolygonClipOperation.Intersection);
+            inter.UpdateBounds();
+            Assert.Equal(new RectReal(5, 5, 10, 10), inter.Bounds);
+
+            Vector clipped = new Vector();
+            Globals.ClipPolygonToArea(TestMap.Square(0, 0, 10).Points, clipped, new RectReal(2, -5, 20, 4));
+            Assert.Equal(new RectReal(2, 0, 10, 4), clipped.Bounds);
+        }
+
+        [Fact]
+        public void Rendering_ThematicLayerOntoBitmap()
+        {
+            Layer towns, zones;
+            Gis gis = TestMap.Create(out towns, out zones);
+            towns.Visible = false;
+            Thematic thematic = new Thematic();
+            thematic.Enabled = true;
+            AreaRenderer red = new AreaRenderer();
+            red.Expression = "Shape() <> ''";
+            red.BrushStyle.Style = FillStyle.Solid;
+            red.BrushStyle.Color = Color.Red;
+            thematic.Renderers.Add(red);
+            zones.Thematics.Add(thematic);
+            GraphicMaster gm = View(gis);
+            using (Bitmap bmp = new Bitmap(100, 100))
+            {
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(Color.White);
+                    gm.PaintShapes(gis, gm.Grapher, g, gm.Grapher.CurrentParams.VisualWindow, gm.Selection, false, false);
+                    new ScaleBar().PaintTo(gm.Grapher, g, gis);
+                }
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(15, 85).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(45, 55).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void Projections_AndTileCache()
+        {
+            MercatorProjection mercator = new MercatorProjection();
+            PointReal px = mercator.FromLatLngToPixel(new PointReal(0, 0), 0);
+            Assert.Equal(128, px.X, 6);
+            Assert.Equal(128, px.Y, 6);
+            PointReal back = mercator.FromPixelToLatLng(mercator.FromLatLngToPixel(45.5, -73.6, 5), 5);
+            Assert.Equal(45.5, back.Lat, 6);
+            Assert.Equal(-73.6, back.Lng, 6);
+
+            PlateCarreeProjection plate = new PlateCarreeProjection();
+            PointReal p = plate.FromLatLngToPixel(0, 0, 0);
+            Assert.Equal(512, p.X, 6);
+            Assert.Equal(256, p.Y, 6);
+
+            KiberTileCache cache = new KiberTileCache();
+            cache.MemoryCacheCapacity = 1;
+            for (int i = 0; i < 3; i++)
+                cache.Add(new RawTile(MapType.OpenStreetMap, i, 0, 3), new MemoryStream(new byte[600000]));
+            Assert.False(cache.ContainsKey(new RawTile(MapType.OpenStreetMap, 0, 0, 3)));
+            Assert.True(cache.ContainsKey(new RawTile(MapType.OpenStreetMap, 2, 0, 3)));
+            Assert.True(cache.MemoryCacheSize <= 1);
+        }
+
+        [Fact]
+        public void DeepZoomDb_StoresTilesInSqlite()
+        {
+            string file = TempFile(".db");
+            DeepZoomDb db = new DeepZoomDb();
+            try
+            {
+                Assert.False(db.OpenFile(file));
+                Assert.True(db.OpenFile(file, true));
+                Assert.Equal(256, db.GetInfo().TileWidth);
+                int id = db.SaveTile(1, 2, 3, null);
+                Assert.True(id > 0);
+                Assert.Equal(id, db.SaveTile(1, 2, 3, null));
+                Assert.True(db.SaveLevelInfo(3, new DbZoomLevelInfo { Zoom = 3, Width = 800, Height = 600, HorizontalTiles = 4, VerticalTiles = 3 }));
+                Assert.Equal(800, db.GetLevelInfo(3).Width);
+                Assert.Null(db.GetLevelInfo(4));
+                Assert.True(db.DeleteTile(1, 2, 3));
+                Assert.False(db.DeleteTile(1, 2, 3));
+            }
+            finally
+            {
+                db.CloseFile();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SymbolsFile_SavesAndLoads()
+        {
+            string file = TempFile(".gnsym");
+            try
+            {
+                Symbols symbols = new Symbols(file, false);
+                Symbol star = new Symbol(symbols);
+                star.Name = "square";
+                star.Add(TestMap.Square(0, 0, 4));
+                symbols.Add(star);
+                symbols.Save();
+
+                Symbols loaded = new Symbols(file, false);
+                loaded.Open();
+                Assert.Single(loaded);
+                Assert.Equal(new RectReal(0, 0, 4, 4), loaded.SymbolFromName("square").Bounds);
+                Assert.IsType<PolygonShape>(loaded[0][0]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void IniFile_WritesAndReads()
+        {
+            string file = TempFile(".ini");
+            try
+            {
+                IniFile ini = new IniFile(file);
+                ini.WriteString("Map", "Name", "Towns");
+                ini.WriteInt("Map", "Zoom", 7);
+                ini.UpdateFile();
+                IniFile again = new IniFile(file);
+                Assert.Equal("Towns", again.ReadString("Map", "Name", ""));
+                Assert.Equal(7, again.ReadInt("Map", "Zoom", 0));
+                Assert.Equal("none", again.ReadString("Other", "Name", "none"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
