@@ -7,6 +7,8 @@ namespace SolleVik.Core
     {
         Cartesian,
         LatLon,
-        Projection
+        Projection,
+        /// <summary>No coordinate system given.</summary>
+        None
     }
 }

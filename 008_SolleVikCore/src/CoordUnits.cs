@@ -26,6 +26,8 @@ namespace SolleVik.Core
         ind_yd,
         ind_ft,
         ind_ch,
-        degrees
+        degrees,
+        /// <summary>Metres (the same as m).</summary>
+        Meters = m
     }
 }

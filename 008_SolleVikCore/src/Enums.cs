@@ -70,6 +70,14 @@ namespace SolleVik.Core
     /// <summary>Points a shape kind starts with (a group keeps the two corners of its box).</summary>
     public enum MinimumElements { Group = 2 }
 
+    /// <summary>The kinds of point the snapping of an editing session looks for.</summary>
+    [Flags]
+    public enum OsnapSetting { NONE = 0, ENDPOINT = 1, MIDPOINT = 2, CENTER = 4, NEAREST = 8, INTERSECTION = 16, PERPENDICULAR = 32, BASE_LINE = 64 }
+
+    public delegate void ShapeEnterEventHandler(object sender, ShapeEnterEventArgs e);
+
+    public delegate void ShapeEventHandler(object sender, ShapeEventArgs e);
+
     /// <summary>Notified when a Vector changes.</summary>
     public delegate void ValueChanged();
 

@@ -11,3 +11,12 @@ namespace SolleVik.Core.GMap
         MapsLT_Map_Hybrid, PergoTurkeyMap, CustomMap, Roads, DeamHeartAndAssocs
     }
 }
+
+namespace SolleVik.Core.GMap
+{
+    /// <summary>Raised when the tiles of a view finished loading.</summary>
+    public delegate void TileLoadComplete(object sender, TileLoadCompleteEventArgs e);
+
+    /// <summary>Raised when a view's tile source changes.</summary>
+    public delegate void MapTypeChanged(MapType mapType);
+}

@@ -30,6 +30,34 @@ namespace SolleVik.Core.GMap
 
         public int MaxZoom { get { return _MaxZoom; } set { _MaxZoom = value; } }
 
+        /// <summary>Scale applied to the tiles when drawn (null: none).</summary>
+        public SizeReal? TileScale { get; set; }
+
+        /// <summary>The global pixel (at the current zoom) at the centre of the view.</summary>
+        public PointReal CurrentPositionGPixel { get; set; }
+
+        /// <summary>True while the user drags the map.</summary>
+        public bool IsDragging { get; set; }
+
+        public bool ShowTileGridLines { get; set; }
+
         public event EventHandler ZoomChanged;
+        public event EventHandler TileLoadStart;
+        public event TileLoadComplete TileLoadComplete;
+
+        /// <summary>
+        /// Drops the cached tiles and loads the view again: raises TileLoadStart, then
+        /// TileLoadComplete with the time taken.
+        /// </summary>
+        public void ReloadMap()
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            if (TileLoadStart != null) TileLoadStart(this, EventArgs.Empty);
+            Cache.Clear();
+            if (TileLoadComplete != null) TileLoadComplete(this, new TileLoadCompleteEventArgs(watch.ElapsedMilliseconds));
+        }
+
+        /// <summary>The tiles kept in memory.</summary>
+        public SolleVik.Core.GMap.Internals.KiberTileCache Cache { get; } = new SolleVik.Core.GMap.Internals.KiberTileCache();
     }
 }
