@@ -191,14 +191,28 @@ namespace Marketing.Tests.SolleVik
                 Assert.False(db.OpenFile(file));
                 Assert.True(db.OpenFile(file, true));
                 Assert.Equal(256, db.GetInfo().TileWidth);
-                int id = db.SaveTile(1, 2, 3, null);
-                Assert.True(id > 0);
-                Assert.Equal(id, db.SaveTile(1, 2, 3, null));
-                Assert.True(db.SaveLevelInfo(3, new DbZoomLevelInfo { Zoom = 3, Width = 800, Height = 600, HorizontalTiles = 4, VerticalTiles = 3 }));
-                Assert.Equal(800, db.GetLevelInfo(3).Width);
+                using (Bitmap tile = new Bitmap(4, 4))
+                {
+                    int id = db.SaveTile(1, 2, 3, tile);
+                    Assert.True(id > 0);
+                    int other = db.SaveTile(5, 6, 3, tile);
+                    // Saving a tile again updates only its own row.
+                    Assert.Equal(id, db.SaveTile(1, 2, 3, tile));
+                    Assert.Equal(other, db.SaveTile(5, 6, 3, null));
+                }
+                DbInfo info = db.GetInfo();
+                info.Width = 1024;
+                Assert.True(db.SaveInfo(info));
+                Assert.Equal(1024, db.GetInfo().Width);
+                DbZoomLevelInfo level = new DbZoomLevelInfo { Zoom = 3, Width = 800, Height = 600, HorizontalTiles = 4, VerticalTiles = 3 };
+                Assert.True(db.SaveLevelInfo(3, level));
+                level.Width = 900;
+                Assert.True(db.SaveLevelInfo(3, level));
+                Assert.Equal(900, db.GetLevelInfo(3).Width);
                 Assert.Null(db.GetLevelInfo(4));
                 Assert.True(db.DeleteTile(1, 2, 3));
                 Assert.False(db.DeleteTile(1, 2, 3));
+                Assert.True(db.DeleteTile(5, 6, 3));
             }
             finally
             {

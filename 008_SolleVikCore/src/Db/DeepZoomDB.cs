@@ -170,13 +170,13 @@ namespace SolleVik.Core.Db
             {
                 // On update the row is matched through levelInfo.Zoom, not the zoom argument, so
                 // the two should agree.
-                ccfg.Params["Zoom"] = levelInfo.Zoom;
-                ccfg.Params["Width"] = levelInfo.Width;
-                ccfg.Params["Height"] = levelInfo.Height;
-                ccfg.Params["HorizontalTiles"] = levelInfo.HorizontalTiles;
-                ccfg.Params["VerticalTiles"] = levelInfo.VerticalTiles;
-
                 UpdateCommandConfig updateCfg = new UpdateCommandConfig( "LevelInfo");
+                updateCfg.FilterParams["Zoom"] = levelInfo.Zoom;
+                updateCfg.Params["Width"] = levelInfo.Width;
+                updateCfg.Params["Height"] = levelInfo.Height;
+                updateCfg.Params["HorizontalTiles"] = levelInfo.HorizontalTiles;
+                updateCfg.Params["VerticalTiles"] = levelInfo.VerticalTiles;
+
                 try
                 {
                     _Db.ExecuteUpdate(updateCfg);
@@ -234,13 +234,14 @@ namespace SolleVik.Core.Db
             }
             else
             {
-                ccfg.Params["Width"] = info.Width;
-                ccfg.Params["Height"] = info.Height;
-                ccfg.Params["TileWidth"] = info.TileWidth;
-                ccfg.Params["TileHeight"] = info.TileHeight;
-                ccfg.Params["ZoomLevels"] = info.ZoomLevels ;
-
                 UpdateCommandConfig updateCfg = new UpdateCommandConfig( "ImageInfo");
+                updateCfg.FilterParams["ID"] = 1;
+                updateCfg.Params["Width"] = info.Width;
+                updateCfg.Params["Height"] = info.Height;
+                updateCfg.Params["TileWidth"] = info.TileWidth;
+                updateCfg.Params["TileHeight"] = info.TileHeight;
+                updateCfg.Params["ZoomLevels"] = info.ZoomLevels ;
+
                 try
                 {
                     _Db.ExecuteUpdate(updateCfg);
@@ -426,8 +427,8 @@ CREATE TABLE Tiles (
 
                 using (MemoryStream   ms = new MemoryStream())
                 {
-                    // The stream is never written to, so this stores an empty byte array as the
-                    // Tile blob.
+                    // The tile is stored as PNG; no image stores an empty blob.
+                    if (image != null) image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                     cmdCfg.Params["Tile"] = ms.ToArray();
                     _Db.ReturnAutoIncrementValue = true;
                     try
@@ -447,11 +448,13 @@ CREATE TABLE Tiles (
                 // same DbNetData.
                 _Db.Close();
                 UpdateCommandConfig updateCfg = new UpdateCommandConfig("Tiles");
+                updateCfg.FilterParams["ID"] = nID;
                 updateCfg.Params[ "X"] = x;
                 updateCfg.Params[ "Y"] = y;
                 updateCfg.Params[ "Zoom"] = zoom;
                 using (MemoryStream  ms = new MemoryStream())
                 {
+                    if (image != null) image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                     updateCfg.Params["Tile"] = ms.ToArray();
                     try
                     {
