@@ -2735,9 +2735,7 @@ namespace SolleVik.Core
                         underline = bool.Parse(reader.ReadString());
                     else if (0 == string.Compare(reader.LocalName, "Strikeout", true))
                         strikeOut = bool.Parse(reader.ReadString());
-                    // The loop stops after the first child element it finds, so only that one flag
-                    // is read. Flags that are absent stay false.
-                    break;
+                    // Flags that are absent stay false.
                 }
             }
             System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;

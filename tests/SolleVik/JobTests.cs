@@ -9,6 +9,7 @@ using SolleVik.Core.GMap;
 using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.Projections;
 using Xunit;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace Marketing.Tests.SolleVik
 {
@@ -243,6 +244,23 @@ namespace Marketing.Tests.SolleVik
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void FontStyleXml_KeepsEveryFlag()
+        {
+            StringWriter text = new StringWriter();
+            using (System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(text))
+            {
+                w.WriteStartElement("Font");
+                Globals.SaveFontStyleToXml(w, "Style", FontStyle.Bold | FontStyle.Italic | FontStyle.Strikeout);
+                w.WriteEndElement();
+            }
+            using (System.Xml.XmlReader r = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+            {
+                r.ReadToFollowing("Style");
+                Assert.Equal(FontStyle.Bold | FontStyle.Italic | FontStyle.Strikeout, Globals.LoadFontStyleFromXml(r, "Style"));
             }
         }
 
