@@ -123,6 +123,7 @@ namespace YouTubeUploader
             {
                 frm.EnterDialog();
             }
+            Initialize();
         }
 
         public bool SupportsPhotos
@@ -162,14 +163,14 @@ namespace YouTubeUploader
         /// Photo upload is not supported. This always returns false with empty out values, matching
         /// SupportsPhotos.
         /// </summary>
-        public bool UploadPhoto(string fileName, string title, string tags, string description, bool ispublic, out string photoId, out string url)
+        public bool UploadPhoto(string fileName, string title, string tags, string description, bool ispublic, ref string photoId, ref string url)
         {
             photoId = "";
             url = "";
             return false;
         }
 
-        public bool UploadVideo(string fileName, string title, string tags, string description, bool ispublic, out string videoId, out string url)
+        public bool UploadVideo(string fileName, string title, string tags, string description, bool ispublic, ref string videoId, ref string url)
         {
             // The out values are set to empty first so every false return still gives defined
             // strings.

@@ -143,6 +143,7 @@ namespace FlickrUploader
             {
                 dialog.EnterDialog();
             }
+            this.Initialize();
         }
 
         public bool SupportsPhotos
@@ -184,7 +185,7 @@ namespace FlickrUploader
         }
 
 
-       public bool UploadPhoto(string fileName, string title, string tags, string description, bool ispublic, out string photoId, out string url)
+       public bool UploadPhoto(string fileName, string title, string tags, string description, bool ispublic, ref string photoId, ref string url)
         {
            // A new client is built on each call from the current property values, so keys set
            // after construction apply to the next upload.
@@ -201,7 +202,7 @@ namespace FlickrUploader
             return true;
         }
 
-        public bool UploadVideo(string fileName, string title, string tags, string description, bool ispublic, out string videoId, out string url)
+        public bool UploadVideo(string fileName, string title, string tags, string description, bool ispublic, ref string videoId, ref string url)
         {
             FlickrNet.Flickr flickr = new FlickrNet.Flickr(APIKey, SharedSecret, AuthToken);
 

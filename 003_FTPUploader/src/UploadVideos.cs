@@ -13,7 +13,7 @@ namespace FTPUploader
 {
     /// <summary>
     /// Plug-in that uploads photos and videos over FTP. Its settings come from a local XML file
-    /// that is read once, when the object is constructed.
+    /// that is read when the object is constructed and again after ConfigureDialog.
     /// </summary>
     public class UploadVideos : IMediaUploader
     {
@@ -58,6 +58,7 @@ namespace FTPUploader
             {                     
                 dlg.EnterDialog();
             }
+            Initialize();
 
          
         }
@@ -93,7 +94,7 @@ namespace FTPUploader
             }
         }
 
-        public bool UploadPhoto(String fileName, String title, String tags, String description, Boolean ispublic, out String photoId, out String url)
+        public bool UploadPhoto(String fileName, String title, String tags, String description, Boolean ispublic, ref String photoId, ref String url)
         {
             Random NRand = new Random();
             // Upper bound is exclusive, so the id is 100 to 99998. It is not checked for
@@ -104,21 +105,21 @@ namespace FTPUploader
             // the method always returns true.
             UploadFTPFiles(fileName, ServerImages, User, Password);
             photoId = ran.ToString();
-            // With fileName "C:\media\a.jpg", "a.jpg" is appended to the base address as is, so
-            // the base must end with its own separator. A name with no backslash is used whole.
-            url = URLImages + fileName.Substring(fileName.LastIndexOf("\\") + 1);   // name of the file on target server formulated from url
+            // With fileName "C:\media\a.jpg", "a.jpg" (the name UploadFTPFiles stores it under) is
+            // appended to the base address as is, so the base must end with its own separator.
+            url = URLImages + Path.GetFileName(fileName);   // name of the file on target server formulated from url
           
             return true;
         }
 
-        public bool UploadVideo(String fileName, String title, String tags, String description, Boolean ispublic, out String videoId, out String url)
+        public bool UploadVideo(String fileName, String title, String tags, String description, Boolean ispublic, ref String videoId, ref String url)
         {
             Random NRand = new Random();
             int ran = NRand.Next(100, 99999);
 
             UploadFTPFiles(fileName, ServerVideos, User, Password);
             videoId = ran.ToString();
-            url = URLVideos + fileName.Substring(fileName.LastIndexOf("\\") + 1);   // name of the file on target server formulated from url
+            url = URLVideos + Path.GetFileName(fileName);   // name of the file on target server formulated from url
            
             return true;
         }
