@@ -165,7 +165,7 @@ namespace Marketing.Tests.Uploaders
         public LoopbackFtp(bool refuse)
         {
             listener.Start();
-            new Thread(() => { try { while (true) Serve(listener.AcceptTcpClient(), refuse); } catch (Exception) { } // the listener was stopped }) { IsBackground = true }.Start();
+            new Thread(() => { try { while (true) Serve(listener.AcceptTcpClient(), refuse); } catch (Exception) { /* the listener was stopped */ } }) { IsBackground = true }.Start();
         }
 
         void Serve(TcpClient c, bool refuse)
