@@ -1,0 +1,619 @@
+// Stand-in for DevExpress WinForms (DevExpress.XtraEditors and its Controls, Repository, Mask namespaces):
+// plain Windows Forms controls. Each editor hosts a standard control and exposes its value as EditValue.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    public enum ImageLocation { Default, MiddleCenter, MiddleLeft, MiddleRight, TopCenter, BottomCenter }
+    public enum NavigatorButtonsTextLocation { None, Begin, Center, End }
+    public enum NavigatorButtonType { Custom, First, PrevPage, Prev, Next, NextPage, Last, Append, Remove, Edit, EndEdit, CancelEdit }
+
+    public class XtraForm : Form { }
+    public class XtraUserControl : UserControl { }
+    public class PanelControl : Panel { public BorderStyles BorderStyle { get; set; } }
+    public class LabelControl : Label { public LabelControl() { AutoSize = true; } }
+    public class SimpleButton : Button { }
+
+    public static class XtraMessageBox
+    {
+        public static DialogResult Show(string text) { return MessageBox.Show(text); }
+        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons b, MessageBoxIcon i) { return MessageBox.Show(text, caption, b, i); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons b, MessageBoxIcon i, MessageBoxDefaultButton d) { return MessageBox.Show(text, caption, b, i, d); }
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons b, MessageBoxIcon i) { return MessageBox.Show(owner, text, caption, b, i); }
+    }
+
+    /// <summary>Base of the editors: hosts one standard control, keeps the value in EditValue.</summary>
+    public class BaseEdit : Control, ISupportInitialize
+    {
+        protected readonly Control Inner;
+        RepositoryItem properties;
+        ToolTip tip;
+        public BaseEdit()
+        {
+            Inner = CreateInner();
+            Inner.Dock = DockStyle.Fill;
+            Controls.Add(Inner);
+            Inner.TextChanged += (s, e) => { OnTextChanged(e); if (!updating) OnEditValueChanged(); };
+            Size = new Size(100, 20);
+        }
+        protected bool updating;
+        protected virtual Control CreateInner() { return new TextBox(); }
+        protected virtual RepositoryItem CreateProperties() { return new RepositoryItemTextEdit(); }
+        public RepositoryItem Properties
+        {
+            get { if (properties == null) { properties = CreateProperties(); properties.Changed += (s, e) => ApplyProperties(); } return properties; }
+        }
+        protected virtual void ApplyProperties()
+        {
+            var tb = Inner as TextBoxBase;
+            if (tb != null) { tb.ReadOnly = properties.ReadOnly; if (properties.MaxLength > 0) tb.MaxLength = properties.MaxLength; }
+        }
+        public override string Text { get { return Inner.Text; } set { Inner.Text = value; } }
+        public virtual object EditValue
+        {
+            get { return Inner.Text; }
+            set { Inner.Text = value == null || value is DBNull ? "" : Convert.ToString(value); }
+        }
+        public event EventHandler EditValueChanged;
+        public event EventHandler EditValueChanging;
+        protected void OnEditValueChanged() { EditValueChanged?.Invoke(this, EventArgs.Empty); }
+        public object StyleController { get; set; }
+        public string ToolTip
+        {
+            get { return tip == null ? "" : tip.GetToolTip(Inner); }
+            set { if (tip == null) tip = new ToolTip(); tip.SetToolTip(Inner, value); }
+        }
+        public bool IsModified { get; set; }
+        public void SelectAll() { (Inner as TextBoxBase)?.SelectAll(); }
+        public virtual void BeginInit() { }
+        public virtual void EndInit() { ApplyProperties(); }
+    }
+
+    public class TextEdit : BaseEdit
+    {
+        public new RepositoryItemTextEdit Properties { get { return (RepositoryItemTextEdit)base.Properties; } }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemTextEdit(); }
+    }
+
+    public class MemoEdit : TextEdit
+    {
+        protected override Control CreateInner() { return new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, AcceptsReturn = true }; }
+    }
+
+    /// <summary>A text editor with buttons on its right side that raise ButtonClick.</summary>
+    public class ButtonEdit : TextEdit
+    {
+        readonly FlowLayoutPanel buttonBar = new FlowLayoutPanel { Dock = DockStyle.Right, AutoSize = true, WrapContents = false, Margin = Padding.Empty };
+        public ButtonEdit()
+        {
+            Controls.Add(buttonBar);
+            Controls.SetChildIndex(buttonBar, 1);
+            Properties.Buttons.Changed += (s, e) => BuildButtons();
+        }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemButtonEdit(); }
+        void BuildButtons()
+        {
+            buttonBar.Controls.Clear();
+            foreach (EditorButton eb in Properties.Buttons)
+            {
+                if (!eb.Visible || eb.Kind == ButtonPredefines.Combo && DropsDown) continue;
+                var b = new Button { Text = eb.Caption != "" ? eb.Caption : eb.Kind == ButtonPredefines.Delete ? "x" : eb.Kind == ButtonPredefines.Plus ? "+" : "...", Image = eb.Image, Width = 24, Height = 18, Margin = Padding.Empty, Enabled = eb.Enabled };
+                var button = eb;
+                b.Click += (s, e) => OnButtonClick(button);
+                buttonBar.Controls.Add(b);
+            }
+        }
+        protected virtual bool DropsDown { get { return false; } }
+        protected void OnButtonClick(EditorButton eb)
+        {
+            var e = new ButtonPressedEventArgs(eb);
+            ButtonPressed?.Invoke(this, e);
+            ButtonClick?.Invoke(this, e);
+        }
+        public event ButtonPressedEventHandler ButtonClick;
+        public event ButtonPressedEventHandler ButtonPressed;
+    }
+
+    /// <summary>A drop-down list of Properties.Items (editable unless TextEditStyle says otherwise).</summary>
+    public class ComboBoxEdit : ButtonEdit
+    {
+        ComboBox Combo { get { return (ComboBox)Inner; } }
+        protected override Control CreateInner() { var c = new ComboBox(); c.SelectedIndexChanged += (s, e) => { SelectedIndexChanged?.Invoke(this, e); OnEditValueChanged(); }; c.DropDown += (s, e) => Fill(); return c; }
+        protected override RepositoryItem CreateProperties() { var p = new RepositoryItemComboBox(); p.Items.Changed += (s, e) => Fill(); return p; }
+        protected override bool DropsDown { get { return true; } }
+        public new RepositoryItemComboBox Properties { get { return (RepositoryItemComboBox)base.Properties; } }
+        protected override void ApplyProperties()
+        {
+            Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
+            Fill();
+        }
+        void Fill()
+        {
+            var items = Properties.Items.Cast<object>().ToArray();
+            if (Combo.Items.Cast<object>().SequenceEqual(items)) return;
+            var sel = Combo.SelectedItem;
+            Combo.Items.Clear();
+            Combo.Items.AddRange(items);
+            if (sel != null) Combo.SelectedItem = sel;
+        }
+        public int SelectedIndex { get { Fill(); return Combo.SelectedIndex; } set { Fill(); Combo.SelectedIndex = value; } }
+        public object SelectedItem { get { Fill(); return Combo.SelectedItem; } set { Fill(); Combo.SelectedItem = value; } }
+        public override object EditValue
+        {
+            get { return Combo.SelectedItem ?? (Combo.Text == "" ? null : Combo.Text); }
+            set { Fill(); int i = value == null ? -1 : Combo.Items.IndexOf(value); if (i >= 0 || Combo.DropDownStyle == ComboBoxStyle.DropDownList) Combo.SelectedIndex = i; else Combo.Text = Convert.ToString(value); }
+        }
+        public event EventHandler SelectedIndexChanged;
+    }
+
+    public class DateEdit : ButtonEdit
+    {
+        DateTimePicker Picker { get { return (DateTimePicker)Inner; } }
+        protected override Control CreateInner() { var p = new DateTimePicker { Format = DateTimePickerFormat.Short }; p.ValueChanged += (s, e) => { DateTimeChanged?.Invoke(this, e); OnEditValueChanged(); }; return p; }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemDateEdit(); }
+        protected override bool DropsDown { get { return true; } }
+        public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
+        public DateTime DateTime { get { return Picker.Value; } set { Picker.Value = value; } }
+        public override object EditValue
+        {
+            get { return Picker.Value; }
+            set { if (value is DateTime) Picker.Value = (DateTime)value; else if (value != null && !(value is DBNull)) Picker.Value = Convert.ToDateTime(value); }
+        }
+        public event EventHandler DateTimeChanged;
+    }
+
+    public class SpinEdit : ButtonEdit
+    {
+        NumericUpDown Spin { get { return (NumericUpDown)Inner; } }
+        protected override Control CreateInner() { var n = new NumericUpDown { Maximum = decimal.MaxValue, Minimum = decimal.MinValue }; n.ValueChanged += (s, e) => { ValueChanged?.Invoke(this, e); OnEditValueChanged(); }; return n; }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemSpinEdit(); }
+        protected override bool DropsDown { get { return true; } }
+        public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
+        protected override void ApplyProperties()
+        {
+            var p = Properties;
+            if (p.MaxValue != 0 || p.MinValue != 0) { Spin.Minimum = p.MinValue; Spin.Maximum = p.MaxValue; }
+            Spin.DecimalPlaces = p.IsFloatValue ? 2 : 0;
+            Spin.Increment = p.Increment;
+            Spin.ReadOnly = p.ReadOnly;
+        }
+        public decimal Value { get { return Spin.Value; } set { Spin.Value = Math.Max(Spin.Minimum, Math.Min(Spin.Maximum, value)); } }
+        public override object EditValue { get { return Spin.Value; } set { Value = value == null || value is DBNull ? 0 : Convert.ToDecimal(value); } }
+        public event EventHandler ValueChanged;
+    }
+
+    public class CheckEdit : BaseEdit
+    {
+        CheckBox Box { get { return (CheckBox)Inner; } }
+        protected override Control CreateInner() { var c = new CheckBox(); c.CheckedChanged += (s, e) => { CheckedChanged?.Invoke(this, e); OnEditValueChanged(); }; return c; }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemCheckEdit(); }
+        public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
+        protected override void ApplyProperties() { if (Properties.Caption != null) Box.Text = Properties.Caption; }
+        public bool Checked { get { return Box.Checked; } set { Box.Checked = value; } }
+        public CheckState CheckState { get { return Box.CheckState; } set { Box.CheckState = value; } }
+        public override object EditValue { get { return Box.Checked; } set { Box.Checked = value is bool && (bool)value; } }
+        public event EventHandler CheckedChanged;
+    }
+
+    public class PictureEdit : BaseEdit
+    {
+        PictureBox Box { get { return (PictureBox)Inner; } }
+        protected override Control CreateInner() { return new PictureBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle }; }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemPictureEdit(); }
+        public new RepositoryItemPictureEdit Properties { get { return (RepositoryItemPictureEdit)base.Properties; } }
+        protected override void ApplyProperties() { Box.SizeMode = Properties.SizeMode == PictureSizeMode.Stretch ? PictureBoxSizeMode.StretchImage : Properties.SizeMode == PictureSizeMode.Zoom ? PictureBoxSizeMode.Zoom : PictureBoxSizeMode.Normal; }
+        public Image Image { get { return Box.Image; } set { Box.Image = value; OnEditValueChanged(); } }
+        object value;
+        public override object EditValue
+        {
+            get { return value; }
+            set
+            {
+                this.value = value;
+                var bytes = value as byte[];
+                Box.Image = value as Image ?? (bytes != null && bytes.Length > 0 ? Image.FromStream(new MemoryStream(bytes)) : null);
+                OnEditValueChanged();
+            }
+        }
+    }
+
+    /// <summary>Radio buttons for Properties.Items; EditValue is the checked item's Value.</summary>
+    public class RadioGroup : BaseEdit
+    {
+        protected override Control CreateInner() { return new TableLayoutPanel(); }
+        protected override RepositoryItem CreateProperties() { var p = new RepositoryItemRadioGroup(); p.Items.Changed += (s, e) => Build(); return p; }
+        public new RepositoryItemRadioGroup Properties { get { return (RepositoryItemRadioGroup)base.Properties; } }
+        int index = -1;
+        object pending;
+        protected override void ApplyProperties() { Build(); }
+        void Build()
+        {
+            var t = (TableLayoutPanel)Inner;
+            t.Controls.Clear();
+            t.ColumnCount = Math.Max(1, Properties.Columns > 0 ? Properties.Columns : Properties.Items.Count);
+            for (int i = 0; i < Properties.Items.Count; i++)
+            {
+                int n = i;
+                var rb = new RadioButton { Text = ((RadioGroupItem)Properties.Items[i]).Description, AutoSize = true, Checked = i == index };
+                rb.CheckedChanged += (s, e) => { if (rb.Checked) SelectedIndex = n; };
+                t.Controls.Add(rb);
+            }
+            if (pending != null) { var v = pending; pending = null; EditValue = v; }
+        }
+        public int SelectedIndex
+        {
+            get { return index; }
+            set
+            {
+                if (index == value) return;
+                index = value;
+                for (int i = 0; i < Inner.Controls.Count; i++) ((RadioButton)Inner.Controls[i]).Checked = i == value;
+                SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+                OnEditValueChanged();
+            }
+        }
+        public override object EditValue
+        {
+            get { return index >= 0 && index < Properties.Items.Count ? ((RadioGroupItem)Properties.Items[index]).Value : pending; }
+            set
+            {
+                int i = Properties.Items.Cast<RadioGroupItem>().ToList().FindIndex(it => Equals(it.Value, value));
+                if (i < 0 && Properties.Items.Count == 0) pending = value;
+                SelectedIndex = i;
+            }
+        }
+        public event EventHandler SelectedIndexChanged;
+    }
+
+    /// <summary>A drop-down of the rows of Properties.DataSource; EditValue is the ValueMember of the chosen row.</summary>
+    public class GridLookUpEdit : ButtonEdit
+    {
+        ComboBox Combo { get { return (ComboBox)Inner; } }
+        protected override Control CreateInner()
+        {
+            var c = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            c.SelectedIndexChanged += (s, e) => { if (!updating) OnEditValueChanged(); };
+            return c;
+        }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemGridLookUpEdit(); }
+        protected override bool DropsDown { get { return true; } }
+        public new RepositoryItemGridLookUpEdit Properties { get { return (RepositoryItemGridLookUpEdit)base.Properties; } }
+        protected override void ApplyProperties()
+        {
+            var p = Properties;
+            var v = EditValue;
+            updating = true;
+            Combo.DataSource = null;
+            Combo.DisplayMember = p.DisplayMember ?? "";
+            Combo.ValueMember = p.ValueMember ?? "";
+            Combo.DataSource = p.DataSource;
+            if (v != null) EditValue = v;
+            updating = false;
+        }
+        public override object EditValue
+        {
+            get { return Combo.DataSource == null ? null : Combo.ValueMember != "" ? Combo.SelectedValue : Combo.SelectedItem; }
+            set { if (Combo.DataSource == null) ApplyProperties(); if (value == null || value is DBNull) Combo.SelectedIndex = -1; else if (Combo.ValueMember != "") Combo.SelectedValue = value; else Combo.SelectedItem = value; }
+        }
+        public object GetSelectedDataRow() { return Combo.SelectedItem; }
+    }
+
+    public class ListBoxControl : ListBox
+    {
+        public object StyleController { get; set; }
+        public new event ListBoxDrawItemEventHandler DrawItem;
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (DrawItem == null) { e.DrawBackground(); if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left); return; }
+            var a = new ListBoxDrawItemEventArgs(e, e.Index >= 0 ? Items[e.Index] : null);
+            DrawItem(this, a);
+            if (!a.Handled) { e.DrawBackground(); if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, a.Appearance.ForeColor.IsEmpty ? e.ForeColor : a.Appearance.ForeColor, TextFormatFlags.Left); }
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
+    public class ListBoxDrawItemEventArgs : EventArgs
+    {
+        readonly DrawItemEventArgs e;
+        public ListBoxDrawItemEventArgs(DrawItemEventArgs e, object item) { this.e = e; Item = item; Appearance = new AppearanceObject(); }
+        public object Item { get; private set; }
+        public int Index { get { return e.Index; } }
+        public Graphics Graphics { get { return e.Graphics; } }
+        public Rectangle Bounds { get { return e.Bounds; } }
+        public DrawItemState State { get { return e.State; } }
+        public AppearanceObject Appearance { get; private set; }
+        public bool Handled { get; set; }
+    }
+
+    public class CheckedListBoxControl : CheckedListBox
+    {
+        public CheckedListBoxControl() { CheckOnClick = true; base.ItemCheck += (s, e) => ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(e.Index, e.NewValue)); }
+        public object StyleController { get; set; }
+        public new event Controls.ItemCheckEventHandler ItemCheck;
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public delegate void NavigatorButtonClickEventHandler(object sender, NavigatorButtonClickEventArgs e);
+    public class NavigatorButtonClickEventArgs : EventArgs
+    {
+        public NavigatorButtonClickEventArgs(NavigatorButton b) { Button = b; }
+        public NavigatorButton Button { get; private set; }
+        public bool Handled { get; set; }
+    }
+    public class NavigatorButton
+    {
+        public NavigatorButton(NavigatorButtonType t) { ButtonType = t; Visible = true; }
+        public NavigatorButtonType ButtonType { get; private set; }
+        public bool Visible { get; set; }
+        public bool Enabled { get; set; }
+    }
+    public class NavigatorButtons
+    {
+        public readonly NavigatorButton First = new NavigatorButton(NavigatorButtonType.First), Prev = new NavigatorButton(NavigatorButtonType.Prev), Next = new NavigatorButton(NavigatorButtonType.Next),
+            Last = new NavigatorButton(NavigatorButtonType.Last), Append = new NavigatorButton(NavigatorButtonType.Append), Remove = new NavigatorButton(NavigatorButtonType.Remove),
+            Edit = new NavigatorButton(NavigatorButtonType.Edit), EndEdit = new NavigatorButton(NavigatorButtonType.EndEdit), CancelEdit = new NavigatorButton(NavigatorButtonType.CancelEdit),
+            PrevPage = new NavigatorButton(NavigatorButtonType.PrevPage), NextPage = new NavigatorButton(NavigatorButtonType.NextPage);
+        public IEnumerable<NavigatorButton> All { get { return new[] { First, PrevPage, Prev, Next, NextPage, Last, Append, Remove, Edit, EndEdit, CancelEdit }; } }
+    }
+
+    /// <summary>Record navigation buttons over a BindingSource (or any list through its CurrencyManager).</summary>
+    public class DataNavigator : FlowLayoutPanel, ISupportInitialize
+    {
+        object dataSource;
+        readonly Label position = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
+        public DataNavigator() { Buttons = new NavigatorButtons(); Height = 24; WrapContents = false; }
+        public NavigatorButtons Buttons { get; private set; }
+        public object StyleController { get; set; }
+        public NavigatorButtonsTextLocation TextLocation { get; set; }
+        public string TextStringFormat { get; set; }
+        public event NavigatorButtonClickEventHandler ButtonClick;
+        public event EventHandler PositionChanged;
+        public object DataSource
+        {
+            get { return dataSource; }
+            set { dataSource = value; Build(); }
+        }
+        CurrencyManager Manager { get { return dataSource == null || BindingContext == null ? null : BindingContext[dataSource] as CurrencyManager; } }
+        protected override void OnBindingContextChanged(EventArgs e) { base.OnBindingContextChanged(e); Build(); }
+        CurrencyManager hooked;
+        void Build()
+        {
+            Controls.Clear();
+            string[] texts = { "|<", "<<", "<", ">", ">>", ">|", "+", "-", "e", "ok", "x" };
+            int i = 0;
+            foreach (var nb in Buttons.All)
+            {
+                var t = texts[i++];
+                if (!nb.Visible || nb == Buttons.PrevPage || nb == Buttons.NextPage) continue;
+                var b = new Button { Text = t, Width = 28, Height = 20, Margin = new Padding(1) };
+                var button = nb;
+                b.Click += (s, e) => Press(button);
+                Controls.Add(b);
+            }
+            Controls.Add(position);
+            var cm = Manager;
+            if (cm != null && cm != hooked) { hooked = cm; cm.PositionChanged += (s, e) => { ShowPosition(); PositionChanged?.Invoke(this, e); }; cm.ListChanged += (s, e) => ShowPosition(); }
+            ShowPosition();
+        }
+        void ShowPosition()
+        {
+            var cm = Manager;
+            if (cm == null) { position.Text = ""; return; }
+            var f = string.IsNullOrEmpty(TextStringFormat) ? "{0} / {1}" : TextStringFormat;
+            try { position.Text = string.Format(f, cm.Position + 1, cm.Count); } catch (FormatException) { position.Text = (cm.Position + 1) + " / " + cm.Count; }
+        }
+        public int Position { get { var cm = Manager; return cm == null ? -1 : cm.Position; } set { var cm = Manager; if (cm != null) cm.Position = value; } }
+        void Press(NavigatorButton nb)
+        {
+            var e = new NavigatorButtonClickEventArgs(nb);
+            ButtonClick?.Invoke(this, e);
+            var cm = Manager;
+            if (e.Handled || cm == null) return;
+            var bs = dataSource as BindingSource;
+            switch (nb.ButtonType)
+            {
+                case NavigatorButtonType.First: cm.Position = 0; break;
+                case NavigatorButtonType.Prev: cm.Position--; break;
+                case NavigatorButtonType.Next: cm.Position++; break;
+                case NavigatorButtonType.Last: cm.Position = cm.Count - 1; break;
+                case NavigatorButtonType.Append: if (bs != null) bs.AddNew(); else cm.AddNew(); break;
+                case NavigatorButtonType.Remove: if (cm.Position >= 0) cm.RemoveAt(cm.Position); break;
+                case NavigatorButtonType.EndEdit: cm.EndCurrentEdit(); break;
+                case NavigatorButtonType.CancelEdit: cm.CancelCurrentEdit(); break;
+            }
+            ShowPosition();
+        }
+        public void BeginInit() { }
+        public void EndInit() { Build(); }
+    }
+
+    public class ProgressBarControl : BaseEdit
+    {
+        ProgressBar Bar { get { return (ProgressBar)Inner; } }
+        protected override Control CreateInner() { return new ProgressBar(); }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemProgressBar(); }
+        public new RepositoryItemProgressBar Properties { get { return (RepositoryItemProgressBar)base.Properties; } }
+        protected override void ApplyProperties() { Bar.Minimum = Properties.Minimum; Bar.Maximum = Math.Max(Properties.Minimum, Properties.Maximum); Bar.Step = Properties.Step; }
+        public int Position { get { return Bar.Value; } set { ApplyProperties(); Bar.Value = Math.Max(Bar.Minimum, Math.Min(Bar.Maximum, value)); OnEditValueChanged(); } }
+        public void PerformStep() { ApplyProperties(); Bar.PerformStep(); }
+        public override object EditValue { get { return Bar.Value; } set { Position = Convert.ToInt32(value); } }
+    }
+
+    public class MarqueeProgressBarControl : BaseEdit
+    {
+        protected override Control CreateInner() { return new ProgressBar { Style = ProgressBarStyle.Marquee }; }
+        protected override RepositoryItem CreateProperties() { return new RepositoryItemMarqueeProgressBar(); }
+    }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum ButtonPredefines { Glyph, Close, Right, Left, Up, Down, Ellipsis, Combo, Plus, Minus, Delete, OK, Undo, Redo, Search, Clear }
+    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum PictureSizeMode { Clip, Stretch, Zoom, Squeeze, StretchHorizontal, StretchVertical }
+    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+
+    public class EditorButton
+    {
+        public EditorButton() : this(ButtonPredefines.Ellipsis) { }
+        public EditorButton(ButtonPredefines kind) { Kind = kind; Caption = ""; Visible = true; Enabled = true; }
+        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, ImageLocation imageLocation, Image image,
+            KeyShortcut shortcut, AppearanceObject appearance, string toolTip, object tag, SuperToolTip superTip, bool enableImageTransparency)
+        { Kind = kind; Caption = caption ?? ""; Enabled = enabled; Visible = visible; Image = image; ToolTip = toolTip; Tag = tag; }
+        public ButtonPredefines Kind { get; set; }
+        public string Caption { get; set; }
+        public bool Visible { get; set; }
+        public bool Enabled { get; set; }
+        public Image Image { get; set; }
+        public string ToolTip { get; set; }
+        public object Tag { get; set; }
+        public int Index { get; internal set; }
+    }
+
+    public class EditorButtonCollection : Collection<EditorButton>
+    {
+        public event EventHandler Changed;
+        public void AddRange(EditorButton[] buttons) { foreach (var b in buttons) Add(b); }
+        protected override void InsertItem(int i, EditorButton b) { base.InsertItem(i, b); b.Index = i; Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void RemoveItem(int i) { base.RemoveItem(i); Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
+    }
+
+    public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
+    public class ButtonPressedEventArgs : EventArgs
+    {
+        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+        public EditorButton Button { get; private set; }
+    }
+
+    public class RadioGroupItem
+    {
+        public RadioGroupItem() { }
+        public RadioGroupItem(object value, string description) { Value = value; Description = description; }
+        public object Value { get; set; }
+        public string Description { get; set; }
+        public override string ToString() { return Description; }
+    }
+
+    public class ListBoxItem
+    {
+        public ListBoxItem(object value) { Value = value; }
+        public object Value { get; set; }
+        public override string ToString() { return Convert.ToString(Value); }
+    }
+
+    public delegate void ItemCheckEventHandler(object sender, ItemCheckEventArgs e);
+    public class ItemCheckEventArgs : EventArgs
+    {
+        public ItemCheckEventArgs(int index, CheckState state) { Index = index; State = state; }
+        public int Index { get; private set; }
+        public CheckState State { get; private set; }
+    }
+
+    /// <summary>A list of items that tells its owner when it changes.</summary>
+    public class ItemList : Collection<object>
+    {
+        public event EventHandler Changed;
+        public void AddRange(IEnumerable items) { foreach (var o in items) Add(o); }
+        protected override void InsertItem(int i, object o) { base.InsertItem(i, o); Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void SetItem(int i, object o) { base.SetItem(i, o); Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void RemoveItem(int i) { base.RemoveItem(i); Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
+    }
+}
+
+namespace DevExpress.XtraEditors.Mask
+{
+    public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
+
+    public class MaskProperties
+    {
+        public MaskType MaskType { get; set; }
+        public string EditMask { get; set; }
+        public bool IgnoreMaskBlank { get; set; }
+        public bool SaveLiteral { get; set; }
+        public bool ShowPlaceHolders { get; set; }
+        public bool UseMaskAsDisplayFormat { get; set; }
+    }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+    /// <summary>The settings of an editor (its Properties); setting one tells the editor.</summary>
+    public class RepositoryItem : Component
+    {
+        bool readOnly; int maxLength; string caption; TextEditStyles style;
+        public event EventHandler Changed;
+        protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
+        public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnChanged(); } }
+        public int MaxLength { get { return maxLength; } set { maxLength = value; OnChanged(); } }
+        public string Caption { get { return caption; } set { caption = value; OnChanged(); } }
+        public TextEditStyles TextEditStyle { get { return style; } set { style = value; OnChanged(); } }
+        public bool AutoHeight { get; set; }
+        public string Name { get; set; }
+        public string NullText { get; set; }
+        public string NullValuePrompt { get; set; }
+        public Mask.MaskProperties Mask { get; } = new Mask.MaskProperties();
+        public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
+        public event ButtonPressedEventHandler ButtonClick;
+    }
+    public class RepositoryItemTextEdit : RepositoryItem { }
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit { }
+    public class RepositoryItemCheckEdit : RepositoryItem { }
+    public class RepositoryItemComboBox : RepositoryItemButtonEdit { public ItemList Items { get; } = new ItemList(); }
+    public class RepositoryItemFontEdit : RepositoryItemComboBox { }
+    public class RepositoryItemRadioGroup : RepositoryItem
+    {
+        int columns;
+        public ItemList Items { get; } = new ItemList();
+        public int Columns { get { return columns; } set { columns = value; OnChanged(); } }
+    }
+    public class RepositoryItemDateEdit : RepositoryItemButtonEdit { public RepositoryItemTextEdit VistaTimeProperties { get; } = new RepositoryItemTextEdit(); }
+    public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
+    {
+        decimal min, max, inc = 1; bool isFloat;
+        public decimal MinValue { get { return min; } set { min = value; OnChanged(); } }
+        public decimal MaxValue { get { return max; } set { max = value; OnChanged(); } }
+        public decimal Increment { get { return inc; } set { inc = value; OnChanged(); } }
+        public bool IsFloatValue { get { return isFloat; } set { isFloat = value; OnChanged(); } }
+    }
+    public class RepositoryItemPictureEdit : RepositoryItem
+    {
+        PictureSizeMode mode;
+        public PictureSizeMode SizeMode { get { return mode; } set { mode = value; OnChanged(); } }
+        public ContentAlignment PictureAlignment { get; set; }
+    }
+    public class RepositoryItemProgressBar : RepositoryItem
+    {
+        int min, max = 100, step = 10;
+        public int Minimum { get { return min; } set { min = value; OnChanged(); } }
+        public int Maximum { get { return max; } set { max = value; OnChanged(); } }
+        public int Step { get { return step; } set { step = value; OnChanged(); } }
+        public bool PercentView { get; set; }
+    }
+    public class RepositoryItemMarqueeProgressBar : RepositoryItem { }
+    public class RepositoryItemGridLookUpEdit : RepositoryItemButtonEdit
+    {
+        object dataSource; string display, valueMember;
+        public object DataSource { get { return dataSource; } set { dataSource = value; OnChanged(); } }
+        public string DisplayMember { get { return display; } set { display = value; OnChanged(); } }
+        public string ValueMember { get { return valueMember; } set { valueMember = value; OnChanged(); } }
+        public XtraGrid.Views.Grid.GridView View { get; set; }
+        public Size PopupFormSize { get; set; }
+    }
+}
