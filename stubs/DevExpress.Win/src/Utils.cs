@@ -84,4 +84,4 @@ namespace DevExpress.LookAndFeel
     }
 }
 
-namespace DevExpress.XtraTab { }
+namespace DevExpress.XtraTab { class NamespaceHolder { } }

@@ -125,7 +125,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     }
 }
 
-namespace DevExpress.XtraGrid.Views.BandedGrid { }
-namespace DevExpress.XtraGrid.Views { }
-namespace DevExpress.XtraGrid.Repository { }
-namespace DevExpress.XtraGrid.Blending { }
+namespace DevExpress.XtraGrid.Views.BandedGrid { class NamespaceHolder { } }
+namespace DevExpress.XtraGrid.Views { class NamespaceHolder { } }
+namespace DevExpress.XtraGrid.Repository { class NamespaceHolder { } }
+namespace DevExpress.XtraGrid.Blending { class NamespaceHolder { } }

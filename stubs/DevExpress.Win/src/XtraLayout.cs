@@ -14,7 +14,7 @@ namespace DevExpress.XtraLayout.Utils
 {
     public enum LayoutVisibility { Always, Never, OnlyInCustomization, OnlyInRuntime }
 }
-namespace DevExpress.XtraLayout.ViewInfo { }
+namespace DevExpress.XtraLayout.ViewInfo { class NamespaceHolder { } }
 
 namespace DevExpress.XtraLayout
 {
