@@ -102,6 +102,7 @@ namespace DevExpress.XtraBars
         public event ItemClickEventHandler ItemClick;
 
         public void PerformClick() { OnClick(null); }
+        public void Refresh() { Sync(); }
         protected internal virtual void OnClick(BarItemLink link) { ItemClick?.Invoke(this, new ItemClickEventArgs(this, link)); }
 
         internal ToolStripItem CreateView(BarItemLink link, bool large)

@@ -23,7 +23,12 @@ namespace DevExpress.XtraEditors
     public class XtraUserControl : UserControl { }
     public class PanelControl : Panel { public BorderStyles BorderStyle { get; set; } }
     public class LabelControl : Label { public LabelControl() { AutoSize = true; } }
-    public class SimpleButton : Button { }
+    public class SimpleButton : Button
+    {
+        ToolTip tip;
+        public object StyleController { get; set; }
+        public string ToolTip { get { return tip == null ? "" : tip.GetToolTip(this); } set { if (tip == null) tip = new ToolTip(); tip.SetToolTip(this, value); } }
+    }
 
     public static class XtraMessageBox
     {
@@ -59,6 +64,8 @@ namespace DevExpress.XtraEditors
         {
             var tb = Inner as TextBoxBase;
             if (tb != null) { tb.ReadOnly = properties.ReadOnly; if (properties.MaxLength > 0) tb.MaxLength = properties.MaxLength; }
+            var t = Inner as TextBox;
+            if (t != null && t.Multiline) t.ScrollBars = properties.ScrollBars;
         }
         public override string Text { get { return Inner.Text; } set { Inner.Text = value; } }
         public virtual object EditValue
@@ -339,13 +346,47 @@ namespace DevExpress.XtraEditors
         public bool Handled { get; set; }
     }
 
-    public class CheckedListBoxControl : CheckedListBox
+    /// <summary>A checked list; Items holds CheckedListBoxItems, CheckedItems the values of the checked ones.</summary>
+    public class CheckedListBoxControl : Control, ISupportInitialize
     {
-        public CheckedListBoxControl() { CheckOnClick = true; base.ItemCheck += (s, e) => ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(e.Index, e.NewValue)); }
+        internal readonly CheckedListBox Box = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true, IntegralHeight = false };
+        public CheckedListBoxControl()
+        {
+            Items = new CheckedListBoxItemCollection(this);
+            Controls.Add(Box);
+            Box.ItemCheck += (s, e) => { Items[e.Index].State = e.NewValue; ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(e.Index, e.NewValue)); };
+        }
+        public CheckedListBoxItemCollection Items { get; private set; }
         public object StyleController { get; set; }
+        public List<object> CheckedItems { get { return Items.Where(i => i.CheckState == CheckState.Checked).Select(i => i.Value).ToList(); } }
+        public void SetItemChecked(int index, bool value) { Box.SetItemChecked(index, value); }
+        public bool GetItemChecked(int index) { return Items[index].CheckState == CheckState.Checked; }
         public new event Controls.ItemCheckEventHandler ItemCheck;
         public void BeginInit() { }
         public void EndInit() { }
+    }
+
+    public class CheckedListBoxItem : ListBoxItem
+    {
+        internal CheckedListBoxControl Owner;
+        internal CheckState State;
+        public CheckedListBoxItem(object value) : base(value) { }
+        public CheckState CheckState
+        {
+            get { return State; }
+            set { State = value; var i = Owner == null ? -1 : Owner.Items.IndexOf(this); if (i >= 0) Owner.Box.SetItemCheckState(i, value); }
+        }
+    }
+
+    public class CheckedListBoxItemCollection : Collection<CheckedListBoxItem>
+    {
+        readonly CheckedListBoxControl owner;
+        internal CheckedListBoxItemCollection(CheckedListBoxControl owner) { this.owner = owner; }
+        public int Add(object value) { Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value is ListBoxItem ? ((ListBoxItem)value).Value : value)); return Count - 1; }
+        public void AddRange(object[] values) { foreach (var v in values) Add(v); }
+        protected override void InsertItem(int i, CheckedListBoxItem item) { item.Owner = owner; base.InsertItem(i, item); owner.Box.Items.Insert(i, item); owner.Box.SetItemCheckState(i, item.State); }
+        protected override void RemoveItem(int i) { base.RemoveItem(i); owner.Box.Items.RemoveAt(i); }
+        protected override void ClearItems() { base.ClearItems(); owner.Box.Items.Clear(); }
     }
 
     public delegate void NavigatorButtonClickEventHandler(object sender, NavigatorButtonClickEventArgs e);
@@ -364,6 +405,8 @@ namespace DevExpress.XtraEditors
     }
     public class NavigatorButtons
     {
+        internal Action<NavigatorButton> Press;
+        public void DoClick(NavigatorButton button) { Press?.Invoke(button); }
         public readonly NavigatorButton First = new NavigatorButton(NavigatorButtonType.First), Prev = new NavigatorButton(NavigatorButtonType.Prev), Next = new NavigatorButton(NavigatorButtonType.Next),
             Last = new NavigatorButton(NavigatorButtonType.Last), Append = new NavigatorButton(NavigatorButtonType.Append), Remove = new NavigatorButton(NavigatorButtonType.Remove),
             Edit = new NavigatorButton(NavigatorButtonType.Edit), EndEdit = new NavigatorButton(NavigatorButtonType.EndEdit), CancelEdit = new NavigatorButton(NavigatorButtonType.CancelEdit),
@@ -376,7 +419,8 @@ namespace DevExpress.XtraEditors
     {
         object dataSource;
         readonly Label position = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
-        public DataNavigator() { Buttons = new NavigatorButtons(); Height = 24; WrapContents = false; }
+        public DataNavigator() { Buttons = new NavigatorButtons { Press = Press }; Height = 24; WrapContents = false; }
+        public bool ShowToolTips { get; set; }
         public NavigatorButtons Buttons { get; private set; }
         public object StyleController { get; set; }
         public NavigatorButtonsTextLocation TextLocation { get; set; }
@@ -451,6 +495,7 @@ namespace DevExpress.XtraEditors
         protected override void ApplyProperties() { Bar.Minimum = Properties.Minimum; Bar.Maximum = Math.Max(Properties.Minimum, Properties.Maximum); Bar.Step = Properties.Step; }
         public int Position { get { return Bar.Value; } set { ApplyProperties(); Bar.Value = Math.Max(Bar.Minimum, Math.Min(Bar.Maximum, value)); OnEditValueChanged(); } }
         public void PerformStep() { ApplyProperties(); Bar.PerformStep(); }
+        public void Reset() { Position = Properties.Minimum; }
         public override object EditValue { get { return Bar.Value; } set { Position = Convert.ToInt32(value); } }
     }
 
@@ -530,6 +575,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         public event EventHandler Changed;
         public void AddRange(IEnumerable items) { foreach (var o in items) Add(o); }
+        public new int Add(object o) { base.Add(o); return Count - 1; }
         protected override void InsertItem(int i, object o) { base.InsertItem(i, o); Changed?.Invoke(this, EventArgs.Empty); }
         protected override void SetItem(int i, object o) { base.SetItem(i, o); Changed?.Invoke(this, EventArgs.Empty); }
         protected override void RemoveItem(int i) { base.RemoveItem(i); Changed?.Invoke(this, EventArgs.Empty); }
@@ -564,6 +610,8 @@ namespace DevExpress.XtraEditors.Repository
         public int MaxLength { get { return maxLength; } set { maxLength = value; OnChanged(); } }
         public string Caption { get { return caption; } set { caption = value; OnChanged(); } }
         public TextEditStyles TextEditStyle { get { return style; } set { style = value; OnChanged(); } }
+        ScrollBars scrollBars = ScrollBars.Vertical;
+        public ScrollBars ScrollBars { get { return scrollBars; } set { scrollBars = value; OnChanged(); } }
         public bool AutoHeight { get; set; }
         public string Name { get; set; }
         public string NullText { get; set; }

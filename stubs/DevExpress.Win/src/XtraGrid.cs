@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.Utils;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
@@ -74,7 +75,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
 
     public class GridOptionsView { public bool ShowGroupPanel { get; set; } = true; public bool ShowAutoFilterRow { get; set; } public bool ShowIndicator { get; set; } = true; public bool ShowDetailButtons { get; set; } public bool ColumnAutoWidth { get; set; } = true; public ShowFilterPanelMode ShowFilterPanelMode { get; set; } }
-    public class GridOptionsBehavior { public bool Editable { get; set; } = true; public bool ReadOnly { get; set; } public bool AllowAddRows { get; set; } public bool AllowDeleteRows { get; set; } public bool AutoPopulateColumns { get; set; } = true; }
+    public class GridOptionsBehavior { public bool Editable { get; set; } = true; public bool ReadOnly { get; set; } public DefaultBoolean AllowAddRows { get; set; } = DefaultBoolean.Default; public DefaultBoolean AllowDeleteRows { get; set; } = DefaultBoolean.Default; public bool AutoPopulateColumns { get; set; } = true; }
     public class GridOptionsSelection { public bool MultiSelect { get; set; } public bool EnableAppearanceFocusedCell { get; set; } = true; }
     public class GridOptionsCustomization { public bool AllowGroup { get; set; } = true; public bool AllowColumnMoving { get; set; } = true; public bool AllowSort { get; set; } = true; public bool AllowFilter { get; set; } = true; public bool AllowQuickHideColumns { get; set; } = true; }
     public class GridOptionsFind { public bool AlwaysVisible { get; set; } public bool AllowFindPanel { get; set; } = true; public string FindFilterColumns { get; set; } }
@@ -100,8 +101,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             var g = Grid;
             if (g == null) return;
             g.ReadOnly = !OptionsBehavior.Editable || OptionsBehavior.ReadOnly;
-            g.AllowUserToAddRows = OptionsBehavior.AllowAddRows && !g.ReadOnly;
-            g.AllowUserToDeleteRows = OptionsBehavior.AllowDeleteRows && !g.ReadOnly;
+            g.AllowUserToAddRows = OptionsBehavior.AllowAddRows == DefaultBoolean.True && !g.ReadOnly;
+            g.AllowUserToDeleteRows = OptionsBehavior.AllowDeleteRows == DefaultBoolean.True && !g.ReadOnly;
             g.MultiSelect = OptionsSelection.MultiSelect;
             g.AllowUserToOrderColumns = OptionsCustomization.AllowColumnMoving;
             g.RowHeadersVisible = OptionsView.ShowIndicator;

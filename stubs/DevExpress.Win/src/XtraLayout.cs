@@ -2,6 +2,7 @@
 // designer put them, adds a caption label beside each item's control, hides the items set to Never
 // and shows one page of a tabbed group at a time (tab headers switch the page).
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
@@ -116,6 +117,21 @@ namespace DevExpress.XtraLayout
         public LayoutItemCollection Items { get; private set; }
         public bool GroupBordersVisible { get; set; } = true;
         public DefaultBoolean EnableIndentsWithoutBorders { get; set; }
+        bool enabled = true;
+        /// <summary>Enables or disables the controls of the group's items.</summary>
+        public bool Enabled { get { return enabled; } set { enabled = value; foreach (var c in Controls()) c.Enabled = value; } }
+        IEnumerable<Control> Controls()
+        {
+            foreach (var i in Items)
+            {
+                var ci = i as LayoutControlItem;
+                if (ci != null && ci.Control != null) yield return ci.Control;
+                var g = i as LayoutControlGroup;
+                if (g != null) foreach (var c in g.Controls()) yield return c;
+                var t = i as TabbedControlGroup;
+                if (t != null) foreach (var p in t.TabPages) foreach (var c in p.Controls()) yield return c;
+            }
+        }
         public LayoutControlItem AddItem(string text, Control control) { var i = new LayoutControlItem { Text = text, Control = control }; Items.Add(i); Layout?.Arrange(); return i; }
         internal override void Arrange(LayoutControl owner, Point origin, bool shown)
         {
@@ -129,7 +145,7 @@ namespace DevExpress.XtraLayout
     {
         readonly TabbedControlGroup owner;
         internal TabbedGroupCollection(TabbedControlGroup owner) { this.owner = owner; }
-        public void AddRange(LayoutControlGroup[] pages) { foreach (var p in pages) Add(p); }
+        public void AddRange(BaseLayoutItem[] pages) { foreach (LayoutControlGroup p in pages) Add(p); }
         protected override void InsertItem(int index, LayoutControlGroup page) { page.Parent = owner; base.InsertItem(index, page); }
     }
 
