@@ -21,7 +21,7 @@ namespace DevExpress.XtraEditors
 
     public class XtraForm : Form { }
     public class XtraUserControl : UserControl { }
-    public class PanelControl : Panel { public BorderStyles BorderStyle { get; set; } }
+    public class PanelControl : Panel, ISupportInitialize { public void BeginInit() { } public void EndInit() { } public BorderStyles BorderStyle { get; set; } }
     public class LabelControl : Label { public LabelControl() { AutoSize = true; } }
     public class SimpleButton : Button
     {
@@ -317,7 +317,7 @@ namespace DevExpress.XtraEditors
         public object GetSelectedDataRow() { return Combo.SelectedItem; }
     }
 
-    public class ListBoxControl : ListBox
+    public class ListBoxControl : ListBox, ISupportInitialize
     {
         public object StyleController { get; set; }
         public new event ListBoxDrawItemEventHandler DrawItem;
@@ -382,7 +382,7 @@ namespace DevExpress.XtraEditors
     {
         readonly CheckedListBoxControl owner;
         internal CheckedListBoxItemCollection(CheckedListBoxControl owner) { this.owner = owner; }
-        public int Add(object value) { Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value is ListBoxItem ? ((ListBoxItem)value).Value : value)); return Count - 1; }
+        public int Add(object value) { base.Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value is ListBoxItem ? ((ListBoxItem)value).Value : value)); return Count - 1; }
         public void AddRange(object[] values) { foreach (var v in values) Add(v); }
         protected override void InsertItem(int i, CheckedListBoxItem item) { item.Owner = owner; base.InsertItem(i, item); owner.Box.Items.Insert(i, item); owner.Box.SetItemCheckState(i, item.State); }
         protected override void RemoveItem(int i) { base.RemoveItem(i); owner.Box.Items.RemoveAt(i); }
@@ -601,8 +601,10 @@ namespace DevExpress.XtraEditors.Mask
 namespace DevExpress.XtraEditors.Repository
 {
     /// <summary>The settings of an editor (its Properties); setting one tells the editor.</summary>
-    public class RepositoryItem : Component
+    public class RepositoryItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         bool readOnly; int maxLength; string caption; TextEditStyles style;
         public event EventHandler Changed;
         protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }

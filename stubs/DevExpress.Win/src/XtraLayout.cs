@@ -44,8 +44,10 @@ namespace DevExpress.XtraLayout
         }
     }
 
-    public class BaseLayoutItem : Component
+    public class BaseLayoutItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         string text = "";
         LayoutVisibility visibility;
         public LayoutControlGroup Parent { get; internal set; }
