@@ -268,7 +268,7 @@ namespace DevExpress.XtraBars
         ImageCollection images, largeImages;
         public BarManager() { Items.Images = () => largeImages ?? images; }
         public BarManager(IContainer container) : this() { container.Add(this); }
-        public Collection<Bar> Bars { get; } = new BarList();
+        public BarList Bars { get; } = new BarList();
         public Collection<BarDockControl> DockControls { get; } = new Collection<BarDockControl>();
         public BarItems Items { get; } = new BarItems();
         public Control Form { get; set; }
@@ -291,7 +291,7 @@ namespace DevExpress.XtraBars
             }
         }
         public void SetPopupContextMenu(Control control, PopupMenu menu) { control.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.ShowPopup(control.PointToScreen(e.Location)); }; }
-        class BarList : Collection<Bar> { public void AddRange(Bar[] bars) { foreach (var b in bars) Add(b); } }
+        public class BarList : Collection<Bar> { public void AddRange(Bar[] bars) { foreach (var b in bars) Add(b); } }
     }
 
     public class PopupMenu : Component, ISupportInitialize
@@ -380,7 +380,7 @@ namespace DevExpress.XtraBars.Ribbon
         }
         public BarItems Items { get; } = new BarItems();
         public PageList Pages { get; } = new PageList();
-        public Collection<RepositoryItem> RepositoryItems { get; } = new RepoList();
+        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public BarButtonItem ExpandCollapseItem { get; } = new BarButtonItem();
         public object ApplicationButtonDropDownControl { get; set; }
         public string ApplicationButtonText { get { return appButton.Text; } set { appButton.Text = string.IsNullOrEmpty(value) ? "File" : value; } }
@@ -433,7 +433,6 @@ namespace DevExpress.XtraBars.Ribbon
             SelectedPage = selected;
         }
         public class PageList : Collection<RibbonPage> { public void AddRange(RibbonPage[] pages) { foreach (var p in pages) Add(p); } }
-        class RepoList : Collection<RepositoryItem> { public void AddRange(RepositoryItem[] items) { foreach (var i in items) Add(i); } }
     }
 
     public class RibbonStatusBar : Control

@@ -622,6 +622,7 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public event ButtonPressedEventHandler ButtonClick;
     }
+    public class RepositoryItemCollection : Collection<RepositoryItem> { public void AddRange(RepositoryItem[] items) { foreach (var i in items) Add(i); } }
     public class RepositoryItemTextEdit : RepositoryItem { }
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit { }
     public class RepositoryItemCheckEdit : RepositoryItem { }

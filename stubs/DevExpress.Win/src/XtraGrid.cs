@@ -24,16 +24,15 @@ namespace DevExpress.XtraGrid
         public object DataSource { get { return Grid.DataSource; } set { Grid.DataSource = value; mainView?.Apply(); } }
         public string DataMember { get { return Grid.DataMember; } set { Grid.DataMember = value; } }
         public BaseView MainView { get { return mainView; } set { mainView = value; if (value != null) { value.GridControl = this; value.Apply(); } } }
-        public Collection<BaseView> ViewCollection { get; } = new ViewList();
-        public Collection<XtraEditors.Repository.RepositoryItem> RepositoryItems { get; } = new RepositoryList();
+        public ViewList ViewCollection { get; } = new ViewList();
+        public XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new XtraEditors.Repository.RepositoryItemCollection();
         public bool UseEmbeddedNavigator { get; set; }
         public XtraEditors.DataNavigator EmbeddedNavigator { get; } = new XtraEditors.DataNavigator();
         public void BeginInit() { }
         public void EndInit() { mainView?.Apply(); }
         public void RefreshDataSource() { (Grid.DataSource as BindingSource)?.ResetBindings(false); Grid.Refresh(); }
 
-        class ViewList : Collection<BaseView> { public void AddRange(BaseView[] v) { foreach (var x in v) Add(x); } }
-        class RepositoryList : Collection<XtraEditors.Repository.RepositoryItem> { public void AddRange(XtraEditors.Repository.RepositoryItem[] v) { foreach (var x in v) Add(x); } }
+        public class ViewList : Collection<BaseView> { public void AddRange(BaseView[] v) { foreach (var x in v) Add(x); } }
     }
 }
 
