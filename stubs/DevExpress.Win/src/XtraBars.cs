@@ -243,7 +243,6 @@ namespace DevExpress.XtraBars
 
     public class BarDockControl : Panel
     {
-        public BarDockControl() { AutoSize = true; }
         public BarManager Manager { get; set; }
     }
 
@@ -410,7 +409,7 @@ namespace DevExpress.XtraBars.Ribbon
             built = true;
             foreach (var p in Pages.Where(p => p.Visible))
             {
-                var tab = new TabPage(p.Text ?? p.Name) { Tag = p };
+                var tab = new TabPage(string.IsNullOrEmpty(p.Text) ? (tabs.TabPages.Count + 1).ToString() : p.Text) { Tag = p };
                 var strip = new ToolStrip { Dock = DockStyle.Fill, GripStyle = ToolStripGripStyle.Hidden, AutoSize = false };
                 var page = p;
                 Action fill = () =>

@@ -172,11 +172,11 @@ namespace DevExpress.XtraEditors
         protected override RepositoryItem CreateProperties() { return new RepositoryItemDateEdit(); }
         protected override bool DropsDown { get { return true; } }
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
-        public DateTime DateTime { get { return Picker.Value; } set { Picker.Value = value; } }
+        public DateTime DateTime { get { return Picker.Value; } set { Picker.Value = value < DateTimePicker.MinimumDateTime ? DateTimePicker.MinimumDateTime : value > DateTimePicker.MaximumDateTime ? DateTimePicker.MaximumDateTime : value; } }
         public override object EditValue
         {
             get { return Picker.Value; }
-            set { if (value is DateTime) Picker.Value = (DateTime)value; else if (value != null && !(value is DBNull)) Picker.Value = Convert.ToDateTime(value); }
+            set { if (value != null && !(value is DBNull)) DateTime = Convert.ToDateTime(value); }
         }
         public event EventHandler DateTimeChanged;
     }
@@ -184,7 +184,7 @@ namespace DevExpress.XtraEditors
     public class SpinEdit : ButtonEdit
     {
         NumericUpDown Spin { get { return (NumericUpDown)Inner; } }
-        protected override Control CreateInner() { var n = new NumericUpDown { Maximum = decimal.MaxValue, Minimum = decimal.MinValue }; n.ValueChanged += (s, e) => { ValueChanged?.Invoke(this, e); OnEditValueChanged(); }; return n; }
+        protected override Control CreateInner() { var n = new NumericUpDown { Maximum = 1e12m, Minimum = -1e12m }; n.ValueChanged += (s, e) => { ValueChanged?.Invoke(this, e); OnEditValueChanged(); }; return n; }
         protected override RepositoryItem CreateProperties() { return new RepositoryItemSpinEdit(); }
         protected override bool DropsDown { get { return true; } }
         public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
@@ -230,7 +230,8 @@ namespace DevExpress.XtraEditors
             {
                 this.value = value;
                 var bytes = value as byte[];
-                Box.Image = value as Image ?? (bytes != null && bytes.Length > 0 ? Image.FromStream(new MemoryStream(bytes)) : null);
+                try { Box.Image = value as Image ?? (bytes != null && bytes.Length > 0 ? Image.FromStream(new MemoryStream(bytes)) : null); }
+                catch (ArgumentException) { Box.Image = null; }
                 OnEditValueChanged();
             }
         }
@@ -257,7 +258,7 @@ namespace DevExpress.XtraEditors
                 rb.CheckedChanged += (s, e) => { if (rb.Checked) SelectedIndex = n; };
                 t.Controls.Add(rb);
             }
-            if (pending != null) { var v = pending; pending = null; EditValue = v; }
+            if (index < 0 && pending != null) SelectedIndex = IndexOf(pending);
         }
         public int SelectedIndex
         {
@@ -274,13 +275,9 @@ namespace DevExpress.XtraEditors
         public override object EditValue
         {
             get { return index >= 0 && index < Properties.Items.Count ? ((RadioGroupItem)Properties.Items[index]).Value : pending; }
-            set
-            {
-                int i = Properties.Items.Cast<RadioGroupItem>().ToList().FindIndex(it => Equals(it.Value, value));
-                if (i < 0 && Properties.Items.Count == 0) pending = value;
-                SelectedIndex = i;
-            }
+            set { pending = value; SelectedIndex = IndexOf(value); }
         }
+        int IndexOf(object value) { return Properties.Items.Cast<RadioGroupItem>().ToList().FindIndex(it => Equals(it.Value, value)); }
         public event EventHandler SelectedIndexChanged;
     }
 

@@ -192,7 +192,7 @@ namespace DevExpress.XtraLayout
             if (strip.TabPages.Count != TabPages.Count)
             {
                 strip.TabPages.Clear();
-                foreach (var p in TabPages) strip.TabPages.Add(p.Text);
+                for (int i = 0; i < TabPages.Count; i++) strip.TabPages.Add(TabPages[i].Text != "" ? TabPages[i].Text : (i + 1).ToString());
             }
             strip.Bounds = new Rectangle(at, new Size(Math.Max(Size.Width, 50), 22));
             strip.Visible = shown;
