@@ -33,10 +33,8 @@ namespace DevExpress.XtraEditors
     public static class XtraMessageBox
     {
         public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons b, MessageBoxIcon i) { return MessageBox.Show(text, caption, b, i); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons b, MessageBoxIcon i, MessageBoxDefaultButton d) { return MessageBox.Show(text, caption, b, i, d); }
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons b, MessageBoxIcon i) { return MessageBox.Show(owner, text, caption, b, i); }
     }
 
     /// <summary>Base of the editors: hosts one standard control, keeps the value in EditValue.</summary>
@@ -74,7 +72,6 @@ namespace DevExpress.XtraEditors
             set { Inner.Text = value == null || value is DBNull ? "" : Convert.ToString(value); }
         }
         public event EventHandler EditValueChanged;
-        public event EventHandler EditValueChanging;
         protected void OnEditValueChanged() { EditValueChanged?.Invoke(this, EventArgs.Empty); }
         public object StyleController { get; set; }
         public string ToolTip
@@ -82,7 +79,6 @@ namespace DevExpress.XtraEditors
             get { return tip == null ? "" : tip.GetToolTip(Inner); }
             set { if (tip == null) tip = new ToolTip(); tip.SetToolTip(Inner, value); }
         }
-        public bool IsModified { get; set; }
         public void SelectAll() { (Inner as TextBoxBase)?.SelectAll(); }
         public virtual void BeginInit() { }
         public virtual void EndInit() { ApplyProperties(); }
@@ -168,7 +164,7 @@ namespace DevExpress.XtraEditors
     public class DateEdit : ButtonEdit
     {
         DateTimePicker Picker { get { return (DateTimePicker)Inner; } }
-        protected override Control CreateInner() { var p = new DateTimePicker { Format = DateTimePickerFormat.Short }; p.ValueChanged += (s, e) => { DateTimeChanged?.Invoke(this, e); OnEditValueChanged(); }; return p; }
+        protected override Control CreateInner() { var p = new DateTimePicker { Format = DateTimePickerFormat.Short }; p.ValueChanged += (s, e) => OnEditValueChanged(); return p; }
         protected override RepositoryItem CreateProperties() { return new RepositoryItemDateEdit(); }
         protected override bool DropsDown { get { return true; } }
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
@@ -178,13 +174,12 @@ namespace DevExpress.XtraEditors
             get { return Picker.Value; }
             set { if (value != null && !(value is DBNull)) DateTime = Convert.ToDateTime(value); }
         }
-        public event EventHandler DateTimeChanged;
     }
 
     public class SpinEdit : ButtonEdit
     {
         NumericUpDown Spin { get { return (NumericUpDown)Inner; } }
-        protected override Control CreateInner() { var n = new NumericUpDown { Maximum = 1e12m, Minimum = -1e12m }; n.ValueChanged += (s, e) => { ValueChanged?.Invoke(this, e); OnEditValueChanged(); }; return n; }
+        protected override Control CreateInner() { var n = new NumericUpDown { Maximum = 1e12m, Minimum = -1e12m }; n.ValueChanged += (s, e) => OnEditValueChanged(); return n; }
         protected override RepositoryItem CreateProperties() { return new RepositoryItemSpinEdit(); }
         protected override bool DropsDown { get { return true; } }
         public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
@@ -193,12 +188,10 @@ namespace DevExpress.XtraEditors
             var p = Properties;
             if (p.MaxValue != 0 || p.MinValue != 0) { Spin.Minimum = p.MinValue; Spin.Maximum = p.MaxValue; }
             Spin.DecimalPlaces = p.IsFloatValue ? 2 : 0;
-            Spin.Increment = p.Increment;
             Spin.ReadOnly = p.ReadOnly;
         }
         public decimal Value { get { return Spin.Value; } set { Spin.Value = Math.Max(Spin.Minimum, Math.Min(Spin.Maximum, value)); } }
         public override object EditValue { get { return Spin.Value; } set { Value = value == null || value is DBNull ? 0 : Convert.ToDecimal(value); } }
-        public event EventHandler ValueChanged;
     }
 
     public class CheckEdit : BaseEdit
@@ -209,7 +202,6 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
         protected override void ApplyProperties() { if (Properties.Caption != null) Box.Text = Properties.Caption; }
         public bool Checked { get { return Box.Checked; } set { Box.Checked = value; } }
-        public CheckState CheckState { get { return Box.CheckState; } set { Box.CheckState = value; } }
         public override object EditValue { get { return Box.Checked; } set { Box.Checked = value is bool && (bool)value; } }
         public event EventHandler CheckedChanged;
     }
@@ -311,19 +303,21 @@ namespace DevExpress.XtraEditors
             get { return Combo.DataSource == null ? null : Combo.ValueMember != "" ? Combo.SelectedValue : Combo.SelectedItem; }
             set { if (Combo.DataSource == null) ApplyProperties(); if (value == null || value is DBNull) Combo.SelectedIndex = -1; else if (Combo.ValueMember != "") Combo.SelectedValue = value; else Combo.SelectedItem = value; }
         }
-        public object GetSelectedDataRow() { return Combo.SelectedItem; }
     }
 
+    /// <summary>A list box whose DrawItem handlers draw the items (those left unhandled are drawn as text).</summary>
     public class ListBoxControl : ListBox, ISupportInitialize
     {
+        ListBoxDrawItemEventHandler drawItem;
         public object StyleController { get; set; }
-        public new event ListBoxDrawItemEventHandler DrawItem;
+        public new event ListBoxDrawItemEventHandler DrawItem { add { drawItem += value; DrawMode = DrawMode.OwnerDrawFixed; } remove { drawItem -= value; } }
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
-            if (DrawItem == null) { e.DrawBackground(); if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left); return; }
-            var a = new ListBoxDrawItemEventArgs(e, e.Index >= 0 ? Items[e.Index] : null);
-            DrawItem(this, a);
-            if (!a.Handled) { e.DrawBackground(); if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, a.Appearance.ForeColor.IsEmpty ? e.ForeColor : a.Appearance.ForeColor, TextFormatFlags.Left); }
+            var a = new ListBoxDrawItemEventArgs(e);
+            drawItem?.Invoke(this, a);
+            if (a.Handled || e.Index < 0) return;
+            e.DrawBackground();
+            TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left);
         }
         public void BeginInit() { }
         public void EndInit() { }
@@ -333,14 +327,12 @@ namespace DevExpress.XtraEditors
     public class ListBoxDrawItemEventArgs : EventArgs
     {
         readonly DrawItemEventArgs e;
-        public ListBoxDrawItemEventArgs(DrawItemEventArgs e, object item) { this.e = e; Item = item; Appearance = new AppearanceObject(); }
-        public object Item { get; private set; }
+        public ListBoxDrawItemEventArgs(DrawItemEventArgs e) { this.e = e; }
+        public bool Handled { get; set; }
         public int Index { get { return e.Index; } }
         public Graphics Graphics { get { return e.Graphics; } }
         public Rectangle Bounds { get { return e.Bounds; } }
         public DrawItemState State { get { return e.State; } }
-        public AppearanceObject Appearance { get; private set; }
-        public bool Handled { get; set; }
     }
 
     /// <summary>A checked list; Items holds CheckedListBoxItems, CheckedItems the values of the checked ones.</summary>
@@ -357,7 +349,6 @@ namespace DevExpress.XtraEditors
         public object StyleController { get; set; }
         public List<object> CheckedItems { get { return Items.Where(i => i.CheckState == CheckState.Checked).Select(i => i.Value).ToList(); } }
         public void SetItemChecked(int index, bool value) { Box.SetItemChecked(index, value); }
-        public bool GetItemChecked(int index) { return Items[index].CheckState == CheckState.Checked; }
         public new event Controls.ItemCheckEventHandler ItemCheck;
         public void BeginInit() { }
         public void EndInit() { }
@@ -398,7 +389,6 @@ namespace DevExpress.XtraEditors
         public NavigatorButton(NavigatorButtonType t) { ButtonType = t; Visible = true; }
         public NavigatorButtonType ButtonType { get; private set; }
         public bool Visible { get; set; }
-        public bool Enabled { get; set; }
     }
     public class NavigatorButtons
     {
@@ -423,7 +413,6 @@ namespace DevExpress.XtraEditors
         public NavigatorButtonsTextLocation TextLocation { get; set; }
         public string TextStringFormat { get; set; }
         public event NavigatorButtonClickEventHandler ButtonClick;
-        public event EventHandler PositionChanged;
         public object DataSource
         {
             get { return dataSource; }
@@ -448,7 +437,7 @@ namespace DevExpress.XtraEditors
             }
             Controls.Add(position);
             var cm = Manager;
-            if (cm != null && cm != hooked) { hooked = cm; cm.PositionChanged += (s, e) => { ShowPosition(); PositionChanged?.Invoke(this, e); }; cm.ListChanged += (s, e) => ShowPosition(); }
+            if (cm != null && cm != hooked) { hooked = cm; cm.PositionChanged += (s, e) => ShowPosition(); cm.ListChanged += (s, e) => ShowPosition(); }
             ShowPosition();
         }
         void ShowPosition()
@@ -458,7 +447,6 @@ namespace DevExpress.XtraEditors
             var f = string.IsNullOrEmpty(TextStringFormat) ? "{0} / {1}" : TextStringFormat;
             try { position.Text = string.Format(f, cm.Position + 1, cm.Count); } catch (FormatException) { position.Text = (cm.Position + 1) + " / " + cm.Count; }
         }
-        public int Position { get { var cm = Manager; return cm == null ? -1 : cm.Position; } set { var cm = Manager; if (cm != null) cm.Position = value; } }
         void Press(NavigatorButton nb)
         {
             var e = new NavigatorButtonClickEventArgs(nb);
@@ -634,10 +622,9 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit { public RepositoryItemTextEdit VistaTimeProperties { get; } = new RepositoryItemTextEdit(); }
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
     {
-        decimal min, max, inc = 1; bool isFloat;
+        decimal min, max; bool isFloat;
         public decimal MinValue { get { return min; } set { min = value; OnChanged(); } }
         public decimal MaxValue { get { return max; } set { max = value; OnChanged(); } }
-        public decimal Increment { get { return inc; } set { inc = value; OnChanged(); } }
         public bool IsFloatValue { get { return isFloat; } set { isFloat = value; OnChanged(); } }
     }
     public class RepositoryItemPictureEdit : RepositoryItem

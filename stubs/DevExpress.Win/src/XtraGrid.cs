@@ -30,7 +30,6 @@ namespace DevExpress.XtraGrid
         public XtraEditors.DataNavigator EmbeddedNavigator { get; } = new XtraEditors.DataNavigator();
         public void BeginInit() { }
         public void EndInit() { mainView?.Apply(); }
-        public void RefreshDataSource() { (Grid.DataSource as BindingSource)?.ResetBindings(false); Grid.Refresh(); }
 
         public class ViewList : Collection<BaseView> { public void AddRange(BaseView[] v) { foreach (var x in v) Add(x); } }
     }
@@ -46,12 +45,10 @@ namespace DevExpress.XtraGrid.Columns
         public bool Visible { get; set; }
         public int VisibleIndex { get; set; } = -1;
         public int Width { get; set; }
-        public XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
     }
     public class GridColumnCollection : Collection<GridColumn>
     {
         public void AddRange(GridColumn[] columns) { foreach (var c in columns) Add(c); }
-        public GridColumn this[string fieldName] { get { return this.FirstOrDefault(c => c.FieldName == fieldName); } }
     }
 }
 
@@ -83,8 +80,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>The columns and options of a grid; row handles are the DataGridView's row indexes.</summary>
     public class GridView : BaseView
     {
-        public GridView() { }
-        public GridView(GridControl grid) { GridControl = grid; }
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
@@ -114,14 +109,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public object GetRow(int rowHandle) { var g = Grid; return g == null || rowHandle < 0 || rowHandle >= g.Rows.Count ? null : g.Rows[rowHandle].DataBoundItem; }
         public object GetFocusedRow() { var g = Grid; return g?.CurrentRow?.DataBoundItem; }
-        public int FocusedRowHandle { get { return Grid?.CurrentRow?.Index ?? -1; } set { var g = Grid; if (g != null && value >= 0 && value < g.Rows.Count) g.CurrentCell = g.Rows[value].Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible); } }
-        public int RowCount { get { return Grid?.Rows.Count ?? 0; } }
         public int[] GetSelectedRows() { var g = Grid; return g == null ? new int[0] : g.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i).ToArray(); }
         public void SelectAll() { Grid?.SelectAll(); }
         public void ClearSelection() { Grid?.ClearSelection(); }
         public void BeginUpdate() { Grid?.SuspendLayout(); }
         public void EndUpdate() { Grid?.ResumeLayout(); }
-        public void RefreshData() { GridControl?.RefreshDataSource(); }
     }
 }
 

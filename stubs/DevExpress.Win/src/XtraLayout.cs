@@ -31,8 +31,6 @@ namespace DevExpress.XtraLayout
         public LayoutControlGroup Root { get { return root; } set { root = value; if (value != null) value.Owner = this; Arrange(); } }
         public void BeginInit() { }
         public void EndInit() { Arrange(); }
-        public void BeginUpdate() { }
-        public void EndUpdate() { Arrange(); }
         protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); Arrange(); }
         /// <summary>Shows or hides each item's control and caption for the visible tab pages.</summary>
         internal void Arrange()
@@ -134,7 +132,6 @@ namespace DevExpress.XtraLayout
                 if (t != null) foreach (var p in t.TabPages) foreach (var c in p.Controls()) yield return c;
             }
         }
-        public LayoutControlItem AddItem(string text, Control control) { var i = new LayoutControlItem { Text = text, Control = control }; Items.Add(i); Layout?.Arrange(); return i; }
         internal override void Arrange(LayoutControl owner, Point origin, bool shown)
         {
             shown &= Visible;

@@ -25,7 +25,6 @@ namespace DevExpress.XtraRichEdit
     public class MailMergeOptions
     {
         public object DataSource { get; set; }
-        public string DataMember { get; set; }
         public bool ViewMergedData { get; set; }
     }
     public class RichEditControlOptions { public MailMergeOptions MailMerge { get; } = new MailMergeOptions(); }
@@ -34,24 +33,20 @@ namespace DevExpress.XtraRichEdit
     {
         internal readonly RichTextBox Box = new RichTextBox { Dock = DockStyle.Fill, HideSelection = false };
         readonly UriStreamService uriService = new UriStreamService();
-        public RichEditControl() { Controls.Add(Box); Document = new Document(this); Box.TextChanged += (s, e) => { Modified = true; ContentChanged?.Invoke(this, e); }; }
+        public RichEditControl() { Controls.Add(Box); Document = new Document(this); }
         public Document Document { get; private set; }
         public RichEditControlOptions Options { get; } = new RichEditControlOptions();
         public object MenuManager { get; set; }
         public bool ReadOnly { get { return Box.ReadOnly; } set { Box.ReadOnly = value; } }
-        public bool Modified { get; set; }
-        public event EventHandler ContentChanged;
         public override string Text { get { return Box.Text; } set { Box.Text = value; } }
-        public string RtfText { get { return Box.Rtf; } set { Box.Rtf = value; } }
         public new object GetService(Type t) { return t == typeof(IUriStreamService) ? uriService : base.GetService(t); }
 
-        public void CreateNewDocument() { Box.Clear(); Modified = false; }
+        public void CreateNewDocument() { Box.Clear(); }
         public void LoadDocument(string fileName) { using (var s = File.OpenRead(fileName)) LoadDocument(s, fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? DocumentFormat.PlainText : DocumentFormat.Rtf); }
         public void LoadDocument(Stream stream, DocumentFormat format)
         {
             var text = new StreamReader(stream, Encoding.Default).ReadToEnd();
             if (format == DocumentFormat.PlainText) Box.Text = text; else Box.Rtf = text;
-            Modified = false;
         }
         public void SaveDocument(string fileName, DocumentFormat format)
         {
@@ -63,7 +58,6 @@ namespace DevExpress.XtraRichEdit
             var w = new StreamWriter(stream, Encoding.Default);
             w.Write(format == DocumentFormat.PlainText ? MergedText() : format == DocumentFormat.Html ? ExportHtml(null, null) : Box.Rtf);
             w.Flush();
-            Modified = false;
         }
         /// <summary>The document as HTML (merged when ViewMergedData is on); pictures are left out.</summary>
         public string HtmlText { get { return ExportHtml(null, null); } }
@@ -71,7 +65,6 @@ namespace DevExpress.XtraRichEdit
         object MergeValue(string name)
         {
             var src = Options.MailMerge.DataSource;
-            if (src is DataSet && Options.MailMerge.DataMember != null) src = ((DataSet)src).Tables[Options.MailMerge.DataMember];
             var table = src as DataTable;
             if (table != null) return table.Rows.Count > 0 && table.Columns.Contains(name) ? table.Rows[0][name] : null;
             var list = src as IList;
@@ -189,17 +182,15 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public class DocumentRange
     {
-        internal DocumentRange(int start, int length) { Start = new DocumentPosition(start); End = new DocumentPosition(start + length); Length = length; }
+        internal DocumentRange(int start, int length) { Start = new DocumentPosition(start); Length = length; }
         public DocumentPosition Start { get; private set; }
-        public DocumentPosition End { get; private set; }
         public int Length { get; private set; }
     }
 
     public class Field
     {
-        internal Field(DocumentRange range, DocumentRange code) { Range = range; CodeRange = code; }
+        internal Field(DocumentRange range) { Range = range; }
         public DocumentRange Range { get; private set; }
-        public DocumentRange CodeRange { get; private set; }
     }
 
     /// <summary>Fields of the document: "{" and "}" around the field code.</summary>
@@ -213,7 +204,7 @@ namespace DevExpress.XtraRichEdit.API.Native
             var b = owner.Box;
             b.Select(pos.ToInt(), 0);
             b.SelectedText = "{" + code + "}";
-            return new Field(new DocumentRange(pos.ToInt(), code.Length + 2), new DocumentRange(pos.ToInt() + 1, code.Length));
+            return new Field(new DocumentRange(pos.ToInt(), code.Length + 2));
         }
         /// <summary>Makes the text of a range the code of a new field.</summary>
         public Field Add(DocumentRange range)
@@ -222,9 +213,8 @@ namespace DevExpress.XtraRichEdit.API.Native
             int s = Math.Max(0, Math.Min(range.Start.ToInt(), b.TextLength)), len = Math.Max(0, Math.Min(range.Length, b.TextLength - s));
             b.Select(s + len, 0); b.SelectedText = "}";
             b.Select(s, 0); b.SelectedText = "{";
-            return new Field(new DocumentRange(s, len + 2), new DocumentRange(s + 1, len));
+            return new Field(new DocumentRange(s, len + 2));
         }
-        public int Count { get { return Regex.Matches(owner.Box.Text, @"\{[^{}]*\}").Count; } }
     }
 
     public class Document
@@ -233,18 +223,13 @@ namespace DevExpress.XtraRichEdit.API.Native
         internal Document(RichEditControl owner) { this.owner = owner; Fields = new FieldCollection(owner); }
         public FieldCollection Fields { get; private set; }
         public DocumentPosition CaretPosition { get { return new DocumentPosition(owner.Box.SelectionStart); } }
-        public DocumentRange Range { get { return new DocumentRange(0, owner.Box.TextLength); } }
-        public DocumentRange Selection { get { return new DocumentRange(owner.Box.SelectionStart, owner.Box.SelectionLength); } }
-        public string Text { get { return owner.Box.Text; } }
         public DocumentRange CreateRange(int start, int length) { return new DocumentRange(start, length); }
-        public DocumentRange CreateRange(DocumentPosition start, int length) { return new DocumentRange(start.ToInt(), length); }
         public DocumentRange InsertText(DocumentPosition pos, string text)
         {
             owner.Box.Select(pos.ToInt(), 0);
             owner.Box.SelectedText = text;
             return new DocumentRange(pos.ToInt(), text.Length);
         }
-        public string GetText(DocumentRange r) { var t = owner.Box.Text; int s = Math.Min(r.Start.ToInt(), t.Length); return t.Substring(s, Math.Min(r.Length, t.Length - s)); }
     }
 }
 
@@ -254,13 +239,11 @@ namespace DevExpress.XtraRichEdit.Services
     public interface IUriStreamService
     {
         void RegisterProvider(IUriStreamProvider provider);
-        void UnregisterProvider(IUriStreamProvider provider);
     }
     class UriStreamService : IUriStreamService
     {
         readonly List<IUriStreamProvider> providers = new List<IUriStreamProvider>();
         public void RegisterProvider(IUriStreamProvider p) { providers.Insert(0, p); }
-        public void UnregisterProvider(IUriStreamProvider p) { providers.Remove(p); }
         internal Stream GetStream(string uri) { foreach (var p in providers) { var s = p.GetStream(uri); if (s != null) return s; } return null; }
     }
 }

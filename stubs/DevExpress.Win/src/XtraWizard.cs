@@ -28,13 +28,11 @@ namespace DevExpress.XtraWizard
     public class WelcomeWizardPage : BaseWizardPage
     {
         public string IntroductionText { get; set; }
-        public string ProceedText { get; set; }
         public override string Description { get { return IntroductionText ?? ""; } }
     }
     public class CompletionWizardPage : BaseWizardPage
     {
         public string FinishText { get; set; }
-        public string ProceedText { get; set; }
         public override string Description { get { return FinishText ?? ""; } }
     }
 
@@ -64,14 +62,12 @@ namespace DevExpress.XtraWizard
             buttons.Controls.AddRange(new Control[] { cancel, next, back });
             Controls.AddRange(new Control[] { description, title, buttons });
             back.Click += (s, e) => Step(-1);
-            next.Click += (s, e) => { if (SelectedPageIndex >= Pages.Count - 1) Finish(); else Step(1); };
-            cancel.Click += (s, e) => { var a = new CancelEventArgs(); CancelClick?.Invoke(this, a); if (!a.Cancel) FindForm()?.Close(); };
+            next.Click += (s, e) => { if (SelectedPageIndex >= Pages.Count - 1) FindForm()?.Close(); else Step(1); };
+            cancel.Click += (s, e) => FindForm()?.Close();
         }
         public WizardPageCollection Pages { get; } = new WizardPageCollection();
         public ImageLayout ImageLayout { get; set; }
         public event WizardPageChangedEventHandler SelectedPageChanged;
-        public event CancelEventHandler FinishClick;
-        public event CancelEventHandler CancelClick;
 
         public BaseWizardPage SelectedPage
         {
@@ -97,12 +93,6 @@ namespace DevExpress.XtraWizard
         {
             int i = SelectedPageIndex + delta;
             if (i >= 0 && i < Pages.Count) SelectedPage = Pages[i];
-        }
-        void Finish()
-        {
-            var a = new CancelEventArgs();
-            FinishClick?.Invoke(this, a);
-            if (!a.Cancel) FindForm()?.Close();
         }
         internal void UpdateButtons()
         {
