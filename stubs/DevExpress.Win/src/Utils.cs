@@ -10,15 +10,9 @@ namespace DevExpress.Utils
 {
     public enum DefaultBoolean { True, False, Default }
     public enum Locations { Default, Left, Top, Right, Bottom }
-    public enum HorzAlignment { Default, Near, Center, Far }
-    public enum VertAlignment { Default, Top, Center, Bottom }
 
     public class AppearanceObject
     {
-        public Color ForeColor { get; set; }
-        public Color BackColor { get; set; }
-        public Font Font { get; set; }
-        public bool Options { get; set; }
     }
     public class SerializableAppearanceObject : AppearanceObject { }
     public class KeyShortcut { public KeyShortcut(Keys key) { Key = key; } public Keys Key { get; private set; } }
@@ -30,8 +24,6 @@ namespace DevExpress.Utils
         readonly Dictionary<int, string> keys = new Dictionary<int, string>();
         public void Add(Image image, string key) { Add(image); keys[Count - 1] = key; }
         public void SetKeyName(int index, string key) { keys[index] = key; }
-        public Image this[string key] { get { foreach (var k in keys) if (k.Value == key && k.Key < Count) return this[k.Key]; return null; } }
-        public string[] Keys { get { var r = new string[Count]; foreach (var k in keys) if (k.Key < Count) r[k.Key] = k.Value; return r; } }
     }
 
     /// <summary>A list of images (ribbon and editors take images from it by index).</summary>
@@ -66,13 +58,11 @@ namespace DevExpress.LookAndFeel
         internal const string DefaultSkinName = "DevExpress Style";
         public static readonly UserLookAndFeel Default = new UserLookAndFeel();
         public string SkinName { get; private set; } = DefaultSkinName;
-        public event EventHandler StyleChanged;
         /// <summary>Takes a skin that SkinManager lists (others are ignored) and tells the listeners.</summary>
         public void SetSkinStyle(string skinName)
         {
             if (!Skins.SkinManager.Default.Skins.Exists(s => s.SkinName == skinName)) return;
             SkinName = skinName;
-            StyleChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 

@@ -17,8 +17,6 @@ namespace DevExpress.XtraBars
     public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
     public enum BarItemLinkAlignment { Default, Left, Right }
     public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
-    public enum RibbonItemStyles { Default = 0, Large = 1, SmallWithText = 2, SmallWithoutText = 4, All = 7 }
-    public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
     public class ItemClickEventArgs : EventArgs
@@ -33,8 +31,6 @@ namespace DevExpress.XtraBars
         internal BarItemLink(BarItem item, bool beginGroup) { Item = item; BeginGroup = beginGroup; }
         public BarItem Item { get; private set; }
         public bool BeginGroup { get; set; }
-        public BarItemLinkAlignment Alignment { get; set; }
-        public string Caption { get { return Item.Caption; } }
     }
 
     public class BarItemLinkCollection : Collection<BarItemLink>
@@ -55,7 +51,7 @@ namespace DevExpress.XtraBars
                 if (l.Item.Visibility == BarItemVisibility.Never) continue;
                 if (l.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
                 var v = l.Item.CreateView(l, large);
-                if (l.Alignment == BarItemLinkAlignment.Right || l.Item.Alignment == BarItemLinkAlignment.Right) v.Alignment = ToolStripItemAlignment.Right;
+                if (l.Item.Alignment == BarItemLinkAlignment.Right) v.Alignment = ToolStripItemAlignment.Right;
                 target.Add(v);
             }
         }
@@ -87,21 +83,15 @@ namespace DevExpress.XtraBars
         public string Hint { get; set; }
         public Image Glyph { get; set; }
         public Image LargeGlyph { get; set; }
-        public int ImageIndex { get; set; } = -1;
         public int LargeImageIndex { get; set; } = -1;
         public object Tag { get; set; }
         public bool Enabled { get { return enabled; } set { enabled = value; Sync(); } }
         public BarItemVisibility Visibility { get { return visibility; } set { visibility = value; Sync(); } }
         public BarItemLinkAlignment Alignment { get; set; }
-        public RibbonItemStyles RibbonStyle { get; set; }
-        public SuperToolTip SuperTip { get; set; }
-        public BarShortcut ItemShortcut { get; set; }
-        public object Manager { get; set; }
         internal ImageCollection Images { get; set; }
         internal BarItems Owner { get; set; }
         public event ItemClickEventHandler ItemClick;
 
-        public void PerformClick() { OnClick(null); }
         public void Refresh() { Sync(); }
         protected internal virtual void OnClick(BarItemLink link) { ItemClick?.Invoke(this, new ItemClickEventArgs(this, link)); }
 
@@ -113,8 +103,7 @@ namespace DevExpress.XtraBars
             var img = large ? LargeGlyph ?? Glyph : Glyph ?? LargeGlyph;
             if (img == null && Images != null)
             {
-                int i = LargeImageIndex >= 0 ? LargeImageIndex : ImageIndex;
-                if (i >= 0 && i < Images.Images.Count) img = Images.Images[i];
+                if (LargeImageIndex >= 0 && LargeImageIndex < Images.Images.Count) img = Images.Images[LargeImageIndex];
             }
             v.Image = img;
             if (large) { v.TextImageRelation = TextImageRelation.ImageAboveText; v.ImageScaling = ToolStripItemImageScaling.None; }
@@ -138,30 +127,17 @@ namespace DevExpress.XtraBars
         }
     }
 
-    public class BarShortcut { public BarShortcut(Keys key) { Key = key; } public Keys Key { get; private set; } }
-
-    public class BarButtonItem : BarItem
-    {
-        public BarButtonItem() { }
-        public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; }
-        public BarButtonStyle ButtonStyle { get; set; }
-        public PopupMenu DropDownControl { get; set; }
-        public bool AllowDrawArrow { get; set; }
-    }
+    public class BarButtonItem : BarItem { }
     public class BarLargeButtonItem : BarButtonItem { }
     public class BarStaticItem : BarItem
     {
         public StringAlignment TextAlignment { get; set; }
-        public bool AutoSize { get; set; }
-        public int Width { get; set; }
         protected override ToolStripItem MakeView(BarItemLink link) { return new ToolStripLabel(); }
     }
 
     public class BarCheckItem : BarItem
     {
         bool check;
-        public BarCheckItem() { }
-        public BarCheckItem(BarManager manager, bool check) { Manager = manager; this.check = check; }
         public int GroupIndex { get; set; }
         public event ItemClickEventHandler CheckedChanged;
         /// <summary>Checking an item of a group (GroupIndex above 0) unchecks the others of that group.</summary>
@@ -230,7 +206,6 @@ namespace DevExpress.XtraBars
     public class Bar : Component
     {
         public Bar() { LinksPersistInfo = new LinksInfo(ItemLinks); }
-        public Bar(BarManager manager, string name) : this() { BarName = name; manager.Bars.Add(this); }
         public string BarName { get; set; }
         public string Text { get; set; }
         public int DockCol { get; set; }
@@ -257,7 +232,6 @@ namespace DevExpress.XtraBars
             item.Owner = this;
         }
         public BarCheckItem CreateCheckItem(string caption, bool check) { var i = new BarCheckItem { Caption = caption }; i.Checked = check; Add(i); return i; }
-        public BarButtonItem CreateButton(string caption) { var i = new BarButtonItem { Caption = caption }; Add(i); return i; }
         internal void SetImages(ImageCollection images) { foreach (var i in this) i.Images = images; }
     }
 
@@ -265,8 +239,7 @@ namespace DevExpress.XtraBars
     public class BarManager : Component, ISupportInitialize
     {
         ImageCollection images, largeImages;
-        public BarManager() { Items.Images = () => largeImages ?? images; }
-        public BarManager(IContainer container) : this() { container.Add(this); }
+        public BarManager(IContainer container) { Items.Images = () => largeImages ?? images; container.Add(this); }
         public BarList Bars { get; } = new BarList();
         public Collection<BarDockControl> DockControls { get; } = new Collection<BarDockControl>();
         public BarItems Items { get; } = new BarItems();
@@ -289,27 +262,17 @@ namespace DevExpress.XtraBars
                 dock.Size = new Size(dock.Width, strip.PreferredSize.Height);
             }
         }
-        public void SetPopupContextMenu(Control control, PopupMenu menu) { control.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.ShowPopup(control.PointToScreen(e.Location)); }; }
         public class BarList : Collection<Bar> { public void AddRange(Bar[] bars) { foreach (var b in bars) Add(b); } }
     }
 
     public class PopupMenu : Component, ISupportInitialize
     {
-        public PopupMenu() { LinksPersistInfo = new LinksInfo(ItemLinks); }
-        public PopupMenu(IContainer container) : this() { container.Add(this); }
+        public PopupMenu(IContainer container) { LinksPersistInfo = new LinksInfo(ItemLinks); container.Add(this); }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public LinksInfo LinksPersistInfo { get; private set; }
         public BarManager Manager { get; set; }
         public Ribbon.RibbonControl Ribbon { get; set; }
         public string Name { get; set; }
-        /// <summary>Opens the menu of the links at a screen point.</summary>
-        public void ShowPopup(Point screenPoint)
-        {
-            var m = new ContextMenuStrip();
-            ItemLinks.Fill(m.Items, false);
-            m.Closed += (s, e) => m.BeginInvoke((Action)m.Dispose);
-            m.Show(screenPoint);
-        }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -328,31 +291,22 @@ namespace DevExpress.XtraBars.Ribbon
     public class RibbonPageGroup : Component
     {
         string text = "";
-        public RibbonPageGroup() { }
-        public RibbonPageGroup(string text) { Text = text; }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public string Name { get; set; }
         public string Text { get { return text; } set { text = value ?? ""; } }
-        public bool ShowCaptionButton { get; set; } = true;
         public bool AllowTextClipping { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public Image Glyph { get; set; }
     }
 
     public class RibbonPage : Component
     {
-        public RibbonPage() { }
-        public RibbonPage(string text) { Text = text; }
         public string Name { get; set; }
         public string Text { get; set; }
-        public bool Visible { get; set; } = true;
         public GroupList Groups { get; } = new GroupList();
         public class GroupList : Collection<RibbonPageGroup> { public void AddRange(IEnumerable<RibbonPageGroup> groups) { foreach (var g in groups) Add(g); } }
     }
 
     public class ApplicationMenu : PopupMenu
     {
-        public ApplicationMenu() { }
         public ApplicationMenu(IContainer container) : base(container) { }
     }
 
@@ -390,8 +344,6 @@ namespace DevExpress.XtraBars.Ribbon
         public int MaxItemId { get; set; }
         public RibbonControlStyle RibbonStyle { get; set; }
         public RibbonStatusBar StatusBar { get; set; }
-        public bool ShowToolbarCustomizeItem { get; set; }
-        public bool ShowPageHeadersMode { get; set; }
         RibbonPage selected;
         public RibbonPage SelectedPage
         {
@@ -407,7 +359,7 @@ namespace DevExpress.XtraBars.Ribbon
         {
             if (built) return;
             built = true;
-            foreach (var p in Pages.Where(p => p.Visible))
+            foreach (var p in Pages)
             {
                 var tab = new TabPage(string.IsNullOrEmpty(p.Text) ? (tabs.TabPages.Count + 1).ToString() : p.Text) { Tag = p };
                 var strip = new ToolStrip { Dock = DockStyle.Fill, GripStyle = ToolStripGripStyle.Hidden, AutoSize = false };
@@ -415,7 +367,7 @@ namespace DevExpress.XtraBars.Ribbon
                 Action fill = () =>
                 {
                     strip.Items.Clear();
-                    foreach (var g in page.Groups.Where(g => g.Visible))
+                    foreach (var g in page.Groups)
                     {
                         if (strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
                         var tmp = new ToolStrip();
