@@ -402,11 +402,11 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>Record navigation buttons over a BindingSource (or any list through its CurrencyManager).</summary>
-    public class DataNavigator : FlowLayoutPanel, ISupportInitialize
+    public class DataNavigator : ToolStrip, ISupportInitialize
     {
         object dataSource;
-        readonly Label position = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
-        public DataNavigator() { Buttons = new NavigatorButtons { Press = Press }; Height = 24; WrapContents = false; }
+        readonly ToolStripLabel position = new ToolStripLabel();
+        public DataNavigator() { Buttons = new NavigatorButtons { Press = Press }; Dock = DockStyle.None; GripStyle = ToolStripGripStyle.Hidden; }
         public bool ShowToolTips { get; set; }
         public NavigatorButtons Buttons { get; private set; }
         public object StyleController { get; set; }
@@ -423,19 +423,17 @@ namespace DevExpress.XtraEditors
         CurrencyManager hooked;
         void Build()
         {
-            Controls.Clear();
+            Items.Clear();
             string[] texts = { "|<", "<<", "<", ">", ">>", ">|", "+", "-", "e", "ok", "x" };
             int i = 0;
             foreach (var nb in Buttons.All)
             {
                 var t = texts[i++];
                 if (!nb.Visible || nb == Buttons.PrevPage || nb == Buttons.NextPage) continue;
-                var b = new Button { Text = t, Width = 28, Height = 20, Margin = new Padding(1) };
                 var button = nb;
-                b.Click += (s, e) => Press(button);
-                Controls.Add(b);
+                Items.Add(new ToolStripButton(t, null, (s, e) => Press(button)));
             }
-            Controls.Add(position);
+            Items.Add(position);
             var cm = Manager;
             if (cm != null && cm != hooked) { hooked = cm; cm.PositionChanged += (s, e) => ShowPosition(); cm.ListChanged += (s, e) => ShowPosition(); }
             ShowPosition();

@@ -165,7 +165,7 @@ namespace DevExpress.XtraLayout
         public TabbedGroupCollection TabPages { get; private set; }
         public LayoutControlGroup SelectedTabPage
         {
-            get { return selected ?? TabPages.FirstOrDefault(); }
+            get { return selected ?? (selectedIndex < TabPages.Count ? TabPages[selectedIndex] : TabPages.FirstOrDefault()); }
             set
             {
                 var prev = SelectedTabPage;
@@ -174,7 +174,8 @@ namespace DevExpress.XtraLayout
                 if (prev != value) SelectedPageChanged?.Invoke(this, new LayoutTabPageChangedEventArgs(value, prev));
             }
         }
-        public int SelectedTabPageIndex { get { return TabPages.IndexOf(SelectedTabPage); } set { SelectedTabPage = TabPages[value]; } }
+        int selectedIndex;
+        public int SelectedTabPageIndex { get { return TabPages.IndexOf(SelectedTabPage); } set { if (value < TabPages.Count) SelectedTabPage = TabPages[value]; else selectedIndex = value; } }
         public event LayoutTabPageChangedEventHandler SelectedPageChanged;
         internal override void Arrange(LayoutControl owner, Point origin, bool shown)
         {
