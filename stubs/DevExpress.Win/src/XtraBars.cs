@@ -43,9 +43,9 @@ namespace DevExpress.XtraBars
         protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
 
         /// <summary>Makes the ToolStrip items of these links into the given list.</summary>
-        internal void Fill(ToolStripItemCollection target, bool large)
+        internal void Fill(ToolStripItemCollection target, bool large, bool clear = true)
         {
-            target.Clear();
+            if (clear) target.Clear();
             foreach (var l in this)
             {
                 if (l.Item.Visibility == BarItemVisibility.Never) continue;
@@ -370,10 +370,7 @@ namespace DevExpress.XtraBars.Ribbon
                     foreach (var g in page.Groups)
                     {
                         if (strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
-                        var tmp = new ToolStrip();
-                        g.ItemLinks.Fill(tmp.Items, true);
-                        foreach (var i in tmp.Items.Cast<ToolStripItem>().ToArray()) strip.Items.Add(i);
-                        tmp.Dispose();
+                        g.ItemLinks.Fill(strip.Items, true, false);
                     }
                 };
                 fill();
