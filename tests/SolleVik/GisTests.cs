@@ -81,3 +81,36 @@ namespace Marketing.Tests.SolleVik
         }
     }
 }
+
+namespace Marketing.Tests.SolleVik
+{
+    public class MapControlTests
+    {
+        [Fact]
+        public void MapControl_PaintsLayersAndMarkers()
+        {
+            Layer towns, zones;
+            Gis gis = TestMap.Create(out towns, out zones);
+            gis.Bounds = new RectReal(0, 0, 50, 50);
+            using (global::SolleVik.WinForms.MapControl map = new global::SolleVik.WinForms.MapControl())
+            using (Bitmap bmp = new Bitmap(100, 100))
+            using (Bitmap icon = new Bitmap(6, 6))
+            {
+                map.Size = new Size(100, 100);
+                map.Gis = gis;
+                map.BackColor = Color.White;
+                towns.Visible = false;
+                Assert.Equal(new RectReal(0, 0, 50, 50), map.CurrentViewArea);
+                using (Graphics g = Graphics.FromImage(icon)) g.Clear(Color.Blue);
+                global::SolleVik.Core.GMap.ObjectModel.GMapOverlay overlay = new global::SolleVik.Core.GMap.ObjectModel.GMapOverlay(map.GraphicMaster, "Personal");
+                overlay.Markers.Add(new global::SolleVik.Core.GMap.ObjectModel.GMapMarkerImage(new PointReal(40, 40), icon));
+                map.Overlays.Add(overlay);
+                using (Graphics g = Graphics.FromImage(bmp)) map.PaintTo(g);
+                Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(0, 90).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(80, 20).ToArgb());
+                Assert.True(map.ZoomAndCenterMarkers("Personal"));
+                Assert.True(map.CurrentViewArea.Contains(new PointReal(40, 40)));
+            }
+        }
+    }
+}

@@ -151,9 +151,23 @@ namespace Marketing.Tests.SolleVik
                     g.Clear(Color.White);
                     gm.PaintShapes(gis, gm.Grapher, g, gm.Grapher.CurrentParams.VisualWindow, gm.Selection, false, false);
                     new ScaleBar().PaintTo(gm.Grapher, g, gis);
+
+                    LabelCreator labels = new LabelCreator();
+                    labels.LabelExpression = "Name + '!'";
+                    labels.TextPosition = TextPosition.Center;
+                    RectReal view = gm.Grapher.CurrentParams.VisualWindow;
+                    Assert.True(labels.Prepare(towns, gm.Grapher, view));
+                    TextShape label = labels.CreateLabelShape(null, towns, 3, towns.LoadShape(3), gm.Grapher, view, towns.GetShapeItem(3));
+                    Assert.Equal("Cork!", label.Text);
+                    label.Draw(gm.Grapher, g, view, DrawMode.Normal);
                 }
                 Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(15, 85).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(45, 55).ToArgb());
+                int inked = 0;
+                for (int x = 30; x < 70; x++)
+                    for (int y = 40; y < 70; y++)
+                        if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) inked++;
+                Assert.True(inked > 5, "label drawn");
             }
         }
 
