@@ -239,12 +239,13 @@ namespace SolleVik.Core
             return Globals.PICKED_NONE;
         }
 
-        public virtual bool FullyContains(Shape shape) { return false; }
-        public virtual bool Contains(Shape shape) { return false; }
-        public virtual bool Intersects(Shape shape) { return false; }
-        public virtual bool ContainsCentroid(Shape shape) { return false; }
-        public virtual bool Outside(Shape shape) { return false; }
-        public virtual bool FullyOutside(Shape shape) { return false; }
+        // Spatial relations of shapes that define none of their own (groups, blocks): by bounds.
+        public virtual bool FullyContains(Shape shape) { return shape.Bounds.IsFullInsideRect(Bounds); }
+        public virtual bool Contains(Shape shape) { return Bounds.Contains(shape.Bounds); }
+        public virtual bool Intersects(Shape shape) { return Bounds.Intersects(shape.Bounds); }
+        public virtual bool ContainsCentroid(Shape shape) { PointReal c; shape.Centroid(out c); return Bounds.Contains(c); }
+        public virtual bool Outside(Shape shape) { return !shape.Bounds.Contains(Bounds); }
+        public virtual bool FullyOutside(Shape shape) { return !Bounds.Intersects(shape.Bounds); }
 
         #endregion
 
