@@ -50,8 +50,8 @@ namespace Lorbefen.BrimeNia.Core
         /// <summary>Radians in one degree.</summary>
         public const double DegToRad = Math.PI / 180.0;
 
-        /// <summary>A full turn in degrees.</summary>
-        public const double Deg360 = 360.0;
+        /// <summary>A full turn (360 degrees) in radians, as the arc code measures its angles.</summary>
+        public const double Deg360 = Math.PI * 2;
 
         /// <summary>Degrees in one radian.</summary>
         public const double Rad2Deg = 180.0 / Math.PI;

@@ -26,6 +26,10 @@ namespace Marketing.Tests.Lorbefen
             BaseShape xor = cad.ShapeXor(a, b);
             Assert.Equal(2, xor.Points.Parts.Count);
             Assert.Equal(150, xor.Area, 6);
+            // A rounded buffer of an L line: two 10 x 4 bands and their round ends, joined into one ring.
+            BaseShape buffer = cad.CreateBufferShape(new PolylineShape(new[] { new PointReal(0, 0), new PointReal(10, 0), new PointReal(10, 10) }), 8, 2);
+            Assert.Equal(0, buffer.Points.Parts.Count);
+            Assert.InRange(buffer.Area, 88, 95);
         }
 
         [Fact]
