@@ -242,7 +242,8 @@ namespace Lorbefen.BrimeNia.Core
 			System.Drawing.Point origin;
 			using (GraphicsPath gp = GetPath(grapher, out origin))
 			{
-				if (Angle != 0 || HasTransform())
+				// A turned text is built at the origin (see GetPath) and moved onto its base point here.
+				if (Angle != 0)
 				{
 					PointReal basePoint = Globals.TransformPoint2D(Points[0], TransformMatrix);
 					System.Drawing.PointF p0 = grapher.RealToPointF(basePoint);
