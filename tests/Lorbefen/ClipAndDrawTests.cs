@@ -44,8 +44,13 @@ namespace Marketing.Tests.Lorbefen
         }
 
         [Fact]
-        public void VectorIndexOutOfBoundsIsReported()
+        public void VectorTextAndOutOfBoundsIndex()
         {
+            Vector parsed = new Vector();
+            parsed.Lines = new[] { "(0,0),(10,0),(10,10);(20,20),(30,30)" };
+            Assert.Equal(5, parsed.Count);
+            Assert.Equal(new[] { 0, 3 }, parsed.Parts.ToArray());
+            Assert.ThrowsAny<Exception>(() => parsed.Lines = new[] { "(1,2" });
             Vector v = new Vector(new PointReal[] { new PointReal(0, 0), new PointReal(1, 1) });
             v.CanGrow = false;
             Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
