@@ -11,7 +11,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
     /// solver stands on (the Enumerator's row, or the layer's current row when no enumerator is set).
     /// Grammar (case-insensitive keywords):
     ///   OR/XOR &lt; AND &lt; NOT &lt; comparisons (= &lt;&gt; &lt; &lt;= &gt; &gt;=, [NOT] LIKE p [ESCAPE e])
-    ///   &lt; + - &lt; * / DIV MOD SHL SHR &lt; ^ &lt; unary - ; literals 12, 1.5, 'text', TRUE, FALSE;
+    ///   &lt; + - &lt; * / DIV MOD SHL (&lt;&lt;) SHR (&gt;&gt;) &lt; ^ (EXP) &lt; unary - ; literals 12, 1.5, 'text', TRUE, FALSE;
     ///   column names (or [column name], column.Property); function calls NAME(args).
     /// Functions: the math functions of MathFunction, DECODE, ARGB, DISTANCE, OID, the shape values of ShapeOperator
     /// (AREA(layer), ...), QUERY_LAYER(layer, relation, ...), QUERY_VECTOR(layer, relation, VECTOR(...)),
@@ -173,7 +173,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 else
                 {
                     string two = _pos + 1 < _text.Length ? _text.Substring(_pos, 2) : string.Empty;
-                    if (two == "<>" || two == "<=" || two == ">=" || two == "!=") { _pos += 2; _tok = Tok.Op; _val = two == "!=" ? "<>" : two; }
+                    if (two == "<>" || two == "<=" || two == ">=" || two == "!=" || two == "<<" || two == ">>") { _pos += 2; _tok = Tok.Op; _val = two == "!=" ? "<>" : two; }
                     else if ("=<>+-*/^".IndexOf(c) >= 0) { _pos++; _tok = Tok.Op; _val = c.ToString(); }
                     else Error("unexpected character " + c);
                 }
@@ -282,8 +282,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     else if (IsOp("/")) op = Operator.Divide;
                     else if (IsKeyword("DIV")) op = Operator.Div;
                     else if (IsKeyword("MOD")) op = Operator.Mod;
-                    else if (IsKeyword("SHL")) op = Operator.Shl;
-                    else if (IsKeyword("SHR")) op = Operator.Shr;
+                    else if (IsKeyword("SHL") || IsOp("<<")) op = Operator.Shl;
+                    else if (IsKeyword("SHR") || IsOp(">>")) op = Operator.Shr;
                     else return e;
                     Next();
                     e = new BinaryOp(op, e, ParsePower());
@@ -293,7 +293,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
             private Expression ParsePower()
             {
                 Expression e = ParseUnary();
-                if (IsOp("^"))
+                if (IsOp("^") || IsKeyword("EXP"))
                 {
                     Next();
                     return new BinaryOp(Operator.Exp, e, ParsePower());
