@@ -10,10 +10,10 @@ namespace Lorbefen.BrimeNia.Core.Expressions
     /// Parses an expression over a layer's rows and keeps its tree; Expression then gives the value at the row the
     /// solver stands on (the Enumerator's row, or the layer's current row when no enumerator is set).
     /// Grammar (case-insensitive keywords):
-    ///   OR/XOR &lt; AND &lt; NOT &lt; comparisons (= &lt;&gt; &lt; &lt;= &gt; &gt;=, [NOT] LIKE p [ESCAPE e])
+    ///   OR/XOR &lt; AND &lt; NOT &lt; comparisons (= &lt;&gt; &lt; &lt;= &gt; &gt;=, [NOT] LIKE p [ESCAPE e], [NOT] BETWEEN a AND b, [NOT] IN (a, ...))
     ///   &lt; + - &lt; * / DIV MOD SHL (&lt;&lt;) SHR (&gt;&gt;) &lt; ^ (EXP) &lt; unary - ; literals 12, 1.5, 'text', TRUE, FALSE;
     ///   column names (or [column name], column.Property); function calls NAME(args).
-    /// Functions: the math functions of MathFunction, DECODE, ARGB, DISTANCE, OID, the shape values of ShapeOperator
+    /// Functions: the math functions of MathFunction, DECODE, IIF (IF), ARGB, DISTANCE, OID, the shape values of ShapeOperator
     /// (AREA(layer), ...), QUERY_LAYER(layer, relation, ...), QUERY_VECTOR(layer, relation, VECTOR(...)),
     /// QUERY_SCOPE(layer), VECTOR/POLYGON(x1, y1, ...), BUFFER(width, x1, y1, ...); any other name is offered to the
     /// data source as a user function (UdfCheck / UdfSolve).
@@ -233,7 +233,23 @@ namespace Lorbefen.BrimeNia.Core.Expressions
             {
                 Expression e = ParseAdd();
                 bool not = false;
-                if (IsKeyword("NOT")) { Next(); not = true; if (!IsKeyword("LIKE")) Error("LIKE expected"); }
+                if (IsKeyword("NOT")) { Next(); not = true; if (!IsKeyword("LIKE") && !IsKeyword("BETWEEN") && !IsKeyword("IN")) Error("LIKE, BETWEEN or IN expected"); }
+                if (IsKeyword("BETWEEN"))
+                {
+                    Next();
+                    Expression low = ParseAdd();
+                    if (!IsKeyword("AND")) Error("AND expected");
+                    Next();
+                    return new BetweenExpr(new ParameterCollection(e, low, ParseAdd()), not);
+                }
+                if (IsKeyword("IN"))
+                {
+                    Next();
+                    if (_tok != Tok.LPar) Error("( expected");
+                    ParameterCollection list = ParseArguments("IN");
+                    list.Insert(0, e);
+                    return new SQLInPredicateExpr(list, not);
+                }
                 if (IsKeyword("LIKE"))
                 {
                     Next();
@@ -426,6 +442,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 switch (n)
                 {
                     case "DECODE": return new DecodeExpr(pc);
+                    case "IIF":
+                    case "IF": return new Conditional(pc);
                     case "ARGB": return new ArgbExpr(pc);
                     case "DISTANCE": return new DistanceExpr(pc);
                     case "OID": return new CurrentRowOidExpr(pc, _s._Layer, _s._Current);

@@ -10,6 +10,7 @@ namespace Lorbefen.BrimeNia.StringManager
         public static string Database_LayerNotFound { get { return "Layer not found."; } }
         public static string Expression_Bool { get { return "Expression of type {0} cannot be read as boolean."; } }
         public static string Expression_ErrThirdParam { get { return "Wrong third parameter."; } }
+        public static string Expression_IfInvalid { get { return "IIF needs a boolean condition and two values of one type."; } }
         public static string Expression_InvalidParams { get { return "Invalid parameters for {0}."; } }
         public static string Expression_NotRelationalOp { get { return "{0} is not a relational operator."; } }
         public static string Expression_OpIncompatible { get { return "{0}: operator {1} does not apply to {2}."; } }
