@@ -64,7 +64,7 @@ namespace Marketing.Tests.Lorbefen
             layer.Go(b);
             layer.CurrentRow["Pop"] = 7;
             layer.CurrentRow.SaveDBColumnsChanges();
-            Assert.Equal(7, Convert.ToInt32(cad.QueryExpression("Towns", "Name = 'B'").Count == 1 ? layer.CurrentRow["Pop"] : -1));
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop = 7").ToArray());
             Assert.True(layer.DeleteShape(a));
             Assert.True(layer.IsDeleted(a));
             Assert.True(layer.Recall(a));
@@ -110,6 +110,7 @@ namespace Marketing.Tests.Lorbefen
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "DECODE(Name, 'Beta', 1, 0) = 1").ToArray());
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop * 2 + 1 > SQRT(100) + 10 AND AREA() = 100").ToArray());
             Assert.Equal(new[] { a, b }, cad.QueryExpression("Towns", "DISTANCE(0, 0, 3, 4) = 5").ToArray());
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop BETWEEN 10 AND 20 AND Name IN ('Beta', 'Gamma') AND IIF(Pop > 10, 1, 0) = 1").ToArray());
             cad.AddLayer("Zones");
             Layer zones = cad.Layers["Zones"];
             AddZone(zones, 15, -5, 40, 40);

@@ -26,6 +26,10 @@ namespace Marketing.Tests.Lorbefen
             BaseShape xor = cad.ShapeXor(a, b);
             Assert.Equal(2, xor.Points.Parts.Count);
             Assert.Equal(150, xor.Area, 6);
+            // A rounded buffer of an L line: two 10 x 4 bands and their round ends, joined into one ring.
+            BaseShape buffer = cad.CreateBufferShape(new PolylineShape(new[] { new PointReal(0, 0), new PointReal(10, 0), new PointReal(10, 10) }), 8, 2);
+            Assert.Equal(0, buffer.Points.Parts.Count);
+            Assert.InRange(buffer.Area, 88, 95);
         }
 
         [Fact]
@@ -40,8 +44,13 @@ namespace Marketing.Tests.Lorbefen
         }
 
         [Fact]
-        public void VectorIndexOutOfBoundsIsReported()
+        public void VectorTextAndOutOfBoundsIndex()
         {
+            Vector parsed = new Vector();
+            parsed.Lines = new[] { "(0,0),(10,0),(10,10);(20,20),(30,30)" };
+            Assert.Equal(5, parsed.Count);
+            Assert.Equal(new[] { 0, 3 }, parsed.Parts.ToArray());
+            Assert.ThrowsAny<Exception>(() => parsed.Lines = new[] { "(1,2" });
             Vector v = new Vector(new PointReal[] { new PointReal(0, 0), new PointReal(1, 1) });
             v.CanGrow = false;
             Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
