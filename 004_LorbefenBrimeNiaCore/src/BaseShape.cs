@@ -43,7 +43,7 @@ namespace Lorbefen.BrimeNia.Core
             }
         }
 
-        protected BaseShape(BaseType type, bool canGrow) : this(1, canGrow)
+        protected BaseShape(Shapes type, bool canGrow) : this(1, canGrow)
         {
         }
 

@@ -10,6 +10,7 @@ namespace Lorbefen.BrimeNia.Core
 		GT,
 		GE,
 		LT,
-		LE
+		LE,
+		BETWEEN = BT, EQUAL = EQ, HIGHER = GT, HIGHER_OR_EQUAL = GE, LOWER = LT, LOWER_OR_EQUAL = LE
 	}
 }

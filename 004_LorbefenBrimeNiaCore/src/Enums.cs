@@ -1,7 +1,10 @@
 // Enumerations the core's files name; their members are the ones the files (and part 007) use.
 namespace Lorbefen.BrimeNia.Core {
-    /// <summary>How a pen draws its line.</summary>
-    public enum LineStyle { None, Solid, UseDashStyle }
+    /// <summary>How a pen draws its line: not at all, solid, in the pen's DashStyle, dashed or dotted.</summary>
+    public enum LineStyle { None, Solid, UseDashStyle, Dash, Dot }
+
+    /// <summary>Line styles under part 007's other names, cast to LineStyle.</summary>
+    public enum eLineStyle { eDash = LineStyle.Dash }
 
     /// <summary>
     /// How a shape is drawn: normally, as rubber-band feedback, or highlighted as selected. The other names are
@@ -11,12 +14,16 @@ namespace Lorbefen.BrimeNia.Core {
         Normal = 0, RubberPen = 1, Selection = 2, Release = 3,
         Default = Normal, None = Normal, Draw = Normal, DrawFast = Normal, DrawFull = Normal, DrawNormal = Normal,
         DrawObject = Normal, DrawCentralProject = Normal, AntiAliased = Normal, Display = Normal, ExportAvi = Normal, Full = Normal,
-        Select = Selection, Selected = Selection, SelectionHighlight = Selection
+        Select = Selection, Selected = Selection, SelectionHighlight = Selection, sdmNormal = Normal, dmNormal = Normal
     }
 
-    /// <summary>The spatial test between a shape and a query shape.</summary>
+    /// <summary>The spatial test between a shape and a query shape (with part 007's names: INVERSE for the query's test of the shape).</summary>
     public enum SpatialRelation {
-        Intersects, Contains, Contained, FullyContains, FullyContained, ContainsCentroid, Outside, FullyOutside
+        Intersects, Contains, Contained, FullyContains, FullyContained, ContainsCentroid, Outside, FullyOutside,
+        SPATIAL_RELATION_INTERSECT = Intersects, SPATIAL_RELATION_CONTAINS = Contains, SPATIAL_INVERSE_RELATION_CONTAINS = Contained,
+        SPATIAL_RELATION_FULLYCONTAINS = FullyContains, SPATIAL_INVERSE_RELATION_FULLYCONTAINS = FullyContained,
+        SPATIAL_RELATION_CENTROID_IN = ContainsCentroid, SPATIAL_RELATION_OUTSIDE = Outside, SPATIAL_RELATION_FULLYOUTSIDE = FullyOutside,
+        INSIDE = FullyContained, COVEREDBY = Contained
     }
 
     public enum TransformType { None, Translate, Rotate, Scale }
@@ -48,8 +55,68 @@ namespace Lorbefen.BrimeNia.Core {
     /// <summary>The unit a Unit value is measured in.</summary>
     public enum UnitType { World, Pixel, Points }
 
+    /// <summary>
+    /// The names part 007 gives to values of these enumerations. They are not enum members, so that ToString
+    /// (files, scale bar units, the HTML5 export) keeps giving each value its own name.
+    /// </summary>
+    public static class EnumNames {
+        extension(LineStyle) {
+            public static LineStyle Invisible => LineStyle.None;
+            public static LineStyle PS_SOLID => LineStyle.Solid;
+            public static LineStyle Dashed => LineStyle.Dash;
+            public static LineStyle dotted => LineStyle.Dot;
+        }
+        extension(FillStyle) {
+            public static FillStyle NoFill => FillStyle.None;
+            public static FillStyle Empty => FillStyle.None;
+            public static FillStyle Transparent => FillStyle.None;
+            public static FillStyle Hollow => FillStyle.None;
+            public static FillStyle FS_SOLID => FillStyle.Solid;
+            public static FillStyle SolidWithSolidBorder => FillStyle.Solid;
+            public static FillStyle LinearGradient => FillStyle.Gradient;
+            public static FillStyle LinearGradientFill => FillStyle.Gradient;
+            public static FillStyle GradientFill => FillStyle.Gradient;
+            public static FillStyle fsGradient => FillStyle.Gradient;
+            public static FillStyle SolidGradient => FillStyle.Gradient;
+            public static FillStyle Textured => FillStyle.Gradient;
+        }
+        /// <summary>Shapes without a gradient of their own name the default style None, Solid or Automatic.</summary>
+        extension(GradientStyle) {
+            public static GradientStyle GS_LINEAR => GradientStyle.Linear;
+            public static GradientStyle None => GradientStyle.Linear;
+            public static GradientStyle Solid => GradientStyle.Linear;
+            public static GradientStyle Automatic => GradientStyle.Linear;
+        }
+        extension(LinearGradientDirection) {
+            public static LinearGradientDirection LGD_VERTICAL => LinearGradientDirection.Vertical;
+        }
+        extension(RadialGradientPosition) {
+            public static RadialGradientPosition MiddleCenter => RadialGradientPosition.Center;
+        }
+        /// <summary>Plain x/y of a drawing with no geographic reference.</summary>
+        extension(CoordSystem) {
+            public static CoordSystem NoGeoRef => CoordSystem.Cartesian;
+            public static CoordSystem Local => CoordSystem.Cartesian;
+        }
+        extension(CoordUnits) {
+            public static CoordUnits Meters => CoordUnits.m;
+        }
+        extension(ProgressStage) {
+            public static ProgressStage Initialize => ProgressStage.Starting;
+            public static ProgressStage Processing => ProgressStage.Updating;
+            public static ProgressStage Finish => ProgressStage.Ending;
+        }
+        extension(PolygonClipOperation) {
+            public static PolygonClipOperation INTERSECTION => PolygonClipOperation.Intersection;
+            public static PolygonClipOperation pcoUnion => PolygonClipOperation.Union;
+        }
+        extension(InputType) {
+            public static InputType PointOnly => InputType.PointValue;
+        }
+    }
+
     /// <summary>The kind of a shape, given by the shape classes to their base.</summary>
-    public enum BaseType { None, Point, Polyline, Polygon, Rectangle, Ellipse, Arc, Text, Place, Table }
+    public enum Shapes { None, Point, Polyline, Polygon, Rectangle, Ellipse, Arc, Text, Place, Table, Image }
 }
 
 namespace Lorbefen.BrimeNia.Core.Expressions {

@@ -335,11 +335,11 @@ namespace Lorbefen.BrimeNia.Core
             new ShapeRegistration(typeof(PlaceShape), "Place"), new ShapeRegistration(typeof(ImageShape), "Image"), new ShapeRegistration(typeof(SplineShape), "Spline"), new ShapeRegistration(typeof(GroupShape), "Group"), new ShapeRegistration(typeof(TableShape), "Table") });
 
         /// <summary>
-        /// Register shape type (a new slot at the end; a type already registered keeps its slot).
+        /// Register shape type under a name (a new slot at the end; a type already registered keeps its slot).
         /// </summary>
-        public static void RegisterShape(Type type)
+        public static void RegisterShape(string name, Type type)
         {
-            if (GetShapeIndex(type) < 0) RegisteredShapes.Add(new ShapeRegistration(type, type.Name));
+            if (GetShapeIndex(type) < 0) RegisteredShapes.Add(new ShapeRegistration(type, name));
         }
 
         /// <summary>
@@ -1082,6 +1082,18 @@ namespace Lorbefen.BrimeNia.Core
                 dist = System.Math.Sqrt((p.X - rp.X) * (p.X - rp.X) + (p.Y - rp.Y) * (p.Y - rp.Y));
             // return that distance
             return res;
+        }
+
+        /// <summary>
+        /// True when p lies within aperture of rp on each axis (aperture.X across, aperture.Y up); dist then gets
+        /// the distance on each axis.
+        /// </summary>
+        public static bool IsNearPoint2D(PointReal rp, PointReal p, PointReal aperture, ref PointReal dist)
+        {
+            PointReal d = new PointReal(Math.Abs(p.X - rp.X), Math.Abs(p.Y - rp.Y));
+            if (d.X > aperture.X || d.Y > aperture.Y) return false;
+            dist = d;
+            return true;
         }
 
         /// <summary>

@@ -206,6 +206,12 @@ namespace Lorbefen.BrimeNia.Core
             }
         }
 
+		/// <summary>The world rectangle the view shows (the visual window).</summary>
+		public RectReal LimitsReal
+		{
+			get { return VisualWindow; }
+		}
+
 		public RectReal VisualWindow
 		{
 			get

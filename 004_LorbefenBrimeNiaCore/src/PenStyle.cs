@@ -80,7 +80,7 @@ namespace Lorbefen.BrimeNia.Core
         {
             if (_CustomPen != null) return (Pen)_CustomPen.Clone();
             Pen pen = new Pen(_Style == LineStyle.None ? Color.Transparent : _Color, Math.Max(1f, width));
-            pen.DashStyle = _Style == LineStyle.UseDashStyle ? _DashStyle : DashStyle.Solid;
+            pen.DashStyle = _Style == LineStyle.UseDashStyle ? _DashStyle : _Style == LineStyle.Dash ? DashStyle.Dash : _Style == LineStyle.Dot ? DashStyle.Dot : DashStyle.Solid;
             return pen;
         }
 

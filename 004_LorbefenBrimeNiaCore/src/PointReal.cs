@@ -38,6 +38,24 @@ namespace Lorbefen.BrimeNia.Core {
             return Math.Abs(X - p.X) <= 0.00000001 && Math.Abs(Y - p.Y) <= 0.00000001;
         }
 
+        public bool FuzzEquals(PointReal p) {
+            return IsFuzzEqualTo(p);
+        }
+
+        /// <summary>The angle (radians) of the line from this point to p; see Globals.Angle2D.</summary>
+        public double Angle2D(PointReal p) {
+            return Globals.Angle2D(this, p);
+        }
+
+        public double Dist2D(PointReal p) {
+            return Globals.Dist2D(this, p);
+        }
+
+        /// <summary>True when p lies within aperture of this point on each axis; dist then gets the distance on each axis.</summary>
+        public bool IsNearPoint2D(PointReal p, PointReal aperture, ref PointReal dist) {
+            return Globals.IsNearPoint2D(this, p, aperture, ref dist);
+        }
+
         public bool IsEqualTo(PointReal p) {
             return this == p;
         }

@@ -16,7 +16,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public PointShape() : this(PointReal.Empty, Color.Black) {}
 
-        public PointShape(PointReal p, Color clr) : base(BaseType.Point, false)
+        public PointShape(PointReal p, Color clr) : base(Shapes.Point, false)
         {
             Color = clr;
             Points.Add(p);
