@@ -30,7 +30,6 @@ namespace VideoTimeline.PostEffects { }
 namespace VideoTimeline.Properties { }
 namespace VideoTimeline.Service.BrimeNiaService { }
 namespace VideoTimeline.Timeline.ShapesTimeline { }
-namespace VideoTimeline.Util { }
 namespace VideoTimeline.WinForms { }
 namespace DirectShowLib { }
 namespace VideoTimeline.Html5Canvas { }

@@ -597,6 +597,40 @@ namespace VideoTimeline.MediaDraw.Shapes
         }
 
 
+        #region live frames
+        /// <summary>The position of this shape's decoder among the open video readers; -1 when it has none.</summary>
+        public int Id { get; set; } = -1;
+
+        /// <summary>The kind of content the paint hook gives the shape: frames for Image.</summary>
+        public Lorbefen.BrimeNia.Core.Shapes Type { get; set; } = Lorbefen.BrimeNia.Core.Shapes.Image;
+
+        /// <summary>The project time span in which the shape shows live frames.</summary>
+        public TimeInterval Interval { get; } = new TimeInterval();
+
+        /// <summary>Whether the copyright text is written over each live frame.</summary>
+        public bool UseCopyright { get; set; }
+
+        public string CopyRightText { get; set; }
+
+        /// <summary>
+        /// Takes a live frame as the picture the shape shows, keyed with the shape's chroma key
+        /// like the frames it decodes itself.
+        /// </summary>
+        public void RenderWarpTrasparentImage(Image frame)
+        {
+            Bitmap bmp = frame as Bitmap;
+            if (bmp != null && (_ChromaKey.ChromaType == ChromaKeyType.KeyGreen || _ChromaKey.ChromaType == ChromaKeyType.KeyBlue))
+                _ChromaKey.Render(bmp);
+            Image = frame;
+        }
+
+        /// <summary>Lays the shape out again after its picture changed.</summary>
+        public void Invalidate()
+        {
+            UpdateBounds(null);
+        }
+        #endregion live frames
+
         #endregion implementation
     }
 }
