@@ -1,15 +1,122 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using Lorbefen.BrimeNia.Core;
+using VideoTimeline;
+using VideoTimeline.CommanderCore;
+using VideoTimeline.MediaDraw;
+using VideoTimeline.MediaDraw.EventsDef;
 using VideoTimeline.MediaDraw.Shapes;
 using VideoTimeline.MemCad;
+using VideoTimeline.TrackItems;
+using VideoTimeline.TracksCore;
 using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
 {
     public class DrawingTests
     {
+        // A timeline control a test gives mouse input to, as the user would.
+        private class Timeline : TrackControl
+        {
+            public void Mouse(MouseButtons button, Point p, int kind)
+            {
+                MouseEventArgs e = new MouseEventArgs(button, 1, p.X, p.Y, 0);
+                if (kind == 0) OnMouseDown(e); else if (kind == 1) OnMouseMove(e); else OnMouseUp(e);
+            }
+        }
+
+        [Fact]
+        public void CommanderDragMovesAnItemAndUndoRedoReplayIt()
+        {
+            MediaGlobals.RegisterMediaShapes();
+            TracksSource source = new TracksSource();
+            new MemSourceStorage(source).New();
+            Track track = source.Tracks[0];
+            int oid = track.AddTrackItem(new ImageTrackItem(string.Empty, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3), source.TrackHeight));
+            using (Timeline ctl = new Timeline { Width = 1000, Height = 200 })
+            using (TrackCommander commander = new TrackCommander())
+            {
+                ctl.TracksSource = source;
+                ctl.Grapher.SetWindow(new RectReal(0, -200, 10000, 0));
+                commander.TrackControl = ctl;
+                RectReal before = track.GetTrackItemBounds(oid);
+                Point p = ctl.Grapher.RealToPoint(before.Center);
+                Point q = new Point(p.X + 100, p.Y);
+                ctl.Mouse(MouseButtons.None, p, 1);
+                ctl.Mouse(MouseButtons.Left, p, 0);
+                ctl.Mouse(MouseButtons.Left, q, 1);
+                ctl.Mouse(MouseButtons.Left, q, 2);
+                double moved = track.GetTrackItemBounds(oid).Xmin;
+                Assert.InRange(moved - before.Xmin, ctl.Grapher.DistToRealX(99), ctl.Grapher.DistToRealX(101));
+
+                ctl.Undo.Undo();
+                Assert.Equal(before.Xmin, track.GetTrackItemBounds(oid).Xmin, 3);
+                Assert.True(ctl.Redo.CanRedo());
+                ctl.Redo.Redo();
+                Assert.Equal(moved, track.GetTrackItemBounds(oid).Xmin, 3);
+            }
+        }
+
+        [Fact]
+        public void MoveEventPlacesItsShapeAtTimeT()
+        {
+            MediaGlobals.RegisterMediaShapes();
+            MemoryCad cad = new MemoryCad();
+            cad.New();
+            cad.AddLayer("Canvas");
+            Layer canvas = cad.Layers[0];
+            int oid = canvas.AddShape(new MediaEllipseShape(new PointReal(0, 0), new PointReal(20, 10)));
+            EventMove move = new EventMove(canvas, oid) { X = 100, Y = 40, PositionMode = PositionMode.Relative, Delay = 1000, Duration = 1000 };
+            move.Start(null, null, new Grapher(96, 96), null);
+            PointReal c0 = canvas.LoadShape(oid).Bounds.Center;
+
+            move.AnimateAt(TimeSpan.FromMilliseconds(500), null);
+            Assert.Equal(c0, canvas.LoadShape(oid).Bounds.Center);
+            // Half way with the default ease in-out: half the way.
+            move.AnimateAt(TimeSpan.FromMilliseconds(1500), null);
+            Assert.Equal(c0.X + 50, canvas.LoadShape(oid).Bounds.Center.X, 6);
+            Assert.Equal(c0.Y + 20, canvas.LoadShape(oid).Bounds.Center.Y, 6);
+            // Past its end the event leaves the shape at its target, not beyond.
+            move.AnimateAt(TimeSpan.FromMilliseconds(5000), null);
+            Assert.Equal(c0.X + 100, canvas.LoadShape(oid).Bounds.Center.X, 6);
+        }
+
+        [Fact]
+        public void AnimatorCanvasSavesAndOpensItsShapesAndTree()
+        {
+            MediaGlobals.RegisterMediaShapes();
+            MediaAnimatorShape animator = new MediaAnimatorShape(new PointReal(0, 0), new PointReal(480, 360));
+            Layer canvas = animator.Cad.Layers[0];
+            MediaPolygonShape poly = new MediaPolygonShape(new[] { new PointReal(0, 0), new PointReal(50, 0), new PointReal(0, 40), new PointReal(0, 0) });
+            poly.FillColor = Color.FromArgb(128, Color.Red);
+            poly.Visible = false;
+            poly.TextShape.Text = "caption";
+            poly.UpdateBounds();
+            int oid = canvas.AddShape(poly);
+            canvas.AddShape(new MediaEllipseShape(new PointReal(300, 300), new PointReal(320, 310)));
+
+            MemoryStream stream = new MemoryStream();
+            animator.SaveToStream(new BinaryWriter(stream));
+            stream.Position = 0;
+            MediaAnimatorShape copy = new MediaAnimatorShape();
+            copy.LoadFromStream(new BinaryReader(stream));
+
+            Layer back = copy.Cad.Layers["Canvas"];
+            MediaPolygonShape shape = Assert.IsType<MediaPolygonShape>(back.LoadShape(oid));
+            Assert.Equal(new RectReal(0, 0, 50, 40), shape.Bounds);
+            Assert.False(shape.Visible);
+            Assert.Equal(0.5f, shape.FillOpacity, 2);
+            Assert.Equal("caption", shape.TextShape.Text);
+            IShapeEnumerator found = back.GetEnumerator();
+            found.SetGraphicFilter(new RectReal(5, 5, 10, 10));
+            List<int> oids = new List<int>();
+            while (found.MoveNext()) oids.Add(found.Oid);
+            Assert.Equal(new[] { oid }, oids);
+        }
+
         [Fact]
         public void MediaShapeKeepsItsEffectsThroughItsStreamAndDrawsFilled()
         {
@@ -47,51 +154,6 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(50, 50).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(14, 14).ToArgb());
             }
-        }
-
-        [Fact]
-        public void MemoryCadSavesAndOpensItsLayersShapesAndTree()
-        {
-            MemoryCad cad = new MemoryCad();
-            cad.New();
-            cad.AddLayer("Canvas");
-            Layer layer = cad.Layers["Canvas"];
-            int near = layer.AddShape(new RectangleShape(new PointReal(10, 20), new PointReal(60, 80)));
-            layer.AddShape(new RectangleShape(new PointReal(200, 200), new PointReal(250, 260)));
-
-            // Saved and opened as an animator keeps its canvas: the map header, then each layer.
-            MemoryStream stream = new MemoryStream();
-            BinaryWriter writer = new BinaryWriter(stream);
-            cad.UpdateDataTables();
-            cad.MapData.SaveToStream(writer);
-            writer.Write(cad.MemoryLayers.Count);
-            foreach (KeyValuePair<string, MemoryLayer> l in cad.MemoryLayers)
-            {
-                writer.Write((byte)1);
-                writer.Write(l.Key);
-                l.Value.SaveToStream(writer);
-            }
-            stream.Position = 0;
-            BinaryReader reader = new BinaryReader(stream);
-            MemoryCad copy = new MemoryCad();
-            copy.MapData.LoadFromStream(reader);
-            for (int i = reader.ReadInt32(); i > 0; i--)
-            {
-                string name = reader.ReadByte() != 0 ? reader.ReadString() : string.Empty;
-                MemoryLayer memLayer = new MemoryLayer();
-                memLayer.LoadFromStream(reader);
-                copy.MemoryLayers.Add(name, memLayer);
-            }
-            copy.DoOpen();
-
-            Layer back = copy.Layers["Canvas"];
-            Assert.Equal(2, back.GetRowCount());
-            Assert.Equal(new RectReal(10, 20, 60, 80), back.LoadShape(near).Bounds);
-            IShapeEnumerator found = back.GetEnumerator();
-            found.SetGraphicFilter(new RectReal(50, 70, 55, 75));
-            List<int> oids = new List<int>();
-            while (found.MoveNext()) oids.Add(found.Oid);
-            Assert.Equal(new[] { near }, oids);
         }
     }
 }
