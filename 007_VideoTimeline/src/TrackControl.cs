@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Lorbefen.BrimeNia.Core;
+using VideoTimeline.CommanderCore;
+using VideoTimeline.Engine;
 using VideoTimeline.TrackItems;
 using VideoTimeline.TracksCore;
-using VideoTimeline.Engine;
 using VideoTimeline.Undo;
 
 namespace VideoTimeline
 {
-    /// <summary>The lane of one track as the timeline control shows it.</summary>
+    /// <summary>The band of one track on the timeline: the track's lane across the view.</summary>
     public class BackgroundTrack
     {
         public BackgroundTrack(Track track, RectReal bounds) { Track = track; Bounds = bounds; }
@@ -19,135 +20,216 @@ namespace VideoTimeline
     }
 
     /// <summary>
-    /// The timeline editor control: it shows the tracks of its TracksSource as lanes (time on X in
-    /// milliseconds), keeps the selection, the undo/redo pools and the rubber items (outlines drawn
-    /// while an action runs), and finds items under the pointer. A TrackCommander drives it.
+    /// The timeline view of a TracksSource: each track is a lane (time along X, in milliseconds),
+    /// its items are drawn in it, selected ones with their selected look. A TrackCommander listens
+    /// to its mouse, key and paint events; actions draw their temporary items through the rubber
+    /// list. The control keeps the selection and the undo and redo pools of the edits made on it.
     /// </summary>
     public class TrackControl : UserControl
     {
-        private List<TrackItem> _RubberList = new List<TrackItem>();
+        private class RubberEntry
+        {
+            public TrackItem Item;
+            public bool ShowDisabled, ShowControlPoints, ShowTransformPoints;
+        }
+
+        private readonly Grapher _Grapher = new Grapher(96, 96);
+        private readonly TracksSelection _Selection;
+        private readonly TrackUndoPool _Undo;
+        private readonly TrackRedoPool _Redo;
+        private readonly List<RubberEntry> _RubberList = new List<RubberEntry>();
+        private TracksSource _TracksSource;
 
         public TrackControl()
         {
-            Grapher = new Grapher(96, 96);
-            Selection = new TracksSelection(this);
-            Undo = new TrackUndoPool(this);
-            Redo = new TrackRedoPool(this);
+            DoubleBuffered = true;
+            BackColor = Color.White;
+            _Selection = new TracksSelection(this);
+            _Undo = new TrackUndoPool(this);
+            _Redo = new TrackRedoPool(this);
+            GridSnapSepX = GridSnapSepY = 1000;
+            GuideSnapAperture = new Point(4, 4);
+            _Grapher.SetViewPort(new Size(Math.Max(1, Width), Math.Max(1, Height)));
         }
 
-        public TracksSource TracksSource { get; set; }
-        public Grapher Grapher { get; set; }
-        public TracksSelection Selection { get; private set; }
-        public TrackUndoPool Undo { get; private set; }
-        public TrackRedoPool Redo { get; private set; }
+        public Grapher Grapher { get { return _Grapher; } }
+        public TracksSelection Selection { get { return _Selection; } }
+        public TrackUndoPool Undo { get { return _Undo; } }
+        public TrackRedoPool Redo { get { return _Redo; } }
         public bool HideVertexNumber { get; set; }
-        public bool StackedSelect { get; set; }
-        public bool SnapToGrid { get; set; }
         public bool SnapToGuides { get; set; }
-        public double GridSnapSepX { get; set; } = 100;
-        public double GridSnapSepY { get; set; } = 1;
-        public Point GuideSnapAperture { get; set; } = new Point(5, 5);
+        public bool SnapToGrid { get; set; }
+        public bool StackedSelect { get; set; }
+        public double GridSnapSepX { get; set; }
+        public double GridSnapSepY { get; set; }
+        /// <summary>Half size, in pixels, of the box around item edges that snaps the pointer.</summary>
+        public Point GuideSnapAperture { get; set; }
         public double TrackHeight { get { return TracksSource != null ? TracksSource.TrackHeight : 50; } }
 
-        public event EventHandler SelectionChanged;
-        /// <summary>Raised after the control and its rubber items are painted.</summary>
-        public event PaintEventHandler AfterPaint;
-
-        public bool OnIsSelectionChanged() { return SelectionChanged != null; }
-
-        public void OnSelectionChanged()
+        /// <summary>The project shown; it learns its control so items can reach the lanes.</summary>
+        public TracksSource TracksSource
         {
-            if (SelectionChanged != null)
-                SelectionChanged(this, EventArgs.Empty);
+            get { return _TracksSource; }
+            set
+            {
+                _TracksSource = value;
+                if (value != null) value.TrackControl = this;
+                _Selection.Clear();
+                Invalidate();
+            }
         }
 
-        /// <summary>The lane of a track: the full width of the source bounds, in the track's Y band.</summary>
+        public event PaintEventHandler AfterPaint;
+        public event EventHandler SelectionChanged;
+        public event TrackItemEventHandler TrackItemDblClick;
+
+        public bool OnIsSelectionChanged() { return SelectionChanged != null; }
+        public void OnSelectionChanged() { if (SelectionChanged != null) SelectionChanged(this, EventArgs.Empty); }
+
+        public void OnTrackitemDblClick(Track track, int oid)
+        {
+            if (TrackItemDblClick != null) TrackItemDblClick(this, new TrackItemEventArgs(track, oid));
+        }
+
+        /// <summary>The lane of the track, across the visible time.</summary>
         public BackgroundTrack GetBackgroundTrack(Track track)
         {
             double yMin, yMax;
-            TracksSource.GetTrackItemYPos(track.Index, out yMin, out yMax);
-            RectReal b = TracksSource.Bounds;
-            return new BackgroundTrack(track, new RectReal(b.IsInvalid() ? 0 : b.Xmin, yMin, b.IsInvalid() ? 0 : b.Xmax, yMax));
+            _TracksSource.GetTrackItemYPos(track.Index, out yMin, out yMax);
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            return new BackgroundTrack(track, new RectReal(view.Xmin, yMin, view.Xmax, yMax));
         }
 
-        /// <summary>The only selected item, or null when the selection holds none or several.</summary>
+        public bool FindTrackItem(double x, double y, int aperture, string trackName, out Track track, out int oid, out int nPoint, List<TrackOidPair> list, FindOptions options)
+        {
+            return Utils.FindTrackItem(this, x, y, aperture, trackName, out track, out oid, out nPoint, list, options);
+        }
+
+        /// <summary>The item when exactly one is selected, else null.</summary>
         public TrackItem GetCurrentOneSelectedTrackItem(out Track track, out int oid)
         {
             track = null;
             oid = -1;
-            if (Selection.SelectedCount != 1)
-                return null;
-            foreach (KeyValuePair<Track, List<int>> m in Selection)
-                foreach (int id in m.Value)
-                {
-                    track = m.Key;
-                    oid = id;
-                    return track.LoadTrackItem(oid);
-                }
+            if (_Selection.SelectedCount != 1) return null;
+            foreach (KeyValuePair<Track, List<int>> pair in _Selection)
+            {
+                if (pair.Value.Count == 0) continue;
+                track = pair.Key;
+                oid = pair.Value[0];
+                return track.LoadTrackItem(oid);
+            }
             return null;
         }
 
-        public bool FindTrackItem(double x, double y, int aperture, string trackName, out Track track, out int oid, out int numPoint, List<TrackOidPair> list, FindOptions options)
+        public void Add2RubberList(TrackItem item, bool showDisabledControlPoints, bool showControlPoints, bool showTransformPoints)
         {
-            return Miscel.FindTrackItem(TracksSource, Grapher, Grapher.CurrentParams.VisualWindow, x, y, aperture, trackName, out track, out oid, out numPoint, list, options, null, null);
+            _RubberList.Add(new RubberEntry { Item = item, ShowDisabled = showDisabledControlPoints, ShowControlPoints = showControlPoints, ShowTransformPoints = showTransformPoints });
         }
 
-        public void Add2RubberList(TrackItem item, bool locked, bool showControlPoints, bool showVertexNumbers)
+        public void Add2RubberList(List<TrackItem> items, bool showDisabledControlPoints, bool showControlPoints, bool showTransformPoints)
         {
-            _RubberList.Add(item);
+            foreach (TrackItem item in items)
+                Add2RubberList(item, showDisabledControlPoints, showControlPoints, showTransformPoints);
         }
 
+        /// <summary>Adds an outline only (no control points).</summary>
         public void Add2RubberList(TrackItem item)
         {
-            _RubberList.Add(item);
-        }
-
-        public void Add2RubberList(List<TrackItem> items, bool locked, bool showControlPoints, bool showVertexNumbers)
-        {
-            _RubberList.AddRange(items);
+            Add2RubberList(item, false, false, false);
         }
 
         public void ClearRubberList() { _RubberList.Clear(); }
-
         public void InvalidateIfRubberList() { if (_RubberList.Count > 0) Invalidate(); }
-
         public void RefreshIfRubberList() { if (_RubberList.Count > 0) Refresh(); }
 
-        public void Repaint() { Invalidate(); }
+        /// <summary>Draws the whole view again.</summary>
+        public void Repaint() { Refresh(); }
 
-        public void RepaintRect(RectReal rect) { RefreshRect(rect); }
-
-        /// <summary>Moves the visible window by dx, dy map units.</summary>
-        public void Panning(double dx, double dy)
+        /// <summary>Draws the given world area again, at the next paint.</summary>
+        public void RepaintRect(RectReal area)
         {
-            RectReal w = Grapher.CurrentParams.VisualWindow;
-            Grapher.SetWindow(w.Xmin + dx, w.Xmax + dx, w.Ymin + dy, w.Ymax + dy);
+            if (area.IsInvalid()) return;
+            Rectangle r = _Grapher.RealToRect(Globals.ReorderRect2D(area));
+            r = Rectangle.FromLTRB(Math.Min(r.Left, r.Right), Math.Min(r.Top, r.Bottom), Math.Max(r.Left, r.Right), Math.Max(r.Top, r.Bottom));
+            r.Inflate(2, 2);
+            Invalidate(r);
+        }
+
+        /// <summary>Draws the given world area again now.</summary>
+        public void RefreshRect(RectReal area)
+        {
+            RepaintRect(area);
+            Update();
+        }
+
+        /// <summary>Moves the view by the given world distances.</summary>
+        public void Panning(double deltaX, double deltaY)
+        {
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            _Grapher.SetViewTo(new RectReal(view.Xmin + deltaX, view.Ymin + deltaY, view.Xmax + deltaX, view.Ymax + deltaY));
             Invalidate();
         }
 
-        /// <summary>Raised when an item is double-clicked.</summary>
-        public event TrackItemEventHandler TrackItemDoubleClick;
-
-        public void OnTrackitemDblClick(Track track, int oid)
+        protected override void OnResize(EventArgs e)
         {
-            if (TrackItemDoubleClick != null)
-                TrackItemDoubleClick(this, new TrackItemEventArgs(track, oid));
+            RectReal view = _Grapher.CurrentParams.VisualWindow;
+            _Grapher.SetViewPort(new Size(Math.Max(1, Width), Math.Max(1, Height)));
+            if (!view.IsInvalid()) _Grapher.SetViewTo(view);
+            base.OnResize(e);
         }
 
-        public void RefreshRect(RectReal rect) { Invalidate(Grapher.RealToRect(rect)); }
-
-        /// <summary>Draws the rubber items over the tracks.</summary>
-        public void DrawRubberItems(Graphics graphics)
+        /// <summary>Draws the items of the visible tracks, selected ones with the selected look.</summary>
+        protected virtual void DrawItems(Graphics graphics, RectReal clipArea)
         {
-            foreach (TrackItem item in _RubberList)
-                item.Draw(null, Grapher, graphics, Grapher.CurrentParams.VisualWindow, ShapeDrawMode.RubberPen);
+            if (_TracksSource != null)
+            {
+                foreach (Track track in _TracksSource.Tracks)
+                {
+                    if (!track.IsOpened || !track.Visible) continue;
+                    TrackItemStorageEnumerator items = track.GetTrackItemStorageEnumerator();
+                    try
+                    {
+                        foreach (TrackItemStorage storage in items)
+                        {
+                            if (storage.IsDeleted) continue;
+                            TrackItem item = storage.LoadTrackItem();
+                            ShapeDrawMode mode = _Selection.IsSelected(track, storage.Oid) ? ShapeDrawMode.Selected : ShapeDrawMode.Normal;
+                            item.Draw(track, _Grapher, graphics, clipArea, mode);
+                        }
+                    }
+                    finally
+                    {
+                        items.Dispose();
+                    }
+                }
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            Graphics g = e.Graphics;
+            g.Clear(BackColor);
+            RectReal clipArea = _Grapher.RectToReal(e.ClipRectangle);
+            DrawItems(g, clipArea);
             base.OnPaint(e);
-            DrawRubberItems(e.Graphics);
+            foreach (RubberEntry r in _RubberList)
+            {
+                r.Item.Draw(null, _Grapher, g, clipArea, ShapeDrawMode.Normal);
+                if (r.ShowControlPoints)
+                    r.Item.DrawControlPoints(r.ShowDisabled, _Grapher, g, clipArea, r.ShowTransformPoints, HideVertexNumber,
+                        TimelineGlobals.Preferences.ControlPointsPenColor, TimelineGlobals.Preferences.ControlPointNodeStartFillColor);
+            }
             if (AfterPaint != null) AfterPaint(this, e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _Undo.Dispose();
+                _Redo.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 
@@ -195,41 +277,39 @@ namespace VideoTimeline
             return resultTrack != null;
         }
 
+        /// <summary>
+        /// Finds the event row under (x, y) within aperture pixels in a draw-track editor: the
+        /// first row whose item is hit. The oid of a row is the index of its event. With a list,
+        /// every hit is added to it.
+        /// </summary>
         public static bool DrawFindTrackItem(MediaDraw.DrawTracks.DrawTrackControl gm, Grapher grapher, RectReal visualWindow, double x, double y, int aperture, string trackName,
             out MediaDraw.DrawTracks.DrawTrack resultTrack, out int resultOid, out int resultNumPoint, List<MediaDraw.DrawTracks.DrawTrackOidPair> list, FindOptions options, List<string> selectedLayers, List<int> discardShapes)
         {
-            List<TrackOidPair> hits = list != null ? new List<TrackOidPair>() : null;
-            Track track;
-            bool found = FindTrackItem(gm.TracksSource, grapher, visualWindow, x, y, aperture, trackName, out track, out resultOid, out resultNumPoint, hits, options, selectedLayers, discardShapes);
-            resultTrack = track as MediaDraw.DrawTracks.DrawTrack;
-            if (hits != null)
-                foreach (TrackOidPair h in hits)
-                    list.Add(new MediaDraw.DrawTracks.DrawTrackOidPair(h.Track as MediaDraw.DrawTracks.DrawTrack, h.Oid));
-            return found;
+            resultTrack = null;
+            resultOid = -1;
+            resultNumPoint = -1;
+            double d = grapher.DistToRealX(aperture);
+            PointReal p = new PointReal(x, y);
+            foreach (MediaDraw.DrawTracks.DrawTrack track in gm.Source)
+            {
+                if (discardShapes != null && discardShapes.Contains(track.EventIndex))
+                    continue;
+                TrackItem item = track.GetDrawTrackItem(gm);
+                if (item == null || !item.Bounds.IsPointInside(p))
+                    continue;
+                double distance = 0;
+                int code = item.PointCode(p, d, ref distance, true, false);
+                if (resultTrack == null)
+                {
+                    resultTrack = track;
+                    resultOid = track.EventIndex;
+                    resultNumPoint = code;
+                }
+                if (list == null)
+                    return true;
+                list.Add(new MediaDraw.DrawTracks.DrawTrackOidPair(track, track.EventIndex));
+            }
+            return resultTrack != null;
         }
-    }
-}
-
-namespace VideoTimeline.MediaDraw.DrawTracks
-{
-    using VideoTimeline.Engine;
-
-    /// <summary>A track of the draw-track editor: a Track under the name its editor files use.</summary>
-    public class DrawTrack : Track
-    {
-        public DrawTrack(Tracks tracks, string name) : base(tracks, name) { }
-    }
-
-    /// <summary>A draw track and one of its item oids.</summary>
-    public struct DrawTrackOidPair
-    {
-        public DrawTrackOidPair(DrawTrack track, int oid) { Track = track; Oid = oid; }
-        public DrawTrack Track;
-        public int Oid;
-    }
-
-    /// <summary>The draw-track editor control: a TrackControl under the name its editor files use.</summary>
-    public class DrawTrackControl : TrackControl
-    {
     }
 }
