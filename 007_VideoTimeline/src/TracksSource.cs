@@ -196,7 +196,7 @@ namespace VideoTimeline
                     if (frame != null)
                     {
                         if (mvs.UseCopyright)
-                            VtUtil.RenderCopyright(mvs.CopyRightText, "Courier New", FontStyle.Bold, new PointF(0.0F, frame.Height * 0.75f), 1, frame.Width, frame.Height, ref frame);
+                            VtUtil.RenderCopyright(mvs.CopyRightText, "Courier New", System.Drawing.FontStyle.Bold, new PointF(0.0F, frame.Height * 0.75f), 1, frame.Width, frame.Height, ref frame);
 
                         mvs.RenderWarpTrasparentImage(frame);
                         mvs.Invalidate();
