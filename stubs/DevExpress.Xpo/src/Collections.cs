@@ -68,7 +68,7 @@ namespace DevExpress.Xpo
                     if (owner != null)
                     {
                         found = owner.IsNewObject ? new List<PersistentBase>() :
-                            session.GetObjects(ci, null, ownerMember.Name, ownerMember.ReferenceType.KeyProperty.GetValue(owner));
+                            session.GetObjects(ci, null, ownerMember.Name, Session.ToDb(owner, ownerMember));
                         found = found.Where(o => ownerMember.GetValue(o) == owner)
                             .Concat(session.PendingNew(objectType).Where(o => ownerMember.GetValue(o) == owner));
                     }

@@ -121,7 +121,7 @@ namespace DevExpress.Xpo
         #endregion
 
         #region writing
-        static object ToDb(object value, XPMemberInfo m)
+        internal static object ToDb(object value, XPMemberInfo m)
         {
             if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
             if (value == null) return null;
