@@ -60,7 +60,7 @@ namespace DevExpress.Xpo
         {
             get
             {
-                if (!loaded && session != null && objectType != null && !DesignMode)
+                if (!loaded && session != null && session.DataLayer != null && objectType != null && !DesignMode)
                 {
                     loaded = true;
                     var ci = session.GetClassInfo(objectType);

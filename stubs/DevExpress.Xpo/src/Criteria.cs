@@ -133,7 +133,7 @@ namespace DevExpress.Data.Filtering
         public List<CriteriaOperator> Operands = new List<CriteriaOperator>();
 
         public InOperator(CriteriaOperator left, IEnumerable<CriteriaOperator> operands) { LeftOperand = left; Operands.AddRange(operands); }
-        public InOperator(string propertyName, IEnumerable<CriteriaOperator> operands) : this(new OperandProperty(propertyName), operands) { }
+        public InOperator(string propertyName, params CriteriaOperator[] operands) : this(new OperandProperty(propertyName), operands) { }
         public InOperator(string propertyName, ICollection values)
         {
             LeftOperand = new OperandProperty(propertyName);
