@@ -307,8 +307,7 @@ namespace MarketingBO.FileAndXpo
                     String.Compare(prop.Name, "IsShapeDeleted", true) == 0)
                     continue;
 
-                // Size stays 0 unless a string type carries SizeAttribute; if several are found,
-                // the last one wins.
+                // Size stays 0 unless a string property carries SizeAttribute.
                 var size = 0;
 
                 if (prop.ReferenceType != null)
@@ -316,17 +315,16 @@ namespace MarketingBO.FileAndXpo
 
                 if (prop.StorageType.Equals(typeof (string)))
                 {
-                    foreach (SizeAttribute size2 in prop.StorageType.GetCustomAttributes(typeof (SizeAttribute), true))
-                        size = size2.Size;
+                    if (prop.HasAttribute(typeof (SizeAttribute)))
+                        size = ((SizeAttribute) prop.FindAttributeInfo(typeof (SizeAttribute))).Size;
                 }
 
                 var desc = String.Empty;
-                foreach (DescriptionAttribute da in prop.StorageType.GetCustomAttributes(typeof (DescriptionAttribute), true))
-                    desc = da.Description;
+                if (prop.HasAttribute(typeof (DescriptionAttribute)))
+                    desc = ((DescriptionAttribute) prop.FindAttributeInfo(typeof (DescriptionAttribute))).Description;
 
-                // Only properties whose StorageType carries CustomFieldAttribute become custom
-                // fields.
-                if (prop.StorageType.GetCustomAttributes(typeof (CustomFieldAttribute), true).Length == 0)
+                // Only properties that carry CustomFieldAttribute become custom fields.
+                if (!prop.HasAttribute(typeof (CustomFieldAttribute)))
                     continue;
 
                 var cf = Layer.CustomFields.Add(prop.Name, prop.StorageType, size);

@@ -151,6 +151,9 @@ namespace DevExpress.Xpo.Metadata
             get { return StorageType != null && typeof(PersistentBase).IsAssignableFrom(StorageType) ? owner.Dictionary.GetClassInfo(StorageType) : null; }
         }
 
+        public bool HasAttribute(Type attributeType) { return property.IsDefined(attributeType, true); }
+        public Attribute FindAttributeInfo(Type attributeType) { return (Attribute)property.GetCustomAttributes(attributeType, true).FirstOrDefault(); }
+
         public object GetValue(object obj) { return property.GetValue(obj, null); }
         public void SetValue(object obj, object value) { property.SetValue(obj, value, null); }
 
