@@ -31,7 +31,7 @@ namespace MarketingBO.FileAndXpo
             Selectable = true;
             Editable = true;
             CoordSystem = CoordSystem.Cartesian;
-            CoordUnits = CoordUnits.Undefined;
+            CoordUnits = CoordUnits.m;
             Tolerance = 1.0f;
             MarkerHeight = 32;
             MarkerWidth = 32;

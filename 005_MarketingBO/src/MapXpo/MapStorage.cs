@@ -73,8 +73,8 @@ namespace MarketingBO.MapXpo {
         public void New() {
             Gis.Close();
             Gis.OnOpening();
-            Gis.CoordSystem = CoordSystem.None;
-            Gis.CoordUnits = SolleVik.Core.CoordUnits.Meters;
+            Gis.CoordSystem = CoordSystem.Cartesian;
+            Gis.CoordUnits = SolleVik.Core.CoordUnits.m;
             Gis.FileName = string.Empty;
             foreach (GraphicMaster gm in Gis.GraphicMasters) {
                 gm.Selection.Clear();
