@@ -215,7 +215,7 @@ namespace MarketingBO.MapXpo {
 
             string _filename = Path.Combine(Path.GetDirectoryName(Gis.FileName), layerName);
             FileLayerStorage store = new FileLayerStorage(_UnitOfWork, _filename, layer, null, lstorageType.DbStorageType);
-
+            store.Open(null);
             layer.Storage = store;
 
             store.PopulateCustomFields();

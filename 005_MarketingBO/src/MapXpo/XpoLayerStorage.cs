@@ -558,7 +558,7 @@ namespace MarketingBO.MapXpo
 
         public override object InstantiateShapeStorageObject()
         {
-            return Activator.CreateInstance(_TypeInfo.ShapeType);
+            return Activator.CreateInstance(_TypeInfo.ShapeType, Session);
         }
 
         /// <summary>
