@@ -182,7 +182,7 @@ namespace DevExpress.Xpo
     }
 
     /// <summary>Walks the objects of a class that fit the criteria.</summary>
-    public class XPCursor : IEnumerable
+    public class XPCursor : ICollection
     {
         readonly Type classType;
         readonly CriteriaOperator criteria;
@@ -195,6 +195,9 @@ namespace DevExpress.Xpo
         public int Count { get { return Session.GetObjects(Session.GetClassInfo(classType), criteria).Count; } }
 
         public IEnumerator GetEnumerator() { return new ArrayList(Session.GetObjects(Session.GetClassInfo(classType), criteria)).GetEnumerator(); }
+        public void CopyTo(Array array, int index) { new ArrayList(Session.GetObjects(Session.GetClassInfo(classType), criteria)).CopyTo(array, index); }
+        object ICollection.SyncRoot { get { return this; } }
+        bool ICollection.IsSynchronized { get { return false; } }
     }
 
     /// <summary>A bindable source over the objects of a class, with a fixed filter on top of the criteria.</summary>
