@@ -9,6 +9,7 @@ using SolleVik.Core.GMap;
 using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.Projections;
 using Xunit;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace Marketing.Tests.SolleVik
 {
@@ -150,9 +151,23 @@ namespace Marketing.Tests.SolleVik
                     g.Clear(Color.White);
                     gm.PaintShapes(gis, gm.Grapher, g, gm.Grapher.CurrentParams.VisualWindow, gm.Selection, false, false);
                     new ScaleBar().PaintTo(gm.Grapher, g, gis);
+
+                    LabelCreator labels = new LabelCreator();
+                    labels.LabelExpression = "Name + '!'";
+                    labels.TextPosition = TextPosition.Center;
+                    RectReal view = gm.Grapher.CurrentParams.VisualWindow;
+                    Assert.True(labels.Prepare(towns, gm.Grapher, view));
+                    TextShape label = labels.CreateLabelShape(null, towns, 3, towns.LoadShape(3), gm.Grapher, view, towns.GetShapeItem(3));
+                    Assert.Equal("Cork!", label.Text);
+                    label.Draw(gm.Grapher, g, view, DrawMode.Normal);
                 }
                 Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(15, 85).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(45, 55).ToArgb());
+                int inked = 0;
+                for (int x = 30; x < 70; x++)
+                    for (int y = 40; y < 70; y++)
+                        if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) inked++;
+                Assert.True(inked > 5, "label drawn");
             }
         }
 
@@ -191,14 +206,28 @@ namespace Marketing.Tests.SolleVik
                 Assert.False(db.OpenFile(file));
                 Assert.True(db.OpenFile(file, true));
                 Assert.Equal(256, db.GetInfo().TileWidth);
-                int id = db.SaveTile(1, 2, 3, null);
-                Assert.True(id > 0);
-                Assert.Equal(id, db.SaveTile(1, 2, 3, null));
-                Assert.True(db.SaveLevelInfo(3, new DbZoomLevelInfo { Zoom = 3, Width = 800, Height = 600, HorizontalTiles = 4, VerticalTiles = 3 }));
-                Assert.Equal(800, db.GetLevelInfo(3).Width);
+                using (Bitmap tile = new Bitmap(4, 4))
+                {
+                    int id = db.SaveTile(1, 2, 3, tile);
+                    Assert.True(id > 0);
+                    int other = db.SaveTile(5, 6, 3, tile);
+                    // Saving a tile again updates only its own row.
+                    Assert.Equal(id, db.SaveTile(1, 2, 3, tile));
+                    Assert.Equal(other, db.SaveTile(5, 6, 3, null));
+                }
+                DbInfo info = db.GetInfo();
+                info.Width = 1024;
+                Assert.True(db.SaveInfo(info));
+                Assert.Equal(1024, db.GetInfo().Width);
+                DbZoomLevelInfo level = new DbZoomLevelInfo { Zoom = 3, Width = 800, Height = 600, HorizontalTiles = 4, VerticalTiles = 3 };
+                Assert.True(db.SaveLevelInfo(3, level));
+                level.Width = 900;
+                Assert.True(db.SaveLevelInfo(3, level));
+                Assert.Equal(900, db.GetLevelInfo(3).Width);
                 Assert.Null(db.GetLevelInfo(4));
                 Assert.True(db.DeleteTile(1, 2, 3));
                 Assert.False(db.DeleteTile(1, 2, 3));
+                Assert.True(db.DeleteTile(5, 6, 3));
             }
             finally
             {
@@ -229,6 +258,23 @@ namespace Marketing.Tests.SolleVik
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void FontStyleXml_KeepsEveryFlag()
+        {
+            StringWriter text = new StringWriter();
+            using (System.Xml.XmlWriter w = System.Xml.XmlWriter.Create(text))
+            {
+                w.WriteStartElement("Font");
+                Globals.SaveFontStyleToXml(w, "Style", FontStyle.Bold | FontStyle.Italic | FontStyle.Strikeout);
+                w.WriteEndElement();
+            }
+            using (System.Xml.XmlReader r = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+            {
+                r.ReadToFollowing("Style");
+                Assert.Equal(FontStyle.Bold | FontStyle.Italic | FontStyle.Strikeout, Globals.LoadFontStyleFromXml(r, "Style"));
             }
         }
 
