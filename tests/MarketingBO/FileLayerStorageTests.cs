@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using MarketingBO;
+using MarketingBO.FileAndXpo;
+using MarketingBO.MapXpo;
+using SolleVik.Core;
+using Xunit;
+
+namespace Marketing.Tests.MarketingBO
+{
+    /// <summary>A layer whose shapes live in binary files and whose attributes live in an attached XPO table.</summary>
+    public class FileLayerStorageTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "flayer" + Guid.NewGuid().ToString("N"));
+        readonly IDataLayer data;
+
+        public FileLayerStorageTests()
+        {
+            Directory.CreateDirectory(dir);
+            data = XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "db.sqlite")), AutoCreateOption.DatabaseAndSchema);
+        }
+
+        public void Dispose() { data.Dispose(); Directory.Delete(dir, true); }
+
+        static Layer Open(UnitOfWork uow, string file)
+        {
+            var layer = new Layer(new Gis().Layers, "Customers");
+            new FileLayerStorage(uow, file, layer, null, typeof(CustomersLayer)).Open(null);
+            return layer;
+        }
+
+        [Fact]
+        public void ShapesAndAttachedRows_WrittenReopenedAndPacked()
+        {
+            string file = Path.Combine(dir, "Customers");
+            using (var uow = new UnitOfWork(data))
+            {
+                var layer = Open(uow, file);
+                layer.AddShape(new PointShape(new PointReal(1, 2)));
+                int second = layer.AddShape(new PointShape(new PointReal(3, 4)));
+                var row = uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("VentasLayerXpoId = ?", second));
+                row.Customer = new Customer(uow) { Name = "Ana" };
+                uow.CommitChanges();
+                layer.DeleteShape(1);
+                layer.Storage.Save();
+                ((FileLayerStorage)layer.Storage).Close();
+            }
+            using (var uow = new UnitOfWork(data))
+            {
+                var layer = Open(uow, file);
+                Assert.Equal(2, layer.RecordCount);
+                Assert.Equal(new PointReal(3, 4), layer.LoadShape(2).Points[0]);
+                layer.Storage.Pack();
+                Assert.Equal(1, layer.RecordCount);
+                Assert.Equal(new PointReal(3, 4), layer.LoadShape(1).Points[0]);
+                Assert.Equal("Ana", uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("ShapeRecordNo = 1")).Customer.Name);
+            }
+        }
+    }
+}
