@@ -152,5 +152,8 @@ namespace MarketingBO
 
         [Association("Customer-UserInterestDet", typeof(UserInterestDet))]
         public XPCollection<UserInterestDet> Interests { get { return GetCollection<UserInterestDet>("Interests"); } }
+
+        /// <summary>The interests under the name the SMS wizard's filters give them (Groups.Group.Oid).</summary>
+        public XPCollection<UserInterestDet> Groups { get { return Interests; } }
     }
 }

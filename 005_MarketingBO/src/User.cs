@@ -25,6 +25,9 @@ namespace MarketingBO
             set { SetPropertyValue("Interest", ref _Interest, value); }
         }
 
+        /// <summary>The interest under the name the SMS wizard's filters give it (Groups.Group.Oid).</summary>
+        public UserInterest Group { get { return Interest; } }
+
         private Customer _Customer;
         [Association("Customer-UserInterestDet", typeof( Customer ))]
         public Customer Customer

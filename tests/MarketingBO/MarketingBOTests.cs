@@ -112,6 +112,7 @@ namespace Marketing.Tests.MarketingBO
                 Assert.Equal("Ana Diaz", found.Single().FullName);
                 Assert.Equal("55", found.Single().Cell);
                 Assert.Equal(2, new XPCollection<Customer>(uow, new BinaryOperator("Group.Oid", vip.Oid)).Count);
+                Assert.Equal("Ana", uow.FindObject<Customer>(CriteriaOperator.Parse(string.Format("Groups.Group.Oid In ({0}) ", shoes))).Name);
                 found.Single().Delete();
                 uow.CommitChanges();
                 Assert.Equal(new[] { "Bo", "Cy" }, new XPCollection<Customer>(uow).Select(c => c.Name).OrderBy(n => n));
