@@ -103,6 +103,7 @@ namespace DevExpress.Xpo
         {
             if (toSave.Count == 0 && toDelete.Count == 0) return;
             var store = Store;
+            var inserted = toSave.Where(o => o.IsNewObject).ToDictionary(o => o, o => o.ClassInfo.KeyProperty.GetValue(o));
             store.BeginTransaction();
             try
             {
@@ -112,7 +113,14 @@ namespace DevExpress.Xpo
             }
             catch
             {
+                // The rows are gone with the store's transaction: the objects inserted so far are new again.
                 store.RollbackTransaction();
+                foreach (var pair in inserted.Where(p => !p.Key.IsNewObject))
+                {
+                    Identity(pair.Key.GetType()).Remove(KeyOf(pair.Key));
+                    SetQuietly(pair.Key, pair.Key.ClassInfo.KeyProperty, pair.Value);
+                    pair.Key.IsNewObject = true;
+                }
                 throw;
             }
             toSave.Clear();
