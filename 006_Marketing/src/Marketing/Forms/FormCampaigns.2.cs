@@ -136,7 +136,7 @@ namespace Marketing.Forms
                         if (objcampaign.MainImage != null)
                         {
                             sourceText =  CreateFileImage(objcampaign.MainImage, "imgcampaign");
-                            foreach (IMediaUploader uploader in LauncherProgram.UploaderRegistry.Uploaders)
+                            foreach (IMediaUploader uploader in LauncherProgram.MainWindow.Uploaders)
                             {
                                 // The uploader is picked by a case-insensitive match of its id
                                 // against captionText, which PrepareGeneralInfoFolder sets from
@@ -167,7 +167,7 @@ namespace Marketing.Forms
                             // gaps for empty rows.
                             countimg++;
                             sourceText =  CreateFileImage(img.Image, string.Format("image_{0}_{1}",countimg, indexRandom));
-                                    foreach (IMediaUploader uploader in LauncherProgram.UploaderRegistry.Uploaders)
+                                    foreach (IMediaUploader uploader in LauncherProgram.MainWindow.Uploaders)
                                     {
                                         if (string.Compare(uploader.UploaderID, captionText, true) == 0)
                                         {

@@ -227,7 +227,7 @@ namespace Marketing.Forms
                 // Only properties that can be a data column become merge-field entries. Image
                 // properties and entries whose text contains the picture property's resource
                 // string are skipped.
-                foreach (var pair in MergeFieldRegistry.mapper)
+                foreach (var pair in MergeFieldRegistry.MergeFields)
                 {
                     if (!pair.Value.PropertyInfo.PropertyType.Equals(typeof(System.Drawing.Image)) && !pair.Value.ToString().Contains(StringResources.ReadString(53255)))
                     {

@@ -18,8 +18,8 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraBars;
 using System.Drawing.Imaging;
 using System.IO;
-using Dispatcher.BO;
-using Dispatcher.BO.MapXpo;
+using MarketingBO;
+using MarketingBO.MapXpo;
 using DevExpress.XtraEditors.Controls;
 using MediaUploader;
 using Shared;
@@ -1165,7 +1165,7 @@ namespace Marketing.Forms {
 			myAction.AllowHighlight = true;
 			myAction.CanBeSuspended = true;
 			myAction.Caption = "Seleccionar cliente en el mapa";
-			myAction.Commander = LauncherProgram.MapWindow.CommandStack;
+			myAction.Commander = LauncherProgram.MapWindow.commander;
 			myAction.Cursor = Cursors.Hand;
 			myAction.SearchLayerName = "Ventas";
 			// If the map action ends first, the form closes too. isClosing stops this handler from
@@ -1539,7 +1539,7 @@ namespace Marketing.Forms {
 				// Must be set before Pop so that a Finalized raised by the pop does not call Close
 				// again.
 				isClosing = true;
-				LauncherProgram.MapWindow.CommandStack.Pop();
+				LauncherProgram.MapWindow.commander.Pop();
                 if (objectSpace.InTransaction)
                     objectSpace.CommitChanges();
                 PurgeResult result = objectSpace.PurgeDeletedObjects();

@@ -13,7 +13,7 @@ using System.Net;
 using SolleVik.Core;
 using SolleVik.Core.GMap.ObjectModel;
 using SolleVik.WinForms.Animate;
-using Dispatcher.BO.MapXpo;
+using MarketingBO.MapXpo;
 using MarketingBO;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB;

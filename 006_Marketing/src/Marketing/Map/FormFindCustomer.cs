@@ -391,7 +391,7 @@ namespace Marketing.Map
 			}
 
 			// The shape below is looked up by this layer record's Oid, not by the customer's Oid.
-			var customersLayer = unitOfWork.FindObject<Dispatcher.BO.MapXpo.CustomersLayer> (
+			var customersLayer = unitOfWork.FindObject<MarketingBO.MapXpo.CustomersLayer> (
 
 				DevExpress.Data.Filtering.CriteriaOperator.Parse("[Customer.Oid] == ?",customer.Oid) );
 

@@ -141,7 +141,7 @@ namespace Marketing.Map
                 commander.EventsSource = this;
                 commander.SetUpMouseAndKeyboardEvents((Control)this, true);
 
-                StreetViewPointer.Commander = LauncherProgram.MapWindow.Commander;
+                StreetViewPointer.Commander = LauncherProgram.MapWindow.commander;
                 StreetViewPointer.Cursor = Cursors.Hand;
                 StreetViewPointer.MouseDrawElements = MouseDrawElements.CursorPreview;
                 Owner = LauncherProgram.MapWindow;

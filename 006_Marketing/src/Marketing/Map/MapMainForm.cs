@@ -85,7 +85,7 @@ namespace Marketing.Map
             if (!File.Exists(fileName)) { save = true; }
 
             // The layer storage types are registered before gis.Open runs.
-            storage.LayerStorageTypes.Add(LayerNames.SELMGR, new LayerStorageType(typeof(Dispatcher.BO.MapXpo.CustomersLayer), null));
+            storage.LayerStorageTypes.Add(LayerNames.SELMGR, new LayerStorageType(typeof(MarketingBO.MapXpo.CustomersLayer), null));
             storage.LayerStorageTypes.Add(LayerNames.SECT, new LayerStorageType(typeof(SectorsLayer), null));
 
             #region Open existing project
@@ -202,7 +202,7 @@ namespace Marketing.Map
                 if (string.Compare(e.Layer.Name, LayerNames.SELMGR, true) != 0) { return; }
                 Shape shape = e.Layer.LoadShape(e.Oid);
                 if (shape == null) { return; }
-                Dispatcher.BO.MapXpo.CustomersLayer customerLayer = LauncherProgram.MainWindow.Uow.FindObject<Dispatcher.BO.MapXpo.CustomersLayer>(CriteriaOperator.Parse("Oid==?", e.Oid));
+                MarketingBO.MapXpo.CustomersLayer customerLayer = LauncherProgram.MainWindow.Uow.FindObject<MarketingBO.MapXpo.CustomersLayer>(CriteriaOperator.Parse("Oid==?", e.Oid));
                 if (customerLayer == null) { return; }
                 MarketingBO.Customer customer = LauncherProgram.MainWindow.Uow.FindObject<MarketingBO.Customer>(CriteriaOperator.Parse("Oid == ?", customerLayer.CustomerOid));
                 if (customer == null) { return; }

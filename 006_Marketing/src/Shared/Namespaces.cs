@@ -1,0 +1,6 @@
+// Namespaces the start files name in using lines (LauncherProgram.cs, Enums.cs) whose classes no
+// file uses: declared here so the usings resolve. VideoTimeline.Classes.Defaults is only aliased.
+namespace Controller { class NamespaceHolder { } }
+namespace MapPrimitives { class NamespaceHolder { } }
+namespace MarketingBO.Objects { class NamespaceHolder { } }
+namespace VideoTimeline.Classes { static class Defaults { } }
