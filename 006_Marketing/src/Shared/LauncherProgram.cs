@@ -325,7 +325,8 @@ namespace Shared
                 keepFile = dataBank.IsDataValid;
             else keepFile = true;
             check = keepFile;
-            if (!check)
+            // A path that names a folder (hidden names read empty) holds no file to delete.
+            if (!check && System.IO.File.Exists(augF))
             {
                 System.IO.File.Delete(augF);
             }
