@@ -4,7 +4,7 @@ namespace Shared
 {
     /// <summary>
     /// Attached by each dialog to itself when it opens: the form previews its keys, so Escape
-    /// closes it, and when it closes its owner (or the main window) is brought back to the front.
+    /// closes it, and when it closes its owner (or the first open window, the main one) is brought back to the front.
     /// The methods the dialogs call under other names attach the same way.
     /// </summary>
     internal class ColorMixerDialogHelper
@@ -30,7 +30,7 @@ namespace Shared
                 form.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) { e.Handled = true; form.Close(); } };
             form.FormClosed += (s, e) =>
             {
-                Form back = form.Owner ?? LauncherProgram.MainWindow;
+                Form back = form.Owner ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
                 if (back != null && !back.IsDisposed) back.Activate();
             };
         }
