@@ -18,7 +18,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraBars;
 using System.Drawing.Imaging;
 using System.IO;
-using MarketingBO;
 using MarketingBO.MapXpo;
 using DevExpress.XtraEditors.Controls;
 using MediaUploader;
