@@ -98,11 +98,11 @@ namespace Marketing
 
         void BuildRibbon()
         {
-            var page = new RibbonPage("Marketing");
-            jobsGroup = new RibbonPageGroup("Jobs");
-            var groupsGroup = new RibbonPageGroup("Group campaigns");
-            uploadersGroup = new RibbonPageGroup("Services");
-            var viewGroup = new RibbonPageGroup("View");
+            var page = new RibbonPage { Text = "Marketing" };
+            jobsGroup = new RibbonPageGroup { Text = "Jobs" };
+            var groupsGroup = new RibbonPageGroup { Text = "Group campaigns" };
+            uploadersGroup = new RibbonPageGroup { Text = "Services" };
+            var viewGroup = new RibbonPageGroup { Text = "View" };
             page.Groups.AddRange(new[] { jobsGroup, groupsGroup, uploadersGroup, viewGroup });
             Ribbon.Pages.Add(page);
 
