@@ -80,10 +80,10 @@ namespace Marketing
             Uow = AppDatabase.Database.CreateUnitOfWork();
         }
 
-        /// <summary>Every public class implementing IMediaUploader in the dlls of the Plugins folder.</summary>
+        /// <summary>Every public class implementing IMediaUploader in the dlls of the Plugins folder beside the program.</summary>
         void LoadUploaders()
         {
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins");
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "Plugins");
             if (!Directory.Exists(folder)) return;
             foreach (string dll in Directory.GetFiles(folder, "*.dll"))
             {
