@@ -399,7 +399,7 @@ namespace Marketing.Map
 			if (customersLayer == null)
 				return;
 
-			var layer = Shared.LauncherProgram.MapWindow.Gis.Layers["Дилеры"];
+			var layer = Shared.LauncherProgram.MapWindow.Gis.Layers[LayerNames.SELMGR];
 
 			if (layer == null)
 				return;
