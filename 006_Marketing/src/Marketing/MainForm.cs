@@ -40,7 +40,6 @@ namespace Marketing
 
         public MainForm()
         {
-            Text = "Marketing";
             Size = new System.Drawing.Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
             lookAndFeel = new DefaultLookAndFeel(components);
