@@ -46,10 +46,12 @@ namespace VideoTimeline
         public bool SnapToGuides { get; set; }
         public double GridSnapSepX { get; set; } = 100;
         public double GridSnapSepY { get; set; } = 1;
-        public int GuideSnapAperture { get; set; } = 5;
+        public Point GuideSnapAperture { get; set; } = new Point(5, 5);
         public double TrackHeight { get { return TracksSource != null ? TracksSource.TrackHeight : 50; } }
 
         public event EventHandler SelectionChanged;
+        /// <summary>Raised after the control and its rubber items are painted.</summary>
+        public event PaintEventHandler AfterPaint;
 
         public bool OnIsSelectionChanged() { return SelectionChanged != null; }
 
@@ -69,13 +71,19 @@ namespace VideoTimeline
         }
 
         /// <summary>The only selected item, or null when the selection holds none or several.</summary>
-        public TrackItem GetCurrentOneSelectedTrackItem()
+        public TrackItem GetCurrentOneSelectedTrackItem(out Track track, out int oid)
         {
+            track = null;
+            oid = -1;
             if (Selection.SelectedCount != 1)
                 return null;
             foreach (KeyValuePair<Track, List<int>> m in Selection)
-                foreach (int oid in m.Value)
-                    return m.Key.LoadTrackItem(oid);
+                foreach (int id in m.Value)
+                {
+                    track = m.Key;
+                    oid = id;
+                    return track.LoadTrackItem(oid);
+                }
             return null;
         }
 
@@ -85,6 +93,11 @@ namespace VideoTimeline
         }
 
         public void Add2RubberList(TrackItem item, bool locked, bool showControlPoints, bool showVertexNumbers)
+        {
+            _RubberList.Add(item);
+        }
+
+        public void Add2RubberList(TrackItem item)
         {
             _RubberList.Add(item);
         }
@@ -102,10 +115,29 @@ namespace VideoTimeline
 
         public void Repaint() { Invalidate(); }
 
+        public void RepaintRect(RectReal rect) { RefreshRect(rect); }
+
+        /// <summary>Moves the visible window by dx, dy map units.</summary>
+        public void Panning(double dx, double dy)
+        {
+            RectReal w = Grapher.CurrentParams.VisualWindow;
+            Grapher.SetWindow(w.Xmin + dx, w.Xmax + dx, w.Ymin + dy, w.Ymax + dy);
+            Invalidate();
+        }
+
+        /// <summary>Raised when an item is double-clicked.</summary>
+        public event TrackItemEventHandler TrackItemDoubleClick;
+
+        public void OnTrackitemDblClick(Track track, int oid)
+        {
+            if (TrackItemDoubleClick != null)
+                TrackItemDoubleClick(this, new TrackItemEventArgs(track, oid));
+        }
+
         public void RefreshRect(RectReal rect) { Invalidate(Grapher.RealToRect(rect)); }
 
         /// <summary>Draws the rubber items over the tracks.</summary>
-        public void DrawElements(Graphics graphics)
+        public void DrawRubberItems(Graphics graphics)
         {
             foreach (TrackItem item in _RubberList)
                 item.Draw(null, Grapher, graphics, Grapher.CurrentParams.VisualWindow, ShapeDrawMode.RubberPen);
@@ -114,7 +146,8 @@ namespace VideoTimeline
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            DrawElements(e.Graphics);
+            DrawRubberItems(e.Graphics);
+            if (AfterPaint != null) AfterPaint(this, e);
         }
     }
 

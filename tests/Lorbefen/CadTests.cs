@@ -64,7 +64,7 @@ namespace Marketing.Tests.Lorbefen
             layer.Go(b);
             layer.CurrentRow["Pop"] = 7;
             layer.CurrentRow.SaveDBColumnsChanges();
-            Assert.Equal(7, Convert.ToInt32(cad.QueryExpression("Towns", "Name = 'B'").Count == 1 ? layer.CurrentRow["Pop"] : -1));
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop = 7").ToArray());
             Assert.True(layer.DeleteShape(a));
             Assert.True(layer.IsDeleted(a));
             Assert.True(layer.Recall(a));
@@ -114,6 +114,11 @@ namespace Marketing.Tests.Lorbefen
             Layer zones = cad.Layers["Zones"];
             AddZone(zones, 15, -5, 40, 40);
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "QUERY_LAYER(Towns, Intersects, Zones)").ToArray());
+            Assert.Equal(new[] { a }, cad.QueryExpression("Towns", "QUERY_VECTOR(Towns, Intersects, VECTOR(-1, -1, 5, 5))").ToArray());
+            cad.UdfCheck += (s, e) => { e.Accept = e.Identifier == "TWICE"; e.DataType = global::Lorbefen.BrimeNia.Core.Expressions.ExpressionType.Integer; };
+            cad.UdfSolve += (s, e) => { e.Value = (2 * e.Parameters.AsInteger(0)).ToString(); };
+            Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "TWICE(Pop) = 24").ToArray());
+            Assert.Equal(new[] { a }, cad.QueryBuffer(new PolylineShape(new[] { new PointReal(-3, 5), new PointReal(-1, 5) }), "Towns", null, SpatialRelation.Intersects, 8, 4).ToArray());
         }
 
         static void AddZone(Layer layer, double x0, double y0, double x1, double y1)

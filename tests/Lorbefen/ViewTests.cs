@@ -79,5 +79,63 @@ namespace Marketing.Tests.Lorbefen
             }
             finally { File.Delete(file); }
         }
+    
+        [Fact]
+        public void ShapesOfEveryKindAreStoredAndLoaded()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            Layer layer = cad.Layers[cad.AddLayer("All")];
+            PointReal p = new PointReal(1, 2), q = new PointReal(11, 12), r = new PointReal(21, 2);
+            TableShape table = new TableShape(p, q);
+            table.RowCount = 2;
+            table.ColCount = 2;
+            BaseShape[] shapes = {
+                new PointShape(p), new PlaceShape(p), new PolylineShape(new[] { p, q, r }), new PolygonShape(new[] { p, q, r, p }),
+                new RectangleShape(p, q), new EllipseShape(p, q), new ArcShape(p, q, r), new TextShape(p, "hello", 10, 0),
+                new SplineShape(new[] { p, q, r, new PointReal(30, 30) }), table };
+            foreach (BaseShape s in shapes)
+            {
+                s.Initialize();
+                s.UpdateBounds(null);
+                BaseShape back = layer.LoadShape(layer.AddShape(s));
+                Assert.IsType(s.GetType(), back);
+                Assert.Equal(s.Bounds, back.Bounds);
+            }
+            PolygonShape moved = (PolygonShape)layer.LoadShape(4);
+            moved.UpdateControlPoint(null, 1, new PointReal(40, 40));
+            layer.UpdateShape(4, moved);
+            Assert.Equal(new RectReal(1, 2, 40, 40), layer.LoadShape(4).Bounds);
+        }
+    
+        [Fact]
+        public void UnitsZoomLevelsAndPreferences()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            cad.CoordUnits = CoordUnits.km;
+            Assert.Equal("Kilometer", cad.UnitsLongVerb());
+            Assert.Equal(2.5, cad.DistanceToMapUnits(2500, CoordUnits.m), 9);
+            // One degree of longitude at the latitude of the drawing's centre (50), in km.
+            Assert.InRange(cad.DistanceToMapUnits(1, CoordUnits.degrees), 71, 72.5);
+            ZoomLevelCalculator zoom = new ZoomLevelCalculator(20);
+            int level = zoom.CalculateZoomLevelForBounds(new RectReal(-10, -10, 10, 10), new Size(256, 256));
+            Assert.True(zoom.CalculateBoundsForZoomLevel(level, new Size(256, 256)).Width >= 20);
+            string file = Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N") + ".xml");
+            int old = Globals.Preferences.ApertureWidth;
+            try
+            {
+                Globals.Preferences.ApertureWidth = 17;
+                Globals.Preferences.SaveToFile(file);
+                Globals.Preferences.ApertureWidth = 3;
+                Globals.Preferences.LoadFromFile(file);
+                Assert.Equal(17, Globals.Preferences.ApertureWidth);
+            }
+            finally
+            {
+                Globals.Preferences.ApertureWidth = old;
+                File.Delete(file);
+            }
+        }
     }
 }
