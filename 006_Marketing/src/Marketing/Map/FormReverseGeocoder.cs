@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using NetServ.Net.Json;
 using Shared;
+using SolleVik.Core;
 using SolleVik.Core.GMap;
 using SolleVik.WinForms;
 
