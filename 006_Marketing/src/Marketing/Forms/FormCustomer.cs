@@ -9,7 +9,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Data.Filtering;
 using Marketing.BO;
-using Marketing.Forms;
+using Marketing.Map;
 using MarketingBO;
 using SolleVik.WinForms;
 using SolleVik.WinForms.Actions;

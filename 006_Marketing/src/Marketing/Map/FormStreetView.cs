@@ -9,6 +9,7 @@ namespace Marketing.Map
     using DevExpress.XtraLayout;
     using DevExpress.XtraLayout.Utils;
     using DevExpress.XtraLayout.ViewInfo;
+    using SolleVik.Core;
     using SolleVik.WinForms;
 
     public class FormStreetView : XtraForm
