@@ -9,7 +9,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Data.Filtering;
 using Marketing.BO;
-using Marketing.Forms;
+using Marketing.Map;
 using MarketingBO;
 using SolleVik.WinForms;
 using SolleVik.WinForms.Actions;
@@ -1164,7 +1164,7 @@ namespace Marketing.Forms {
 			myAction.AllowHighlight = true;
 			myAction.CanBeSuspended = true;
 			myAction.Caption = "Seleccionar cliente en el mapa";
-			myAction.Commander = LauncherProgram.MapWindow.CommandStack;
+			myAction.Commander = LauncherProgram.MapWindow.commander;
 			myAction.Cursor = Cursors.Hand;
 			myAction.SearchLayerName = "Ventas";
 			// If the map action ends first, the form closes too. isClosing stops this handler from
@@ -1538,7 +1538,7 @@ namespace Marketing.Forms {
 				// Must be set before Pop so that a Finalized raised by the pop does not call Close
 				// again.
 				isClosing = true;
-				LauncherProgram.MapWindow.CommandStack.Pop();
+				LauncherProgram.MapWindow.commander.Pop();
                 if (objectSpace.InTransaction)
                     objectSpace.CommitChanges();
                 PurgeResult result = objectSpace.PurgeDeletedObjects();

@@ -9,6 +9,7 @@ namespace Marketing.Map
     using DevExpress.XtraLayout;
     using DevExpress.XtraLayout.Utils;
     using DevExpress.XtraLayout.ViewInfo;
+    using SolleVik.Core;
     using SolleVik.WinForms;
 
     public class FormStreetView : XtraForm
@@ -141,7 +142,7 @@ namespace Marketing.Map
                 commander.EventsSource = this;
                 commander.SetUpMouseAndKeyboardEvents((Control)this, true);
 
-                StreetViewPointer.Commander = LauncherProgram.MapWindow.Commander;
+                StreetViewPointer.Commander = LauncherProgram.MapWindow.commander;
                 StreetViewPointer.Cursor = Cursors.Hand;
                 StreetViewPointer.MouseDrawElements = MouseDrawElements.CursorPreview;
                 Owner = LauncherProgram.MapWindow;
