@@ -47,6 +47,18 @@ namespace Lorbefen.BrimeNia.Core
 
     public static class Globals
     {
+        /// <summary>The path with one trailing directory separator.</summary>
+        public static string AddSlash(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path[path.Length - 1] != System.IO.Path.DirectorySeparatorChar ? path + System.IO.Path.DirectorySeparatorChar : path;
+        }
+
+        /// <summary>The path without its one trailing directory separator.</summary>
+        public static string RemoveSlash(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path[path.Length - 1] == System.IO.Path.DirectorySeparatorChar ? path.Remove(path.Length - 1, 1) : path;
+        }
+
         /// <summary>Radians in one degree.</summary>
         public const double DegToRad = Math.PI / 180.0;
 

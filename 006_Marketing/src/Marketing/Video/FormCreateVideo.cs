@@ -1463,6 +1463,7 @@ namespace Marketing.Video
             resources.ApplyResources(this.wizardControl, StringResources.ReadString(50010));
             this.wizardControl.ImageLayout = System.Windows.Forms.ImageLayout.Center;
             this.wizardControl.Name = StringResources.ReadString(50010);
+            this.wizardControl.SelectedPageChanged += new DevExpress.XtraWizard.WizardPageChangedEventHandler(this.wizardControl_SelectedPageChanged);
             this.wizardControl.Pages.AddRange(new DevExpress.XtraWizard.BaseWizardPage[] {
             this.welcomeWizardPage1,
             this.wizardPageSettings,
