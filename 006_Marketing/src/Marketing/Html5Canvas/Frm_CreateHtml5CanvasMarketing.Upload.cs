@@ -35,10 +35,10 @@ namespace Marketing.Html5Canvas
     {
         private Lorbefen.BrimeNia.Core.ProgressEventHandler progressHandler;
 
-        /// <summary>A template expression naming a property of the campaign gets its value.</summary>
+        /// <summary>A template expression naming a property of the campaign ([Name]) gets its value.</summary>
         private void Solve_Expressions(object sender, SolveExpressionEventArgs e)
         {
-            PropertyInfo property = typeof(Campaign).GetProperty(e.Expression ?? string.Empty,
+            PropertyInfo property = typeof(Campaign).GetProperty((e.Expression ?? string.Empty).Trim('[', ']'),
                 BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
             if (property != null && SelectedCampaign != null)
                 e.Result = Convert.ToString(property.GetValue(SelectedCampaign, null));

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using System.Linq;
+using MarketingBO;
+using VideoTimeline;
+using VideoTimeline.Engine;
+using VideoTimeline.MediaDraw;
+using VideoTimeline.TrackItems;
+using Xunit;
+
+namespace Marketing.Tests.App
+{
+    // The group-campaign jobs as MainForm opens them: new form, EnterDialog(group).
+    public class Html5AndVideoTests
+    {
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        static readonly Assembly App = Assembly.Load("Marketing");
+        readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "marketing-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
+        readonly List<string> boxes = new List<string>();
+        GroupCampaign group;
+        int oid;
+
+        static object F(object o, string name) { return o.GetType().GetField(name, All).GetValue(o); }
+        static object Call(object o, string name, params object[] args) { return o.GetType().GetMethod(name, All).Invoke(o, args); }
+        static void Folder(string name, string path) { App.GetType("Shared.LauncherProgram", true).GetProperty(name).SetValue(null, path); }
+
+        // A campaign of a group with two images, in a new database; a timeline template whose first item
+        // repeats per image and whose text binds the campaign's name.
+        string Setup()
+        {
+            XpoDefault.DataLayer = XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(root, "db.sqlite")), AutoCreateOption.DatabaseAndSchema);
+            using (var uow = new UnitOfWork())
+            {
+                group = new GroupCampaign(uow) { Name = "Spring" };
+                var campaign = new Campaign(uow) { Name = "BigSale", GroupCamp = group };
+                for (int i = 0; i < 2; i++) campaign.Images.Add(new CampaignImage(uow) { Title = "photo" + i });
+                uow.CommitChanges();
+                oid = campaign.Oid;
+            }
+            MediaGlobals.RegisterMediaShapes();
+            string picture = Path.Combine(root, "red.png");
+            using (var red = new Bitmap(8, 8)) red.Save(picture);
+            TimelineGlobals.Preferences.TemplatesPath = Directory.CreateDirectory(Path.Combine(root, "templates")).FullName;
+            var source = new TracksSource { Description = "Offer" };
+            new MemSourceStorage(source).New();
+            source.Width = 64; source.Height = 48;
+            source.Tracks[0].AddTrackItem(new ImageTrackItem(picture, TimeSpan.Zero, TimeSpan.FromSeconds(1), 1) { Repeatable = true });
+            var text = new MultilineTextTrackItem();
+            text.TextShape.Text = "[Name]";
+            source.Tracks[1].AddTrackItem(text);
+            string file = Path.Combine(TimelineGlobals.Preferences.TemplatesPath, "offer1.vtl");
+            source.SaveAs(file);
+            return file;
+        }
+
+        // Opens the form as MainForm does. EnterDialog stops at the template file pattern, a hidden string
+        // read empty that Mono's Directory.GetFiles refuses; the test then lists the template, shows the
+        // form and reads and closes its message boxes.
+        Form Open(string type, string template, string combo)
+        {
+            var form = (Form)Activator.CreateInstance(App.GetType(type, true));
+            var stop = Assert.Throws<TargetInvocationException>(() => Call(form, "EnterDialog", group));
+            Assert.IsType<ArgumentException>(stop.InnerException);
+            dynamic templates = F(form, combo);
+            templates.Properties.Items.Add(Activator.CreateInstance(App.GetType("Marketing.Video.FormCreateVideo+TemplateItem", true), template, "Offer"));
+            templates.SelectedIndex = 0;
+            var timer = new Timer { Interval = 200, Enabled = true };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+                    if (box.GetType().Name.Contains("MessageBox")) { boxes.Add(string.Join(" ", box.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)))); box.Close(); }
+            };
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        [Fact]
+        public void Html5CanvasPagesAreWrittenForTheGroupsCampaign()
+        {
+            string template = Setup();
+            Folder("ImagesFolder", Path.Combine(root, "images"));
+            Folder("ReportsFolder", Path.Combine(root, "reports"));
+            string page = Path.Combine(root, "reports", "page");
+            foreach (string sub in new[] { "img", "js", "media" }) Directory.CreateDirectory(Path.Combine(page, sub));
+            File.WriteAllText(Path.Combine(page, "index.htm"), "<canvas></canvas>");
+            Form form = Open("Marketing.Html5Canvas.Frm_CreateHtml5CanvasMarketing", template, "TemplateCombo");
+            form.GetType().GetField("OutputRoot", All).SetValue(form, Path.Combine(root, "images"));
+            form.GetType().GetField("TemplatesRoot", All).SetValue(form, Path.Combine(root, "reports"));
+            dynamic folders = F(form, "TemplateFolderCombo");
+            folders.Properties.Items.Add("page");
+            folders.SelectedIndex = 0;
+            ((dynamic)F(form, "ImagesFolderCombo")).SelectedItem = "img";
+            ((dynamic)F(form, "JavascriptFolderCombo")).SelectedItem = "js";
+            ((dynamic)F(form, "MediaFolderCombo")).SelectedItem = "media";
+            ((dynamic)F(form, "Wizard")).SelectedPage = (dynamic)F(form, "configurationPage");
+            Application.DoEvents();
+            ((dynamic)F(form, "CampaignGrid")).SelectAll();
+            Call(form, "GenerateHtml5Canvas", null, EventArgs.Empty);
+            form.Close();
+
+            string folder = Path.Combine(root, "images", "html5CanvasPages", "html5canvascampaign" + oid);
+            foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
+                Assert.True(File.Exists(Path.Combine(folder, "js", script)), script + "; " + string.Join(" | ", boxes));
+            Assert.Contains("BigSale", File.ReadAllText(Path.Combine(folder, "js", "RuntimeVideo.js")));
+            Assert.True(File.Exists(Path.Combine(folder, "index.htm")));
+            using (var uow = new UnitOfWork())
+                Assert.Equal(Path.Combine(folder, "index.htm"), uow.GetObjectByKey<Campaign>(oid).Html5CanvasLocalWebPage);
+        }
+
+        // The video job stops where MainForm creates the form: InitializeComponent unboxes the template
+        // combo's button kind from the form's resources under a hidden name (read empty: no such
+        // resource, so null), FormCreateVideo.cs line 1321.
+        [Fact]
+        public void VideoFormStopsAtItsHiddenResourceNames()
+        {
+            var stop = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(App.GetType("Marketing.Video.FormCreateVideo", true)));
+            Assert.IsType<NullReferenceException>(stop.InnerException);
+            Assert.Contains("InitializeComponent", stop.InnerException.StackTrace);
+        }
+    }
+}
