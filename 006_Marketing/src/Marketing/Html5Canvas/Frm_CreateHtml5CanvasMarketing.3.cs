@@ -77,7 +77,7 @@ namespace Marketing.Html5Canvas
 
             // A no-op handler ensures Open always receives a non-null progress callback.
             if (progressHandler == null)
-                progressHandler = new Lorbefen.BrimeNia.Core.ProgressEventHandler((p) => { });
+                progressHandler = new Lorbefen.BrimeNia.Core.ProgressEventHandler((s, p) => { });
             var handler = progressHandler;
 
             tracksSource = new VideoTimeline.TracksSource();

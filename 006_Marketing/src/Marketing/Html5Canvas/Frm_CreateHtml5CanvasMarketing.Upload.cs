@@ -9,6 +9,7 @@ using Marketing.BO;
 using MarketingBO;
 using Shared;
 using VideoTimeline;
+using VideoTimeline.Engine;
 
 namespace Marketing.Html5Canvas
 {
