@@ -9,15 +9,10 @@ using VideoTimeline;
 
 namespace Marketing.Video
 {
-    // The members of FormCreateVideo its own files call or leave unjoined: the close button's
-    // handler and the start of the render when the wizard reaches its render page.
+    // What FormCreateVideo's own files leave unjoined: the start of the render when the wizard
+    // reaches its render page.
     public partial class FormCreateVideo
     {
-        private void btnClose_Click(object sender, EventArgs e)
-        {
-            Close();
-        }
-
         /// <summary>
         /// On the render page: fills the chosen template with the first selected campaign (its
         /// repeatable items once per image, then its expressions), saves the filled copy in the
