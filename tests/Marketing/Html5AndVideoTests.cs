@@ -2,11 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using System.Reflection;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using System.Linq;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using MarketingBO;
 using VideoTimeline;
 using VideoTimeline.Engine;
@@ -103,7 +109,6 @@ namespace Marketing.Tests.App
             Application.DoEvents();
             ((dynamic)F(form, "CampaignGrid")).SelectAll();
             Call(form, "GenerateHtml5Canvas", null, EventArgs.Empty);
-            form.Close();
 
             string folder = Path.Combine(root, "images", "html5CanvasPages", "html5canvascampaign" + oid);
             foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
@@ -112,6 +117,73 @@ namespace Marketing.Tests.App
             Assert.True(File.Exists(Path.Combine(folder, "index.htm")));
             using (var uow = new UnitOfWork())
                 Assert.Equal(Path.Combine(folder, "index.htm"), uow.GetObjectByKey<Campaign>(oid).Html5CanvasLocalWebPage);
+
+            // Publishing sends the pages to the FTP server of the general settings.
+            var ftp = new LoopbackFtp();
+            using (var uow = new UnitOfWork())
+            {
+                new Marketing.BO.GeneralInformation(uow) { FtpServer = "127.0.0.1:" + ftp.Port, FtpUser = "u", FtpPassword = "p", FtpBaseSubdir = "pub", FtpUrlAccess = "http://127.0.0.1/pub" };
+                uow.CommitChanges();
+            }
+            object db = App.GetType("Shared.AppDatabase", true).GetProperty("Database", All).GetValue(null);
+            db.GetType().GetProperty("DataLayer", All).SetValue(db, XpoDefault.DataLayer);
+            Call(form, "StartUpload", null, EventArgs.Empty);
+            var worker = (System.ComponentModel.BackgroundWorker)F(form, "UploadWorker");
+            for (int i = 0; i < 300 && (worker.IsBusy || !((Control)F(form, "PublishButton")).Enabled); i++) { Application.DoEvents(); Thread.Sleep(50); }
+            form.Close();
+            Assert.Contains("BigSale", Encoding.UTF8.GetString(ftp.Files["/pub/html5canvascampaign" + oid + "/js/RuntimeVideo.js"]));
+            Assert.True(ftp.Files.ContainsKey("/pub/html5canvascampaign" + oid + "/index.htm"), string.Join(" ", ftp.Files.Keys));
+            using (var uow = new UnitOfWork())
+                Assert.Equal("http://127.0.0.1/pub/html5canvascampaign" + oid + "/index.htm", uow.GetObjectByKey<Campaign>(oid).Html5CanvasRemoteWebPage);
+        }
+
+        // A loopback FTP server, one session at a time, keeping the files it receives by path.
+        sealed class LoopbackFtp
+        {
+            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
+            public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+            public LoopbackFtp() { listener.Start(); new Thread(Serve) { IsBackground = true }.Start(); }
+
+            void Serve()
+            {
+                while (true)
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (NetworkStream stream = client.GetStream())
+                    {
+                        var r = new StreamReader(stream);
+                        var w = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" };
+                        string cwd = "/";
+                        TcpListener data = null;
+                        w.WriteLine("220 ready");
+                        for (string line; (line = r.ReadLine()) != null;)
+                        {
+                            string cmd = line.Split(' ')[0].ToUpperInvariant(), arg = line.Length > cmd.Length ? line.Substring(cmd.Length + 1) : "";
+                            if (cmd == "USER") w.WriteLine("331 password");
+                            else if (cmd == "PASS") w.WriteLine("230 in");
+                            else if (cmd == "PWD") w.WriteLine("257 \"" + cwd + "\"");
+                            else if (cmd == "CWD") { cwd = arg.StartsWith("/") ? arg : cwd.TrimEnd('/') + "/" + arg; w.WriteLine("250 ok"); }
+                            else if (cmd == "SIZE" || cmd == "EPSV") w.WriteLine("550 no");
+                            else if (cmd == "PASV")
+                            {
+                                data = new TcpListener(IPAddress.Loopback, 0);
+                                data.Start();
+                                int p = ((IPEndPoint)data.LocalEndpoint).Port;
+                                w.WriteLine("227 Entering Passive Mode (127,0,0,1," + p / 256 + "," + p % 256 + ")");
+                            }
+                            else if (cmd == "STOR")
+                            {
+                                w.WriteLine("150 send");
+                                using (TcpClient d = data.AcceptTcpClient())
+                                using (var m = new MemoryStream()) { d.GetStream().CopyTo(m); Files[cwd.TrimEnd('/') + "/" + arg.TrimStart('/')] = m.ToArray(); }
+                                data.Stop();
+                                w.WriteLine("226 stored");
+                            }
+                            else if (cmd == "QUIT") { w.WriteLine("221 bye"); break; }
+                            else w.WriteLine(cmd == "MKD" ? "257 made" : "200 ok");
+                        }
+                    }
+            }
         }
 
         // The video job stops where MainForm creates the form: InitializeComponent unboxes the template
