@@ -11,7 +11,7 @@ using SolleVik.Core;
 namespace Shared
 {
     // The map window's helpers kept in MergeFieldRegistry: the hover tooltip of a customer marker,
-    // and the tile cache.
+    // the tile cache and the data refresh.
     internal static partial class MergeFieldRegistry
     {
         internal static readonly StringFormat StringFormatFarLeftCenter = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
@@ -67,6 +67,16 @@ namespace Shared
                 uow.Delete(new XPCollection<XpoTiles>(uow));
                 uow.CommitChanges();
             }
+        }
+
+        /// <summary>Reads the map's data again from the database (the map window's LoadGisData)
+        /// and, when asked, repaints the map.</summary>
+        internal static void RefreshMapData(bool repaint)
+        {
+            MapMainForm map = LauncherProgram.MapWindow;
+            map.LoadGisData();
+            map.MapControl.Gis = map.Gis;
+            if (repaint) map.MapControl.RepaintAsync();
         }
     }
 }
