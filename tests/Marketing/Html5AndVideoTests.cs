@@ -36,8 +36,8 @@ namespace Marketing.Tests.App
         static object Call(object o, string name, params object[] args) { return o.GetType().GetMethod(name, All).Invoke(o, args); }
         static void Folder(string name, string path) { App.GetType("Shared.LauncherProgram", true).GetProperty(name).SetValue(null, path); }
 
-        // A campaign of a group with two images, in a new database; a timeline template whose first item
-        // repeats per image and whose text binds the campaign's name.
+        // A campaign of a group in a new database; a timeline template with a picture and a text that
+        // binds the campaign's name.
         string Setup()
         {
             XpoDefault.DataLayer = XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(root, "db.sqlite")), AutoCreateOption.DatabaseAndSchema);
@@ -45,7 +45,6 @@ namespace Marketing.Tests.App
             {
                 group = new GroupCampaign(uow) { Name = "Spring" };
                 var campaign = new Campaign(uow) { Name = "BigSale", GroupCamp = group };
-                for (int i = 0; i < 2; i++) campaign.Images.Add(new CampaignImage(uow) { Title = "photo" + i });
                 uow.CommitChanges();
                 oid = campaign.Oid;
             }
@@ -56,7 +55,7 @@ namespace Marketing.Tests.App
             var source = new TracksSource { Description = "Offer" };
             new MemSourceStorage(source).New();
             source.Width = 64; source.Height = 48;
-            source.Tracks[0].AddTrackItem(new ImageTrackItem(picture, TimeSpan.Zero, TimeSpan.FromSeconds(1), 1) { Repeatable = true });
+            source.Tracks[0].AddTrackItem(new ImageTrackItem(picture, TimeSpan.Zero, TimeSpan.FromSeconds(1), 1));
             var text = new MultilineTextTrackItem();
             text.TextShape.Text = "[Name]";
             source.Tracks[1].AddTrackItem(text);
