@@ -18,18 +18,25 @@ namespace Marketing.Tests.VideoTimeline
 {
     public class DrawingTests
     {
-        // A timeline control a test gives mouse input to, as the user would.
+        // A timeline control a test gives mouse input to and repaints, as the user and the screen would.
         private class Timeline : TrackControl
         {
             public void Mouse(MouseButtons button, Point p, int kind)
             {
                 MouseEventArgs e = new MouseEventArgs(button, 1, p.X, p.Y, 0);
-                if (kind == 0) OnMouseDown(e); else if (kind == 1) OnMouseMove(e); else OnMouseUp(e);
+                if (kind == 0) OnMouseDown(e); else if (kind == 1) OnMouseMove(e); else { OnMouseUp(e); Repaint(); }
+            }
+
+            public new void Repaint()
+            {
+                using (Bitmap bmp = new Bitmap(Width, Height))
+                using (Graphics g = Graphics.FromImage(bmp))
+                    OnPaint(new PaintEventArgs(g, ClientRectangle));
             }
         }
 
         [Fact]
-        public void CommanderDragMovesAnItemAndUndoRedoReplayIt()
+        public void CommanderMovesAndResizesAnItemAndUndoRedoReplayIt()
         {
             MediaGlobals.RegisterMediaShapes();
             TracksSource source = new TracksSource();
@@ -56,7 +63,23 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(before.Xmin, track.GetTrackItemBounds(oid).Xmin, 3);
                 Assert.True(ctl.Redo.CanRedo());
                 ctl.Redo.Redo();
+                ctl.Repaint();
                 Assert.Equal(moved, track.GetTrackItemBounds(oid).Xmin, 3);
+
+                // Dragging the selected item's right-edge handle resizes it; undo brings the size back.
+                RectReal placed = track.GetTrackItemBounds(oid);
+                ctl.Mouse(MouseButtons.Left, q, 0);
+                ctl.Mouse(MouseButtons.Left, q, 2);
+                Point edge = ctl.Grapher.RealToPoint(new PointReal(placed.Xmax, placed.Center.Y));
+                Point wider = new Point(edge.X + 50, edge.Y);
+                ctl.Mouse(MouseButtons.Left, edge, 0);
+                ctl.Mouse(MouseButtons.Left, wider, 1);
+                ctl.Mouse(MouseButtons.Left, wider, 2);
+                RectReal resized = track.GetTrackItemBounds(oid);
+                Assert.Equal(placed.Xmin, resized.Xmin, 0);
+                Assert.InRange(resized.Xmax - placed.Xmax, ctl.Grapher.DistToRealX(49), ctl.Grapher.DistToRealX(51));
+                ctl.Undo.Undo();
+                Assert.Equal(placed.Xmax, track.GetTrackItemBounds(oid).Xmax, 3);
             }
         }
 
