@@ -138,15 +138,14 @@ namespace VideoTimeline.MediaDraw.Shapes {
       Int32 count = reader.ReadInt32();
       for (Int32 i = 0; i < count; i++) {
         // Each layer is preceded by a flag byte, then a name if the flag is set. A layer saved
-        // without a name is skipped before its data is read, which leaves the reader out of step
-        // for the rest of the stream.
+        // without a name is read and then left out, so the reader stays in step.
         String name = (reader.ReadByte() != 0) ? reader.ReadString() : String.Empty;
-
-        if (String.IsNullOrEmpty(name))
-          continue;
 
         MemoryLayer layer = new MemoryLayer();
         layer.LoadFromStream(reader);
+        if (String.IsNullOrEmpty(name))
+          continue;
+
         _Cad.MemoryLayers.Add(name, layer);
       }
       // The canvas is opened after all layers are added and before the version-gated fields are
