@@ -65,6 +65,8 @@ namespace VideoTimeline
         /// <summary>Half size, in pixels, of the box around item edges that snaps the pointer.</summary>
         public Point GuideSnapAperture { get; set; }
         public double TrackHeight { get { return TracksSource != null ? TracksSource.TrackHeight : 50; } }
+        /// <summary>The time being played, shown as the play-head line across the tracks.</summary>
+        public TimeSpan PlayingTimeline { get; set; }
 
         /// <summary>The project shown; it learns its control so items can reach the lanes.</summary>
         public TracksSource TracksSource
@@ -212,6 +214,9 @@ namespace VideoTimeline
             RectReal clipArea = _Grapher.RectToReal(e.ClipRectangle);
             DrawItems(g, clipArea);
             base.OnPaint(e);
+            int x = _Grapher.RealToPoint(new PointReal(PlayingTimeline.TotalMilliseconds, 0)).X;
+            using (Pen playHead = new Pen(Color.Red))
+                g.DrawLine(playHead, x, 0, x, Height);
             foreach (RubberEntry r in _RubberList)
             {
                 r.Item.Draw(null, _Grapher, g, clipArea, ShapeDrawMode.Normal);
