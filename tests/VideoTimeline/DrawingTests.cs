@@ -16,8 +16,24 @@ using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
 {
-    public class DrawingTests
+    public class DrawingTests : IDisposable
     {
+        // The media shapes take the library's slots in the process-wide shape registry; each test
+        // registers them and puts the library's own back afterwards, for the other parts' tests.
+        private readonly List<ShapeRegistration> _Registry = new List<ShapeRegistration>();
+
+        public DrawingTests()
+        {
+            foreach (ShapeRegistration r in Globals.RegisteredShapes) _Registry.Add(new ShapeRegistration(r.Type, r.Name));
+            MediaGlobals.RegisterMediaShapes();
+        }
+
+        public void Dispose()
+        {
+            Globals.RegisteredShapes.Clear();
+            Globals.RegisteredShapes.AddRange(_Registry);
+        }
+
         // A timeline control a test gives mouse input to and repaints, as the user and the screen would.
         private class Timeline : TrackControl
         {
@@ -38,7 +54,6 @@ namespace Marketing.Tests.VideoTimeline
         [Fact]
         public void CommanderMovesAndResizesAnItemAndUndoRedoReplayIt()
         {
-            MediaGlobals.RegisterMediaShapes();
             TracksSource source = new TracksSource();
             new MemSourceStorage(source).New();
             Track track = source.Tracks[0];
@@ -86,7 +101,6 @@ namespace Marketing.Tests.VideoTimeline
         [Fact]
         public void MoveEventPlacesItsShapeAtTimeT()
         {
-            MediaGlobals.RegisterMediaShapes();
             MemoryCad cad = new MemoryCad();
             cad.New();
             cad.AddLayer("Canvas");
@@ -110,7 +124,6 @@ namespace Marketing.Tests.VideoTimeline
         [Fact]
         public void AnimatorCanvasSavesAndOpensItsShapesAndTree()
         {
-            MediaGlobals.RegisterMediaShapes();
             MediaAnimatorShape animator = new MediaAnimatorShape(new PointReal(0, 0), new PointReal(480, 360));
             Layer canvas = animator.Cad.Layers[0];
             MediaPolygonShape poly = new MediaPolygonShape(new[] { new PointReal(0, 0), new PointReal(50, 0), new PointReal(0, 40), new PointReal(0, 0) });
