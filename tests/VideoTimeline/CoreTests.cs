@@ -15,12 +15,20 @@ using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
 {
-    public class CoreTests
+    // The program registers its media shapes once at start, in the library's shape slots; the tests give
+    // the slots back afterwards, as the library's own tests store its plain shapes.
+    public class MediaShapesFixture : IDisposable
+    {
+        private readonly List<ShapeRegistration> _Core = Globals.RegisteredShapes.ConvertAll(r => new ShapeRegistration(r.Type, r.Name));
+        public MediaShapesFixture() { MediaGlobals.RegisterMediaShapes(); }
+        public void Dispose() { Globals.RegisteredShapes.Clear(); Globals.RegisteredShapes.AddRange(_Core); }
+    }
+
+    public class CoreTests : IClassFixture<MediaShapesFixture>
     {
         // A new project (five empty tracks) with a red picture on the first track from 0 to 2 s, saved to a file.
         private static TracksSource NewProject(string file, string picture)
         {
-            MediaGlobals.RegisterMediaShapes();
             using (Bitmap red = new Bitmap(8, 8))
             {
                 using (Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
