@@ -442,6 +442,7 @@ namespace Lorbefen.BrimeNia.Core
         {
             _Points.SaveToStream(w);
             _TransformMatrix.SaveToStream(w);
+            w.Write(_Name);
         }
 
         public virtual void LoadFromStream(BinaryReader r)
@@ -451,6 +452,7 @@ namespace Lorbefen.BrimeNia.Core
             _Points.LoadFromStream(r);
             _Points.CanGrow = canGrow;
             _TransformMatrix.LoadFromStream(r);
+            _Name = r.ReadString();
             UpdateBounds(null);
         }
 

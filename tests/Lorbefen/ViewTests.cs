@@ -98,10 +98,14 @@ namespace Marketing.Tests.Lorbefen
             {
                 s.Initialize();
                 s.UpdateBounds(null);
+                s.Name = s.GetType().Name;
                 BaseShape back = layer.LoadShape(layer.AddShape(s));
                 Assert.IsType(s.GetType(), back);
                 Assert.Equal(s.Bounds, back.Bounds);
             }
+            Layer named; int oid;
+            Assert.IsType<PolygonShape>(cad.FindShapeByName("All.PolygonShape", out named, out oid));
+            Assert.Equal(4, oid);
             PolygonShape moved = (PolygonShape)layer.LoadShape(4);
             moved.UpdateControlPoint(null, 1, new PointReal(40, 40));
             layer.UpdateShape(4, moved);
