@@ -79,7 +79,7 @@ namespace Lorbefen.BrimeNia.Core
                     if (dispose) image.Dispose();
                 }
             }
-            base.Draw(grapher, ref bitmap, graphics, clipArea, region, drawMode);
+            else base.Draw(grapher, ref bitmap, graphics, clipArea, region, drawMode);
         }
 
         /// <summary>The picture as a quoted script string holding a PNG data URL ('data:image/png;base64,...'); empty without a picture.</summary>

@@ -39,7 +39,6 @@ namespace Marketing.Tests.VideoTimeline
             storage.New();
             source.Width = 64; source.Height = 48;
             ImageTrackItem item = new ImageTrackItem(picture, TimeSpan.Zero, TimeSpan.FromSeconds(2), 1);
-            item.ImageShape.FillStyle = FillStyle.None; // 004's ImageShape paints its rectangle's default fill over the picture
             source.Tracks[0].AddTrackItem(item);
             source.SaveAs(file);
             return source;
