@@ -84,7 +84,7 @@ namespace SolleVik.Core
                     if (dispose) image.Dispose();
                 }
             }
-            base.Draw(grapher, graphics, clipArea, drawMode);
+            else base.Draw(grapher, graphics, clipArea, drawMode);
         }
 
         public override void LoadFromStream(BinaryReader r)
