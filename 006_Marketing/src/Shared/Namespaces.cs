@@ -1,9 +1,8 @@
-// Namespaces the start files name in using lines (LauncherProgram.cs, Enums.cs, DataSession.cs, Frm_CreateHtml5CanvasMarketing.2.cs) whose classes no
+// Namespaces the start files name in using lines (LauncherProgram.cs, Enums.cs, Frm_CreateHtml5CanvasMarketing.2.cs) whose classes no
 // file uses: declared here so the usings resolve. VideoTimeline.Classes.Defaults is only aliased.
 namespace Controller { class NamespaceHolder { } }
 namespace MapPrimitives { class NamespaceHolder { } }
 namespace MarketingBO.Objects { class NamespaceHolder { } }
 namespace VideoTimeline.Classes { static class Defaults { } }
-namespace SolleVik.WinForms.Mapping { class NamespaceHolder { } }
 namespace VideoTimeline.Imaging { class NamespaceHolder { } }
 namespace VideoTimeline.MediaDraw.Core { class NamespaceHolder { } }
