@@ -16,22 +16,44 @@ using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
 {
-    public class DrawingTests
+    public class DrawingTests : IDisposable
     {
-        // A timeline control a test gives mouse input to, as the user would.
+        // The media shapes take the library's slots in the process-wide shape registry; each test
+        // registers them and puts the library's own back afterwards, for the other parts' tests.
+        private readonly List<ShapeRegistration> _Registry = new List<ShapeRegistration>();
+
+        public DrawingTests()
+        {
+            foreach (ShapeRegistration r in Globals.RegisteredShapes) _Registry.Add(new ShapeRegistration(r.Type, r.Name));
+            MediaGlobals.RegisterMediaShapes();
+        }
+
+        public void Dispose()
+        {
+            Globals.RegisteredShapes.Clear();
+            Globals.RegisteredShapes.AddRange(_Registry);
+        }
+
+        // A timeline control a test gives mouse input to and repaints, as the user and the screen would.
         private class Timeline : TrackControl
         {
             public void Mouse(MouseButtons button, Point p, int kind)
             {
                 MouseEventArgs e = new MouseEventArgs(button, 1, p.X, p.Y, 0);
-                if (kind == 0) OnMouseDown(e); else if (kind == 1) OnMouseMove(e); else OnMouseUp(e);
+                if (kind == 0) OnMouseDown(e); else if (kind == 1) OnMouseMove(e); else { OnMouseUp(e); Repaint(); }
+            }
+
+            public new void Repaint()
+            {
+                using (Bitmap bmp = new Bitmap(Width, Height))
+                using (Graphics g = Graphics.FromImage(bmp))
+                    OnPaint(new PaintEventArgs(g, ClientRectangle));
             }
         }
 
         [Fact]
-        public void CommanderDragMovesAnItemAndUndoRedoReplayIt()
+        public void CommanderMovesAndResizesAnItemAndUndoRedoReplayIt()
         {
-            MediaGlobals.RegisterMediaShapes();
             TracksSource source = new TracksSource();
             new MemSourceStorage(source).New();
             Track track = source.Tracks[0];
@@ -56,14 +78,29 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(before.Xmin, track.GetTrackItemBounds(oid).Xmin, 3);
                 Assert.True(ctl.Redo.CanRedo());
                 ctl.Redo.Redo();
+                ctl.Repaint();
                 Assert.Equal(moved, track.GetTrackItemBounds(oid).Xmin, 3);
+
+                // Dragging the selected item's right-edge handle resizes it; undo brings the size back.
+                RectReal placed = track.GetTrackItemBounds(oid);
+                ctl.Mouse(MouseButtons.Left, q, 0);
+                ctl.Mouse(MouseButtons.Left, q, 2);
+                Point edge = ctl.Grapher.RealToPoint(new PointReal(placed.Xmax, placed.Center.Y));
+                Point wider = new Point(edge.X + 50, edge.Y);
+                ctl.Mouse(MouseButtons.Left, edge, 0);
+                ctl.Mouse(MouseButtons.Left, wider, 1);
+                ctl.Mouse(MouseButtons.Left, wider, 2);
+                RectReal resized = track.GetTrackItemBounds(oid);
+                Assert.Equal(placed.Xmin, resized.Xmin, 0);
+                Assert.InRange(resized.Xmax - placed.Xmax, ctl.Grapher.DistToRealX(49), ctl.Grapher.DistToRealX(51));
+                ctl.Undo.Undo();
+                Assert.Equal(placed.Xmax, track.GetTrackItemBounds(oid).Xmax, 3);
             }
         }
 
         [Fact]
         public void MoveEventPlacesItsShapeAtTimeT()
         {
-            MediaGlobals.RegisterMediaShapes();
             MemoryCad cad = new MemoryCad();
             cad.New();
             cad.AddLayer("Canvas");
@@ -87,7 +124,6 @@ namespace Marketing.Tests.VideoTimeline
         [Fact]
         public void AnimatorCanvasSavesAndOpensItsShapesAndTree()
         {
-            MediaGlobals.RegisterMediaShapes();
             MediaAnimatorShape animator = new MediaAnimatorShape(new PointReal(0, 0), new PointReal(480, 360));
             Layer canvas = animator.Cad.Layers[0];
             MediaPolygonShape poly = new MediaPolygonShape(new[] { new PointReal(0, 0), new PointReal(50, 0), new PointReal(0, 40), new PointReal(0, 0) });
