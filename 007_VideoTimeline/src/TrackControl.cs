@@ -56,7 +56,6 @@ namespace VideoTimeline
         public TracksSelection Selection { get { return _Selection; } }
         public TrackUndoPool Undo { get { return _Undo; } }
         public TrackRedoPool Redo { get { return _Redo; } }
-        public TimeSpan PlayingTimeline { get; set; }
         public bool HideVertexNumber { get; set; }
         public bool SnapToGuides { get; set; }
         public bool SnapToGrid { get; set; }
