@@ -77,10 +77,10 @@ namespace SolleVik.Core
         public SizeF MarkerSize { get; set; }
         public ZoomRange ZoomRange { get { return _ZoomRange; } set { _ZoomRange = value; } }
         public bool UsePen { get; set; }
-        public int PenColor { get; set; }
+        public Color PenColor { get; set; }
         public float PenWeight { get; set; }
         public bool UseBrush { get; set; }
-        public int BrushColor { get; set; }
+        public Color BrushColor { get; set; }
 
         /// <summary>Number of records the storage holds (deleted ones included).</summary>
         public int RecordCount
@@ -109,10 +109,10 @@ namespace SolleVik.Core
             MarkerSize = SizeF.Empty;
             _ZoomRange = new ZoomRange();
             UsePen = false;
-            PenColor = Color.Black.ToArgb();
+            PenColor = Color.Black;
             PenWeight = 0;
             UseBrush = false;
-            BrushColor = Color.White.ToArgb();
+            BrushColor = Color.White;
         }
 
         public void UpdatePropertiesFromHeader(ILayerHeader header)
@@ -132,10 +132,10 @@ namespace SolleVik.Core
             _ZoomRange.RangeMin = header.ZoomRange_RangeMin;
             _ZoomRange.RangeMax = header.ZoomRange_RangeMax;
             UsePen = header.UsePen;
-            PenColor = header.PenColor;
+            PenColor = Color.FromArgb(header.PenColor);
             PenWeight = header.PenWeight;
             UseBrush = header.UseBrush;
-            BrushColor = header.BrushColor;
+            BrushColor = Color.FromArgb(header.BrushColor);
             _RTree.RootOid = header.RootOid;
             _RTree.Depth = header.Depth;
             _RTree.BucketSize = header.BucketSize;
@@ -163,10 +163,10 @@ namespace SolleVik.Core
             header.ZoomRange_RangeMin = _ZoomRange.RangeMin;
             header.ZoomRange_RangeMax = _ZoomRange.RangeMax;
             header.UsePen = UsePen;
-            header.PenColor = PenColor;
+            header.PenColor = PenColor.ToArgb();
             header.PenWeight = PenWeight;
             header.UseBrush = UseBrush;
-            header.BrushColor = BrushColor;
+            header.BrushColor = BrushColor.ToArgb();
             header.RootOid = _RTree.RootOid;
             header.Depth = _RTree.Depth;
             header.BucketSize = _RTree.BucketSize;

@@ -12,6 +12,21 @@ namespace SolleVik.Core
     {
         public RectReal R;
         public int Child;
+
+        public void LoadFromStream(BinaryReader reader)
+        {
+            R = new RectReal(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
+            Child = reader.ReadInt32();
+        }
+
+        public void SaveToStream(BinaryWriter writer)
+        {
+            writer.Write(R.Xmin);
+            writer.Write(R.Ymin);
+            writer.Write(R.Xmax);
+            writer.Write(R.Ymax);
+            writer.Write(Child);
+        }
     }
 
     /// <summary>
@@ -38,10 +53,7 @@ namespace SolleVik.Core
             IsLeaf = reader.ReadBoolean();
             FullEntries = reader.ReadInt32();
             for (int i = 0; i < Entries.Length; i++)
-            {
-                Entries[i].R = new RectReal(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
-                Entries[i].Child = reader.ReadInt32();
-            }
+                Entries[i].LoadFromStream(reader);
         }
 
         public void SaveToStream(BinaryWriter writer)
@@ -50,13 +62,7 @@ namespace SolleVik.Core
             writer.Write(IsLeaf);
             writer.Write(FullEntries);
             for (int i = 0; i < Entries.Length; i++)
-            {
-                writer.Write(Entries[i].R.Xmin);
-                writer.Write(Entries[i].R.Ymin);
-                writer.Write(Entries[i].R.Xmax);
-                writer.Write(Entries[i].R.Ymax);
-                writer.Write(Entries[i].Child);
-            }
+                Entries[i].SaveToStream(writer);
         }
     }
 
