@@ -56,6 +56,17 @@ namespace MarketingBO
         [Size(255)]
         public string NameAudio { get { return _NameAudio; } set { SetPropertyValue("NameAudio", ref _NameAudio, value); } }
 
+        private string _NameVideo;
+        [Size(255)]
+        public string NameVideo { get { return _NameVideo; } set { SetPropertyValue("NameVideo", ref _NameVideo, value); } }
+
+        private bool _VideoUploaded;
+        public bool VideoUploaded { get { return _VideoUploaded; } set { SetPropertyValue("VideoUploaded", ref _VideoUploaded, value); } }
+
+        private string _URLVideo;
+        [Size(SizeAttribute.Unlimited)]
+        public string URLVideo { get { return _URLVideo; } set { SetPropertyValue("URLVideo", ref _URLVideo, value); } }
+
         private string _Html5CanvasLocalWebPage;
         [Size(SizeAttribute.Unlimited)]
         public string Html5CanvasLocalWebPage { get { return _Html5CanvasLocalWebPage; } set { SetPropertyValue("Html5CanvasLocalWebPage", ref _Html5CanvasLocalWebPage, value); } }

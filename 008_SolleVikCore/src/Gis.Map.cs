@@ -148,11 +148,11 @@ namespace SolleVik.Core
             RefreshFrequency = 0;
         }
 
-        /// <summary>Opens the map file through the storage and takes its header.</summary>
-        public void Open()
+        /// <summary>Opens the map file through the storage (reporting to progress and Progress) and takes its header.</summary>
+        public void Open(ProgressEventHandler progress = null)
         {
             if (_Storage == null) return;
-            _Storage.Open(Progress);
+            _Storage.Open(progress + Progress);
             IMapHeader header = _Storage.LoadMapHeader() as IMapHeader;
             if (header != null)
             {

@@ -6,7 +6,7 @@ namespace SolleVik.Core
     public enum LayerShapeType
     {
         AnyShape,
-        Marker,
+        MARKER_SHAPE,
         Polygon,
         Polyline,
         Text

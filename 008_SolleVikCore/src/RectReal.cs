@@ -37,6 +37,11 @@ namespace SolleVik.Core
         public double Xmax { get { return Emax.X; } set { Emax.X = value; } }
         public double Ymax { get { return Emax.Y; } set { Emax.Y = value; } }
 
+        public double Left { get { return Emin.X; } }
+        public double Right { get { return Emax.X; } }
+        public double Bottom { get { return Emin.Y; } }
+        public double Top { get { return Emax.Y; } }
+
         public double Width { get { return Emax.X - Emin.X; } }
         public double Height { get { return Emax.Y - Emin.Y; } }
 

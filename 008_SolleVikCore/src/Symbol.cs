@@ -38,6 +38,9 @@ public class Symbol
     /// </summary>
     public string Name { get { return _Name; } set { _Name = value; } }
 
+    /// <summary>Any object the program keeps with the symbol.</summary>
+    public object Tag { get; set; }
+
     /// <summary>
     /// Gets or sets the Bounds.
     /// </summary>

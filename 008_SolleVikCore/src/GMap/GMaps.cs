@@ -2,8 +2,14 @@ using System;
 
 namespace SolleVik.Core.GMap
 {
+    /// <summary>The language the online map services answer in; DEFAULT leaves it to the service.</summary>
+    public enum LanguageType { DEFAULT }
+
+    /// <summary>How the tile cache is used: READ_ONLY reads cached tiles and stores no new ones.</summary>
+    public enum AccessMode { READ_WRITE, READ_ONLY }
+
     /// <summary>
-    /// Process-wide facts the map code asks about (reached through Singleton&lt;GMaps&gt;.Instance).
+    /// Process-wide settings of the map services (reached through Singleton&lt;GMaps&gt;.Instance).
     /// </summary>
     public class GMaps
     {
@@ -14,11 +20,26 @@ namespace SolleVik.Core.GMap
         {
             get { return _IsRunningOnMono; }
         }
-    }
-}
 
-namespace SolleVik.Core.GMap.Internals
-{
+        public LanguageType Language { get; set; }
+
+        /// <summary>The language as the services' language parameter takes it (empty for DEFAULT).</summary>
+        public string LanguageStr
+        {
+            get { return Language == LanguageType.DEFAULT ? string.Empty : Language.ToString(); }
+        }
+
+        /// <summary>The User-Agent the requests to the services send.</summary>
+        public string UserAgent { get; set; } = "Mozilla/5.0 (compatible; SolleVik.Core)";
+
+        /// <summary>Connection timeout of the requests, in milliseconds.</summary>
+        public int Timeout { get; set; } = 10000;
+
+        public AccessMode Mode { get; set; }
+
+        public bool UseMemoryCache { get; set; } = true;
+    }
+
     /// <summary>
     /// One shared instance of T, made on first use.
     /// </summary>
@@ -30,5 +51,22 @@ namespace SolleVik.Core.GMap.Internals
         {
             get { return _Instance.Value; }
         }
+    }
+}
+
+namespace SolleVik.Core.GMap.Internals
+{
+    /// <summary>A store that keeps tiles beyond the memory cache (e.g. in a database).</summary>
+    public interface IImageCache
+    {
+        /// <summary>The tile's image bytes, or null when the store has none.</summary>
+        byte[] GetTile(RawTile tile);
+        void PutTile(RawTile tile, byte[] data);
+    }
+
+    /// <summary>The tile caches shared by the maps (reached through Singleton&lt;Cache&gt;.Instance).</summary>
+    public class Cache
+    {
+        public IImageCache ImageCache { get; set; }
     }
 }

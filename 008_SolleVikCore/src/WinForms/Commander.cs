@@ -133,7 +133,7 @@ namespace SolleVik.WinForms
         }
 
         /// <summary>Runs the known action with that id, with the keyboard input given; false when there is none.</summary>
-        public bool RunAction(string actionId, string input)
+        public bool RunAction(string actionId, string input = null)
         {
             MapAction action = _Actions.Find(a => string.Compare(a.ActionID, actionId, true) == 0);
             if (action == null) return false;
@@ -161,6 +161,12 @@ namespace SolleVik.WinForms
             if (_Current != action) return;
             _Current = _Suspended.Count > 0 ? _Suspended.Pop() : null;
             SetCursor(_Current != null ? _Current.Cursor : Cursors.Default);
+        }
+
+        /// <summary>Stops the running action; a suspended one resumes.</summary>
+        public void Pop()
+        {
+            if (_Current != null) _Current.Stop();
         }
 
         /// <summary>Stops the running action and the suspended ones.</summary>

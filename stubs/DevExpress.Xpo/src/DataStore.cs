@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.Xpo.DB (IDataStore, AutoCreateOption, SQLiteConnectionProvider) and for the
+// Stand-in for DevExpress.Xpo.DB (IDataStore, AutoCreateOption, SQLiteConnectionProvider, DBTable) and for the
 // data layer (IDataLayer, SimpleDataLayer, XpoDefault): each persistent class lives in a SQLite table
 // of its own, reached through System.Data.SQLite; every value goes in as a parameter.
 using System;
@@ -11,6 +11,13 @@ using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo.DB
 {
+    /// <summary>A table of the store: the one a persistent class is kept in.</summary>
+    public class DBTable
+    {
+        public DBTable(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+
     public enum AutoCreateOption { DatabaseAndSchema, SchemaOnly, None, SchemaAlreadyExists }
 
     public interface IDataStore

@@ -59,7 +59,11 @@ namespace DevExpress.Xpo.Metadata
         public XPClassInfo GetClassInfo(object obj) { return GetClassInfo(obj.GetType()); }
     }
 
-    public class ReflectionDictionary : XPDictionary { }
+    public class ReflectionDictionary : XPDictionary
+    {
+        /// <summary>Makes the classes known to the dictionary and gives the table each is kept in.</summary>
+        public DevExpress.Xpo.DB.DBTable[] GetDataStoreSchema(params Type[] types) { return types.Select(t => new DevExpress.Xpo.DB.DBTable(GetClassInfo(t).TableName)).ToArray(); }
+    }
 
     public class XPClassInfo
     {
