@@ -1911,5 +1911,30 @@ namespace Lorbefen.BrimeNia.Core
             x0 = p0.X; y0 = p0.Y; x1 = p1.X; y1 = p1.Y;
             return c;
         }
+
+        /// <summary>
+        /// Add slash to path if needed
+        /// </summary>
+        public static string AddSlash(string path)
+        {
+            string res = path;
+            if (!string.IsNullOrEmpty(res) && res[res.Length - 1] != System.IO.Path.DirectorySeparatorChar)
+            {
+                res += System.IO.Path.DirectorySeparatorChar;
+            }
+            return res;
+
+        }
+
+        /// <summary>
+        /// Remove slash from path if needed
+        /// </summary>
+        public static string RemoveSlash(string path)
+        {
+            int len = !string.IsNullOrEmpty(path) ? path.Length : 0;
+            // Only one trailing separator is removed, and null or empty input is returned
+            // unchanged.
+            return len > 0 && path[len - 1] == System.IO.Path.DirectorySeparatorChar ? path.Remove(len - 1, 1) : path;
+        }
     }
 }
