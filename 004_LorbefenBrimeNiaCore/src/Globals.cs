@@ -47,18 +47,6 @@ namespace Lorbefen.BrimeNia.Core
 
     public static class Globals
     {
-        /// <summary>The path with one trailing directory separator.</summary>
-        public static string AddSlash(string path)
-        {
-            return !string.IsNullOrEmpty(path) && path[path.Length - 1] != System.IO.Path.DirectorySeparatorChar ? path + System.IO.Path.DirectorySeparatorChar : path;
-        }
-
-        /// <summary>The path without its one trailing directory separator.</summary>
-        public static string RemoveSlash(string path)
-        {
-            return !string.IsNullOrEmpty(path) && path[path.Length - 1] == System.IO.Path.DirectorySeparatorChar ? path.Remove(path.Length - 1, 1) : path;
-        }
-
         /// <summary>Radians in one degree.</summary>
         public const double DegToRad = Math.PI / 180.0;
 
@@ -1922,6 +1910,31 @@ namespace Lorbefen.BrimeNia.Core
             ClipCodes c = ClipLineUpBottom2D(clip, ref p0, ref p1);
             x0 = p0.X; y0 = p0.Y; x1 = p1.X; y1 = p1.Y;
             return c;
+        }
+
+        /// <summary>
+        /// Add slash to path if needed
+        /// </summary>
+        public static string AddSlash(string path)
+        {
+            string res = path;
+            if (!string.IsNullOrEmpty(res) && res[res.Length - 1] != System.IO.Path.DirectorySeparatorChar)
+            {
+                res += System.IO.Path.DirectorySeparatorChar;
+            }
+            return res;
+
+        }
+
+        /// <summary>
+        /// Remove slash from path if needed
+        /// </summary>
+        public static string RemoveSlash(string path)
+        {
+            int len = !string.IsNullOrEmpty(path) ? path.Length : 0;
+            // Only one trailing separator is removed, and null or empty input is returned
+            // unchanged.
+            return len > 0 && path[len - 1] == System.IO.Path.DirectorySeparatorChar ? path.Remove(len - 1, 1) : path;
         }
     }
 }
