@@ -321,7 +321,7 @@ namespace Marketing.Map
 
 		#region Methods
 
-		public void EnterDialog(	)
+		public int EnterDialog(	)
 		{
 
 			DialogShowed = new Shared.ColorMixerDialogHelper(this, true);
@@ -350,8 +350,12 @@ namespace Marketing.Map
 			// The owner is set before Show so the dialog stays above the map window.
 			this.Owner = Shared.LauncherProgram.MapWindow;
 
-			// The dialog is modeless, so this call returns at once.
+			// Without the map window (FormCustomer's search) it is a modal picker returning the
+			// chosen customer's Oid, or -1; with the map it is modeless and returns at once.
+			if (Owner == null)
+				return ShowDialog() == System.Windows.Forms.DialogResult.OK ? ((MarketingBO.Customer)gridViewCustomers.GetFocusedRow()).Oid : -1;
 			Show();
+			return -1;
 
 		}
 
@@ -379,6 +383,7 @@ namespace Marketing.Map
 
 			if (customer == null)
 				return;
+			if (Modal) { DialogResult = System.Windows.Forms.DialogResult.OK; return; }
 
 			// A value of exactly 0.0 in either coordinate counts as no stored location, so the
 			// user gets a warning and the map does not move.
@@ -433,7 +438,7 @@ namespace Marketing.Map
 			// Runs on every close path, including the Close button.
 			if (this.unitOfWork.InTransaction) this.unitOfWork.CommitChanges ();
 
-			Shared.LauncherProgram.MapWindow.AfterAnyDialogClosed();
+			if (Owner != null) Shared.LauncherProgram.MapWindow.AfterAnyDialogClosed();
 		}
 
 

@@ -32,3 +32,35 @@ namespace Marketing.Map
         byte[] tile;
     }
 }
+
+namespace Marketing.Map
+{
+    /// <summary>The map's tile store beyond the memory cache: XpoTiles rows of xpotiles.sqlite,
+    /// one per map type, zoom and position. Stored tiles are served only while
+    /// MergeFieldRegistry.UseXpoTiles is on; new tiles are kept unless the map services are read-only.</summary>
+    public class XPOImageCache : SolleVik.Core.GMap.Internals.IImageCache
+    {
+        readonly UnitOfWork uow;
+        public XPOImageCache(UnitOfWork uow) { this.uow = uow; }
+
+        XpoTiles Find(SolleVik.Core.GMap.Internals.RawTile tile)
+        {
+            return uow.FindObject<XpoTiles>(DevExpress.Data.Filtering.CriteriaOperator.Parse("Type == ? And Zoom == ? And X == ? And Y == ?", (int)tile.Type, tile.Zoom, tile.X, tile.Y));
+        }
+
+        public byte[] GetTile(SolleVik.Core.GMap.Internals.RawTile tile)
+        {
+            if (!Shared.MergeFieldRegistry.UseXpoTiles) return null;
+            XpoTiles row = Find(tile);
+            return row == null ? null : row.Tile;
+        }
+
+        public void PutTile(SolleVik.Core.GMap.Internals.RawTile tile, byte[] data)
+        {
+            if (SolleVik.Core.GMap.Singleton<SolleVik.Core.GMap.GMaps>.Instance.Mode == SolleVik.Core.GMap.AccessMode.READ_ONLY) return;
+            XpoTiles row = Find(tile) ?? new XpoTiles(uow) { Type = (int)tile.Type, Zoom = tile.Zoom, X = tile.X, Y = tile.Y };
+            row.Tile = data;
+            uow.CommitChanges();
+        }
+    }
+}

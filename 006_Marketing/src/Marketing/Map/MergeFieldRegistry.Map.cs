@@ -78,5 +78,13 @@ namespace Shared
             map.MapControl.Gis = map.Gis;
             if (repaint) map.MapControl.RepaintAsync();
         }
+
+        /// <summary>Whether the map serves tiles stored in the tile cache (XPOImageCache).</summary>
+        internal static bool UseXpoTiles { get; private set; }
+        internal static void SetUseXpoTiles(bool use) { UseXpoTiles = use; }
+
+        /// <summary>Whether the map window's mouse moves update its coordinates bar (off once the window loads).</summary>
+        internal static bool MoveEventsEnabled { get; private set; } = true;
+        internal static void SetMoveEventsEnabled(bool enabled) { MoveEventsEnabled = enabled; }
     }
 }
