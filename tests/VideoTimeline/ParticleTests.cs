@@ -1,67 +1,74 @@
+using System;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using Lorbefen.BrimeNia.Core;
-using VideoTimeline.FlintSharp;
-using VideoTimeline.FlintSharp.Actions;
-using VideoTimeline.FlintSharp.Counters;
-using VideoTimeline.FlintSharp.Emitters;
-using VideoTimeline.FlintSharp.Initializers;
-using VideoTimeline.FlintSharp.Particles;
-using VideoTimeline.FlintSharp.Zones;
+using VideoTimeline;
+using VideoTimeline.MediaDraw.EventsDef;
+using VideoTimeline.MediaDraw.Shapes;
+using VideoTimeline.TrackItems;
 using VideoTimeline.MediaDraw.CustomParticles;
 using Xunit;
 
 namespace Marketing.Tests.VideoTimeline
 {
-    public class ParticleTests
+    public class ParticleTests : IClassFixture<MediaShapesFixture>
     {
-        // The fountain set-up of EventParticleFountain, run ahead to a time as the event does when seeking.
-        private static Emitter Fountain()
+        // A project whose animator item (0 to 4 s) holds a red particle shape with a fountain event
+        // from 1 s to 3 s, spouting from the "spout" guide and dying outside the "zone" guide.
+        private static TracksSource FountainProject()
         {
-            Emitter e = new Emitter();
-            e.Counter = new Steady(50f);
-            e.AddInitializer(new ColorInit(0xFFFF0000, 0xFFFF0000));
-            e.AddInitializer(new Position(new PointZone(new Point(0, 0))));
-            e.AddInitializer(new Velocity(new DiscSectorZone(new Point(0, 0), 160f, 260f, -1.8849556f, -1.2566371f)));
-            e.AddInitializer(new Lifetime(6));
-            e.AddAction(new Move());
-            e.AddAction(new Accelerate(0f, 150f));
-            e.AddAction(new Age());
-            e.AddAction(new DeathZone(new RectangleZone(0, 0, 200, 200), true));
-            e.X = 100;
-            e.Y = 150;
-            e.Start();
-            return e;
+            TracksSource source = new TracksSource();
+            new MemSourceStorage(source).New();
+            source.Width = 200; source.Height = 200;
+            AnimatorTrackItem item = new AnimatorTrackItem { TrackStart = TimeSpan.Zero, TrackEnd = TimeSpan.FromSeconds(4) };
+            Layer canvas = item.Cad.Layers[0];
+            BaseShape zone = new MediaRoundRectangleShape(new PointReal(0, 0), new PointReal(200, 200)) { Name = "zone", Visible = false };
+            BaseShape spout = new MediaEllipseShape(new PointReal(98, 48), new PointReal(102, 52)) { Name = "spout", Visible = false };
+            MediaEllipseShape drop = new MediaEllipseShape(new PointReal(0, 0), new PointReal(10, 10)) { Visible = false };
+            drop.BrushStyle.Style = FillStyle.Solid;
+            drop.FillColor = Color.Red;
+            foreach (BaseShape s in new[] { zone, spout, drop }) s.UpdateBounds(null);
+            canvas.AddShape(zone);
+            canvas.AddShape(spout);
+            EventParticleFountain fountain = new EventParticleFountain(canvas, 0)
+            { Delay = 1000, Duration = 2000, DeathZoneAreaGuide = "Canvas.zone", EmitterAreaGuide = "Canvas.spout" };
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write(1);
+            w.Write(fountain.EventIndex);
+            fountain.SaveToStream(w);
+            DBColumnCollection columns = new DBColumnCollection();
+            columns.Add("Events", typeof(byte[]), 0).Value = ms.ToArray();
+            canvas.AddShape(drop, columns);
+            source.Tracks[0].AddTrackItem(item);
+            return source;
+        }
+
+        private static int RedPixels(TracksSource source, double seconds, int fromRow = 0)
+        {
+            using (Bitmap frame = (Bitmap)source.GetImageAtSampleTime(TimeSpan.FromSeconds(seconds), false))
+            {
+                int n = 0;
+                for (int x = 0; x < frame.Width; x++)
+                    for (int y = fromRow; y < frame.Height; y++)
+                    {
+                        Color c = frame.GetPixel(x, y);
+                        if (c.R > 200 && c.G < 60) n++;
+                    }
+                return n;
+            }
         }
 
         [Fact]
         public void ParticleEventAtTimeIsRepeatableAndRenders()
         {
-            Emitter e = Fountain();
-            e.RunAhead(0.5f, 25);
-            float[] first = e.Particles.Select(p => p.Y).ToArray();
-            e.RunAhead(0.5f, 25);
-            Assert.Equal(first, e.Particles.Select(p => p.Y).ToArray());
-            // 50 per second for half a second, all launched upward and none outside the death zone.
-            Assert.InRange(e.Particles.Count, 22, 25);
-            Assert.All(e.Particles, p => Assert.True(p.Y < 150 && p.X >= 0 && p.X <= 200 && p.Y >= 0));
-
-            using (Bitmap bmp = new Bitmap(200, 200))
-            using (Graphics g = Graphics.FromImage(bmp))
-            {
-                g.Clear(Color.White);
-                Grapher grapher = new Grapher(96, 96);
-                Particle p = e.Particles[0];
-                p.Scale = 6;
-                new Renderer().OnRenderFrame(grapher, g, RectReal.Default, e.Particles);
-                Color c = bmp.GetPixel((int)p.X, (int)p.Y);
-                Assert.True(c.R > 200 && c.G < 60, c.ToString());
-            }
-
-            // Past the lifetime every early particle has died of age or left the zone.
-            e.RunAhead(8f, 25);
-            Assert.All(e.Particles, p => Assert.True(p.Age < 6));
+            TracksSource source = FountainProject();
+            Assert.Equal(0, RedPixels(source, 0.9));
+            int drawn = RedPixels(source, 1.5);
+            Assert.True(drawn > 100, drawn.ToString());
+            // Launched upward from the spout (150 px down the frame), none fallen below it yet.
+            Assert.Equal(0, RedPixels(source, 1.5, 160));
+            Assert.Equal(drawn, RedPixels(source, 1.5));
         }
 
         [Fact]

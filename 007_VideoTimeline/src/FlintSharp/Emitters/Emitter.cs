@@ -10,8 +10,8 @@ namespace VideoTimeline.FlintSharp.Emitters
 {
     /// <summary>
     /// Creates particles through its counter and initializers and moves them through its actions,
-    /// one frame at a time. RunAhead replays from the state Start left, so the result depends only
-    /// on the time asked for.
+    /// one frame at a time. Start and RunAhead draw from one fixed seed, so the result depends only
+    /// on the time asked for, in this emitter or in one set up the same way.
     /// </summary>
     public class Emitter
     {
@@ -21,7 +21,7 @@ namespace VideoTimeline.FlintSharp.Emitters
         private List<ParticleAction> _Actions = new List<ParticleAction>();
         private List<IFrameUpdateable> _Activities = new List<IFrameUpdateable>();
         private float _StartX, _StartY, _StartRotation;
-        private int _Seed;
+        private const int _Seed = 0;
 
         public ICounter Counter;
         public IParticleFactory ParticleFactory;
@@ -81,7 +81,7 @@ namespace VideoTimeline.FlintSharp.Emitters
                 return;
             Running = true;
             Time = 0;
-            _Seed = Utils.Random.Next();
+            Utils.Random = new Random(_Seed);
             _StartX = X; _StartY = Y; _StartRotation = Rotation;
             uint n = Counter != null ? Counter.StartEmitter(this) : 0;
             for (uint i = 0; i < n; i++)
