@@ -23,7 +23,7 @@ using Xunit;
 namespace Marketing.Tests.App
 {
     // The group-campaign jobs as MainForm opens them: new form, EnterDialog(group).
-    public class Html5AndVideoTests
+    public class Html5AndVideoTests : IDisposable
     {
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         static readonly Assembly App = Assembly.Load("Marketing");
@@ -31,6 +31,19 @@ namespace Marketing.Tests.App
         readonly List<string> boxes = new List<string>();
         GroupCampaign group;
         int oid;
+        // The forms register the media shapes over 004's core shapes and leave the timeline playing
+        // sequentially with its caches: the other parts' tests need both back.
+        readonly List<global::Lorbefen.BrimeNia.Core.ShapeRegistration> shapes = global::Lorbefen.BrimeNia.Core.Globals.RegisteredShapes
+            .Select(r => new global::Lorbefen.BrimeNia.Core.ShapeRegistration(r.Type, r.Name)).ToList();
+
+        public void Dispose()
+        {
+            global::Lorbefen.BrimeNia.Core.Globals.RegisteredShapes.Clear();
+            global::Lorbefen.BrimeNia.Core.Globals.RegisteredShapes.AddRange(shapes);
+            TimelineGlobals.PlayingSequentially = false;
+            TimelineGlobals.CachedFrameGrabbers.Clear();
+            TimelineGlobals.CachedParticleEvents.Clear();
+        }
 
         static object F(object o, string name) { return o.GetType().GetField(name, All).GetValue(o); }
         static object Call(object o, string name, params object[] args) { return o.GetType().GetMethod(name, All).Invoke(o, args); }
