@@ -38,8 +38,8 @@ namespace Marketing.Forms
 
                 // A separate unit of work, used only to read the settings record.
                 unitOfWork = new UnitOfWork(AppDatabase.Database.DataLayer);
-                // Takes the first GeneralInformation with a positive ID as the settings record.
-                GeneralInformation gobj = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("ID > 0"));
+                // Takes the first GeneralInformation with a positive Oid as the settings record.
+                GeneralInformation gobj = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid > 0"));
                 if (gobj != null)
                 {
                     try

@@ -146,7 +146,7 @@ namespace Marketing.Forms
 
         /// <summary>
         /// Opens the wizard modally. Nothing is shown when there is no GeneralInformation record
-        /// with BaseName=0.
+        /// with Oid 1 (the row FormFieldsGeneral keeps).
         /// </summary>
         public void EnterDialog()
         {
@@ -156,7 +156,7 @@ namespace Marketing.Forms
 
             var collection = new XPCollection<Templates>(unitOfWork);
             generalConfiguration = unitOfWork.FindObject<GeneralInformation>(
-                CriteriaOperator.Parse("BaseName=0"));
+                CriteriaOperator.Parse("Oid = 1"));
 
             if (generalConfiguration == null)
             {
@@ -328,7 +328,7 @@ namespace Marketing.Forms
             {
             }
 
-            GeneralInformation geninf = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("BaseName=0"));
+            GeneralInformation geninf = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
 
             int CampaignOid = Convert.ToInt32(lbDiffusionList.SelectedValue);
             MarketingBO.Campaign campaign = unitOfWork1.GetObjectByKey<MarketingBO.Campaign>(CampaignOid);
@@ -681,7 +681,7 @@ namespace Marketing.Forms
         {
             SendInfo sendInfo = e.Argument as SendInfo;
 
-            this.generalConfiguration = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("BaseName=0"));
+            this.generalConfiguration = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
             MarketingBO.Campaign campaign = unitOfWork1.GetObjectByKey<MarketingBO.Campaign>(lbDiffusionList.SelectedValue);
             
             this.Subject = campaign.Name;

@@ -9,15 +9,15 @@ namespace Marketing.Workspaces
         private DevExpress.Xpo.UnitOfWork unitOfWork3;
         private string textValue1, textValue2, textValue3, textValue4, textValue5;
         private System.Windows.Forms.BindingSource bindingSource;
-        private DevExpress.XtraEditors.TextEdit textEdit1, textEdit2, textEdit3, textEdit4, textEdit5, textEdit6, textEdit7, textEdit8,
+        private DevExpress.XtraEditors.CheckEdit textEdit1, textEdit2, textEdit3, textEdit4, textEdit5, textEdit6, textEdit7, textEdit8,
             textEdit9, textEdit10, textEdit11, textEdit12, textEdit13, textEdit14, textEdit15, textEdit16, textEdit17, textEdit18,
             textEdit19, textEdit20, textEdit21, textEdit22;
-        private DevExpress.XtraEditors.PictureEdit pictureEdit;
-        private DevExpress.XtraEditors.MemoEdit memoEdit1, memoEdit2, memoEdit3;
-        private DevExpress.XtraEditors.SpinEdit spinEdit;
+        private DevExpress.XtraEditors.CheckEdit pictureEdit;
+        private DevExpress.XtraEditors.CheckEdit memoEdit1, memoEdit2, memoEdit3;
+        private DevExpress.XtraEditors.CheckEdit spinEdit;
         private DevExpress.XtraEditors.CheckEdit checkEdit1, checkEdit2, checkEdit3, checkEdit4;
-        private DevExpress.XtraEditors.ComboBoxEdit comboBoxEdit;
-        private DevExpress.XtraEditors.RadioGroup radioGroup1, radioGroup2;
+        private DevExpress.XtraEditors.CheckEdit comboBoxEdit;
+        private DevExpress.XtraEditors.CheckEdit radioGroup1, radioGroup2;
         private DevExpress.XtraEditors.ListBoxControl listBoxControl1, fontSourceList;
 
         public FormFieldsGeneral()
@@ -38,25 +38,25 @@ namespace Marketing.Workspaces
         {
             this.components = new System.ComponentModel.Container();
             this.bindingSource = new System.Windows.Forms.BindingSource(this.components);
-            this.textEdit1 = new DevExpress.XtraEditors.TextEdit(); this.textEdit2 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit3 = new DevExpress.XtraEditors.TextEdit(); this.textEdit4 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit5 = new DevExpress.XtraEditors.TextEdit(); this.textEdit6 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit7 = new DevExpress.XtraEditors.TextEdit(); this.textEdit8 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit9 = new DevExpress.XtraEditors.TextEdit(); this.textEdit10 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit11 = new DevExpress.XtraEditors.TextEdit(); this.textEdit12 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit13 = new DevExpress.XtraEditors.TextEdit(); this.textEdit14 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit15 = new DevExpress.XtraEditors.TextEdit(); this.textEdit16 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit17 = new DevExpress.XtraEditors.TextEdit(); this.textEdit18 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit19 = new DevExpress.XtraEditors.TextEdit(); this.textEdit20 = new DevExpress.XtraEditors.TextEdit();
-            this.textEdit21 = new DevExpress.XtraEditors.TextEdit(); this.textEdit22 = new DevExpress.XtraEditors.TextEdit();
-            this.pictureEdit = new DevExpress.XtraEditors.PictureEdit();
-            this.memoEdit1 = new DevExpress.XtraEditors.MemoEdit(); this.memoEdit2 = new DevExpress.XtraEditors.MemoEdit();
-            this.memoEdit3 = new DevExpress.XtraEditors.MemoEdit();
-            this.spinEdit = new DevExpress.XtraEditors.SpinEdit();
+            this.textEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit2 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit3 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit4 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit5 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit6 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit7 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit8 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit9 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit10 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit11 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit12 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit13 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit14 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit15 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit16 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit17 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit18 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit19 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit20 = new DevExpress.XtraEditors.CheckEdit();
+            this.textEdit21 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit22 = new DevExpress.XtraEditors.CheckEdit();
+            this.pictureEdit = new DevExpress.XtraEditors.CheckEdit();
+            this.memoEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.memoEdit2 = new DevExpress.XtraEditors.CheckEdit();
+            this.memoEdit3 = new DevExpress.XtraEditors.CheckEdit();
+            this.spinEdit = new DevExpress.XtraEditors.CheckEdit();
             this.checkEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.checkEdit2 = new DevExpress.XtraEditors.CheckEdit();
             this.checkEdit3 = new DevExpress.XtraEditors.CheckEdit(); this.checkEdit4 = new DevExpress.XtraEditors.CheckEdit();
-            this.comboBoxEdit = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.radioGroup1 = new DevExpress.XtraEditors.RadioGroup(); this.radioGroup2 = new DevExpress.XtraEditors.RadioGroup();
+            this.comboBoxEdit = new DevExpress.XtraEditors.CheckEdit();
+            this.radioGroup1 = new DevExpress.XtraEditors.CheckEdit(); this.radioGroup2 = new DevExpress.XtraEditors.CheckEdit();
             this.listBoxControl1 = new DevExpress.XtraEditors.ListBoxControl();
             this.fontSourceList = new DevExpress.XtraEditors.ListBoxControl();
             var fields = new System.Windows.Forms.TableLayoutPanel { Dock = System.Windows.Forms.DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
