@@ -118,5 +118,22 @@ namespace Marketing.Tests.App
                 Assert.Equal(25, rows[0].SmtpPort);
             }
         }
+    
+        // A customer added on the form as MainForm opens it is in the database after OK.
+        [Fact]
+        public void CustomersAddsACustomer()
+        {
+            Run("Customers", form =>
+            {
+                ((BindingSource)F(form, "customerBindingSource")).AddNew();
+                var name = (Control)F(form, "txtName");
+                name.Text = "Ana";
+                name.DataBindings[0].WriteValue();
+                ((BindingSource)F(form, "customerBindingSource")).EndEdit();
+                form.DialogResult = DialogResult.OK;
+            });
+            using (var uow = new DevExpress.Xpo.UnitOfWork(DevExpress.Xpo.XpoDefault.GetDataLayer(DevExpress.Xpo.DB.SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), DevExpress.Xpo.DB.AutoCreateOption.None)))
+                Assert.Equal("Ana", new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single().Name);
+        }
     }
 }
