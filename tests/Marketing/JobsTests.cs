@@ -95,10 +95,11 @@ namespace Marketing.Tests.App
             Assert.Equal(skin, DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName);
         }
 
-        // OK keeps the single settings row, with the plug-ins listed as photo and video services.
+        // OK keeps the single settings row and the plug-ins chosen as photo and video services.
         [Fact]
         public void GeneralSettingsKeepsTheSingleRow()
         {
+            string photo = null, video = null;
             Run("General settings", form =>
             {
                 var photos = (ListBox)F(form, "listBoxControl1");
@@ -106,6 +107,8 @@ namespace Marketing.Tests.App
                 photos.SelectedIndex = photos.Items.Count - 1;
                 videos.SelectedIndex = videos.Items.Count - 1;
                 Assert.True(photos.Items.Count > 0 && videos.Items.Count > 0);
+                photo = photos.SelectedItem.ToString();
+                video = videos.SelectedItem.ToString();
                 form.DialogResult = DialogResult.OK;
             });
             string db = Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite");
@@ -116,6 +119,10 @@ namespace Marketing.Tests.App
                 // The check boxes bound to its text fields leave them as they were.
                 Assert.Null(rows[0].Name);
                 Assert.Equal(25, rows[0].SmtpPort);
+                // The chosen plug-ins are kept under their short names (e.g. "Flickr" for FlickrUploader...).
+                Assert.False(string.IsNullOrEmpty(rows[0].ServicePhoto) || string.IsNullOrEmpty(rows[0].ServiceVideo));
+                Assert.StartsWith(rows[0].ServicePhoto, photo);
+                Assert.StartsWith(rows[0].ServiceVideo, video);
             }
         }
     
