@@ -1054,7 +1054,7 @@ namespace Marketing.Forms
             if (this.lookUpEditGroups.EditValue != null &&
                 this.lookUpEditGroups.EditValue is Group)
             {
-                criteriaGroup = new BinaryOperator("Groups.Group.Name",
+                criteriaGroup = new BinaryOperator("Group.Oid",
                                                                  ((Group)lookUpEditGroups.EditValue).Oid);
             }
 
