@@ -310,6 +310,8 @@ namespace DevExpress.XtraEditors
     {
         ListBoxDrawItemEventHandler drawItem;
         public object StyleController { get; set; }
+        /// <summary>Items added without a data source give themselves as their value.</summary>
+        public new object SelectedValue { get { return DataSource == null ? SelectedItem : base.SelectedValue; } set { base.SelectedValue = value; } }
         public new event ListBoxDrawItemEventHandler DrawItem { add { drawItem += value; DrawMode = DrawMode.OwnerDrawFixed; } remove { drawItem -= value; } }
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
