@@ -321,8 +321,6 @@ namespace DevExpress.XtraEditors
             e.DrawBackground();
             TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left);
         }
-        // Without a data source the selected value is the selected item itself.
-        public new object SelectedValue { get { return DataSource == null ? SelectedItem : base.SelectedValue; } set { base.SelectedValue = value; } }
         public void BeginInit() { }
         public void EndInit() { }
     }
