@@ -1,9 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
+using Marketing.Map;
 using Xunit;
 
 namespace Marketing.Tests.App
@@ -11,32 +16,26 @@ namespace Marketing.Tests.App
     public class MapTests
     {
         const BindingFlags Statics = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        // MainForm's "Customer map" item opens MapMainForm on a Gis kept by MapStorage in the
-        // application database, with the customers and sectors layers.
-        [Fact]
-        public void CustomerMapOpensFromMainFormWithItsLayers()
+        // Starts the program, clicks MainForm's "Customer map" item and runs job on the map window
+        // once it shows; the map and MainForm are closed afterwards.
+        static void OnMap(Action<MapMainForm> job)
         {
             string home = Path.Combine(Path.GetTempPath(), "marketing-map-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             Type launcher = Assembly.Load("Marketing").GetType("Shared.LauncherProgram", true);
             Func<string, object> get = name => launcher.GetProperty(name, Statics).GetValue(null);
-            string[] layers = null; object storage = null;
             bool clicked = false; Exception error = null;
             EventHandler idle = null;
             idle = (s, e) =>
             {
-                var map = get("MapWindow") as Marketing.Map.MapMainForm;
+                var map = get("MapWindow") as MapMainForm;
                 if (map != null && map.Visible)
                 {
                     Application.Idle -= idle;
-                    try
-                    {
-                        storage = map.Gis.Storage;
-                        layers = map.Gis.Layers.Cast<global::SolleVik.Core.Layer>().Select(l => l.Name).ToArray();
-                    }
-                    catch (Exception ex) { error = ex; }
+                    try { job(map); } catch (Exception ex) { error = ex; }
                     map.Close();
                     return;
                 }
@@ -46,16 +45,74 @@ namespace Marketing.Tests.App
                 var ribbon = (DevExpress.XtraBars.Ribbon.RibbonControl)main.GetType().GetProperty("Ribbon").GetValue(main);
                 BarItem item = ribbon.Items.First(i => i.Caption == "Customer map");
                 // The map dialog runs inside the click; MainForm closes once it returns.
-                try { item.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, new object[] { null }); }
+                try { item.GetType().GetMethod("OnClick", All).Invoke(item, new object[] { null }); }
                 catch (Exception ex) { error = ex; Application.Idle -= idle; }
                 main.Close();
             };
             Application.Idle += idle;
             launcher.GetMethod("Main", Statics).Invoke(null, null);
+            Assert.True(clicked);
+            if (error != null) throw error;
+        }
 
-            Assert.Null(error);
+        // The map opens on a Gis kept by MapStorage in the application database, with the
+        // customers and sectors layers.
+        [Fact]
+        public void CustomerMapOpensFromMainFormWithItsLayers()
+        {
+            object storage = null; string[] layers = null;
+            OnMap(map =>
+            {
+                storage = map.Gis.Storage;
+                layers = map.Gis.Layers.Cast<global::SolleVik.Core.Layer>().Select(l => l.Name).OrderBy(n => n).ToArray();
+            });
             Assert.IsType<global::MarketingBO.MapXpo.MapStorage>(storage);
-            Assert.Equal(new[] { "Sectores", "Ventas" }, layers.OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "Sectores", "Ventas" }, layers);
+        }
+
+        // The map's locate-address command geocodes the typed address through the web proxy the
+        // code uses (a loopback listener answering in the geocoder's JSON form).
+        [Fact]
+        public void FindAddressGeocodesThroughTheProxy()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string request = null;
+            var server = new Thread(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    request = reader.ReadLine();
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    byte[] body = Encoding.UTF8.GetBytes("{\"status\":\"OK\",\"results\":[{\"formatted_address\":\"Main St 1\",\"geometry\":{\"location\":{\"lat\":59.5,\"lng\":10.25}},\"address_components\":[]}]}");
+                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+            }) { IsBackground = true };
+            server.Start();
+            IWebProxy saved = WebRequest.DefaultWebProxy;
+            double lat = 0, lng = 0;
+            try
+            {
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+                OnMap(map =>
+                {
+                    map.GetType().GetMethod("cmdMapLocateAddress_ItemClick", All).Invoke(map, new object[] { null, null });
+                    var form = (FormFindAddress)map.GetType().GetField("formFindAddress", All).GetValue(map);
+                    ((Control)form.GetType().GetField("memoEdit_inputAddres", All).GetValue(form)).Text = "Main St 1";
+                    form.GetType().GetMethod("cmd_FindAdress_Click", All).Invoke(form, new object[] { null, EventArgs.Empty });
+                    lat = (double)form.GetType().GetField("fLat", All).GetValue(form);
+                    lng = (double)form.GetType().GetField("fLng", All).GetValue(form);
+                    form.Close();
+                });
+            }
+            finally { WebRequest.DefaultWebProxy = saved; listener.Stop(); }
+            Assert.Contains("/maps/api/geocode/json?address=Main", request);
+            Assert.Equal(59.5, lat);
+            Assert.Equal(10.25, lng);
         }
     }
 }
