@@ -18,25 +18,14 @@ namespace Marketing.Map
     /// the chosen one's marker there (a customers-layer shape linked to the customer, whose
     /// latitude and longitude take the point). Escape or closing ends it.
     /// </summary>
-    public class FormPlaceCustomersOnMap : XtraForm
+    public class FormPlaceCustomersOnMap : MapClickToolForm
     {
-        readonly IContainer components = new Container();
         readonly ListBoxControl customers = new ListBoxControl { Dock = DockStyle.Fill };
-        readonly MapAction pointer;
-        bool closing;
 
-        public FormPlaceCustomersOnMap()
+        public FormPlaceCustomersOnMap() : base("Place customers on the map")
         {
-            Text = "Place customers on the map";
             ClientSize = new System.Drawing.Size(300, 360);
-            FormBorderStyle = FormBorderStyle.SizableToolWindow;
             Controls.Add(customers);
-            pointer = new MapAction(components) { CanBeSuspended = true, Caption = Text };
-            pointer.MouseDown += new MouseEventHandler2D(Pointer_MouseDown);
-            pointer.Finalized += (s, e) => { if (!closing) Close(); };
-            FormClosing += (s, e) => { closing = true; pointer.Stop(); };
-            KeyPreview = true;
-            KeyPress += (s, e) => { if (e.KeyChar == Convert.ToChar(Keys.Escape)) pointer.Stop(); };
         }
 
         public void EnterDialog()
@@ -48,14 +37,10 @@ namespace Marketing.Map
                 if (!placed.Contains(customer.Oid)) customers.Items.Add(customer);
             customers.DisplayMember = "FullName";
             if (customers.Items.Count > 0) customers.SelectedIndex = 0;
-            pointer.Commander = LauncherProgram.MapWindow.commander;
-            pointer.Cursor = Cursors.Cross;
-            pointer.Run();
-            Owner = LauncherProgram.MapWindow;
-            Show();
+            RunBesideMap(Cursors.Cross);
         }
 
-        private void Pointer_MouseDown(object sender, MouseEventArgs2D e)
+        protected override void OnMapClick(MouseEventArgs2D e)
         {
             var customer = customers.SelectedItem as Customer;
             Layer layer = LauncherProgram.MapWindow.Gis.Layers[LayerNames.SELMGR];
@@ -72,12 +57,6 @@ namespace Marketing.Map
             if (uow.InTransaction) uow.CommitChanges();
             customers.Items.Remove(customer);
             LauncherProgram.MapWindow.MapControl.RepaintAsync();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) components.Dispose();
-            base.Dispose(disposing);
         }
     }
 }

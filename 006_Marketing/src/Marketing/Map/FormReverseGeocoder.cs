@@ -18,38 +18,23 @@ namespace Marketing.Map
     /// Reverse geocoding on the map window: each click on the map asks the geocoding service that
     /// FormFindAddress uses for the addresses at that point and lists them. Escape or closing ends it.
     /// </summary>
-    public class FormReverseGeocoder : XtraForm
+    public class FormReverseGeocoder : MapClickToolForm
     {
-        readonly IContainer components = new Container();
         readonly MemoEdit addresses = new MemoEdit { Dock = DockStyle.Fill };
-        readonly MapAction pointer;
-        bool closing;
 
-        public FormReverseGeocoder()
+        public FormReverseGeocoder() : base("Reverse geocoding")
         {
-            Text = "Reverse geocoding";
             ClientSize = new System.Drawing.Size(420, 240);
-            FormBorderStyle = FormBorderStyle.SizableToolWindow;
             Controls.Add(addresses);
-            pointer = new MapAction(components) { CanBeSuspended = true, Caption = Text };
-            pointer.MouseDown += new MouseEventHandler2D(Pointer_MouseDown);
-            pointer.Finalized += (s, e) => { if (!closing) Close(); };
-            FormClosing += (s, e) => { closing = true; pointer.Stop(); };
-            KeyPreview = true;
-            KeyPress += (s, e) => { if (e.KeyChar == Convert.ToChar(Keys.Escape)) pointer.Stop(); };
         }
 
         /// <summary>Runs the click action on the map window's commander and shows the list beside the map.</summary>
         public void EnterDialog()
         {
-            pointer.Commander = LauncherProgram.MapWindow.commander;
-            pointer.Cursor = Cursors.Hand;
-            pointer.Run();
-            Owner = LauncherProgram.MapWindow;
-            Show();
+            RunBesideMap(Cursors.Hand);
         }
 
-        private void Pointer_MouseDown(object sender, MouseEventArgs2D e)
+        protected override void OnMapClick(MouseEventArgs2D e)
         {
             // PointReal holds longitude in X and latitude in Y.
             string url = string.Format(CultureInfo.InvariantCulture,
@@ -77,12 +62,6 @@ namespace Marketing.Map
                 text.AppendLine(ex.Message);
             }
             addresses.Text = text.ToString();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) components.Dispose();
-            base.Dispose(disposing);
         }
     }
 }
