@@ -14,13 +14,12 @@ namespace Marketing.Tests.App
     {
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         static readonly Type Launcher = Assembly.Load("Marketing").GetType("Shared.LauncherProgram", true);
-        string home;
+        readonly string home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "marketing-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
 
         // Starts Main in a new data folder, clicks the ribbon item (in a menu when given), hands the
         // form it shows to onForm, and closes the program when the job is done.
         void Run(string caption, Action<Form> onForm, string menu = null)
         {
-            home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "marketing-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             // The program's plug-ins, beside it as in 006's output.
             string bin = Path.GetDirectoryName(Launcher.Assembly.Location), plugins = Path.Combine(bin, "Plugins");
@@ -59,6 +58,19 @@ namespace Marketing.Tests.App
             finally { Application.Idle -= idle; }
             if (error != null) throw new Exception("job failed", error);
             Assert.True(onForm == null || handled.Count > 0);
+        }
+
+        // The application database in the data folder (made when missing, so a test can fill it before Run).
+        DevExpress.Xpo.UnitOfWork Db()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(home, "Marketing", "Data", "marketing")).FullName;
+            return new DevExpress.Xpo.UnitOfWork(DevExpress.Xpo.XpoDefault.GetDataLayer(DevExpress.Xpo.DB.SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema));
+        }
+
+        // Runs act on the form after its current message, then closes it with result even when act fails.
+        static void Later(Form form, DialogResult result, Action act)
+        {
+            form.BeginInvoke((Action)(() => { try { act(); } finally { form.DialogResult = result; } }));
         }
 
         static object F(object o, string name) { return o.GetType().GetField(name, All).GetValue(o); }
@@ -111,8 +123,7 @@ namespace Marketing.Tests.App
                 video = videos.SelectedItem.ToString();
                 form.DialogResult = DialogResult.OK;
             });
-            string db = Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite");
-            using (var uow = new DevExpress.Xpo.UnitOfWork(DevExpress.Xpo.XpoDefault.GetDataLayer(DevExpress.Xpo.DB.SQLiteConnectionProvider.GetConnectionString(db), DevExpress.Xpo.DB.AutoCreateOption.None)))
+            using (var uow = Db())
             {
                 var rows = new DevExpress.Xpo.XPCollection<Marketing.BO.GeneralInformation>(uow).ToList();
                 Assert.Equal(1, rows.Count);
@@ -139,8 +150,131 @@ namespace Marketing.Tests.App
                 ((BindingSource)F(form, "customerBindingSource")).EndEdit();
                 form.DialogResult = DialogResult.OK;
             });
-            using (var uow = new DevExpress.Xpo.UnitOfWork(DevExpress.Xpo.XpoDefault.GetDataLayer(DevExpress.Xpo.DB.SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), DevExpress.Xpo.DB.AutoCreateOption.None)))
+            using (var uow = Db())
                 Assert.Equal("Ana", new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single().Name);
+        }
+    
+        // Find picks Bea, whose name, group and interests are edited; Ana is deleted through the navigator.
+        [Fact]
+        public void CustomersEditsFindsAndDeletes()
+        {
+            using (var uow = Db())
+            {
+                new global::MarketingBO.Group(uow) { Name = "VIP", Description = "d" };
+                new global::MarketingBO.UserInterest(uow) { Name = "Cars" };
+                new global::MarketingBO.UserInterest(uow) { Name = "Golf" };
+                new global::MarketingBO.Customer(uow) { Name = "Ana" };
+                new global::MarketingBO.Customer(uow) { Name = "Bea" };
+                uow.CommitChanges();
+            }
+            Run("Customers", form =>
+            {
+                if (form is Marketing.Forms.FormCustomer)
+                    Later(form, DialogResult.OK, () =>
+                    {
+                        ((Button)F(form, "btnFind")).PerformClick();
+                        var name = (Control)F(form, "txtName");
+                        Assert.Equal("Bea", name.Text);
+                        name.Text = "Beatriz";
+                        name.DataBindings[0].WriteValue();
+                        var group = (Control)F(form, "lupGroup");
+                        ((ComboBox)group.Controls[0]).SelectedIndex = 0;
+                        group.DataBindings[0].WriteValue();
+                        ((DevExpress.XtraEditors.CheckedListBoxControl)F(form, "chkLstInterests")).SetItemChecked(1, true);
+                        var nav = (DevExpress.XtraEditors.DataNavigator)F(form, "navCustomer");
+                        nav.Buttons.DoClick(nav.Buttons.First);
+                        nav.Buttons.DoClick(nav.Buttons.Remove);
+                    });
+                else if (form is Marketing.Map.FormFindCustomer)
+                {
+                    var grid = (DataGridView)((Control)F(form, "gridControl")).Controls[0];
+                    grid.CurrentCell = grid.Rows[1].Cells[0];
+                    ((Button)F(form, "buttonShow")).PerformClick();
+                }
+                else form.DialogResult = DialogResult.OK; // "delete this customer?"
+            });
+            using (var uow = Db())
+            {
+                var c = new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single();
+                Assert.Equal("Beatriz", c.Name);
+                Assert.Equal("VIP", c.Group.Name);
+                Assert.Equal("Golf", c.Interests.Single().Interest.Name);
+            }
+        }
+
+        // The settings row names the photo service (FTP, whose settings file points at a loopback server) and the mail server.
+        void Settings(string ftpUrl, int smtpPort)
+        {
+            string plugins = Directory.CreateDirectory(Path.Combine(home, "BrareDex", "MarketingData", "Plugins")).FullName;
+            File.WriteAllText(Path.Combine(plugins, "FTPInfo.xml"), "<FTP><Data><ServerImages>" + ftpUrl + "img/</ServerImages><ServerVideos/><User>ann</User>" +
+                "<Password>pw</Password><URLImages>http://pics.example/</URLImages><URLVideos/></Data></FTP>");
+            using (var uow = Db())
+            {
+                new Marketing.BO.GeneralInformation(uow) { ServicePhoto = "FTP", Email = "shop@example.com", ServerSMTP = "127.0.0.1", SmtpPort = smtpPort };
+                new global::MarketingBO.Customer(uow) { Name = "Ana", Zone2 = "ana@example.com" };
+                uow.CommitChanges();
+            }
+        }
+
+        // The customer's photo goes through the photo service's plug-in; its id and url are kept with the customer.
+        [Fact]
+        public void CustomersUploadsThePhoto()
+        {
+            using (var ftp = new Marketing.Tests.Uploaders.LoopbackFtp(false))
+            {
+                Settings(ftp.Url, 25);
+                Run("Customers", form =>
+                {
+                    if (!(form is Marketing.Forms.FormCustomer)) { form.DialogResult = DialogResult.OK; return; } // "new customer?"
+                    var photo = (Control)F(form, "picFoto");
+                    ((DevExpress.XtraEditors.PictureEdit)photo).EditValue = new System.Drawing.Bitmap(4, 3);
+                    photo.DataBindings[0].WriteValue();
+                    // Its layout item is hidden (Visibility Never), so the button is pressed as a click would.
+                    Later(form, DialogResult.OK, () => typeof(Control).GetMethod("OnClick", All).Invoke(F(form, "btnNew"), new object[] { EventArgs.Empty }));
+                });
+                using (var uow = Db())
+                {
+                    var c = new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single();
+                    string file = Path.Combine(home, "Marketing", "Export", "TempImg", c.URLPhoto.Substring("http://pics.example/".Length));
+                    Assert.Equal(File.ReadAllBytes(file), ftp.Stored["/img/" + Path.GetFileName(file)]);
+                    Assert.InRange(int.Parse(c.PhotoID), 100, 99998);
+                }
+            }
+        }
+
+        // The e-mail check offers the shop's address and the customer's to the configured SMTP server.
+        [Fact]
+        public void CustomersChecksTheEmailAddress()
+        {
+            var smtp = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            smtp.Start();
+            var said = new System.Collections.Generic.List<string>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    using (var c = smtp.AcceptTcpClient())
+                    {
+                        var r = new StreamReader(c.GetStream());
+                        var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                        w.WriteLine("220 ready");
+                        for (string line; (line = r.ReadLine()) != null; ) { said.Add(line); w.WriteLine(line == "QUIT" ? "221 bye" : "250 ok"); }
+                    }
+                }
+                catch (System.Net.Sockets.SocketException) { } // stopped before anyone called
+            }) { IsBackground = true }.Start();
+            Settings("ftp://127.0.0.1/", ((System.Net.IPEndPoint)smtp.LocalEndpoint).Port);
+            string box = null;
+            Run("Customers", form =>
+            {
+                if (form is Marketing.Forms.FormCustomer)
+                    // The e-mail editor's glyph button.
+                    Later(form, DialogResult.Cancel, () => ((Button)((Control)F(form, "lueZone2")).Controls.OfType<FlowLayoutPanel>().Single().Controls[0]).PerformClick());
+                else { box = string.Join(" ", form.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form))); form.Close(); }
+            });
+            smtp.Stop();
+            Assert.Contains("Verificación completa", box);
+            Assert.Equal(new[] { "MAIL FROM:<shop@example.com>", "RCPT TO:<ana@example.com>", "QUIT" }, said.Skip(1));
         }
     }
 }

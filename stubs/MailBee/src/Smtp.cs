@@ -1,6 +1,7 @@
 // Stand-in for MailBee.SmtpMail (the SMTP component the program licenses): only the members the
 // callers use. TestSend speaks SMTP over a socket (System.Net.Mail cannot test without sending): it
-// connects to the first configured server and offers the sender and recipients, sending no body.
+// connects to the first configured server (EHLO, so AUTH may follow) and offers the sender and
+// recipients, sending no body.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +52,7 @@ namespace MailBee.SmtpMail
                 using (var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
                 {
                     if (Reply(reader) != 2) return TestSendResult.ConnectionFailed;
-                    writer.WriteLine("HELO " + Environment.MachineName);
+                    writer.WriteLine("EHLO " + Environment.MachineName);
                     if (Reply(reader) != 2) return TestSendResult.ConnectionFailed;
                     if (!string.IsNullOrEmpty(s.AccountName))
                     {

@@ -352,6 +352,8 @@ namespace Marketing.Forms {
 			// 
 			this.lueZone2.Location = new System.Drawing.Point(307, 214);
 			this.lueZone2.Name = "lueZone2";
+			this.lueZone2.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph)});
 			this.lueZone2.Size = new System.Drawing.Size(485, 20);
 			this.lueZone2.StyleController = layoutControl1;
 			this.lueZone2.TabIndex = 12;
@@ -1239,6 +1241,7 @@ namespace Marketing.Forms {
 				chkLstInterests.Items.Add(interes);
 
 			directory = Path.Combine(LauncherProgram.ExportFolder, "TempImg");
+			Directory.CreateDirectory(directory);
 
             GeneralInformation gg;
             using (UnitOfWork uok = new UnitOfWork(AppDatabase.Database.DataLayer))
@@ -1416,7 +1419,7 @@ namespace Marketing.Forms {
 			}
 
 			// Next(100, 999) gives 100–998, which names the file "Photo437.png", for example. The
-			// file is written to ExportFolder\TempImg, and that folder must already exist.
+			// file is written to ExportFolder\TempImg, which ExternalMap creates.
 			Random rnd = new Random();
 			int numImg = rnd.Next(100, 999);
 			bool Isuploaded = false;
