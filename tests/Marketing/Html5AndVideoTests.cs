@@ -22,13 +22,14 @@ using Xunit;
 
 namespace Marketing.Tests.App
 {
-    // The group-campaign jobs as MainForm opens them: new form, EnterDialog(group).
+    // The group-campaign jobs from MainForm's group menus: the item creates the form and calls EnterDialog(group).
     public class Html5AndVideoTests : IDisposable
     {
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         static readonly Assembly App = Assembly.Load("Marketing");
         readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "marketing-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
         readonly List<string> boxes = new List<string>();
+        readonly LoopbackFtp ftp = new LoopbackFtp();
         GroupCampaign group;
         int oid;
         // The forms register the media shapes over 004's core shapes and leave the timeline playing
@@ -45,22 +46,54 @@ namespace Marketing.Tests.App
             TimelineGlobals.CachedParticleEvents.Clear();
         }
 
+        static readonly Type Launcher = App.GetType("Shared.LauncherProgram", true);
         static object F(object o, string name) { return o.GetType().GetField(name, All).GetValue(o); }
-        static object Call(object o, string name, params object[] args) { return o.GetType().GetMethod(name, All).Invoke(o, args); }
-        static void Folder(string name, string path) { App.GetType("Shared.LauncherProgram", true).GetProperty(name).SetValue(null, path); }
+        static void Click(object o, string name) { typeof(Control).GetMethod("OnClick", All).Invoke(F(o, name), new object[] { EventArgs.Empty }); }
+        static string Folder(string name) { return (string)Launcher.GetProperty(name).GetValue(null); }
 
-        // A campaign of a group in a new database; a timeline template with a picture and a text that
-        // binds the campaign's name.
-        string Setup()
+        // Starts the program on a database holding a group with one campaign and the FTP settings,
+        // clicks the group's item in MainForm's menu and returns what the click threw; then runs
+        // next with MainForm open and closes it.
+        Exception Run(string menu, Action next = null)
         {
-            XpoDefault.DataLayer = XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(root, "db.sqlite")), AutoCreateOption.DatabaseAndSchema);
-            using (var uow = new UnitOfWork())
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+            string db = Directory.CreateDirectory(Path.Combine(root, "Marketing", "Data", "marketing")).FullName;
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(db, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
             {
-                group = new GroupCampaign(uow) { Name = "Spring" };
-                var campaign = new Campaign(uow) { Name = "BigSale", GroupCamp = group };
+                new Campaign(uow) { Name = "BigSale", GroupCamp = new GroupCampaign(uow) { Name = "Spring" } };
+                new Marketing.BO.GeneralInformation(uow) { FtpServer = "127.0.0.1:" + ftp.Port, FtpUser = "u", FtpPassword = "p", FtpBaseSubdir = "pub", FtpUrlAccess = "http://127.0.0.1/pub" };
                 uow.CommitChanges();
-                oid = campaign.Oid;
+                oid = new XPCollection<Campaign>(uow).Single().Oid;
             }
+            Exception stop = null, error = null;
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var main = Launcher.GetProperty("MainWindow", All).GetValue(null) as Form;
+                if (main == null || !main.Visible) return;
+                Application.Idle -= idle;
+                main.BeginInvoke((Action)(() =>
+                {
+                    var ribbon = (DevExpress.XtraBars.Ribbon.RibbonControl)main.GetType().GetProperty("Ribbon").GetValue(main);
+                    var item = ((DevExpress.XtraBars.BarSubItem)ribbon.Items.First(i => i.Caption == menu)).ItemLinks.Select(l => l.Item).Single(i => i.Caption == "Spring");
+                    group = (GroupCampaign)item.Tag;
+                    try { typeof(DevExpress.XtraBars.BarItem).GetMethod("OnClick", All).Invoke(item, new object[] { null }); }
+                    catch (TargetInvocationException ex) { stop = ex.InnerException; }
+                    try { if (next != null) next(); }
+                    catch (Exception ex) { error = ex; }
+                    main.Close();
+                }));
+            };
+            Application.Idle += idle;
+            try { Launcher.GetMethod("Main", All).Invoke(null, null); }
+            finally { Application.Idle -= idle; }
+            if (error != null) throw new Exception("job failed", error);
+            return stop;
+        }
+
+        // A timeline template with a picture and a text that binds the campaign's name.
+        static string Template(string root)
+        {
             MediaGlobals.RegisterMediaShapes();
             string picture = Path.Combine(root, "red.png");
             using (var red = new Bitmap(8, 8)) red.Save(picture);
@@ -77,76 +110,86 @@ namespace Marketing.Tests.App
             return file;
         }
 
-        // Opens the form as MainForm does. EnterDialog stops at the template file pattern, a hidden string
-        // read empty that Mono's Directory.GetFiles refuses; the test then lists the template, shows the
-        // form and reads and closes its message boxes.
-        Form Open(string type, string template, string combo)
-        {
-            var form = (Form)Activator.CreateInstance(App.GetType(type, true));
-            var stop = Assert.Throws<TargetInvocationException>(() => Call(form, "EnterDialog", group));
-            Assert.IsType<ArgumentException>(stop.InnerException);
-            dynamic templates = F(form, combo);
-            templates.Properties.Items.Add(Activator.CreateInstance(App.GetType("Marketing.Video.FormCreateVideo+TemplateItem", true), template, "Offer"));
-            templates.SelectedIndex = 0;
-            var timer = new Timer { Interval = 200, Enabled = true };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
-                    if (box.GetType().Name.Contains("MessageBox")) { boxes.Add(string.Join(" ", box.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)))); box.Close(); }
-            };
-            form.Show();
-            Application.DoEvents();
-            return form;
-        }
-
+        // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.2.cs:45-47:
+        // the template file pattern is a hidden string read empty, which Mono's Directory.GetFiles
+        // refuses (ArgumentException), so the dialog never shows. Past the stop the test does what
+        // EnterDialog's remaining lines would: it lists the template (lines 58-62), sets OutputRoot
+        // (line 66) and TemplatesRoot (line 73: ReportsFolder, its hidden subfolder read empty) and
+        // lists the template folder (lines 79-85), then shows the form. The group filter (line 40) is
+        // hidden too: read empty it filters nothing, so every campaign is listed.
         [Fact]
-        public void Html5CanvasPagesAreWrittenForTheGroupsCampaign()
+        public void Html5CanvasPagesAreWrittenAndPublishedForTheGroupsCampaign()
         {
-            string template = Setup();
-            Folder("ImagesFolder", Path.Combine(root, "images"));
-            Folder("ReportsFolder", Path.Combine(root, "reports"));
-            string page = Path.Combine(root, "reports", "page");
+            string template = Template(root);
+            string page = Path.Combine(root, "Marketing", "Reports", "page");
             foreach (string sub in new[] { "img", "js", "media" }) Directory.CreateDirectory(Path.Combine(page, sub));
             File.WriteAllText(Path.Combine(page, "index.htm"), "<canvas></canvas>");
-            Form form = Open("Marketing.Html5Canvas.Frm_CreateHtml5CanvasMarketing", template, "TemplateCombo");
-            form.GetType().GetField("OutputRoot", All).SetValue(form, Path.Combine(root, "images"));
-            form.GetType().GetField("TemplatesRoot", All).SetValue(form, Path.Combine(root, "reports"));
-            dynamic folders = F(form, "TemplateFolderCombo");
-            folders.Properties.Items.Add("page");
-            folders.SelectedIndex = 0;
-            ((dynamic)F(form, "ImagesFolderCombo")).SelectedItem = "img";
-            ((dynamic)F(form, "JavascriptFolderCombo")).SelectedItem = "js";
-            ((dynamic)F(form, "MediaFolderCombo")).SelectedItem = "media";
-            ((dynamic)F(form, "Wizard")).SelectedPage = (dynamic)F(form, "configurationPage");
-            Application.DoEvents();
-            ((dynamic)F(form, "CampaignGrid")).SelectAll();
-            Call(form, "GenerateHtml5Canvas", null, EventArgs.Empty);
-
-            string folder = Path.Combine(root, "images", "html5CanvasPages", "html5canvascampaign" + oid);
-            foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
-                Assert.True(File.Exists(Path.Combine(folder, "js", script)), script + "; " + string.Join(" | ", boxes));
-            Assert.Contains("BigSale", File.ReadAllText(Path.Combine(folder, "js", "RuntimeVideo.js")));
-            Assert.True(File.Exists(Path.Combine(folder, "index.htm")));
-            using (var uow = new UnitOfWork())
-                Assert.Equal(Path.Combine(folder, "index.htm"), uow.GetObjectByKey<Campaign>(oid).Html5CanvasLocalWebPage);
-
-            // Publishing sends the pages to the FTP server of the general settings.
-            var ftp = new LoopbackFtp();
-            using (var uow = new UnitOfWork())
+            string folder = null, remoteAfterAbort = "unset";
+            Exception stop = Run("HTML5 canvas pages", () =>
             {
-                new Marketing.BO.GeneralInformation(uow) { FtpServer = "127.0.0.1:" + ftp.Port, FtpUser = "u", FtpPassword = "p", FtpBaseSubdir = "pub", FtpUrlAccess = "http://127.0.0.1/pub" };
-                uow.CommitChanges();
-            }
-            object db = App.GetType("Shared.AppDatabase", true).GetProperty("Database", All).GetValue(null);
-            db.GetType().GetProperty("DataLayer", All).SetValue(db, XpoDefault.DataLayer);
-            Call(form, "StartUpload", null, EventArgs.Empty);
-            var worker = (System.ComponentModel.BackgroundWorker)F(form, "UploadWorker");
-            for (int i = 0; i < 300 && (worker.IsBusy || !((Control)F(form, "PublishButton")).Enabled); i++) { Application.DoEvents(); Thread.Sleep(50); }
-            form.Close();
+                var form = (Form)Activator.CreateInstance(App.GetType("Marketing.Html5Canvas.Frm_CreateHtml5CanvasMarketing", true));
+                Assert.IsType<ArgumentException>(Assert.Throws<TargetInvocationException>(() => form.GetType().GetMethod("EnterDialog").Invoke(form, new object[] { group })).InnerException);
+                ((dynamic)F(form, "TemplateCombo")).Properties.Items.Add(Activator.CreateInstance(App.GetType("Marketing.Video.FormCreateVideo+TemplateItem", true), template, "Offer"));
+                ((dynamic)F(form, "TemplateCombo")).SelectedIndex = 0;
+                form.GetType().GetField("OutputRoot", All).SetValue(form, Folder("ImagesFolder"));
+                form.GetType().GetField("TemplatesRoot", All).SetValue(form, Folder("ReportsFolder"));
+                ((dynamic)F(form, "TemplateFolderCombo")).Properties.Items.Add("page");
+                var timer = new Timer { Interval = 200, Enabled = true };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+                        if (box.GetType().Name.Contains("MessageBox")) { boxes.Add(string.Join(" ", box.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box)))); box.Close(); }
+                };
+                form.Show();
+                // The user picks the template folder (its subfolders and start page are listed), the
+                // subfolders, the group's campaigns, and clicks Generate.
+                ((dynamic)F(form, "TemplateFolderCombo")).SelectedIndex = 0;
+                ((dynamic)F(form, "ImagesFolderCombo")).SelectedItem = "img";
+                ((dynamic)F(form, "JavascriptFolderCombo")).SelectedItem = "js";
+                ((dynamic)F(form, "MediaFolderCombo")).SelectedItem = "media";
+                ((dynamic)F(form, "Wizard")).SelectedPage = (dynamic)F(form, "configurationPage");
+                Application.DoEvents();
+                ((dynamic)F(form, "CampaignGrid")).SelectAll();
+                Click(form, "browseButton");
+                folder = Path.Combine(Folder("ImagesFolder"), "html5CanvasPages", "html5canvascampaign" + oid);
+                Assert.True(File.Exists(Path.Combine(folder, "js", "RuntimeVideo.js")), string.Join(" | ", boxes));
+
+                // Preview: the bar looks for the browser under hidden registry key and browser names
+                // (UcBrowsersBar.Designer.cs:159-226), finds none and says so in an empty message.
+                int said = boxes.Count;
+                typeof(DevExpress.XtraBars.BarItem).GetMethod("OnClick", All).Invoke(F(F(form, "PreviewBar"), "bFirefox"), new object[] { null });
+                Assert.Equal(said + 1, boxes.Count);
+
+                // Publishing aborted while the server holds the first connection sends nothing and
+                // sets no remote page; then publishing sends the pages to the settings' FTP server.
+                var worker = (System.ComponentModel.BackgroundWorker)F(form, "UploadWorker");
+                Action wait = () => { for (int i = 0; i < 300 && (worker.IsBusy || !((Control)F(form, "PublishButton")).Enabled); i++) { Application.DoEvents(); Thread.Sleep(50); } };
+                ftp.Gate.Reset();
+                Click(form, "PublishButton");
+                for (int i = 0; i < 100 && ftp.Accepted == 0; i++) Thread.Sleep(50);
+                Click(form, "AbortButton");
+                ftp.Gate.Set();
+                wait();
+                remoteAfterAbort = ((List<Campaign>)F(form, "campaigns")).Single().Html5CanvasRemoteWebPage;
+                Assert.Empty(ftp.Files);
+                Click(form, "PublishButton");
+                wait();
+                timer.Dispose();
+                form.Close();
+            });
+            Assert.IsType<ArgumentException>(stop);
+            Assert.Null(remoteAfterAbort);
+            foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
+                Assert.True(File.Exists(Path.Combine(folder, "js", script)), script);
+            Assert.Contains("BigSale", File.ReadAllText(Path.Combine(folder, "js", "RuntimeVideo.js")));
             Assert.Contains("BigSale", Encoding.UTF8.GetString(ftp.Files["/pub/html5canvascampaign" + oid + "/js/RuntimeVideo.js"]));
             Assert.True(ftp.Files.ContainsKey("/pub/html5canvascampaign" + oid + "/index.htm"), string.Join(" ", ftp.Files.Keys));
-            using (var uow = new UnitOfWork())
-                Assert.Equal("http://127.0.0.1/pub/html5canvascampaign" + oid + "/index.htm", uow.GetObjectByKey<Campaign>(oid).Html5CanvasRemoteWebPage);
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(root, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
+            {
+                Campaign campaign = uow.GetObjectByKey<Campaign>(oid);
+                Assert.Equal(Path.Combine(folder, "index.htm"), campaign.Html5CanvasLocalWebPage);
+                Assert.Equal("http://127.0.0.1/pub/html5canvascampaign" + oid + "/index.htm", campaign.Html5CanvasRemoteWebPage);
+            }
         }
 
         // A loopback FTP server, one session at a time, keeping the files it receives by path.
@@ -154,6 +197,8 @@ namespace Marketing.Tests.App
         {
             readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
+            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim(true);
+            public volatile int Accepted;
             public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
             public LoopbackFtp() { listener.Start(); new Thread(Serve) { IsBackground = true }.Start(); }
 
@@ -163,6 +208,8 @@ namespace Marketing.Tests.App
                     using (TcpClient client = listener.AcceptTcpClient())
                     using (NetworkStream stream = client.GetStream())
                     {
+                        Accepted++;
+                        Gate.Wait();
                         var r = new StreamReader(stream);
                         var w = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" };
                         string cwd = "/";
@@ -198,15 +245,15 @@ namespace Marketing.Tests.App
             }
         }
 
-        // The video job stops where MainForm creates the form: InitializeComponent unboxes the template
-        // combo's button kind from the form's resources under a hidden name (read empty: no such
-        // resource, so null), FormCreateVideo.cs line 1321.
+        // The video job stops where the group's item creates the form: InitializeComponent unboxes the
+        // template combo's button kind from the form's resources under a hidden name (read empty: no
+        // such resource, so null), FormCreateVideo.cs:1321.
         [Fact]
-        public void VideoFormStopsAtItsHiddenResourceNames()
+        public void VideoStopsAtItsHiddenResourceNames()
         {
-            var stop = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(App.GetType("Marketing.Video.FormCreateVideo", true)));
-            Assert.IsType<NullReferenceException>(stop.InnerException);
-            Assert.Contains("InitializeComponent", stop.InnerException.StackTrace);
+            Exception stop = Run("Campaign video");
+            Assert.IsType<NullReferenceException>(stop);
+            Assert.Contains("FormCreateVideo.InitializeComponent", stop.StackTrace);
         }
     }
 }

@@ -62,6 +62,8 @@ namespace Marketing.Html5Canvas
                     UploadWorker.ReportProgress(0, folder);
                     UploadFolder(MergeFieldRegistry.CombineUri(root, Path.GetFileName(folder)), folder, ftp);
                 }
+                // An abort after the loop's last check leaves files unsent: no remote page then.
+                e.Cancel = UploadWorker.CancellationPending;
                 e.Result = info.StartPage;
             }
         }
