@@ -92,7 +92,7 @@ namespace Marketing.Tests.App
         }
 
         // A timeline template with a picture and a text that binds the campaign's name.
-        static string Template(string root)
+        string Template()
         {
             MediaGlobals.RegisterMediaShapes();
             string picture = Path.Combine(root, "red.png");
@@ -110,17 +110,19 @@ namespace Marketing.Tests.App
             return file;
         }
 
-        // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.2.cs:45-47:
-        // the template file pattern is a hidden string read empty, which Mono's Directory.GetFiles
-        // refuses (ArgumentException), so the dialog never shows. Past the stop the test does what
-        // EnterDialog's remaining lines would: it lists the template (lines 58-62), sets OutputRoot
-        // (line 66) and TemplatesRoot (line 73: ReportsFolder, its hidden subfolder read empty) and
-        // lists the template folder (lines 79-85), then shows the form. The group filter (line 40) is
-        // hidden too: read empty it filters nothing, so every campaign is listed.
+        // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.2.cs:45:
+        // Directory.GetFiles with the template file pattern, a hidden string read empty, which Mono
+        // refuses (ArgumentException), so the dialog never shows. (Nothing in the program sets
+        // TimelineGlobals.Preferences.TemplatesPath, read empty too: Template() sets it.) Past the
+        // stop the test does what lines 58-88 would: lists the template (58-65), sets OutputRoot (68)
+        // and TemplatesRoot (73: ReportsFolder, its hidden subfolder read empty), lists the template
+        // folder (78-85) and shows the form (88, modeless here). The group filter (line 40) is hidden
+        // too: read empty it filters nothing, so every campaign is listed. The program runs
+        // unlicensed (FeatureFlags None): the check at .3.cs:34 blocks only the flags Bit7 alone.
         [Fact]
         public void Html5CanvasPagesAreWrittenAndPublishedForTheGroupsCampaign()
         {
-            string template = Template(root);
+            string template = Template();
             string page = Path.Combine(root, "Marketing", "Reports", "page");
             foreach (string sub in new[] { "img", "js", "media" }) Directory.CreateDirectory(Path.Combine(page, sub));
             File.WriteAllText(Path.Combine(page, "index.htm"), "<canvas></canvas>");
@@ -178,6 +180,7 @@ namespace Marketing.Tests.App
                 form.Close();
             });
             Assert.IsType<ArgumentException>(stop);
+            Assert.Equal(0, Convert.ToInt32(Launcher.GetProperty("FeatureFlags").GetValue(null)));
             Assert.Null(remoteAfterAbort);
             foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
                 Assert.True(File.Exists(Path.Combine(folder, "js", script)), script);
