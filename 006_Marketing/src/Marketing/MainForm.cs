@@ -63,9 +63,12 @@ namespace Marketing
             LauncherProgram.ReportsFolder = Path.Combine(root, "Reports");
             LauncherProgram.BackupFolder = Path.Combine(root, "Data");
             LauncherProgram.LogFolder = Path.Combine(root, "Log");
+            LauncherProgram.VideosFolder = Path.Combine(root, "Videos");
+            VideoTimeline.Engine.TimelineGlobals.Preferences.TemplatesPath = Path.Combine(root, "Templates");
             LauncherProgram.DatabaseName = "marketing";
             foreach (string folder in new[] { LauncherProgram.ExportFolder, LauncherProgram.TempFolder, LauncherProgram.ImagesFolder,
-                LauncherProgram.ReportsFolder, LauncherProgram.LogFolder, Path.Combine(LauncherProgram.BackupFolder, LauncherProgram.DatabaseName) })
+                LauncherProgram.ReportsFolder, LauncherProgram.LogFolder, LauncherProgram.VideosFolder,
+                VideoTimeline.Engine.TimelineGlobals.Preferences.TemplatesPath, Path.Combine(LauncherProgram.BackupFolder, LauncherProgram.DatabaseName) })
                 Directory.CreateDirectory(folder);
         }
 

@@ -141,6 +141,11 @@ namespace Marketing.Forms
         public RibbonFormEditTempl()
         {
             InitializeComponent();
+            // InsertCanvasTemplate (RibbonFormEditTempl.cs) has no item in the designer: it gets one beside the merge fields.
+            var canvasItem = new BarButtonItem { Caption = "HTML5 canvas" };
+            canvasItem.ItemClick += InsertCanvasTemplate;
+            ribbon.Items.Add(canvasItem);
+            mailMergeRibbonPageGroup1.ItemLinks.Add(canvasItem);
         }
 
         /// <summary>
