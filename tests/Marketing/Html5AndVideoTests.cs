@@ -97,7 +97,6 @@ namespace Marketing.Tests.App
             MediaGlobals.RegisterMediaShapes();
             string picture = Path.Combine(root, "red.png");
             using (var red = new Bitmap(8, 8)) red.Save(picture);
-            TimelineGlobals.Preferences.TemplatesPath = Directory.CreateDirectory(Path.Combine(root, "templates")).FullName;
             var source = new TracksSource { Description = "Offer" };
             new MemSourceStorage(source).New();
             source.Width = 64; source.Height = 48;
@@ -112,8 +111,7 @@ namespace Marketing.Tests.App
 
         // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.2.cs:45:
         // Directory.GetFiles with the template file pattern, a hidden string read empty, which Mono
-        // refuses (ArgumentException), so the dialog never shows. (Nothing in the program sets
-        // TimelineGlobals.Preferences.TemplatesPath, read empty too: Template() sets it.) Past the
+        // refuses (ArgumentException), so the dialog never shows. Past the
         // stop the test does what lines 58-88 would: lists the template (58-65), sets OutputRoot (68)
         // and TemplatesRoot (73: ReportsFolder, its hidden subfolder read empty), lists the template
         // folder (78-85) and shows the form (88, modeless here). The group filter (line 40) is hidden
