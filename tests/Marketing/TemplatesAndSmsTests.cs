@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraBars;
 using Marketing.BO;
+using MarketingBO;
 using Xunit;
 
 namespace Marketing.Tests.App
@@ -83,6 +86,81 @@ namespace Marketing.Tests.App
                 Assert.Contains("MERGEFIELD \"Name\"", System.Text.Encoding.Default.GetString(saved.Template));
                 Assert.Contains("Dear", saved.CodeHtml);
             }
+        }
+
+        // Send mails: the campaign and template are chosen, the customers of one group listed, and
+        // each gets its merged message from the SMTP server the settings name (a loopback one here).
+        [Fact]
+        public void SendMailsMergesAndSendsToTheGroupsCustomers()
+        {
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            var mails = new List<string>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var c = smtp.AcceptTcpClient())
+                        {
+                            var r = new StreamReader(c.GetStream());
+                            var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                            w.WriteLine("220 test");
+                            for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
+                                if (l.StartsWith("DATA"))
+                                {
+                                    w.WriteLine("354 go");
+                                    var m = new System.Text.StringBuilder();
+                                    for (string d; (d = r.ReadLine()) != "."; ) m.AppendLine(d);
+                                    lock (mails) mails.Add(m.ToString());
+                                    w.WriteLine("250 ok");
+                                }
+                                else w.WriteLine("250 ok");
+                            w.WriteLine("221 bye");
+                        }
+                }
+                catch (SocketException) { }
+            }) { IsBackground = true }.Start();
+            string dir = Path.Combine(home, "Marketing", "Data", "marketing");
+            Directory.CreateDirectory(dir);
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
+            {
+                new GeneralInformation(uow) { Name = "Shop", Email = "shop@test.example", ServerSMTP = "127.0.0.1", SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
+                new Campaign(uow) { Name = "Sale" };
+                new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!}") };
+                var group = new Group(uow) { Name = "VIP" };
+                new Customer(uow) { Name = "Ana", Email = "ana@test.example", URLPhoto = "ana.png", Group = group };
+                new Customer(uow) { Name = "Ben", Email = "ben@test.example", URLPhoto = "ben.png", Group = group };
+                new Customer(uow) { Name = "Carl", Email = "carl@test.example", URLPhoto = "carl.png" };
+                uow.CommitChanges();
+            }
+            Run("Send mails", form =>
+            {
+                File.AppendAllText("/tmp/mails.log", form.GetType() + " " + form.Text + "\n");
+                if (!(form is Marketing.Forms.FormSendMailsWizard)) { File.AppendAllText("/tmp/mails.log", string.Join(" ", form.GetType().GetFields(All).Select(f => f.Name + "=" + f.GetValue(form))) + "\n"); return; }
+                var wizard = (DevExpress.XtraWizard.WizardControl)F(form, "wizardControl1");
+                var worker = (System.ComponentModel.BackgroundWorker)F(form, "bwSendMail");
+                worker.RunWorkerCompleted += (s, e) => { File.AppendAllText("/tmp/mails.log", "STATUS: " + ((Control)F(form, "meStatus")).Text + e.Error); form.BeginInvoke((Action)form.Close); };
+                form.BeginInvoke((Action)(() =>
+                { try {
+                    File.AppendAllText("/tmp/mails.log", "start\n");
+                    ((ListBox)F(form, "lbDiffusionList")).SelectedIndex = 0;
+                    ((ListBox)F(form, "lbInterest")).SelectedIndex = 0;
+                    wizard.SelectedPageIndex = 2;
+                    var groups = (XPCollection)((DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign")).Properties.DataSource;
+                    ((DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign")).EditValue = groups.Cast<Group>().Single();
+                    wizard.SelectedPageIndex = 3;
+                    wizard.SelectedPageIndex = 4;
+                    ((DevExpress.XtraEditors.SimpleButton)F(form, "btnReporteListaDistribucion")).PerformClick();
+                    File.AppendAllText("/tmp/mails.log", "clicked\n");
+                } catch (Exception ex) { File.AppendAllText("/tmp/mails.log", ex + "\n"); form.Close(); } }));
+            });
+            smtp.Stop();
+            Console.WriteLine(string.Join("\n", boxes));
+            Console.WriteLine(string.Join("\n=====\n", mails));
+            // Only the group's two customers, each with the template merged with their own name.
+            Assert.Equal(new[] { "To: ana@test.example Dear Ana!", "To: ben@test.example Dear Ben!" }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")).Trim() + " " +
+                System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<[^>]*>", "")).OrderBy(m => m));
         }
     }
 }

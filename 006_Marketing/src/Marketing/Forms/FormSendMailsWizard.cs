@@ -169,6 +169,7 @@ namespace Marketing.Forms
                 FormatDate = generalConfiguration.FormatDate;
                 // Same folder as pathhtml.
                 pathImages = Path.Combine(LauncherProgram.ExportFolder, "images") + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(pathImages);
                 ServiceVideo = generalConfiguration.ServiceVideo;
                 ServicePhoto = generalConfiguration.ServicePhoto;
             }
@@ -1292,7 +1293,6 @@ namespace Marketing.Forms
             this.lueCampaign.Properties.DisplayMember = "Name";
             this.lueCampaign.Properties.NullText = "Seleccione una campaña";
             this.lueCampaign.Properties.PopupFormSize = new System.Drawing.Size(560, 145);
-            this.lueCampaign.Properties.ValueMember = "Oid";
             this.lueCampaign.Properties.View = this.arTemplatesView;
             this.lueCampaign.Size = new System.Drawing.Size(573, 20);
             this.lueCampaign.StyleController = this.layoutControl3;
