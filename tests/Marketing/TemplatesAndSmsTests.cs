@@ -88,10 +88,11 @@ namespace Marketing.Tests.App
             }
         }
 
-        // Send mails: the campaign and template are chosen, the customers of one group listed, and
-        // each gets its merged message from the SMTP server the settings name (a loopback one here).
+        // Send mails: campaign and template chosen, the customers filtered by group, campaign interest
+        // and the map's selection; each gets the merged message from the SMTP server the settings
+        // name, the template's picture uploaded once through the FTP plug-in that ServicePhoto names.
         [Fact]
-        public void SendMailsMergesAndSendsToTheGroupsCustomers()
+        public void SendMailsSendsTheMergedMessageToTheFilteredCustomers()
         {
             var smtp = new TcpListener(IPAddress.Loopback, 0);
             smtp.Start();
@@ -107,60 +108,84 @@ namespace Marketing.Tests.App
                             var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
                             w.WriteLine("220 test");
                             for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
+                            {
                                 if (l.StartsWith("DATA"))
                                 {
                                     w.WriteLine("354 go");
                                     var m = new System.Text.StringBuilder();
-                                    for (string d; (d = r.ReadLine()) != "."; ) m.AppendLine(d);
+                                    for (string d; (d = r.ReadLine()) != ".";) m.Append(d).Append('\n');
                                     lock (mails) mails.Add(m.ToString());
-                                    w.WriteLine("250 ok");
                                 }
-                                else w.WriteLine("250 ok");
-                            w.WriteLine("221 bye");
+                                w.WriteLine("250 ok");
+                            }
                         }
                 }
-                catch (SocketException) { }
+                catch (SocketException) { } // stopped
             }) { IsBackground = true }.Start();
-            string dir = Path.Combine(home, "Marketing", "Data", "marketing");
+            string dir = Path.Combine(home, "Marketing", "Data", "marketing"), bin = Path.GetDirectoryName(Launcher.Assembly.Location);
             Directory.CreateDirectory(dir);
-            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
+            Directory.CreateDirectory(Path.Combine(bin, "Plugins"));
+            File.Copy(Path.Combine(bin, "..", "..", "..", "006_Marketing", "bin", "Release", "Plugins", "FTPUploader.dll"), Path.Combine(bin, "Plugins", "FTPUploader.dll"), true);
+            using (var ftp = new Marketing.Tests.Uploaders.LoopbackFtp(false))
+            using (var web = new Marketing.Tests.Uploaders.LoopbackHttp(h => ""))
             {
-                new GeneralInformation(uow) { Name = "Shop", Email = "shop@test.example", ServerSMTP = "127.0.0.1", SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
-                new Campaign(uow) { Name = "Sale" };
-                new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!}") };
-                var group = new Group(uow) { Name = "VIP" };
-                new Customer(uow) { Name = "Ana", Email = "ana@test.example", URLPhoto = "ana.png", Group = group };
-                new Customer(uow) { Name = "Ben", Email = "ben@test.example", URLPhoto = "ben.png", Group = group };
-                new Customer(uow) { Name = "Carl", Email = "carl@test.example", URLPhoto = "carl.png" };
-                uow.CommitChanges();
+                Directory.CreateDirectory(Path.Combine(home, "BrareDex", "MarketingData", "Plugins"));
+                File.WriteAllText(Path.Combine(home, "BrareDex", "MarketingData", "Plugins", "FTPInfo.xml"), "<FTP><Data><ServerImages>" + ftp.Url + "img/</ServerImages><ServerVideos/><User>u</User><Password>p</Password><URLImages>" + web.Url + "/img/</URLImages><URLVideos/></Data></FTP>");
+                string picture = Path.Combine(home, "logo.png");
+                new System.Drawing.Bitmap(4, 4).Save(picture);
+                using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
+                {
+                    new GeneralInformation(uow) { Name = "Shop", Email = "shop@test.example", ServicePhoto = "FTP", ServerSMTP = "127.0.0.1", SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
+                    var golf = new UserInterest(uow) { Name = "Golf" };
+                    new CampaignInterestDet(uow) { Campaign = new Campaign(uow) { Name = "Sale" }, Interest = golf };
+                    new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!\{INCLUDEPICTURE """ + picture + @"""\}}") };
+                    var vip = new Group(uow) { Name = "VIP" };
+                    // Ben lacks the interest, Carl the group, Dora is not on the map's list (Oids 1, 2, 3, 5).
+                    foreach (string c in new[] { "Ana+", "Ben", "Carl+", "Dora+", "Eva+" })
+                    {
+                        // The merge table is keyed by the customer's URLPhoto, so it must be set.
+                        var customer = new Customer(uow) { Name = c.TrimEnd('+'), Email = c.TrimEnd('+').ToLower() + "@test.example", URLPhoto = c, Group = c == "Carl+" ? null : vip };
+                        if (c.EndsWith("+")) new UserInterestDet(uow) { Customer = customer, Interest = golf };
+                    }
+                    uow.CommitChanges();
+                }
+                string interests = null;
+                Exception error = null;
+                Run("Send mails", form =>
+                {
+                    var wizard = (DevExpress.XtraWizard.WizardControl)F(form, "wizardControl1");
+                    ((System.ComponentModel.BackgroundWorker)F(form, "bwSendMail")).RunWorkerCompleted += (s, e) => form.BeginInvoke((Action)form.Close);
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            ((ListBox)F(form, "lbDiffusionList")).SelectedIndex = 0;
+                            ((ListBox)F(form, "lbInterest")).SelectedIndex = 0;
+                            ((Marketing.MainForm)Launcher.GetProperty("MainWindow", All).GetValue(null)).MapFilteredCustomerOids.AddRange(new[] { 1, 2, 3, 5 });
+                            wizard.SelectedPageIndex = 2;
+                            interests = ((Control)F(form, "txtInterest")).Text;
+                            var groups = (DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign");
+                            groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Single();
+                            ((DevExpress.XtraEditors.CheckEdit)F(form, "chkMailsProcessed")).Checked = true;
+                            ((DevExpress.XtraEditors.CheckEdit)F(form, "chkFilterInterest")).Checked = true;
+                            wizard.SelectedPageIndex = 3;
+                            wizard.SelectedPageIndex = 4;
+                            ((DevExpress.XtraEditors.SimpleButton)F(form, "btnReporteListaDistribucion")).PerformClick();
+                        }
+                        catch (Exception ex) { error = ex; form.Close(); }
+                    }));
+                });
+                smtp.Stop();
+                Assert.Null(error);
+                Assert.Empty(boxes);
+                Assert.Equal("Golf", interests);
+                string img = "<img src=\"" + web.Url + "/img/image0.png\">";
+                Assert.Equal(new[] { "To: ana@test.example Dear Ana!" + img, "To: eva@test.example Dear Eva!" + img }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")) + " " +
+                    System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<(?!img)[^>]*>", "")).OrderBy(m => m));
+                // Uploaded once (for the preview); each message found it still on the web server.
+                Assert.Single(ftp.Stored);
+                Assert.Equal(2, web.Requests.Count);
             }
-            Run("Send mails", form =>
-            {
-                File.AppendAllText("/tmp/mails.log", form.GetType() + " " + form.Text + "\n");
-                if (!(form is Marketing.Forms.FormSendMailsWizard)) { File.AppendAllText("/tmp/mails.log", string.Join(" ", form.GetType().GetFields(All).Select(f => f.Name + "=" + f.GetValue(form))) + "\n"); return; }
-                var wizard = (DevExpress.XtraWizard.WizardControl)F(form, "wizardControl1");
-                var worker = (System.ComponentModel.BackgroundWorker)F(form, "bwSendMail");
-                worker.RunWorkerCompleted += (s, e) => { File.AppendAllText("/tmp/mails.log", "STATUS: " + ((Control)F(form, "meStatus")).Text + e.Error); form.BeginInvoke((Action)form.Close); };
-                form.BeginInvoke((Action)(() =>
-                { try {
-                    File.AppendAllText("/tmp/mails.log", "start\n");
-                    ((ListBox)F(form, "lbDiffusionList")).SelectedIndex = 0;
-                    ((ListBox)F(form, "lbInterest")).SelectedIndex = 0;
-                    wizard.SelectedPageIndex = 2;
-                    var groups = (XPCollection)((DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign")).Properties.DataSource;
-                    ((DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign")).EditValue = groups.Cast<Group>().Single();
-                    wizard.SelectedPageIndex = 3;
-                    wizard.SelectedPageIndex = 4;
-                    ((DevExpress.XtraEditors.SimpleButton)F(form, "btnReporteListaDistribucion")).PerformClick();
-                    File.AppendAllText("/tmp/mails.log", "clicked\n");
-                } catch (Exception ex) { File.AppendAllText("/tmp/mails.log", ex + "\n"); form.Close(); } }));
-            });
-            smtp.Stop();
-            Console.WriteLine(string.Join("\n", boxes));
-            Console.WriteLine(string.Join("\n=====\n", mails));
-            // Only the group's two customers, each with the template merged with their own name.
-            Assert.Equal(new[] { "To: ana@test.example Dear Ana!", "To: ben@test.example Dear Ben!" }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")).Trim() + " " +
-                System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<[^>]*>", "")).OrderBy(m => m));
         }
     }
 }
