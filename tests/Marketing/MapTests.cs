@@ -7,7 +7,12 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Drawing;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 using DevExpress.XtraBars;
+using global::MarketingBO;
+using global::SolleVik.Core;
 using Marketing.Map;
 using Xunit;
 
@@ -19,11 +24,12 @@ namespace Marketing.Tests.App
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         // Starts the program, clicks MainForm's "Customer map" item and runs job on the map window
-        // once it shows; the map and MainForm are closed afterwards.
-        static void OnMap(Action<MapMainForm> job)
+        // once it shows; the map and MainForm are closed afterwards. prepare gets the data folder first.
+        static void OnMap(Action<MapMainForm> job, Action<string> prepare = null)
         {
             string home = Path.Combine(Path.GetTempPath(), "marketing-map-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
+            if (prepare != null) prepare(home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             Type launcher = Assembly.Load("Marketing").GetType("Shared.LauncherProgram", true);
             Func<string, object> get = name => launcher.GetProperty(name, Statics).GetValue(null);
@@ -113,6 +119,43 @@ namespace Marketing.Tests.App
             Assert.Contains("/maps/api/geocode/json?address=Main", request);
             Assert.Equal(59.5, lat);
             Assert.Equal(10.25, lng);
+        }
+
+        static void Mouse(Control map, string what, Point at)
+        {
+            map.GetType().GetMethod("On" + what, All).Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+        }
+
+        // A customer placed with the place-markers tool, then dragged with no tool running: the
+        // marker moves and the customer's latitude and longitude in the database follow.
+        [Fact]
+        public void DraggingACustomerMarkerSavesItsPosition()
+        {
+            string home = null; PointReal to = new PointReal();
+            OnMap(map =>
+            {
+                var uow = ((global::Marketing.MainForm)Assembly.Load("Marketing").GetType("Shared.LauncherProgram").GetProperty("MainWindow", Statics).GetValue(null)).Uow;
+                new Customer(uow) { Name = "Ana" }.Save();
+                uow.CommitChanges();
+                var mc = map.MapControl;
+                mc.TileMap.Zoom = 15;
+                mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
+                Point a = new Point(mc.Width / 2, mc.Height / 2), b = new Point(a.X + 40, a.Y - 30);
+                map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
+                Mouse(mc, "MouseDown", a);
+                Mouse(mc, "MouseUp", a);
+                ((Form)map.GetType().GetField("formPlaceCustomersOnMap", All).GetValue(map)).Close();
+                Mouse(mc, "MouseDown", a);
+                Mouse(mc, "MouseMove", b);
+                Mouse(mc, "MouseUp", b);
+                to = mc.Grapher.PointToReal(b);
+            }, h => { home = h; Directory.CreateDirectory(Path.Combine(h, "MarkerImages")); new Bitmap(32, 32).Save(Path.Combine(h, "MarkerImages", "pin.png")); });
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
+            {
+                var customer = new XPCollection<Customer>(uow).Single();
+                Assert.Equal(to.Y, customer.Latitude, 9);
+                Assert.Equal(to.X, customer.Longitude, 9);
+            }
         }
     }
 }

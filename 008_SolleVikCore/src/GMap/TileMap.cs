@@ -10,10 +10,11 @@ namespace SolleVik.Core.GMap
         private int _Zoom;
         private int _MinZoom = 1;
         private int _MaxZoom = 17;
+        private PointReal _CurrentPositionGPixel;
 
         public MapType MapType { get; set; }
 
-        /// <summary>The zoom level, kept within MinZoom..MaxZoom.</summary>
+        /// <summary>The zoom level, kept within MinZoom..MaxZoom; the view keeps its centre.</summary>
         public int Zoom
         {
             get { return _Zoom; }
@@ -21,7 +22,9 @@ namespace SolleVik.Core.GMap
             {
                 int z = Math.Max(_MinZoom, Math.Min(_MaxZoom, value));
                 if (z == _Zoom) return;
+                double f = Math.Pow(2, z - _Zoom);
                 _Zoom = z;
+                CurrentPositionGPixel = new PointReal(_CurrentPositionGPixel.X * f, _CurrentPositionGPixel.Y * f);
                 if (ZoomChanged != null) ZoomChanged(this, EventArgs.Empty);
             }
         }
@@ -34,7 +37,11 @@ namespace SolleVik.Core.GMap
         public SizeReal? TileScale { get; set; }
 
         /// <summary>The global pixel (at the current zoom) at the centre of the view.</summary>
-        public PointReal CurrentPositionGPixel { get; set; }
+        public PointReal CurrentPositionGPixel
+        {
+            get { return _CurrentPositionGPixel; }
+            set { _CurrentPositionGPixel = value; if (ViewChanged != null) ViewChanged(this, EventArgs.Empty); }
+        }
 
         /// <summary>True while the user drags the map.</summary>
         public bool IsDragging { get; set; }
@@ -42,6 +49,8 @@ namespace SolleVik.Core.GMap
         public bool ShowTileGridLines { get; set; }
 
         public event EventHandler ZoomChanged;
+        /// <summary>Raised when the zoom or the position changes (the view moves).</summary>
+        public event EventHandler ViewChanged;
         public event EventHandler TileLoadStart;
         public event TileLoadComplete TileLoadComplete;
 

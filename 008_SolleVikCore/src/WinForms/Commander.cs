@@ -21,8 +21,8 @@ namespace SolleVik.WinForms
 
     /// <summary>
     /// Drives the map controls: hands their mouse events to the running action (one at a time;
-    /// starting another suspends or stops it), draws and feeds the overlay controls, and tracks
-    /// the shape under the mouse (ShapeEnter/ShapeLeave).
+    /// starting another suspends or stops it; MapDefaultAction while none runs), draws and feeds
+    /// the overlay controls, and tracks the shape under the mouse (ShapeEnter/ShapeLeave).
     /// </summary>
     public class Commander : Component
     {
@@ -32,13 +32,14 @@ namespace SolleVik.WinForms
         private readonly Stack<MapAction> _Suspended = new Stack<MapAction>();
         private readonly HashSet<MapControl> _Hooked = new HashSet<MapControl>();
         private MapAction _Current;
+        private MapAction _Default;
         private MapControl _Focused;
         private Layer _TrackedLayer;
         private int _TrackedOid = -1;
 
-        public Commander() { }
+        public Commander() { _MapControls.Added = Hook; }
 
-        public Commander(IContainer container)
+        public Commander(IContainer container) : this()
         {
             if (container != null) container.Add(this);
         }
@@ -59,15 +60,8 @@ namespace SolleVik.WinForms
         public event ShapeEnterEventHandler ShapeEnter;
         public event ShapeEventHandler ShapeLeave;
 
-        /// <summary>The map controls; each one added is hooked on first use.</summary>
-        public MapControls MapControls
-        {
-            get
-            {
-                foreach (MapControlItem item in _MapControls) Hook(item.MapControl);
-                return _MapControls;
-            }
-        }
+        /// <summary>The map controls; each one added is hooked as it is added.</summary>
+        public MapControls MapControls { get { return _MapControls; } }
 
         public List<OverlayControl> OverlayControls { get { return _OverlayControls; } }
 
@@ -101,10 +95,11 @@ namespace SolleVik.WinForms
                 foreach (OverlayControl oc in _OverlayControls) if (oc.MapControl == mc) oc.MouseMove(e2);
                 TrackShape(mc, e);
             }
-            if (_Current == null) return;
-            if (kind == 0) _Current.OnMouseDown(e2);
-            else if (kind == 1) _Current.OnMouseMove(e2);
-            else _Current.OnMouseUp(e2);
+            // With no action running, the mouse selects and moves shapes.
+            MapAction action = _Current ?? (_Default ?? (_Default = new Actions.MapDefaultAction { Commander = this }));
+            if (kind == 0) action.OnMouseDown(e2);
+            else if (kind == 1) action.OnMouseMove(e2);
+            else action.OnMouseUp(e2);
         }
 
         /// <summary>Raises ShapeEnter/ShapeLeave as the mouse moves onto or off a shape of the tracked layer.</summary>

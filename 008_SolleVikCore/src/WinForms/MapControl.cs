@@ -53,6 +53,7 @@ namespace SolleVik.WinForms
                 _GraphicMaster = new GraphicMaster(value, new Grapher(96, 96));
                 _GraphicMaster.Grapher.PreserveAspectRatio = preserve;
                 _GraphicMaster.RepaintNeeded += OnRepaintNeeded;
+                _GraphicMaster.TileMap.ViewChanged += (s, e) => { SetTileView(); Invalidate(); };
                 if (type != MapType.Default) _GraphicMaster.MapType = type;
                 SetView();
             }
@@ -120,6 +121,15 @@ namespace SolleVik.WinForms
             RectReal area = Grapher.CurrentParams.VisualWindow;
             Grapher.SetViewPort(ClientSize);
             Grapher.SetWindow(area.IsEmpty || area.IsInvalid ? _Gis.Bounds : area);
+            SetTileView();
+        }
+
+        /// <summary>The tile view: the global pixels of the tile zoom around TileMap's position, one to one on screen.</summary>
+        private void SetTileView()
+        {
+            PointReal c = TileMap.CurrentPositionGPixel;
+            Grapher.TileZoom = TileMap.Zoom;
+            Grapher.TileWindow(c.X - ClientSize.Width / 2.0, c.X + ClientSize.Width / 2.0, c.Y - ClientSize.Height / 2.0, c.Y + ClientSize.Height / 2.0);
         }
 
         protected override void OnResize(EventArgs e)
@@ -232,9 +242,13 @@ namespace SolleVik.WinForms
     /// <summary>The map controls a commander drives.</summary>
     public class MapControls : List<MapControlItem>
     {
+        /// <summary>Told of each map control added (the commander hooks its events).</summary>
+        internal Action<MapControl> Added;
+
         public void Add(MapControl mapControl)
         {
             Add(new MapControlItem(mapControl));
+            if (Added != null) Added(mapControl);
         }
     }
 
