@@ -126,36 +126,86 @@ namespace Marketing.Tests.App
             map.GetType().GetMethod("On" + what, All).Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
         }
 
-        // A customer placed with the place-markers tool, then dragged with no tool running: the
-        // marker moves and the customer's latitude and longitude in the database follow.
+        static void AddCustomer(string name)
+        {
+            var uow = ((global::Marketing.MainForm)Assembly.Load("Marketing").GetType("Shared.LauncherProgram").GetProperty("MainWindow", Statics).GetValue(null)).Uow;
+            new Customer(uow) { Name = name }.Save();
+            uow.CommitChanges();
+        }
+
+        // Adds customer Ana, centres the map on 59.5 N 10.25 E at zoom 15 and places her marker
+        // there with the place-markers tool; gives the marker's pixel.
+        static Point PlaceCustomer(MapMainForm map)
+        {
+            AddCustomer("Ana");
+            var mc = map.MapControl;
+            mc.TileMap.Zoom = 15;
+            mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
+            Point a = new Point(mc.Width / 2, mc.Height / 2);
+            map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
+            Mouse(mc, "MouseDown", a);
+            Mouse(mc, "MouseUp", a);
+            ((Form)map.GetType().GetField("formPlaceCustomersOnMap", All).GetValue(map)).Close();
+            return a;
+        }
+
+        // Marker images in the data folder give the markers their size (MarkerShape bounds).
+        static void MarkerImages(string home)
+        {
+            Directory.CreateDirectory(Path.Combine(home, "MarkerImages"));
+            new Bitmap(32, 32).Save(Path.Combine(home, "MarkerImages", "pin.png"));
+        }
+
+        // A placed customer marker dragged with no tool running moves, and the customer's
+        // latitude and longitude in the database follow.
         [Fact]
         public void DraggingACustomerMarkerSavesItsPosition()
         {
             string home = null; PointReal to = new PointReal();
             OnMap(map =>
             {
-                var uow = ((global::Marketing.MainForm)Assembly.Load("Marketing").GetType("Shared.LauncherProgram").GetProperty("MainWindow", Statics).GetValue(null)).Uow;
-                new Customer(uow) { Name = "Ana" }.Save();
-                uow.CommitChanges();
-                var mc = map.MapControl;
-                mc.TileMap.Zoom = 15;
-                mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
-                Point a = new Point(mc.Width / 2, mc.Height / 2), b = new Point(a.X + 40, a.Y - 30);
-                map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
-                Mouse(mc, "MouseDown", a);
-                Mouse(mc, "MouseUp", a);
-                ((Form)map.GetType().GetField("formPlaceCustomersOnMap", All).GetValue(map)).Close();
-                Mouse(mc, "MouseDown", a);
-                Mouse(mc, "MouseMove", b);
-                Mouse(mc, "MouseUp", b);
-                to = mc.Grapher.PointToReal(b);
-            }, h => { home = h; Directory.CreateDirectory(Path.Combine(h, "MarkerImages")); new Bitmap(32, 32).Save(Path.Combine(h, "MarkerImages", "pin.png")); });
+                Point a = PlaceCustomer(map), b = new Point(a.X + 40, a.Y - 30);
+                Mouse(map.MapControl, "MouseDown", a);
+                Mouse(map.MapControl, "MouseMove", b);
+                Mouse(map.MapControl, "MouseUp", b);
+                to = map.MapControl.Grapher.PointToReal(b);
+            }, h => MarkerImages(home = h));
             using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
             {
                 var customer = new XPCollection<Customer>(uow).Single();
                 Assert.Equal(to.Y, customer.Latitude, 9);
                 Assert.Equal(to.X, customer.Longitude, 9);
             }
+        }
+
+        // Locating a placed customer: the find-customer window centres the map on her, and the
+        // customer form in map mode goes to her when her marker is clicked.
+        [Fact]
+        public void LocateCustomerCentresTheMapAndPicksHerMarker()
+        {
+            PointReal centre = new PointReal(); object picked = null;
+            OnMap(map =>
+            {
+                Point a = PlaceCustomer(map);
+                AddCustomer("Bob");
+                var mc = map.MapControl;
+                mc.TileMap.CurrentPositionGPixel = new PointReal(0, 0);
+                map.GetType().GetMethod("cmdFindCustomer_ItemClick", All).Invoke(map, new object[] { null, null });
+                var find = (Form)map.GetType().GetField("formFindCustomer", All).GetValue(map);
+                find.GetType().GetMethod("buttonShow_Click", All).Invoke(find, new object[] { null, EventArgs.Empty });
+                find.Close();
+                centre = mc.Grapher.PointToReal(a);
+                map.GetType().GetMethod("cmdLocateCustomer_ItemClick", All).Invoke(map, new object[] { null, null });
+                var form = (Form)map.GetType().GetField("formCustomer", All).GetValue(map);
+                var customers = (BindingSource)form.GetType().GetField("customerBindingSource", All).GetValue(form);
+                customers.Position = 1;
+                Mouse(mc, "MouseDown", a);
+                picked = customers.Current;
+                form.Close();
+            }, MarkerImages);
+            Assert.Equal(59.5, centre.Lat, 4);
+            Assert.Equal(10.25, centre.Lng, 4);
+            Assert.Equal("Ana", ((Customer)picked).Name);
         }
     }
 }
