@@ -133,15 +133,15 @@ namespace Marketing.Tests.App
             uow.CommitChanges();
         }
 
-        // Adds customer Ana, centres the map on 59.5 N 10.25 E at zoom 15 and places her marker
-        // there with the place-markers tool; gives the marker's pixel.
-        static Point PlaceCustomer(MapMainForm map)
+        // Adds a customer, centres the map on 59.5 N 10.25 E at zoom 15 and places the marker dx
+        // pixels right of the centre with the place-markers tool; gives the marker's pixel.
+        static Point PlaceCustomer(MapMainForm map, string name = "Ana", int dx = 0)
         {
-            AddCustomer("Ana");
+            AddCustomer(name);
             var mc = map.MapControl;
             mc.TileMap.Zoom = 15;
             mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
-            Point a = new Point(mc.Width / 2, mc.Height / 2);
+            Point a = new Point(mc.Width / 2 + dx, mc.Height / 2);
             map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
             Mouse(mc, "MouseDown", a);
             Mouse(mc, "MouseUp", a);
@@ -206,6 +206,42 @@ namespace Marketing.Tests.App
             Assert.Equal(59.5, centre.Lat, 4);
             Assert.Equal(10.25, centre.Lng, 4);
             Assert.Equal("Ana", ((Customer)picked).Name);
+        }
+
+        // Filters of the customers layer: an expression over the customers' fields keeps the
+        // markers of the customers it selects; the query tool keeps the markers inside a sector.
+        [Fact]
+        public void FiltersKeepTheMatchingCustomerMarkers()
+        {
+            int[] byExpression = null, bySector = null;
+            OnMap(map =>
+            {
+                Point a = PlaceCustomer(map);
+                PlaceCustomer(map, "Bob", 60);
+                EventHandler answer = null;
+                answer = (s, e) =>
+                {
+                    var f = Application.OpenForms.OfType<FormFilterByExpression>().FirstOrDefault();
+                    if (f == null) return;
+                    Application.Idle -= answer;
+                    ((Control)f.GetType().GetField("expression", All).GetValue(f)).Text = "Name = 'Bob'";
+                    f.DialogResult = DialogResult.OK;
+                };
+                Application.Idle += answer;
+                map.GetType().GetMethod("cmdMapExecuteQuery_ItemClick", All).Invoke(map, new object[] { null, null });
+                byExpression = map.Gis.Layers["Ventas"].FilteredOids.ToArray();
+                map.GetType().GetMethod("cmdClearQuery_ItemClick", All).Invoke(map, new object[] { null, null });
+                map.GetType().GetMethod("cmdEditSectors_ItemClick", All).Invoke(map, new object[] { null, null });
+                foreach (var corner in new[] { new Point(-10, -10), new Point(10, -10), new Point(0, 10) })
+                    Mouse(map.MapControl, "MouseDown", new Point(a.X + corner.X, a.Y + corner.Y));
+                var sector = (Form)map.GetType().GetField("formAddSector", All).GetValue(map);
+                sector.GetType().GetMethod("AddSector", All).Invoke(sector, new object[] { null, EventArgs.Empty });
+                sector.Close();
+                map.GetType().GetMethod("cmdQueryTool_ItemClick", All).Invoke(map, new object[] { null, null });
+                bySector = map.Gis.Layers["Ventas"].FilteredOids.ToArray();
+            }, MarkerImages);
+            Assert.Equal(new[] { 2 }, byExpression);
+            Assert.Equal(new[] { 1 }, bySector);
         }
     }
 }
