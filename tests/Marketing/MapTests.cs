@@ -139,8 +139,10 @@ namespace Marketing.Tests.App
         {
             AddCustomer(name);
             var mc = map.MapControl;
+            mc.Refresh();
             mc.TileMap.Zoom = 15;
             mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
+            mc.Refresh();
             Point a = new Point(mc.Width / 2 + dx, mc.Height / 2);
             map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
             Mouse(mc, "MouseDown", a);
@@ -194,6 +196,7 @@ namespace Marketing.Tests.App
                 var find = (Form)map.GetType().GetField("formFindCustomer", All).GetValue(map);
                 find.GetType().GetMethod("buttonShow_Click", All).Invoke(find, new object[] { null, EventArgs.Empty });
                 find.Close();
+                mc.Refresh();
                 centre = mc.Grapher.PointToReal(a);
                 map.GetType().GetMethod("cmdLocateCustomer_ItemClick", All).Invoke(map, new object[] { null, null });
                 var form = (Form)map.GetType().GetField("formCustomer", All).GetValue(map);

@@ -10,11 +10,10 @@ namespace SolleVik.Core.GMap
         private int _Zoom;
         private int _MinZoom = 1;
         private int _MaxZoom = 17;
-        private PointReal _CurrentPositionGPixel;
 
         public MapType MapType { get; set; }
 
-        /// <summary>The zoom level, kept within MinZoom..MaxZoom; the view keeps its centre.</summary>
+        /// <summary>The zoom level, kept within MinZoom..MaxZoom.</summary>
         public int Zoom
         {
             get { return _Zoom; }
@@ -22,9 +21,9 @@ namespace SolleVik.Core.GMap
             {
                 int z = Math.Max(_MinZoom, Math.Min(_MaxZoom, value));
                 if (z == _Zoom) return;
-                double f = Math.Pow(2, z - _Zoom);
+                // The view keeps its centre: the position is in pixels of the zoom.
+                _CurrentPositionGPixel = new PointReal(_CurrentPositionGPixel.X * Math.Pow(2, z - _Zoom), _CurrentPositionGPixel.Y * Math.Pow(2, z - _Zoom));
                 _Zoom = z;
-                CurrentPositionGPixel = new PointReal(_CurrentPositionGPixel.X * f, _CurrentPositionGPixel.Y * f);
                 if (ZoomChanged != null) ZoomChanged(this, EventArgs.Empty);
             }
         }
@@ -36,12 +35,21 @@ namespace SolleVik.Core.GMap
         /// <summary>Scale applied to the tiles when drawn (null: none).</summary>
         public SizeReal? TileScale { get; set; }
 
-        /// <summary>The global pixel (at the current zoom) at the centre of the view.</summary>
+        private PointReal _CurrentPositionGPixel;
+
+        /// <summary>The global pixel (at the current zoom) at the centre of the view; a new one raises PositionChanged.</summary>
         public PointReal CurrentPositionGPixel
         {
             get { return _CurrentPositionGPixel; }
-            set { _CurrentPositionGPixel = value; if (ViewChanged != null) ViewChanged(this, EventArgs.Empty); }
+            set
+            {
+                if (value == _CurrentPositionGPixel) return;
+                _CurrentPositionGPixel = value;
+                if (PositionChanged != null) PositionChanged(this, EventArgs.Empty);
+            }
         }
+
+        public event EventHandler PositionChanged;
 
         /// <summary>True while the user drags the map.</summary>
         public bool IsDragging { get; set; }
@@ -49,8 +57,6 @@ namespace SolleVik.Core.GMap
         public bool ShowTileGridLines { get; set; }
 
         public event EventHandler ZoomChanged;
-        /// <summary>Raised when the zoom or the position changes (the view moves).</summary>
-        public event EventHandler ViewChanged;
         public event EventHandler TileLoadStart;
         public event TileLoadComplete TileLoadComplete;
 

@@ -53,9 +53,10 @@ namespace SolleVik.WinForms
                 _GraphicMaster = new GraphicMaster(value, new Grapher(96, 96));
                 _GraphicMaster.Grapher.PreserveAspectRatio = preserve;
                 _GraphicMaster.RepaintNeeded += OnRepaintNeeded;
-                _GraphicMaster.TileMap.ViewChanged += (s, e) => { SetTileView(); Invalidate(); };
                 if (type != MapType.Default) _GraphicMaster.MapType = type;
                 SetView();
+                _GraphicMaster.TileMap.ZoomChanged += OnTileViewChanged;
+                _GraphicMaster.TileMap.PositionChanged += OnTileViewChanged;
             }
         }
 
@@ -124,12 +125,20 @@ namespace SolleVik.WinForms
             SetTileView();
         }
 
-        /// <summary>The tile view: the global pixels of the tile zoom around TileMap's position, one to one on screen.</summary>
+        /// <summary>The tile view: the global pixels of TileMap's zoom around its position (scaled by TileScale).</summary>
         private void SetTileView()
         {
             PointReal c = TileMap.CurrentPositionGPixel;
+            SizeReal scale = TileMap.TileScale ?? new SizeReal(1, 1);
+            double w = ClientSize.Width / 2.0 / scale.Width, h = ClientSize.Height / 2.0 / scale.Height;
             Grapher.TileZoom = TileMap.Zoom;
-            Grapher.TileWindow(c.X - ClientSize.Width / 2.0, c.X + ClientSize.Width / 2.0, c.Y - ClientSize.Height / 2.0, c.Y + ClientSize.Height / 2.0);
+            Grapher.TileWindow(c.X - w, c.X + w, c.Y - h, c.Y + h);
+        }
+
+        private void OnTileViewChanged(object sender, EventArgs e)
+        {
+            SetTileView();
+            Invalidate();
         }
 
         protected override void OnResize(EventArgs e)
