@@ -53,7 +53,7 @@ namespace SolleVik.Core
         public MatrixReal TransformMatrix
         {
             get { return _TransformMatrix; }
-            set { _TransformMatrix = value ?? new MatrixReal(true); }
+            set { _TransformMatrix = value ?? new MatrixReal(true); UpdateBounds(); }
         }
 
         /// <summary>A name the user gives the shape (groups and blocks are found by it).</summary>
