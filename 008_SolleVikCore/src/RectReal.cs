@@ -42,8 +42,10 @@ namespace SolleVik.Core
         public double Bottom { get { return Emin.Y; } }
         public double Top { get { return Emax.Y; } }
 
-        public double Width { get { return Emax.X - Emin.X; } }
-        public double Height { get { return Emax.Y - Emin.Y; } }
+        // Sizes are absolute: a viewport keeps its top pixel row in Emax.Y and its bottom row in
+        // Emin.Y (Grapher.SetViewPort), and the grapher's pixel conversions divide by its height.
+        public double Width { get { return Math.Abs(Emax.X - Emin.X); } }
+        public double Height { get { return Math.Abs(Emax.Y - Emin.Y); } }
 
         public PointReal Center { get { return new PointReal((Emin.X + Emax.X) / 2, (Emin.Y + Emax.Y) / 2); } }
 
