@@ -7,7 +7,12 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Drawing;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 using DevExpress.XtraBars;
+using global::MarketingBO;
+using global::SolleVik.Core;
 using Marketing.Map;
 using Xunit;
 
@@ -19,11 +24,12 @@ namespace Marketing.Tests.App
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         // Starts the program, clicks MainForm's "Customer map" item and runs job on the map window
-        // once it shows; the map and MainForm are closed afterwards.
-        static void OnMap(Action<MapMainForm> job)
+        // once it shows; the map and MainForm are closed afterwards. prepare gets the data folder first.
+        static void OnMap(Action<MapMainForm> job, Action<string> prepare = null)
         {
             string home = Path.Combine(Path.GetTempPath(), "marketing-map-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
+            if (prepare != null) prepare(home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             Type launcher = Assembly.Load("Marketing").GetType("Shared.LauncherProgram", true);
             Func<string, object> get = name => launcher.GetProperty(name, Statics).GetValue(null);
@@ -113,6 +119,132 @@ namespace Marketing.Tests.App
             Assert.Contains("/maps/api/geocode/json?address=Main", request);
             Assert.Equal(59.5, lat);
             Assert.Equal(10.25, lng);
+        }
+
+        static void Mouse(Control map, string what, Point at)
+        {
+            map.GetType().GetMethod("On" + what, All).Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+        }
+
+        static void AddCustomer(string name)
+        {
+            var uow = ((global::Marketing.MainForm)Assembly.Load("Marketing").GetType("Shared.LauncherProgram").GetProperty("MainWindow", Statics).GetValue(null)).Uow;
+            new Customer(uow) { Name = name }.Save();
+            uow.CommitChanges();
+        }
+
+        // Adds a customer, centres the map on 59.5 N 10.25 E at zoom 15 and places the marker dx
+        // pixels right of the centre with the place-markers tool; gives the marker's pixel.
+        static Point PlaceCustomer(MapMainForm map, string name = "Ana", int dx = 0)
+        {
+            AddCustomer(name);
+            var mc = map.MapControl;
+            mc.Refresh();
+            mc.TileMap.Zoom = 15;
+            mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
+            mc.Refresh();
+            Point a = new Point(mc.Width / 2 + dx, mc.Height / 2);
+            map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
+            Mouse(mc, "MouseDown", a);
+            Mouse(mc, "MouseUp", a);
+            ((Form)map.GetType().GetField("formPlaceCustomersOnMap", All).GetValue(map)).Close();
+            return a;
+        }
+
+        // Marker images in the data folder give the markers their size (MarkerShape bounds).
+        static void MarkerImages(string home)
+        {
+            Directory.CreateDirectory(Path.Combine(home, "MarkerImages"));
+            new Bitmap(32, 32).Save(Path.Combine(home, "MarkerImages", "pin.png"));
+        }
+
+        // A placed customer marker dragged with no tool running moves, and the customer's
+        // latitude and longitude in the database follow.
+        [Fact]
+        public void DraggingACustomerMarkerSavesItsPosition()
+        {
+            string home = null; PointReal to = new PointReal();
+            OnMap(map =>
+            {
+                Point a = PlaceCustomer(map), b = new Point(a.X + 40, a.Y - 30);
+                Mouse(map.MapControl, "MouseDown", a);
+                Mouse(map.MapControl, "MouseMove", b);
+                Mouse(map.MapControl, "MouseUp", b);
+                to = map.MapControl.Grapher.PointToReal(b);
+            }, h => MarkerImages(home = h));
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
+            {
+                var customer = new XPCollection<Customer>(uow).Single();
+                Assert.Equal(to.Y, customer.Latitude, 9);
+                Assert.Equal(to.X, customer.Longitude, 9);
+            }
+        }
+
+        // Locating a placed customer: the find-customer window centres the map on her, and the
+        // customer form in map mode goes to her when her marker is clicked.
+        [Fact]
+        public void LocateCustomerCentresTheMapAndPicksHerMarker()
+        {
+            PointReal centre = new PointReal(); object picked = null;
+            OnMap(map =>
+            {
+                Point a = PlaceCustomer(map);
+                AddCustomer("Bob");
+                var mc = map.MapControl;
+                mc.TileMap.CurrentPositionGPixel = new PointReal(0, 0);
+                map.GetType().GetMethod("cmdFindCustomer_ItemClick", All).Invoke(map, new object[] { null, null });
+                var find = (Form)map.GetType().GetField("formFindCustomer", All).GetValue(map);
+                find.GetType().GetMethod("buttonShow_Click", All).Invoke(find, new object[] { null, EventArgs.Empty });
+                find.Close();
+                mc.Refresh();
+                centre = mc.Grapher.PointToReal(a);
+                map.GetType().GetMethod("cmdLocateCustomer_ItemClick", All).Invoke(map, new object[] { null, null });
+                var form = (Form)map.GetType().GetField("formCustomer", All).GetValue(map);
+                var customers = (BindingSource)form.GetType().GetField("customerBindingSource", All).GetValue(form);
+                customers.Position = 1;
+                Mouse(mc, "MouseDown", a);
+                picked = customers.Current;
+                form.Close();
+            }, MarkerImages);
+            Assert.Equal(59.5, centre.Lat, 4);
+            Assert.Equal(10.25, centre.Lng, 4);
+            Assert.Equal("Ana", ((Customer)picked).Name);
+        }
+
+        // Filters of the customers layer: an expression over the customers' fields keeps the
+        // markers of the customers it selects; the query tool keeps the markers inside a sector.
+        [Fact]
+        public void FiltersKeepTheMatchingCustomerMarkers()
+        {
+            int[] byExpression = null, bySector = null;
+            OnMap(map =>
+            {
+                Point a = PlaceCustomer(map);
+                PlaceCustomer(map, "Bob", 60);
+                EventHandler answer = null;
+                answer = (s, e) =>
+                {
+                    var f = Application.OpenForms.OfType<FormFilterByExpression>().FirstOrDefault();
+                    if (f == null) return;
+                    Application.Idle -= answer;
+                    ((Control)f.GetType().GetField("expression", All).GetValue(f)).Text = "Name = 'Bob'";
+                    f.DialogResult = DialogResult.OK;
+                };
+                Application.Idle += answer;
+                map.GetType().GetMethod("cmdMapExecuteQuery_ItemClick", All).Invoke(map, new object[] { null, null });
+                byExpression = map.Gis.Layers["Ventas"].FilteredOids.ToArray();
+                map.GetType().GetMethod("cmdClearQuery_ItemClick", All).Invoke(map, new object[] { null, null });
+                map.GetType().GetMethod("cmdEditSectors_ItemClick", All).Invoke(map, new object[] { null, null });
+                foreach (var corner in new[] { new Point(-10, -10), new Point(10, -10), new Point(0, 10) })
+                    Mouse(map.MapControl, "MouseDown", new Point(a.X + corner.X, a.Y + corner.Y));
+                var sector = (Form)map.GetType().GetField("formAddSector", All).GetValue(map);
+                sector.GetType().GetMethod("AddSector", All).Invoke(sector, new object[] { null, EventArgs.Empty });
+                sector.Close();
+                map.GetType().GetMethod("cmdQueryTool_ItemClick", All).Invoke(map, new object[] { null, null });
+                bySector = map.Gis.Layers["Ventas"].FilteredOids.ToArray();
+            }, MarkerImages);
+            Assert.Equal(new[] { 2 }, byExpression);
+            Assert.Equal(new[] { 1 }, bySector);
         }
     }
 }

@@ -21,6 +21,8 @@ namespace SolleVik.Core.GMap
             {
                 int z = Math.Max(_MinZoom, Math.Min(_MaxZoom, value));
                 if (z == _Zoom) return;
+                // The view keeps its centre: the position is in pixels of the zoom.
+                _CurrentPositionGPixel = new PointReal(_CurrentPositionGPixel.X * Math.Pow(2, z - _Zoom), _CurrentPositionGPixel.Y * Math.Pow(2, z - _Zoom));
                 _Zoom = z;
                 if (ZoomChanged != null) ZoomChanged(this, EventArgs.Empty);
             }
@@ -33,8 +35,21 @@ namespace SolleVik.Core.GMap
         /// <summary>Scale applied to the tiles when drawn (null: none).</summary>
         public SizeReal? TileScale { get; set; }
 
-        /// <summary>The global pixel (at the current zoom) at the centre of the view.</summary>
-        public PointReal CurrentPositionGPixel { get; set; }
+        private PointReal _CurrentPositionGPixel;
+
+        /// <summary>The global pixel (at the current zoom) at the centre of the view; a new one raises PositionChanged.</summary>
+        public PointReal CurrentPositionGPixel
+        {
+            get { return _CurrentPositionGPixel; }
+            set
+            {
+                if (value == _CurrentPositionGPixel) return;
+                _CurrentPositionGPixel = value;
+                if (PositionChanged != null) PositionChanged(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler PositionChanged;
 
         /// <summary>True while the user drags the map.</summary>
         public bool IsDragging { get; set; }

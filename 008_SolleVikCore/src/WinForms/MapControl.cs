@@ -55,6 +55,8 @@ namespace SolleVik.WinForms
                 _GraphicMaster.RepaintNeeded += OnRepaintNeeded;
                 if (type != MapType.Default) _GraphicMaster.MapType = type;
                 SetView();
+                _GraphicMaster.TileMap.ZoomChanged += OnTileViewChanged;
+                _GraphicMaster.TileMap.PositionChanged += OnTileViewChanged;
             }
         }
 
@@ -120,6 +122,23 @@ namespace SolleVik.WinForms
             RectReal area = Grapher.CurrentParams.VisualWindow;
             Grapher.SetViewPort(ClientSize);
             Grapher.SetWindow(area.IsEmpty || area.IsInvalid ? _Gis.Bounds : area);
+            SetTileView();
+        }
+
+        /// <summary>The tile view: the global pixels of TileMap's zoom around its position (scaled by TileScale).</summary>
+        private void SetTileView()
+        {
+            PointReal c = TileMap.CurrentPositionGPixel;
+            SizeReal scale = TileMap.TileScale ?? new SizeReal(1, 1);
+            double w = ClientSize.Width / 2.0 / scale.Width, h = ClientSize.Height / 2.0 / scale.Height;
+            Grapher.TileZoom = TileMap.Zoom;
+            Grapher.TileWindow(c.X - w, c.X + w, c.Y - h, c.Y + h);
+        }
+
+        private void OnTileViewChanged(object sender, EventArgs e)
+        {
+            SetTileView();
+            Invalidate();
         }
 
         protected override void OnResize(EventArgs e)
@@ -232,9 +251,13 @@ namespace SolleVik.WinForms
     /// <summary>The map controls a commander drives.</summary>
     public class MapControls : List<MapControlItem>
     {
+        /// <summary>Told of each map control added (the commander hooks its events).</summary>
+        internal Action<MapControl> Added;
+
         public void Add(MapControl mapControl)
         {
             Add(new MapControlItem(mapControl));
+            if (Added != null) Added(mapControl);
         }
     }
 
