@@ -204,7 +204,7 @@ namespace Marketing.Tests.App
                 customers.Position = 1;
                 Mouse(mc, "MouseDown", a);
                 picked = customers.Current;
-                form.Close();
+                form.Dispose(); // Close is refused while the form shows errors (FormCliente_FormClosing).
             }, MarkerImages);
             Assert.Equal(59.5, centre.Lat, 4);
             Assert.Equal(10.25, centre.Lng, 4);
