@@ -5,7 +5,7 @@ namespace SolleVik.Core.GMap
     /// <summary>The language the online map services answer in; DEFAULT leaves it to the service.</summary>
     public enum LanguageType { DEFAULT }
 
-    /// <summary>How the tile cache is used: READ_ONLY reads cached tiles and stores no new ones.</summary>
+    /// <summary>How the map services are used (the map window sets READ_ONLY: tiles are only read from them).</summary>
     public enum AccessMode { READ_WRITE, READ_ONLY }
 
     /// <summary>
@@ -36,6 +36,12 @@ namespace SolleVik.Core.GMap
         public int Timeout { get; set; } = 10000;
 
         public AccessMode Mode { get; set; }
+
+        /// <summary>
+        /// The address tiles are fetched from, with {0} the zoom, {1} the tile column and {2} the
+        /// tile row (TileMap loads each tile missing from the caches from it); none by default.
+        /// </summary>
+        public string TileServer { get; set; }
 
         public bool UseMemoryCache { get; set; } = true;
     }

@@ -1,4 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Threading;
+using SolleVik.Core.GMap.Internals;
 
 namespace SolleVik.Core.GMap
 {
@@ -46,18 +52,109 @@ namespace SolleVik.Core.GMap
         public event TileLoadComplete TileLoadComplete;
 
         /// <summary>
-        /// Drops the cached tiles and loads the view again: raises TileLoadStart, then
-        /// TileLoadComplete with the time taken.
+        /// Drops the tiles held (and the memory cache) and raises TileLoaded, so the window paints
+        /// again and loads the view's tiles anew (from the image cache, else from the tile server).
         /// </summary>
         public void ReloadMap()
         {
-            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-            if (TileLoadStart != null) TileLoadStart(this, EventArgs.Empty);
-            Cache.Clear();
-            if (TileLoadComplete != null) TileLoadComplete(this, new TileLoadCompleteEventArgs(watch.ElapsedMilliseconds));
+            lock (_Tiles) { _Tiles.Clear(); Cache.Clear(); }
+            if (TileLoaded != null) TileLoaded(this, EventArgs.Empty);
         }
 
         /// <summary>The tiles kept in memory.</summary>
         public SolleVik.Core.GMap.Internals.KiberTileCache Cache { get; } = new SolleVik.Core.GMap.Internals.KiberTileCache();
+
+        // The decoded tiles of the zoom last asked for (null: the tile could not be had), the
+        // tiles waiting for the loader thread, and that thread while it runs.
+        private readonly Dictionary<RawTile, Image> _Tiles = new Dictionary<RawTile, Image>();
+        private int _TilesZoom;
+        private readonly Queue<RawTile> _ToLoad = new Queue<RawTile>();
+        private Thread _Loader;
+
+        /// <summary>Raised (on the loader thread) when a tile came in, and by ReloadMap: the view should paint again.</summary>
+        public event EventHandler TileLoaded;
+
+        /// <summary>
+        /// The tile's image, or null while it loads or when it could not be had. A tile not asked
+        /// for yet is queued for the loader thread, which raises TileLoadStart, loads the queue
+        /// and raises TileLoadComplete.
+        /// </summary>
+        public Image GetTileImage(RawTile tile)
+        {
+            lock (_Tiles)
+            {
+                Image image;
+                if (tile.Zoom != _TilesZoom) { _Tiles.Clear(); _TilesZoom = tile.Zoom; }
+                if (_Tiles.TryGetValue(tile, out image) || _ToLoad.Contains(tile)) return image;
+                _ToLoad.Enqueue(tile);
+                if (_Loader == null) { _Loader = new Thread(LoadTiles) { IsBackground = true }; _Loader.Start(); }
+                return null;
+            }
+        }
+
+        private void LoadTiles()
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            if (TileLoadStart != null) TileLoadStart(this, EventArgs.Empty);
+            while (true)
+            {
+                RawTile tile;
+                lock (_Tiles)
+                {
+                    if (_ToLoad.Count == 0) { _Loader = null; break; }
+                    tile = _ToLoad.Peek();
+                }
+                Image image = LoadTile(tile);
+                lock (_Tiles)
+                {
+                    _ToLoad.Dequeue();
+                    if (tile.Zoom == _TilesZoom) _Tiles[tile] = image;
+                }
+                try { if (image != null && TileLoaded != null) TileLoaded(this, EventArgs.Empty); }
+                catch (InvalidOperationException) { }
+            }
+            try { if (TileLoadComplete != null) TileLoadComplete(this, new TileLoadCompleteEventArgs(watch.ElapsedMilliseconds)); }
+            catch (InvalidOperationException) { }
+        }
+
+        /// <summary>
+        /// The tile's bytes from the memory cache (when used), else from the image cache, else from
+        /// the tile server (GMaps.TileServer), which are then put in the image cache; decoded
+        /// through WindowsFormsImageProxy. Null when none has it or it does not decode.
+        /// </summary>
+        private Image LoadTile(RawTile tile)
+        {
+            GMaps maps = Singleton<GMaps>.Instance;
+            IImageCache store = Singleton<Cache>.Instance.ImageCache;
+            try
+            {
+                byte[] data = null;
+                MemoryStream kept;
+                lock (_Tiles) if (maps.UseMemoryCache && Cache.TryGetValue(tile, out kept)) data = kept.ToArray();
+                if (data == null && store != null) data = store.GetTile(tile);
+                if (data == null && !string.IsNullOrEmpty(maps.TileServer))
+                {
+                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format(maps.TileServer, tile.Zoom, tile.X, tile.Y));
+                    request.UserAgent = maps.UserAgent;
+                    request.Timeout = maps.Timeout;
+                    using (WebResponse response = request.GetResponse())
+                    using (Stream stream = response.GetResponseStream())
+                    using (MemoryStream copy = new MemoryStream())
+                    {
+                        stream.CopyTo(copy);
+                        data = copy.ToArray();
+                    }
+                    if (store != null) store.PutTile(tile, data);
+                }
+                if (data == null) return null;
+                lock (_Tiles) if (maps.UseMemoryCache && !Cache.ContainsKey(tile)) Cache.Add(tile, new MemoryStream(data));
+                WindowsFormsImage image = new WindowsFormsImageProxy().FromStream(new MemoryStream(data)) as WindowsFormsImage;
+                return image == null ? null : image.Image;
+            }
+            catch (Exception e) when (e is WebException || e is IOException)
+            {
+                return null;
+            }
+        }
     }
 }

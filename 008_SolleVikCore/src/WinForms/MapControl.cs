@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SolleVik.Core;
 using SolleVik.Core.GMap;
+using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.ObjectModel;
 using SolleVik.Core.GMap.Projections;
 using SolleVik.WinForms.Animate;
@@ -145,6 +146,7 @@ namespace SolleVik.WinForms
         {
             graphics.SmoothingMode = _SmoothingMode;
             graphics.Clear(BackColor);
+            if (GMapType != MapType.Default && GMapType != MapType.NoTile) PaintTiles(graphics);
             _GraphicMaster.PaintShapes(_Gis, Grapher, graphics, CurrentViewArea, _GraphicMaster.Selection, true, true);
             foreach (GMapOverlay overlay in _Overlays)
             {
@@ -155,6 +157,29 @@ namespace SolleVik.WinForms
                         DrawTooltips(this, new DrawToolTipsEventArgs(overlay, marker, Grapher, graphics, CurrentViewArea, SolleVik.Core.DrawMode.Normal));
             }
             if (_ScaleBar.Visible) _ScaleBar.PaintTo(Grapher, graphics, _Gis);
+        }
+
+        private TileMap _TilesHooked;
+
+        /// <summary>
+        /// Draws the tile layer: each tile of the tile source that the grapher's tile window
+        /// covers at the tile zoom, once TileMap has loaded it (each tile it loads repaints).
+        /// </summary>
+        private void PaintTiles(Graphics graphics)
+        {
+            TileMap map = TileMap;
+            if (_TilesHooked != map) { map.TileLoaded += delegate { RepaintAsync(); }; _TilesHooked = map; }
+            RectReal view = Grapher.TileParams.VisualWindow;
+            int zoom = Grapher.TileZoom;
+            Size size = Projection.TileSize, min = Projection.GetTileMatrixMinXY(zoom), max = Projection.GetTileMatrixMaxXY(zoom);
+            for (int x = Math.Max(min.Width, (int)Math.Floor(view.Emin.X / size.Width)); x <= Math.Min(max.Width, (int)Math.Floor(view.Emax.X / size.Width)); x++)
+                for (int y = Math.Max(min.Height, (int)Math.Floor(view.Emin.Y / size.Height)); y <= Math.Min(max.Height, (int)Math.Floor(view.Emax.Y / size.Height)); y++)
+                {
+                    Rectangle r = Grapher.TileRealToRect(new RectReal(x * size.Width, y * size.Height, (x + 1) * size.Width, (y + 1) * size.Height));
+                    Image image = map.GetTileImage(new RawTile(GMapType, x, y, zoom));
+                    if (image != null) graphics.DrawImage(image, r);
+                    if (map.ShowTileGridLines) graphics.DrawRectangle(Pens.Gray, r);
+                }
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -36,8 +36,8 @@ namespace Marketing.Map
 namespace Marketing.Map
 {
     /// <summary>The map's tile store beyond the memory cache: XpoTiles rows of xpotiles.sqlite,
-    /// one per map type, zoom and position. Stored tiles are served only while
-    /// MergeFieldRegistry.UseXpoTiles is on; new tiles are kept unless the map services are read-only.</summary>
+    /// one per map type, zoom and position (TileMap reads a tile here before asking the tile
+    /// server, and keeps each fetched tile here).</summary>
     public class XPOImageCache : SolleVik.Core.GMap.Internals.IImageCache
     {
         readonly UnitOfWork uow;
@@ -50,14 +50,12 @@ namespace Marketing.Map
 
         public byte[] GetTile(SolleVik.Core.GMap.Internals.RawTile tile)
         {
-            if (!Shared.MergeFieldRegistry.UseXpoTiles) return null;
             XpoTiles row = Find(tile);
             return row == null ? null : row.Tile;
         }
 
         public void PutTile(SolleVik.Core.GMap.Internals.RawTile tile, byte[] data)
         {
-            if (SolleVik.Core.GMap.Singleton<SolleVik.Core.GMap.GMaps>.Instance.Mode == SolleVik.Core.GMap.AccessMode.READ_ONLY) return;
             XpoTiles row = Find(tile) ?? new XpoTiles(uow) { Type = (int)tile.Type, Zoom = tile.Zoom, X = tile.X, Y = tile.Y };
             row.Tile = data;
             uow.CommitChanges();

@@ -79,7 +79,7 @@ namespace Shared
             if (repaint) map.MapControl.RepaintAsync();
         }
 
-        /// <summary>Whether the map serves tiles stored in the tile cache (XPOImageCache).</summary>
+        /// <summary>The map window's tile cache switch (it sets it off; no tile code reads it).</summary>
         internal static bool UseXpoTiles { get; private set; }
         internal static void SetUseXpoTiles(bool use) { UseXpoTiles = use; }
 
