@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraBars;
 using Marketing.BO;
+using MarketingBO;
 using Xunit;
 
 namespace Marketing.Tests.App
@@ -82,6 +85,106 @@ namespace Marketing.Tests.App
                 Assert.Equal("Offer", saved.Name);
                 Assert.Contains("MERGEFIELD \"Name\"", System.Text.Encoding.Default.GetString(saved.Template));
                 Assert.Contains("Dear", saved.CodeHtml);
+            }
+        }
+
+        // Send mails: campaign and template chosen, the customers filtered by group, campaign interest
+        // and the map's selection; each gets the merged message from the SMTP server the settings
+        // name, the template's picture uploaded once through the FTP plug-in that ServicePhoto names.
+        [Fact]
+        public void SendMailsSendsTheMergedMessageToTheFilteredCustomers()
+        {
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            var mails = new List<string>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var c = smtp.AcceptTcpClient())
+                        {
+                            var r = new StreamReader(c.GetStream());
+                            var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                            w.WriteLine("220 test");
+                            for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
+                            {
+                                if (l.StartsWith("DATA"))
+                                {
+                                    w.WriteLine("354 go");
+                                    var m = new System.Text.StringBuilder();
+                                    for (string d; (d = r.ReadLine()) != ".";) m.Append(d).Append('\n');
+                                    lock (mails) mails.Add(m.ToString());
+                                }
+                                w.WriteLine("250 ok");
+                            }
+                        }
+                }
+                catch (SocketException) { } // stopped
+            }) { IsBackground = true }.Start();
+            string dir = Path.Combine(home, "Marketing", "Data", "marketing"), bin = Path.GetDirectoryName(Launcher.Assembly.Location);
+            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(Path.Combine(bin, "Plugins"));
+            File.Copy(Path.Combine(bin, "..", "..", "..", "006_Marketing", "bin", "Release", "Plugins", "FTPUploader.dll"), Path.Combine(bin, "Plugins", "FTPUploader.dll"), true);
+            using (var ftp = new Marketing.Tests.Uploaders.LoopbackFtp(false))
+            using (var web = new Marketing.Tests.Uploaders.LoopbackHttp(h => ""))
+            {
+                Directory.CreateDirectory(Path.Combine(home, "BrareDex", "MarketingData", "Plugins"));
+                File.WriteAllText(Path.Combine(home, "BrareDex", "MarketingData", "Plugins", "FTPInfo.xml"), "<FTP><Data><ServerImages>" + ftp.Url + "img/</ServerImages><ServerVideos/><User>u</User><Password>p</Password><URLImages>" + web.Url + "/img/</URLImages><URLVideos/></Data></FTP>");
+                string picture = Path.Combine(home, "logo.png");
+                new System.Drawing.Bitmap(4, 4).Save(picture);
+                using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
+                {
+                    new GeneralInformation(uow) { Name = "Shop", Email = "shop@test.example", ServicePhoto = "FTP", ServerSMTP = "127.0.0.1", SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
+                    var golf = new UserInterest(uow) { Name = "Golf" };
+                    new CampaignInterestDet(uow) { Campaign = new Campaign(uow) { Name = "Sale" }, Interest = golf };
+                    new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!\{INCLUDEPICTURE """ + picture + @"""\}}") };
+                    var vip = new Group(uow) { Name = "VIP" };
+                    // Ben lacks the interest, Carl the group, Dora is not on the map's list (Oids 1, 2, 3, 5).
+                    foreach (string c in new[] { "Ana+", "Ben", "Carl+", "Dora+", "Eva+" })
+                    {
+                        // The merge table is keyed by the customer's URLPhoto, so it must be set.
+                        var customer = new Customer(uow) { Name = c.TrimEnd('+'), Email = c.TrimEnd('+').ToLower() + "@test.example", URLPhoto = c, Group = c == "Carl+" ? null : vip };
+                        if (c.EndsWith("+")) new UserInterestDet(uow) { Customer = customer, Interest = golf };
+                    }
+                    uow.CommitChanges();
+                }
+                string interests = null;
+                Exception error = null;
+                Run("Send mails", form =>
+                {
+                    var wizard = (DevExpress.XtraWizard.WizardControl)F(form, "wizardControl1");
+                    ((System.ComponentModel.BackgroundWorker)F(form, "bwSendMail")).RunWorkerCompleted += (s, e) => form.BeginInvoke((Action)form.Close);
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            ((ListBox)F(form, "lbDiffusionList")).SelectedIndex = 0;
+                            ((ListBox)F(form, "lbInterest")).SelectedIndex = 0;
+                            ((Marketing.MainForm)Launcher.GetProperty("MainWindow", All).GetValue(null)).MapFilteredCustomerOids.AddRange(new[] { 1, 2, 3, 5 });
+                            wizard.SelectedPageIndex = 2;
+                            interests = ((Control)F(form, "txtInterest")).Text;
+                            var groups = (DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign");
+                            groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Single();
+                            ((DevExpress.XtraEditors.CheckEdit)F(form, "chkMailsProcessed")).Checked = true;
+                            ((DevExpress.XtraEditors.CheckEdit)F(form, "chkFilterInterest")).Checked = true;
+                            wizard.SelectedPageIndex = 3;
+                            wizard.SelectedPageIndex = 4;
+                            ((DevExpress.XtraEditors.SimpleButton)F(form, "btnReporteListaDistribucion")).PerformClick();
+                        }
+                        catch (Exception ex) { error = ex; form.Close(); }
+                    }));
+                });
+                smtp.Stop();
+                Assert.Null(error);
+                Assert.Empty(boxes);
+                Assert.Equal("Golf", interests);
+                string img = "<img src=\"" + web.Url + "/img/image0.png\">";
+                Assert.Equal(new[] { "To: ana@test.example Dear Ana!" + img, "To: eva@test.example Dear Eva!" + img }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")) + " " +
+                    System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<(?!img)[^>]*>", "")).OrderBy(m => m));
+                // Uploaded once (for the preview); each message found it still on the web server.
+                Assert.Single(ftp.Stored);
+                Assert.Equal(2, web.Requests.Count);
             }
         }
     }

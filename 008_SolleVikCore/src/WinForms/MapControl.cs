@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SolleVik.Core;
 using SolleVik.Core.GMap;
+using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.ObjectModel;
 using SolleVik.Core.GMap.Projections;
 using SolleVik.WinForms.Animate;
@@ -55,6 +56,8 @@ namespace SolleVik.WinForms
                 _GraphicMaster.RepaintNeeded += OnRepaintNeeded;
                 if (type != MapType.Default) _GraphicMaster.MapType = type;
                 SetView();
+                _GraphicMaster.TileMap.ZoomChanged += OnTileViewChanged;
+                _GraphicMaster.TileMap.PositionChanged += OnTileViewChanged;
             }
         }
 
@@ -120,6 +123,23 @@ namespace SolleVik.WinForms
             RectReal area = Grapher.CurrentParams.VisualWindow;
             Grapher.SetViewPort(ClientSize);
             Grapher.SetWindow(area.IsEmpty || area.IsInvalid ? _Gis.Bounds : area);
+            SetTileView();
+        }
+
+        /// <summary>The tile view: the global pixels of TileMap's zoom around its position (scaled by TileScale).</summary>
+        private void SetTileView()
+        {
+            PointReal c = TileMap.CurrentPositionGPixel;
+            SizeReal scale = TileMap.TileScale ?? new SizeReal(1, 1);
+            double w = ClientSize.Width / 2.0 / scale.Width, h = ClientSize.Height / 2.0 / scale.Height;
+            Grapher.TileZoom = TileMap.Zoom;
+            Grapher.TileWindow(c.X - w, c.X + w, c.Y - h, c.Y + h);
+        }
+
+        private void OnTileViewChanged(object sender, EventArgs e)
+        {
+            SetTileView();
+            Invalidate();
         }
 
         protected override void OnResize(EventArgs e)
@@ -145,6 +165,7 @@ namespace SolleVik.WinForms
         {
             graphics.SmoothingMode = _SmoothingMode;
             graphics.Clear(BackColor);
+            if (GMapType != MapType.Default && GMapType != MapType.NoTile) PaintTiles(graphics);
             _GraphicMaster.PaintShapes(_Gis, Grapher, graphics, CurrentViewArea, _GraphicMaster.Selection, true, true);
             foreach (GMapOverlay overlay in _Overlays)
             {
@@ -155,6 +176,29 @@ namespace SolleVik.WinForms
                         DrawTooltips(this, new DrawToolTipsEventArgs(overlay, marker, Grapher, graphics, CurrentViewArea, SolleVik.Core.DrawMode.Normal));
             }
             if (_ScaleBar.Visible) _ScaleBar.PaintTo(Grapher, graphics, _Gis);
+        }
+
+        private TileMap _TilesHooked;
+
+        /// <summary>
+        /// Draws the tile layer: each tile of the tile source that the grapher's tile window
+        /// covers at the tile zoom, once TileMap has loaded it (each tile it loads repaints).
+        /// </summary>
+        private void PaintTiles(Graphics graphics)
+        {
+            TileMap map = TileMap;
+            if (_TilesHooked != map) { map.TileLoaded += delegate { RepaintAsync(); }; _TilesHooked = map; }
+            RectReal view = Grapher.TileParams.VisualWindow;
+            int zoom = Grapher.TileZoom;
+            Size size = Projection.TileSize, min = Projection.GetTileMatrixMinXY(zoom), max = Projection.GetTileMatrixMaxXY(zoom);
+            for (int x = Math.Max(min.Width, (int)Math.Floor(view.Emin.X / size.Width)); x <= Math.Min(max.Width, (int)Math.Floor(view.Emax.X / size.Width)); x++)
+                for (int y = Math.Max(min.Height, (int)Math.Floor(view.Emin.Y / size.Height)); y <= Math.Min(max.Height, (int)Math.Floor(view.Emax.Y / size.Height)); y++)
+                {
+                    Rectangle r = Grapher.TileRealToRect(new RectReal(x * size.Width, y * size.Height, (x + 1) * size.Width, (y + 1) * size.Height));
+                    Image image = map.GetTileImage(new RawTile(GMapType, x, y, zoom));
+                    if (image != null) graphics.DrawImage(image, r);
+                    if (map.ShowTileGridLines) graphics.DrawRectangle(Pens.Gray, r);
+                }
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -232,9 +276,13 @@ namespace SolleVik.WinForms
     /// <summary>The map controls a commander drives.</summary>
     public class MapControls : List<MapControlItem>
     {
+        /// <summary>Told of each map control added (the commander hooks its events).</summary>
+        internal Action<MapControl> Added;
+
         public void Add(MapControl mapControl)
         {
             Add(new MapControlItem(mapControl));
+            if (Added != null) Added(mapControl);
         }
     }
 
