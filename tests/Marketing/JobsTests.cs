@@ -154,16 +154,16 @@ namespace Marketing.Tests.App
                 Assert.Equal("Ana", new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single().Name);
         }
     
-        // Find picks Bea, whose name, group and interests are edited; Ana is deleted through the navigator.
+        // Find picks Bea, whose name, group and interests are edited; Ana (in a group, with an interest) is deleted through the navigator.
         [Fact]
         public void CustomersEditsFindsAndDeletes()
         {
             using (var uow = Db())
             {
-                new global::MarketingBO.Group(uow) { Name = "VIP", Description = "d" };
-                new global::MarketingBO.UserInterest(uow) { Name = "Cars" };
+                var vip = new global::MarketingBO.Group(uow) { Name = "VIP", Description = "d" };
+                var cars = new global::MarketingBO.UserInterest(uow) { Name = "Cars" };
                 new global::MarketingBO.UserInterest(uow) { Name = "Golf" };
-                new global::MarketingBO.Customer(uow) { Name = "Ana" };
+                new global::MarketingBO.Customer(uow) { Name = "Ana", Group = vip }.Interests.Add(new global::MarketingBO.UserInterestDet(uow) { Interest = cars });
                 new global::MarketingBO.Customer(uow) { Name = "Bea" };
                 uow.CommitChanges();
             }
