@@ -110,8 +110,8 @@ namespace MarketingBO
         [Size(128)]
         public string Email { get { return _Email; } set { SetPropertyValue("Email", ref _Email, value); } }
 
-        private int _PreferedContact;
-        public int PreferedContact { get { return _PreferedContact; } set { SetPropertyValue("PreferedContact", ref _PreferedContact, value); } }
+        private string _PreferedContact;
+        public string PreferedContact { get { return _PreferedContact; } set { SetPropertyValue("PreferedContact", ref _PreferedContact, value); } }
 
         private decimal _Credit;
         public decimal Credit { get { return _Credit; } set { SetPropertyValue("Credit", ref _Credit, value); } }

@@ -180,6 +180,9 @@ namespace Marketing.Tests.App
                         var group = (Control)F(form, "lupGroup");
                         ((ComboBox)group.Controls[0]).SelectedIndex = 0;
                         group.DataBindings[0].WriteValue();
+                        var contact = (DevExpress.XtraEditors.RadioGroup)F(form, "rgPreferedContact");
+                        contact.EditValue = "Pager";
+                        contact.DataBindings[0].WriteValue();
                         ((DevExpress.XtraEditors.CheckedListBoxControl)F(form, "chkLstInterests")).SetItemChecked(1, true);
                         var nav = (DevExpress.XtraEditors.DataNavigator)F(form, "navCustomer");
                         nav.Buttons.DoClick(nav.Buttons.First);
@@ -198,6 +201,7 @@ namespace Marketing.Tests.App
                 var c = new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single();
                 Assert.Equal("Beatriz", c.Name);
                 Assert.Equal("VIP", c.Group.Name);
+                Assert.Equal("Pager", c.PreferedContact);
                 Assert.Equal("Golf", c.Interests.Single().Interest.Name);
             }
         }
