@@ -76,31 +76,37 @@ namespace Marketing.Tests.App
             Assert.Equal(new[] { "Sectores", "Ventas" }, layers);
         }
 
-        // The map's locate-address command geocodes the typed address through the web proxy the
-        // code uses (a loopback listener answering in the geocoder's JSON form).
+        // The map's locate-address command geocodes the typed address, and the reverse geocoder the
+        // clicked point, through the web proxy the code uses (a loopback listener answering in the
+        // geocoder's JSON form).
         [Fact]
         public void FindAddressGeocodesThroughTheProxy()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            string request = null;
+            var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
             var server = new Thread(() =>
             {
-                using (var client = listener.AcceptTcpClient())
-                using (var stream = client.GetStream())
+                try
                 {
-                    var reader = new StreamReader(stream, Encoding.ASCII);
-                    request = reader.ReadLine();
-                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                    byte[] body = Encoding.UTF8.GetBytes("{\"status\":\"OK\",\"results\":[{\"formatted_address\":\"Main St 1\",\"geometry\":{\"location\":{\"lat\":59.5,\"lng\":10.25}},\"address_components\":[]}]}");
-                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(head, 0, head.Length);
-                    stream.Write(body, 0, body.Length);
+                    while (true)
+                        using (var client = listener.AcceptTcpClient())
+                        using (var stream = client.GetStream())
+                        {
+                            var reader = new StreamReader(stream, Encoding.ASCII);
+                            requests.Enqueue(reader.ReadLine());
+                            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                            byte[] body = Encoding.UTF8.GetBytes("{\"status\":\"OK\",\"results\":[{\"formatted_address\":\"Main St 1\",\"geometry\":{\"location\":{\"lat\":59.5,\"lng\":10.25}},\"address_components\":[]}]}");
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                            stream.Write(head, 0, head.Length);
+                            stream.Write(body, 0, body.Length);
+                        }
                 }
+                catch (SocketException) { }
             }) { IsBackground = true };
             server.Start();
             IWebProxy saved = WebRequest.DefaultWebProxy;
-            double lat = 0, lng = 0;
+            double lat = 0, lng = 0; string found = null;
             try
             {
                 WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
@@ -113,10 +119,19 @@ namespace Marketing.Tests.App
                     lat = (double)form.GetType().GetField("fLat", All).GetValue(form);
                     lng = (double)form.GetType().GetField("fLng", All).GetValue(form);
                     form.Close();
+                    map.GetType().GetMethod("cmdReverseGeocoder_ItemClick", All).Invoke(map, new object[] { null, null });
+                    var reverse = (Form)map.GetType().GetField("formReverseGeocoder", All).GetValue(map);
+                    map.MapControl.Refresh();
+                    Mouse(map.MapControl, "MouseDown", new Point(map.MapControl.Width / 2, map.MapControl.Height / 2));
+                    found = ((Control)reverse.GetType().GetField("addresses", All).GetValue(reverse)).Text;
+                    reverse.Close();
                 });
             }
             finally { WebRequest.DefaultWebProxy = saved; listener.Stop(); }
-            Assert.Contains("/maps/api/geocode/json?address=Main", request);
+            string[] asked = requests.ToArray();
+            Assert.Contains("/maps/api/geocode/json?address=Main", asked[0]);
+            Assert.Contains("/maps/api/geocode/json?latlng=", asked[1]);
+            Assert.Equal("Main St 1", found.Trim());
             Assert.Equal(59.5, lat);
             Assert.Equal(10.25, lng);
         }
