@@ -346,5 +346,23 @@ namespace Marketing.Tests.App
             Assert.Contains("cbll=" + point.Y + "," + point.X + "&", page);
             Assert.DoesNotContain("[Frame", page);
         }
+
+        // The colour mixer (no form of the program hosts it): a lightness typed in its HSL
+        // edits and a hex colour typed in its hex box both give the picked colour, alpha kept.
+        [Fact]
+        public void ColorMixerPicksFromLightnessAndHex()
+        {
+            using (var form = new Form())
+            {
+                var mixer = new ucColorMixer();
+                form.Controls.Add(mixer);
+                form.Show();
+                mixer.EnterControl(Color.FromArgb(200, 255, 0, 0));
+                ((DevExpress.XtraEditors.SpinEdit)mixer.GetType().GetField("spnLum", All).GetValue(mixer)).Value = 25;
+                Assert.Equal(Color.FromArgb(200, 128, 0, 0), mixer.SelectedColor);
+                ((Control)mixer.GetType().GetField("txtHex", All).GetValue(mixer)).Text = "00ff80";
+                Assert.Equal(Color.FromArgb(200, 0, 255, 128), mixer.SelectedColor);
+            }
+        }
     }
 }

@@ -500,7 +500,7 @@ namespace Marketing.Map {
             if (txtHex.Text[0] != '#') txtHex.Text = "#" + txtHex.Text;
             txtHex.Text = txtHex.Text.ToUpper();
             // Text that is not valid hex is left in the box, and the colour does not change.
-            if (cs.IsHex(txtHex.Text)) {
+            if (cs.IsHex(txtHex.Text.Substring(1))) {
                 bInitializing = true;
                 cs.SetRGBfromHexEdit(txtHex);
                 cs.UpdateAllColors(txtHex, spnRed, spnGre, spnBlu, spnHue, spnSat, spnLum);
