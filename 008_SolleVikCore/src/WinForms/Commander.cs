@@ -32,12 +32,16 @@ namespace SolleVik.WinForms
         private readonly Stack<MapAction> _Suspended = new Stack<MapAction>();
         private readonly HashSet<MapControl> _Hooked = new HashSet<MapControl>();
         private MapAction _Current;
-        private MapAction _Default;
+        private readonly MapAction _Default;
         private MapControl _Focused;
         private Layer _TrackedLayer;
         private int _TrackedOid = -1;
 
-        public Commander() { _MapControls.Added = Hook; }
+        public Commander()
+        {
+            _MapControls.Added = Hook;
+            _Default = new Actions.MapDefaultAction { Commander = this };
+        }
 
         public Commander(IContainer container) : this()
         {
@@ -96,7 +100,7 @@ namespace SolleVik.WinForms
                 TrackShape(mc, e);
             }
             // With no action running, the mouse selects and moves shapes.
-            MapAction action = _Current ?? (_Default ?? (_Default = new Actions.MapDefaultAction { Commander = this }));
+            MapAction action = _Current ?? _Default;
             if (kind == 0) action.OnMouseDown(e2);
             else if (kind == 1) action.OnMouseMove(e2);
             else action.OnMouseUp(e2);

@@ -58,6 +58,7 @@ namespace SolleVik.WinForms
                 SetView();
                 _GraphicMaster.TileMap.ZoomChanged += OnTileViewChanged;
                 _GraphicMaster.TileMap.PositionChanged += OnTileViewChanged;
+                _GraphicMaster.TileMap.TileLoaded += delegate { RepaintAsync(); };
             }
         }
 
@@ -178,16 +179,13 @@ namespace SolleVik.WinForms
             if (_ScaleBar.Visible) _ScaleBar.PaintTo(Grapher, graphics, _Gis);
         }
 
-        private TileMap _TilesHooked;
-
         /// <summary>
         /// Draws the tile layer: each tile of the tile source that the grapher's tile window
-        /// covers at the tile zoom, once TileMap has loaded it (each tile it loads repaints).
+        /// covers at the tile zoom, once TileMap has loaded it (the Gis setter repaints on each tile loaded).
         /// </summary>
         private void PaintTiles(Graphics graphics)
         {
             TileMap map = TileMap;
-            if (_TilesHooked != map) { map.TileLoaded += delegate { RepaintAsync(); }; _TilesHooked = map; }
             RectReal view = Grapher.TileParams.VisualWindow;
             int zoom = Grapher.TileZoom;
             Size size = Projection.TileSize, min = Projection.GetTileMatrixMinXY(zoom), max = Projection.GetTileMatrixMaxXY(zoom);
