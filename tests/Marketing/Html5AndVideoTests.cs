@@ -9,9 +9,7 @@ using Timer = System.Windows.Forms.Timer;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using System.Linq;
-using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using MarketingBO;
 using VideoTimeline;
@@ -29,7 +27,7 @@ namespace Marketing.Tests.App
         static readonly Assembly App = Assembly.Load("Marketing");
         readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "marketing-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
         readonly List<string> boxes = new List<string>();
-        readonly LoopbackFtp ftp = new LoopbackFtp();
+        readonly Marketing.Tests.Uploaders.LoopbackFtp ftp = new Marketing.Tests.Uploaders.LoopbackFtp(false);
         GroupCampaign group;
         int oid;
         // The forms register the media shapes over 004's core shapes and leave the timeline playing
@@ -39,6 +37,7 @@ namespace Marketing.Tests.App
 
         public void Dispose()
         {
+            ftp.Dispose();
             global::Lorbefen.BrimeNia.Core.Globals.RegisteredShapes.Clear();
             global::Lorbefen.BrimeNia.Core.Globals.RegisteredShapes.AddRange(shapes);
             TimelineGlobals.PlayingSequentially = false;
@@ -171,7 +170,7 @@ namespace Marketing.Tests.App
                 ftp.Gate.Set();
                 wait();
                 remoteAfterAbort = ((List<Campaign>)F(form, "campaigns")).Single().Html5CanvasRemoteWebPage;
-                Assert.Empty(ftp.Files);
+                Assert.Empty(ftp.Stored);
                 Click(form, "PublishButton");
                 wait();
                 timer.Dispose();
@@ -183,66 +182,13 @@ namespace Marketing.Tests.App
             foreach (string script in new[] { "Javascripts.js", "Views.js", "RuntimeVideo.js" })
                 Assert.True(File.Exists(Path.Combine(folder, "js", script)), script);
             Assert.Contains("BigSale", File.ReadAllText(Path.Combine(folder, "js", "RuntimeVideo.js")));
-            Assert.Contains("BigSale", Encoding.UTF8.GetString(ftp.Files["/pub/html5canvascampaign" + oid + "/js/RuntimeVideo.js"]));
-            Assert.True(ftp.Files.ContainsKey("/pub/html5canvascampaign" + oid + "/index.htm"), string.Join(" ", ftp.Files.Keys));
+            Assert.Contains("BigSale", Encoding.UTF8.GetString(ftp.Stored["/pub/html5canvascampaign" + oid + "/js/RuntimeVideo.js"]));
+            Assert.True(ftp.Stored.ContainsKey("/pub/html5canvascampaign" + oid + "/index.htm"), string.Join(" ", ftp.Stored.Keys));
             using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(root, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
             {
                 Campaign campaign = uow.GetObjectByKey<Campaign>(oid);
                 Assert.Equal(Path.Combine(folder, "index.htm"), campaign.Html5CanvasLocalWebPage);
                 Assert.Equal("http://127.0.0.1/pub/html5canvascampaign" + oid + "/index.htm", campaign.Html5CanvasRemoteWebPage);
-            }
-        }
-
-        // A loopback FTP server, one session at a time, keeping the files it receives by path.
-        sealed class LoopbackFtp
-        {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
-            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim(true);
-            public volatile int Accepted;
-            public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-            public LoopbackFtp() { listener.Start(); new Thread(Serve) { IsBackground = true }.Start(); }
-
-            void Serve()
-            {
-                while (true)
-                    using (TcpClient client = listener.AcceptTcpClient())
-                    using (NetworkStream stream = client.GetStream())
-                    {
-                        Accepted++;
-                        Gate.Wait();
-                        var r = new StreamReader(stream);
-                        var w = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" };
-                        string cwd = "/";
-                        TcpListener data = null;
-                        w.WriteLine("220 ready");
-                        for (string line; (line = r.ReadLine()) != null;)
-                        {
-                            string cmd = line.Split(' ')[0].ToUpperInvariant(), arg = line.Length > cmd.Length ? line.Substring(cmd.Length + 1) : "";
-                            if (cmd == "USER") w.WriteLine("331 password");
-                            else if (cmd == "PASS") w.WriteLine("230 in");
-                            else if (cmd == "PWD") w.WriteLine("257 \"" + cwd + "\"");
-                            else if (cmd == "CWD") { cwd = arg.StartsWith("/") ? arg : cwd.TrimEnd('/') + "/" + arg; w.WriteLine("250 ok"); }
-                            else if (cmd == "SIZE" || cmd == "EPSV") w.WriteLine("550 no");
-                            else if (cmd == "PASV")
-                            {
-                                data = new TcpListener(IPAddress.Loopback, 0);
-                                data.Start();
-                                int p = ((IPEndPoint)data.LocalEndpoint).Port;
-                                w.WriteLine("227 Entering Passive Mode (127,0,0,1," + p / 256 + "," + p % 256 + ")");
-                            }
-                            else if (cmd == "STOR")
-                            {
-                                w.WriteLine("150 send");
-                                using (TcpClient d = data.AcceptTcpClient())
-                                using (var m = new MemoryStream()) { d.GetStream().CopyTo(m); Files[cwd.TrimEnd('/') + "/" + arg.TrimStart('/')] = m.ToArray(); }
-                                data.Stop();
-                                w.WriteLine("226 stored");
-                            }
-                            else if (cmd == "QUIT") { w.WriteLine("221 bye"); break; }
-                            else w.WriteLine(cmd == "MKD" ? "257 made" : "200 ok");
-                        }
-                    }
             }
         }
 

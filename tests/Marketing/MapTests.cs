@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -82,34 +81,12 @@ namespace Marketing.Tests.App
         [Fact]
         public void FindAddressGeocodesThroughTheProxy()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            var server = new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                        using (var client = listener.AcceptTcpClient())
-                        using (var stream = client.GetStream())
-                        {
-                            var reader = new StreamReader(stream, Encoding.ASCII);
-                            requests.Enqueue(reader.ReadLine());
-                            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                            byte[] body = Encoding.UTF8.GetBytes("{\"status\":\"OK\",\"results\":[{\"formatted_address\":\"Main St 1\",\"geometry\":{\"location\":{\"lat\":59.5,\"lng\":10.25}},\"address_components\":[]}]}");
-                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                            stream.Write(head, 0, head.Length);
-                            stream.Write(body, 0, body.Length);
-                        }
-                }
-                catch (SocketException) { }
-            }) { IsBackground = true };
-            server.Start();
+            var geocoder = new Marketing.Tests.Uploaders.LoopbackHttp(h => "{\"status\":\"OK\",\"results\":[{\"formatted_address\":\"Main St 1\",\"geometry\":{\"location\":{\"lat\":59.5,\"lng\":10.25}},\"address_components\":[]}]}");
             IWebProxy saved = WebRequest.DefaultWebProxy;
             double lat = 0, lng = 0; string found = null;
             try
             {
-                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+                WebRequest.DefaultWebProxy = new WebProxy(geocoder.Url);
                 OnMap(map =>
                 {
                     map.GetType().GetMethod("cmdMapLocateAddress_ItemClick", All).Invoke(map, new object[] { null, null });
@@ -127,8 +104,8 @@ namespace Marketing.Tests.App
                     reverse.Close();
                 });
             }
-            finally { WebRequest.DefaultWebProxy = saved; listener.Stop(); }
-            string[] asked = requests.ToArray();
+            finally { WebRequest.DefaultWebProxy = saved; geocoder.Dispose(); }
+            string[] asked = geocoder.Requests.ToArray();
             Assert.Contains("/maps/api/geocode/json?address=Main", asked[0]);
             Assert.Contains("/maps/api/geocode/json?latlng=", asked[1]);
             Assert.Equal("Main St 1", found.Trim());
@@ -271,34 +248,13 @@ namespace Marketing.Tests.App
             byte[] png;
             using (var bmp = new System.Drawing.Bitmap(256, 256))
             using (var ms = new MemoryStream()) { bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png); png = ms.ToArray(); }
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int requests = 0, loaded = 0, complete = 0; long rows = 0; string first = null;
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                        using (var client = listener.AcceptTcpClient())
-                        using (var stream = client.GetStream())
-                        {
-                            var reader = new StreamReader(stream, Encoding.ASCII);
-                            string line = reader.ReadLine();
-                            if (first == null) first = line;
-                            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                            Interlocked.Increment(ref requests);
-                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: " + png.Length + "\r\nConnection: close\r\n\r\n");
-                            stream.Write(head, 0, head.Length);
-                            stream.Write(png, 0, png.Length);
-                        }
-                }
-                catch (SocketException) { }
-            }) { IsBackground = true }.Start();
+            var tiles = new Marketing.Tests.Uploaders.LoopbackHttp(h => png);
+            int loaded = 0, complete = 0; long rows = 0;
             var maps = global::SolleVik.Core.GMap.Singleton<global::SolleVik.Core.GMap.GMaps>.Instance;
             int before = -1;
             try
             {
-                maps.TileServer = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/{0}/{1}/{2}.png";
+                maps.TileServer = tiles.Url + "/{0}/{1}/{2}.png";
                 OnMap(map =>
                 {
                     Action<Func<bool>> wait = done => { for (int i = 0; i < 300 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); } };
@@ -312,16 +268,16 @@ namespace Marketing.Tests.App
                         db.Open();
                         rows = (long)new System.Data.SQLite.SQLiteCommand("SELECT COUNT(*) FROM XpoTiles WHERE length(Tile) = " + png.Length, db).ExecuteScalar();
                     }
-                    before = requests; loaded = 0;
+                    before = tiles.Requests.Count; loaded = 0;
                     map.GetType().GetMethod("actionRefreshTiles_ItemClick", All).Invoke(map, new object[] { null, null });
                     wait(() => complete > 1);
                 });
             }
-            finally { maps.TileServer = null; listener.Stop(); }
-            Assert.Matches(@"^GET /\d+/\d+/\d+\.png ", first);
+            finally { maps.TileServer = null; tiles.Dispose(); }
+            Assert.Matches(@"^GET /\d+/\d+/\d+\.png ", tiles.Requests[0]);
             Assert.True(rows > 0);
             Assert.True(loaded > 1); // ReloadMap's own TileLoaded, then the tiles from the cache
-            Assert.Equal(before, requests);
+            Assert.Equal(before, tiles.Requests.Count);
         }
 
         // Street View: the pointer it starts on the map's commander takes a map click and writes

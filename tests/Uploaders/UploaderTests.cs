@@ -154,18 +154,35 @@ namespace Marketing.Tests.Uploaders
         }
     }
 
-    // Answers one FTP control connection: login (or 530), PASV, STOR into Stored.
+    // Answers FTP control connections one at a time: login (or 530), PASV, STOR into Stored. A
+    // connection waits for Gate once Accepted counts it (a test holds the server there).
     sealed class LoopbackFtp : IDisposable
     {
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         public readonly Dictionary<string, byte[]> Stored = new Dictionary<string, byte[]>();
         public readonly List<string> Login = new List<string>();
-        public string Url { get { return "ftp://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/"; } }
+        public readonly ManualResetEventSlim Gate = new ManualResetEventSlim(true);
+        public volatile int Accepted;
+        public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+        public string Url { get { return "ftp://127.0.0.1:" + Port + "/"; } }
 
         public LoopbackFtp(bool refuse)
         {
             listener.Start();
-            new Thread(() => { try { while (true) Serve(listener.AcceptTcpClient(), refuse); } catch (Exception) { /* the listener was stopped */ } }) { IsBackground = true }.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        TcpClient c = listener.AcceptTcpClient();
+                        Accepted++;
+                        Gate.Wait();
+                        Serve(c, refuse);
+                    }
+                }
+                catch (Exception) { /* the listener was stopped */ }
+            }) { IsBackground = true }.Start();
         }
 
         void Serve(TcpClient c, bool refuse)
@@ -202,7 +219,8 @@ namespace Marketing.Tests.Uploaders
                         w.WriteLine("226 stored");
                     }
                     else if (cmd == "QUIT") { w.WriteLine("221 bye"); return; }
-                    else w.WriteLine("200 ok");
+                    else if (cmd == "SIZE" || cmd == "EPSV") w.WriteLine("550 no");
+                    else w.WriteLine(cmd == "MKD" ? "257 made" : "200 ok");
                 }
             }
         }
@@ -210,7 +228,7 @@ namespace Marketing.Tests.Uploaders
         public void Dispose() { listener.Stop(); }
     }
 
-    // Answers each HTTP request with the XML that answer(request line and headers) gives; keeps what came.
+    // Answers each HTTP request with the XML (or bytes) that answer(request line and headers) gives; keeps what came.
     sealed class LoopbackHttp : IDisposable
     {
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -218,7 +236,9 @@ namespace Marketing.Tests.Uploaders
         public readonly List<byte[]> Bodies = new List<byte[]>();
         public string Url { get { return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
-        public LoopbackHttp(Func<string, string> answer)
+        public LoopbackHttp(Func<string, string> answer) : this(h => Encoding.UTF8.GetBytes(answer(h))) { }
+
+        public LoopbackHttp(Func<string, byte[]> answer)
         {
             listener.Start();
             new Thread(() =>
@@ -237,7 +257,7 @@ namespace Marketing.Tests.Uploaders
                             for (int n = 0; n < body.Length; ) n += s.Read(body, n, body.Length - n);
                             Requests.Add(h);
                             Bodies.Add(body);
-                            byte[] reply = Encoding.UTF8.GetBytes(answer(h));
+                            byte[] reply = answer(h);
                             byte[] top = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml\r\nConnection: close\r\nContent-Length: " + reply.Length + "\r\n\r\n");
                             s.Write(top, 0, top.Length);
                             s.Write(reply, 0, reply.Length);
