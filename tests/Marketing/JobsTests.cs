@@ -137,21 +137,34 @@ namespace Marketing.Tests.App
             }
         }
     
-        // A customer added on the form as MainForm opens it is in the database after OK.
+        // Two customers added in a row through the navigator's "+", each with its own interests, are in the database after OK.
         [Fact]
         public void CustomersAddsACustomer()
         {
+            using (var uow = Db())
+            {
+                new global::MarketingBO.UserInterest(uow) { Name = "Cars" };
+                new global::MarketingBO.UserInterest(uow) { Name = "Golf" };
+                uow.CommitChanges();
+            }
             Run("Customers", form =>
             {
-                ((BindingSource)F(form, "customerBindingSource")).AddNew();
+                var nav = (DevExpress.XtraEditors.DataNavigator)F(form, "navCustomer");
                 var name = (Control)F(form, "txtName");
-                name.Text = "Ana";
-                name.DataBindings[0].WriteValue();
+                string[] names = { "Ana", "Bea" };
+                for (int i = 0; i < 2; i++)
+                {
+                    nav.Buttons.DoClick(nav.Buttons.Append);
+                    name.Text = names[i];
+                    name.DataBindings[0].WriteValue();
+                    ((DevExpress.XtraEditors.CheckedListBoxControl)F(form, "chkLstInterests")).SetItemChecked(i, true);
+                }
                 ((BindingSource)F(form, "customerBindingSource")).EndEdit();
                 form.DialogResult = DialogResult.OK;
             });
             using (var uow = Db())
-                Assert.Equal("Ana", new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow).Single().Name);
+                Assert.Equal(new[] { "Ana Cars", "Bea Golf" }, new DevExpress.Xpo.XPCollection<global::MarketingBO.Customer>(uow)
+                    .Select(c => c.Name + " " + string.Join(",", c.Interests.Select(d => d.Interest.Name))).OrderBy(s => s));
         }
     
         // Find picks Bea, whose name, group and interests are edited; Ana (in a group, with an interest) is deleted through the navigator.

@@ -460,7 +460,7 @@ namespace DevExpress.XtraEditors
                 case NavigatorButtonType.Prev: cm.Position--; break;
                 case NavigatorButtonType.Next: cm.Position++; break;
                 case NavigatorButtonType.Last: cm.Position = cm.Count - 1; break;
-                case NavigatorButtonType.Append: if (bs != null) bs.AddNew(); else cm.AddNew(); break;
+                case NavigatorButtonType.Append: if (bs != null) bs.Position = bs.IndexOf(bs.AddNew()); else cm.AddNew(); break;
                 case NavigatorButtonType.Remove: if (cm.Position >= 0) cm.RemoveAt(cm.Position); break;
                 case NavigatorButtonType.EndEdit: cm.EndCurrentEdit(); break;
                 case NavigatorButtonType.CancelEdit: cm.CancelCurrentEdit(); break;

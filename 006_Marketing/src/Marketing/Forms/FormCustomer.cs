@@ -1592,10 +1592,12 @@ namespace Marketing.Forms {
 
 		private void customerBindingSource_AddingNew(object sender, AddingNewEventArgs e)
 		{
+			IsLoading = true;
 			for (int i = 0; i < chkLstInterests.Items.Count; i++)
 			{
 				chkLstInterests.SetItemChecked(i, false);
 			}
+			IsLoading = false;
 		}
 
 		private void chkLstInterests_ItemCheck(object sender, DevExpress.XtraEditors.Controls.ItemCheckEventArgs e)
