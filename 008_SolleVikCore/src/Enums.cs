@@ -36,10 +36,12 @@ namespace SolleVik.Core
     public enum LineStyle { None, Solid, UseDashStyle }
 
     /// <summary>Relation of a point to a segment (par) and its divisor line (div).</summary>
+    [Flags]
     public enum LineRelations
     {
-        Parallel, ParToLeft, ParToRight, AtParStart, AtParEnd, BetweenPar, OffParStart, OffParEnd,
-        DivToLeft, DivToRight, AtDivStart, AtDivEnd, BetweenDiv, OffDivStart, OffDivEnd
+        Parallel = 1,
+        DivToRight = 2, DivToLeft = 4, OffDivStart = 8, AtDivStart = 16, OffDivEnd = 32, AtDivEnd = 64, BetweenDiv = 128,
+        ParToRight = 256, ParToLeft = 512, OffParStart = 1024, AtParStart = 2048, OffParEnd = 4096, AtParEnd = 8192, BetweenPar = 16384
     }
 
     /// <summary>Cohen-Sutherland out codes.</summary>

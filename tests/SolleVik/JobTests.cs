@@ -103,6 +103,8 @@ namespace Marketing.Tests.SolleVik
             List<int> selected = gm.Selection[towns];
             selected.Sort();
             Assert.Equal(new[] { "Brno", "Cork" }, Names(towns, selected));
+            MapUtils.PolygonSelect(gm, TestMap.Square(-1, -1, 20), "Zones", "", SpatialRelation.FullyContains);
+            Assert.Equal(new[] { 1 }, gm.Selection[zones]);
 
             Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
             Layer hitLayer;
@@ -123,6 +125,7 @@ namespace Marketing.Tests.SolleVik
             Shape inter = Globals.PolyClipEx(TestMap.Square(0, 0, 10), TestMap.Square(5, 5, 10), PolygonClipOperation.Intersection);
             inter.UpdateBounds();
             Assert.Equal(new RectReal(5, 5, 10, 10), inter.Bounds);
+            Assert.Equal(100 - 16, Globals.Area2D(Globals.PolyClipEx(TestMap.Square(0, 0, 10), TestMap.Square(2, 2, 4), PolygonClipOperation.Xor).Points), 6);
 
             Vector clipped = new Vector();
             Globals.ClipPolygonToArea(TestMap.Square(0, 0, 10).Points, clipped, new RectReal(2, -5, 20, 4));
