@@ -5,8 +5,8 @@ using System.IO;
 namespace SolleVik.Core
 {
     /// <summary>
-    /// Map storage holding the whole document in a MapMemData, read and written as one binary file
-    /// named by Gis.FileName.
+    /// Map storage holding the map's header in a MapMemData and each layer in a MemLayerStorage,
+    /// read and written as one binary file named by Gis.FileName.
     /// </summary>
     public class MapMemStorage : BaseMapStorage
     {
@@ -128,7 +128,20 @@ namespace SolleVik.Core
             if (Gis.IsOpened)
                 Gis.Close();
 
-            _MemData.LoadFromFile(Gis.FileName);
+            using (BinaryReader reader = new BinaryReader(File.OpenRead(Gis.FileName)))
+            {
+                _MemData.LoadFromStream(reader);
+                for (int i = reader.ReadInt32(); i > 0; i--)
+                {
+                    Layer layer = new Layer(Gis.Layers, null);
+                    MemLayerStorage layerStorage = new MemLayerStorage(layer);
+                    layer.Storage = layerStorage;
+                    layerStorage.MapMemLayer.LoadFromStream(reader);
+                    layerStorage.PopulateCustomFields();
+                    layer.UpdatePropertiesFromHeader(layerStorage.LoadLayerHeader());
+                    layer.IsOpened = true;
+                }
+            }
         }
 
         public override void Save()
@@ -138,7 +151,13 @@ namespace SolleVik.Core
             if (!Gis.IsOpened || string.IsNullOrEmpty(Gis.FileName))
                 return;
 
-            _MemData.SaveToFile(Gis.FileName);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Gis.FileName)))
+            {
+                _MemData.SaveToStream(writer);
+                writer.Write(Gis.Layers.Count);
+                foreach (Layer layer in Gis.Layers)
+                    ((MemLayerStorage)layer.Storage).MapMemLayer.SaveToStream(writer);
+            }
         }
         
         public void Close()

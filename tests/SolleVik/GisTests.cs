@@ -73,6 +73,12 @@ namespace Marketing.Tests.SolleVik
                 Assert.True(other.IsOpened);
                 Assert.Equal(new RectReal(-5, -5, 50, 50), other.Bounds);
                 Assert.Equal("Towns", other.CurrentLayerName);
+                Assert.Equal(2, other.Layers.Count);
+                Layer reopened = other.Layers["Towns"];
+                Assert.Equal("Cork", reopened.GetShapeItem(3)["Name"]);
+                Assert.Equal(new PointReal(20, 20), reopened.LoadShape(3).Points[0]);
+                Assert.Equal(new[] { 2 }, reopened.RTree.K_NN_Search(new PointReal(11, 9), 1));
+                Assert.Equal(2, other.Layers["Zones"].RecordCount);
             }
             finally
             {
