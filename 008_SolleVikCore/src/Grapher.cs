@@ -643,14 +643,19 @@ namespace SolleVik.Core
 
 		/// <summary>
 		/// Uses the same inclusive pixel count as Window. Example: 200 units across a viewport with
-		/// Width 799 gives 0.25 units per pixel.
+		/// Width 799 gives 0.25 units per pixel. On tile maps the pixels are measured through
+		/// PointToReal, in the tile view that the tiles and hit tests use.
 		/// </summary>
 		public double PixelsToRealX(float value)
 		{
+			if(_MapType != MapType.Default)
+				return PointToReal(new PointF(value,0)).X - PointToReal(new PointF(0,0)).X;
 			return CurrentParams.VisualWindow.Width / (_ViewportArea.Width + 1) * value;
 		}
 		public double PixelsToRealY(float value)
 		{
+			if(_MapType != MapType.Default)
+				return PointToReal(new PointF(0,0)).Y - PointToReal(new PointF(0,value)).Y;
 			return CurrentParams.VisualWindow.Height / (_ViewportArea.Height + 1) * value;
 		}
 		/// <summary>

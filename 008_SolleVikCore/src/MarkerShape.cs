@@ -407,7 +407,7 @@ namespace SolleVik.Core
                 CenterPt.X + RHW, CenterPt.Y + RHH);
 
             // is the bounds of this symbol visible to the control?
-            if (!Globals.IsRectVisible(symbolRealBounds, clipArea))
+            if (!Globals.IsRectVisibleForMarker(symbolRealBounds, clipArea))
                 return;
 
             // The symbol is always drawn as Normal. Selection is shown by the tick image instead.

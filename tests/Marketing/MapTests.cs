@@ -143,15 +143,20 @@ namespace Marketing.Tests.App
             return a;
         }
 
-        // Marker images in the data folder give the markers their size (MarkerShape bounds).
+        // Marker images in the data folder give the markers their size (MarkerShape bounds): a
+        // magenta square, so the markers show on the map.
         static void MarkerImages(string home)
         {
             Directory.CreateDirectory(Path.Combine(home, "MarkerImages"));
-            new Bitmap(32, 32).Save(Path.Combine(home, "MarkerImages", "pin.png"));
+            using (var pin = new Bitmap(32, 32))
+            {
+                using (var g = Graphics.FromImage(pin)) g.Clear(Color.Magenta);
+                pin.Save(Path.Combine(home, "MarkerImages", "pin.png"));
+            }
         }
 
-        // A placed customer marker dragged with no tool running moves, and the customer's
-        // latitude and longitude in the database follow.
+        // A placed customer marker is drawn at its point in its pixel size; dragged with no tool
+        // running it moves, and the customer's latitude and longitude in the database follow.
         [Fact]
         public void DraggingACustomerMarkerSavesItsPosition()
         {
@@ -159,6 +164,12 @@ namespace Marketing.Tests.App
             OnMap(map =>
             {
                 Point a = PlaceCustomer(map), b = new Point(a.X + 40, a.Y - 30);
+                using (var shot = new Bitmap(map.MapControl.Width, map.MapControl.Height))
+                {
+                    using (var g = Graphics.FromImage(shot)) map.MapControl.PaintTo(g);
+                    Assert.Equal(Color.Magenta.ToArgb(), shot.GetPixel(a.X, a.Y).ToArgb());
+                    Assert.NotEqual(Color.Magenta.ToArgb(), shot.GetPixel(b.X, b.Y).ToArgb());
+                }
                 Mouse(map.MapControl, "MouseDown", a);
                 Mouse(map.MapControl, "MouseMove", b);
                 Mouse(map.MapControl, "MouseUp", b);
