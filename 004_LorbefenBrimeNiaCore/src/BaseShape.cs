@@ -414,7 +414,7 @@ namespace Lorbefen.BrimeNia.Core
                     Vector va = a, vb = b;
                     if (IsClosed() && va.Count > 0 && va[0] != va[va.Count - 1]) { va = new Vector(va); va.Add(va[0]); }
                     if (shape.IsClosed() && vb.Count > 0 && vb[0] != vb[vb.Count - 1]) { vb = new Vector(vb); vb.Add(vb[0]); }
-                    if (Globals.VectIntersect(va, vb, null, false, false)) return true;
+                    if (Globals.VectIntersect(va, vb, null, true, false)) return true;
                 }
             return false;
         }

@@ -266,6 +266,7 @@ namespace Lorbefen.BrimeNia.Core
         {
             RootNode.Read(RootOid);
             RootNode.OverlapSearch(r, ol, useMinDrawLimit);
+            ol.Sort(); // the tree keeps no row order: oids ascending are the drawing order
             return (ol.Count > 0);
         }
 
@@ -273,6 +274,7 @@ namespace Lorbefen.BrimeNia.Core
         {
             RootNode.Read(this.RootOid);
             RootNode.OverlapSearch(r, ol);
+            ol.Sort(); // the tree keeps no row order: oids ascending are the drawing order
             return (ol.Count > 0);
         }
 

@@ -79,6 +79,19 @@ namespace Marketing.Tests.Lorbefen
             Assert.Equal("C", layer.CurrentRow["Name"]);
             layer.Next();
             Assert.Equal("B", layer.CurrentRow["Name"]);
+            Layer sq;
+            NewDrawing(out sq);
+            int red = AddSquare(sq, 0, 0, 10, "red", 1);
+            AddSquare(sq, 2, 2, 10, "green", 2);
+            AddSquare(sq, 4, 4, 10, "blue", 3);
+            AddSquare(sq, 6, 6, 10, "gold", 4);
+            sq.SendShapeToBack(sq.BringShapeToFront(red));
+            string order = "";
+            for (sq.First(); !sq.Eof(); sq.Next()) order += sq.CurrentRow["Name"] + "|";
+            Assert.Equal("red|green|blue|gold|", order);
+            IShapeEnumerator en = sq.GetEnumerator();
+            en.SetGraphicFilter(new RectReal(0, 0, 20, 20), true);
+            for (int last = 0; en.MoveNext(); last = en.Oid) Assert.True(en.Oid > last, "painted in row order");
         }
 
         [Fact]
@@ -88,8 +101,11 @@ namespace Marketing.Tests.Lorbefen
             Cad cad = NewDrawing(out layer);
             int a = AddSquare(layer, 0, 0, 10, "A", 1);
             int b = AddSquare(layer, 100, 100, 10, "B", 2);
-            Assert.Equal(new[] { a }, cad.QueryRectangle(new RectReal(-5, -5, 15, 15), "Towns", null, SpatialRelation.Intersects).ToArray());
-            PolygonShape tri = new PolygonShape(new PointReal[] { new PointReal(90, 90), new PointReal(150, 90), new PointReal(120, 150), new PointReal(90, 90) });
+            Assert.Equal(new[] { a }, cad.QueryRectangle(new RectReal(5, 5, 15, 15), "Towns", null, SpatialRelation.Intersects).ToArray());
+            PolygonShape t = new PolygonShape(new PointReal[] { new PointReal(108, 125), new PointReal(125, 125), new PointReal(125, 108), new PointReal(108, 125) });
+            t.UpdateBounds(null);
+            Assert.Empty(cad.QueryPolygon(t, "Towns", null, SpatialRelation.Intersects));
+            PolygonShape tri = new PolygonShape(new PointReal[] { new PointReal(105, 95), new PointReal(150, 90), new PointReal(120, 150), new PointReal(105, 95) });
             tri.UpdateBounds(null);
             Assert.Equal(new[] { b }, cad.QueryPolygon(tri, "Towns", null, SpatialRelation.Intersects).ToArray());
             IShapeEnumerator en = layer.GetEnumerator();
@@ -113,9 +129,9 @@ namespace Marketing.Tests.Lorbefen
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop BETWEEN 10 AND 20 AND Name IN ('Beta', 'Gamma') AND IIF(Pop > 10, 1, 0) = 1").ToArray());
             cad.AddLayer("Zones");
             Layer zones = cad.Layers["Zones"];
-            AddZone(zones, 15, -5, 40, 40);
+            AddZone(zones, 25, -5, 40, 40);
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "QUERY_LAYER(Towns, Intersects, Zones)").ToArray());
-            Assert.Equal(new[] { a }, cad.QueryExpression("Towns", "QUERY_VECTOR(Towns, Intersects, VECTOR(-1, -1, 5, 5))").ToArray());
+            Assert.Equal(new[] { a }, cad.QueryExpression("Towns", "QUERY_VECTOR(Towns, Intersects, VECTOR(-1, 5, 5, 5))").ToArray());
             cad.UdfCheck += (s, e) => { e.Accept = e.Identifier == "TWICE"; e.DataType = global::Lorbefen.BrimeNia.Core.Expressions.ExpressionType.Integer; };
             cad.UdfSolve += (s, e) => { e.Value = (2 * e.Parameters.AsInteger(0)).ToString(); };
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "TWICE(Pop) = 24").ToArray());
