@@ -801,13 +801,16 @@ namespace SolleVik.Core
                 }
 
                 // With no decimals the upper bound is pulled back by one. For example, min 0 and
-                // width 25 gives a first band from 0 to 24.
+                // width 25 gives a first band from 0 to 24. The last band ends at the maximum.
                 if (calcByRange)
                 {
                     xi = value + valRange;
 
                     if (posdecimal == 0)
                         xi--;
+
+                    if (i == numRanges - 1)
+                        xi = maxValue;
                 }
                 else
                 {
@@ -837,8 +840,10 @@ namespace SolleVik.Core
                 }
                 else
                 {
-                    // Positions are 1-based, so the values are read at index position − 1.
+                    // Positions are 1-based, so the values are read at index position − 1. The
+                    // next band starts at this band's end position.
                     yi = list[(int)value - 1];
+                    value = xi;
                     xi = list[(int)xi - 1];
                 }
 
@@ -907,8 +912,9 @@ namespace SolleVik.Core
                 }
 
 
-                // The next band starts at this band's upper bound.
-                value = xi;
+                // The next value band starts at this band's upper bound.
+                if (calcByRange)
+                    value = xi;
             }
         }
     }

@@ -120,7 +120,11 @@ namespace Marketing.Tests.Lorbefen
             Assert.Equal(3, th.Renderers.Count);
             th.RecalculateFrequency(layer);
             Assert.Equal(2, th.Renderers[0].Frequency);
+            Assert.Equal(3, th.Renderers[2].Frequency);
             Assert.Equal(Color.Red.ToArgb(), ((AreaRenderer)th.Renderers[2]).BrushStyle.Color.ToArgb());
+            th.CreateAutomaticThematicRange(layer, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, false, false, false, 0, 0);
+            th.RecalculateFrequency(layer);
+            Assert.Equal(new[] { 2, 2, 2 }, new[] { th.Renderers[0].Frequency, th.Renderers[1].Frequency, th.Renderers[2].Frequency });
         }
     }
 }

@@ -169,6 +169,11 @@ namespace Marketing.Tests.SolleVik
                         if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) inked++;
                 Assert.True(inked > 5, "label drawn");
             }
+            Thematic ranges = new Thematic();
+            ranges.CreateAutomaticThematicRange(towns, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            Assert.Equal("364 - 500", ranges.Renderers[2].Legend);
+            ranges.CreateAutomaticThematicRange(towns, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, false, false, false, 0, 0);
+            Assert.Equal(3, ranges.Renderers.Count);
         }
 
         [Fact]
