@@ -343,14 +343,14 @@ namespace VideoTimeline
                     List<ShapeSavedInfo> shapeSavedInfos = (List<ShapeSavedInfo>)tmi.SavedData;
                     foreach (ShapeSavedInfo ssi in shapeSavedInfos)
                     {
-                        BaseShape bs = ssi.Layer.LoadShape(ssi.Oid);
+                        BaseShape bs = ati.Cad.Layers[ssi.Layer.Index].LoadShape(ssi.Oid);
                         if (bs is MediaDraw.Shapes.MediaTextExShape && ssi.SavedInfoType == SavedInfoType.Text)
                             (bs as MediaDraw.Shapes.MediaTextExShape).Text = (string)ssi.SavedData;
                         else if (bs is MediaDraw.Shapes.MediaImageShape && ssi.SavedInfoType == SavedInfoType.Text)
                             (bs as MediaDraw.Shapes.MediaImageShape).ImageName = (string)ssi.SavedData;
                         // The shape is written back even when neither branch above matched,
                         // storing it unchanged.
-                        ssi.Layer.UpdateShape(ssi.Oid, bs);
+                        ati.Cad.Layers[ssi.Layer.Index].UpdateShape(ssi.Oid, bs);
                     }
                 }
                 else if (trackItem is VideoAudioTrackItem && tmi.SavedInfoType == SavedInfoType.TransitionStart)

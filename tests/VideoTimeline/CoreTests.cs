@@ -9,6 +9,7 @@ using VideoTimeline.Engine;
 using VideoTimeline.ImageFilter;
 using VideoTimeline.Transitions;
 using VideoTimeline.MediaDraw;
+using VideoTimeline.MediaDraw.Shapes;
 using VideoTimeline.TrackItems;
 using VideoTimeline.TracksCore;
 using Xunit;
@@ -85,13 +86,23 @@ namespace Marketing.Tests.VideoTimeline
             MultilineTextTrackItem text = new MultilineTextTrackItem();
             text.TextShape.Text = "Dear [Name], [Unknown]";
             int textOid = source.Tracks[1].AddTrackItem(text);
-            source.SolveExpression += (s, e) => e.Result = e.Expression == "Photo" ? "shop.png" : e.Expression == "[Name]" ? "Ann" : null;
+            AnimatorTrackItem animator = new AnimatorTrackItem();
+            int cityOid = animator.Cad.Layers[0].AddShape(new MediaTextExShape(new PointReal(0, 0), "[City]", 40, 10, 8, 0));
+            int animatorOid = source.Tracks[2].AddTrackItem(animator);
+            source.SolveExpression += (s, e) => e.Result = e.Expression == "Photo" ? "shop.png" : e.Expression == "[Name]" ? "Ann" : e.Expression == "[City]" ? "Sevilla" : null;
             source.ReplaceDynamicInfo(Frame(source));
+            Assert.Equal("Sevilla", City(source, animatorOid, cityOid));
             Assert.Equal("shop.png", ((ImageTrackItem)source.Tracks[0].LoadTrackItem(1)).ImageShape.ImageName);
             Assert.Equal("Dear Ann, [Unknown]", ((MultilineTextTrackItem)source.Tracks[1].LoadTrackItem(textOid)).TextShape.Text);
             source.RestoreDynamicInfo();
             Assert.Equal(picture, ((ImageTrackItem)source.Tracks[0].LoadTrackItem(1)).ImageShape.ImageName);
             Assert.Equal("Dear [Name], [Unknown]", ((MultilineTextTrackItem)source.Tracks[1].LoadTrackItem(textOid)).TextShape.Text);
+            Assert.Equal("[City]", City(source, animatorOid, cityOid));
+        }
+
+        private static string City(TracksSource source, int animatorOid, int cityOid)
+        {
+            return ((MediaTextExShape)((AnimatorTrackItem)source.Tracks[2].LoadTrackItem(animatorOid)).Cad.Layers[0].LoadShape(cityOid)).Text;
         }
 
         [Fact]
