@@ -80,6 +80,10 @@ namespace Marketing.Tests.VideoTimeline
                 ctl.Redo.Redo();
                 ctl.Repaint();
                 Assert.Equal(moved, track.GetTrackItemBounds(oid).Xmin, 3);
+                // The redone move can be undone again.
+                ctl.Undo.Undo();
+                Assert.Equal(before.Xmin, track.GetTrackItemBounds(oid).Xmin, 3);
+                ctl.Redo.Redo();
 
                 // Dragging the selected item's right-edge handle resizes it; undo brings the size back.
                 RectReal placed = track.GetTrackItemBounds(oid);

@@ -138,9 +138,12 @@ namespace VideoTimeline.Undo
             if (_list.Count == 0) return;
 
             TrackRedoSingle single = _list[_list.Count - 1];
+            _list.RemoveAt(_list.Count - 1);//remove last
+            List<TrackRedoSingle> older = _list;
+            _list = new List<TrackRedoSingle>();//the undo entry the replay records clears this empty list, not the older steps
             single.Redo();
             single.Close();//close files
-            _list.RemoveAt(_list.Count - 1);//remove last
+            _list = older;
         }
         #endregion
 

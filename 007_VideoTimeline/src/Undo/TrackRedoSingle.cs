@@ -57,7 +57,8 @@ namespace VideoTimeline.Undo
             _Writer.Flush();
         }
 
-        /// <summary>Deletes again what the undo brought back, brings back what it deleted, and restores transformed items.</summary>
+        /// <summary>Deletes again what the undo brought back, brings back what it deleted, and restores transformed items,
+        /// recording each step as a new undo entry.</summary>
         public void Redo()
         {
             if (_Stream == null) return;
@@ -66,6 +67,7 @@ namespace VideoTimeline.Undo
             for (int i = 0; i < _Count; i++)
             {
                 UndoAction action = (UndoAction)reader.ReadByte();
+                if (i == 0) _TracksControl.Undo.BeginUndo(action);
                 Track track = _TracksControl.TracksSource.Tracks.TrackByName(reader.ReadString());
                 int oid = reader.ReadInt32();
                 TrackItem item = null;
@@ -76,6 +78,8 @@ namespace VideoTimeline.Undo
                     item.LoadFromStream(reader);
                 }
                 if (track == null) continue;
+                // Each step goes into the undo history before it is applied again, as Undo records its redo.
+                _TracksControl.Undo.AddUndo(track, oid, action);
                 switch (action)
                 {
                     case UndoAction.Delete: track.DeleteTrackItem(oid); break;
@@ -83,6 +87,7 @@ namespace VideoTimeline.Undo
                     case UndoAction.Transform: track.UpdateTrackItem(oid, item); break;
                 }
             }
+            _TracksControl.Undo.EndUndo();
         }
 
         public void Close()
