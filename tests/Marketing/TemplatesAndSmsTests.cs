@@ -28,7 +28,7 @@ namespace Marketing.Tests.App
         static void Click(object item) { typeof(BarItem).GetMethod("OnClick", All).Invoke(item, new object[] { null }); }
 
         // Runs Main, clicks the job's item and hands each newly shown dialog to answer; message boxes
-        // are read and closed.
+        // are read and answered OK, and an exception the window loop catches is kept with them.
         void Run(string caption, Action<Form> answer)
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
@@ -42,46 +42,62 @@ namespace Marketing.Tests.App
                 {
                     clicked = true;
                     BarItem item = ((DevExpress.XtraBars.Ribbon.RibbonControl)main.GetType().GetProperty("Ribbon").GetValue(main)).Items.First(i => i.Caption == caption);
-                    main.BeginInvoke((Action)(() => { Click(item); main.Close(); }));
+                    main.BeginInvoke((Action)(() => { try { Click(item); } finally { main.Close(); } }));
                     return;
                 }
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != main && f.Visible);
                 if (top == null || !seen.Add(top)) return;
-                if (top.GetType().Name.Contains("MessageBox")) { boxes.Add(string.Join(" ", top.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(top)))); top.Close(); }
+                if (top.GetType().Name.Contains("MessageBox")) { boxes.Add(string.Join(" ", top.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(top)))); top.DialogResult = DialogResult.OK; }
                 else answer(top);
             };
+            System.Threading.ThreadExceptionEventHandler thrown = (s, e) => boxes.Add(e.Exception.ToString());
             Application.Idle += idle;
+            Application.ThreadException += thrown;
             try { Launcher.GetMethod("Main", All).Invoke(null, null); }
-            finally { Application.Idle -= idle; }
+            finally { Application.Idle -= idle; Application.ThreadException -= thrown; }
         }
 
         // A new template is named, its text gets the customer's Name merge field picked in
-        // FormInsertField, and the editor's save writes the document to the Templates row.
+        // FormInsertField, and the editor's save writes the document to the Templates row; two more
+        // are made the same way once one exists (the dialog opens on an empty lookup). Picking an
+        // existing one, and its lookup's delete button (confirmed), stop at the hidden key name (ValueMember).
         [Fact]
         public void TemplatesSavesTheEditedDocumentWithItsMergeField()
         {
-            Run("Templates", form =>
-            {
-                if (form is Marketing.Forms.FormPropertiesEditTempl) { ((dynamic)F(form, "tbName")).EditValue = "Offer"; form.DialogResult = DialogResult.OK; }
-                else if (form is Marketing.Forms.RibbonFormEditTempl)
+            foreach (string name in new[] { "Offer", "Promo", "News" })
+                Run("Templates", form =>
                 {
-                    var rich = (DevExpress.XtraRichEdit.RichEditControl)F(form, "richEditControl");
-                    rich.Text = "Dear ";
-                    ((RichTextBox)F(rich, "Box")).Select(5, 0);
-                    form.BeginInvoke((Action)(() => { Click(F(form, "barButtonItem92")); Click(F(form, "barButtonItem86")); form.Close(); }));
-                }
-                else if (form is Marketing.Forms.FormInsertField)
-                {
-                    var list = (ListBox)F(form, "imageListBox");
-                    list.SelectedIndex = list.Items.Cast<Marketing.MergeFieldInfo>().ToList().FindIndex(f => f.Name == "Name");
-                    form.DialogResult = DialogResult.OK;
-                }
-            });
+                    if (form is Marketing.Forms.FormPropertiesEditTempl) { ((dynamic)F(form, "tbName")).EditValue = name; form.DialogResult = DialogResult.OK; }
+                    else if (form is Marketing.Forms.RibbonFormEditTempl)
+                    {
+                        var rich = (DevExpress.XtraRichEdit.RichEditControl)F(form, "richEditControl");
+                        rich.Text = "Dear ";
+                        ((RichTextBox)F(rich, "Box")).Select(5, 0);
+                        form.BeginInvoke((Action)(() => { Click(F(form, "barButtonItem92")); Click(F(form, "barButtonItem86")); form.Close(); }));
+                    }
+                    else if (form is Marketing.Forms.FormInsertField)
+                    {
+                        var list = (ListBox)F(form, "imageListBox");
+                        list.SelectedIndex = list.Items.Cast<Marketing.MergeFieldInfo>().ToList().FindIndex(f => f.Name == "Name");
+                        form.DialogResult = DialogResult.OK;
+                    }
+                });
             Assert.Empty(boxes);
+            Exception picked = null, deleted = null;
+            Run("Templates", form => form.BeginInvoke((Action)(() =>
+            {
+                var lookup = (DevExpress.XtraEditors.GridLookUpEdit)F(form, "lcbTemplate");
+                try { lookup.EditValue = ((XPCollection<Templates>)lookup.Properties.DataSource).First(); } catch (InvalidCastException ex) { picked = ex; }
+                try { lookup.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single().PerformClick(); } catch (InvalidCastException ex) { deleted = ex; }
+                finally { form.Close(); }
+            })));
+            Assert.Contains("LookUpEdit_EditValueChanged", picked?.StackTrace);
+            Assert.Contains("ButtonEdit_Templates_ButtonClick", deleted?.StackTrace);
             string db = Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite");
             using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(db), AutoCreateOption.None)))
             {
-                Templates saved = new XPCollection<Templates>(uow).Single();
+                Assert.Equal(new[] { "Offer", "Promo", "News" }, new XPCollection<Templates>(uow).Select(t => t.Name));
+                Templates saved = new XPCollection<Templates>(uow).First();
                 Assert.Equal("Offer", saved.Name);
                 Assert.Contains("MERGEFIELD \"Name\"", System.Text.Encoding.Default.GetString(saved.Template));
                 Assert.Contains("Dear", saved.CodeHtml);
@@ -139,6 +155,7 @@ namespace Marketing.Tests.App
                     var golf = new UserInterest(uow) { Name = "Golf" };
                     new CampaignInterestDet(uow) { Campaign = new Campaign(uow) { Name = "Sale" }, Interest = golf };
                     new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!\{INCLUDEPICTURE """ + picture + @"""\}}") };
+                    new Group(uow) { Name = "Gold" };
                     var vip = new Group(uow) { Name = "VIP" };
                     // Ben lacks the interest, Carl the group, Dora is not on the map's list (Oids 1, 2, 3, 5).
                     foreach (string c in new[] { "Ana+", "Ben", "Carl+", "Dora+", "Eva+" })
@@ -150,6 +167,7 @@ namespace Marketing.Tests.App
                     uow.CommitChanges();
                 }
                 string interests = null;
+                object unpicked = null, picked = null, deleted = null;
                 Exception error = null;
                 Run("Send mails", form =>
                 {
@@ -165,7 +183,13 @@ namespace Marketing.Tests.App
                             wizard.SelectedPageIndex = 2;
                             interests = ((Control)F(form, "txtInterest")).Text;
                             var groups = (DevExpress.XtraEditors.GridLookUpEdit)F(form, "lueCampaign");
-                            groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Single();
+                            var customers = (XPCollection)F(form, "cmpC3dmCampaignBindingDet");
+                            unpicked = customers.Filter;
+                            groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Last();
+                            picked = customers.Filter;
+                            groups.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single().PerformClick();
+                            deleted = customers.Filter;
+                            groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Last();
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkMailsProcessed")).Checked = true;
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkFilterInterest")).Checked = true;
                             wizard.SelectedPageIndex = 3;
@@ -179,6 +203,10 @@ namespace Marketing.Tests.App
                 Assert.Null(error);
                 Assert.Empty(boxes);
                 Assert.Equal("Golf", interests);
+                // No group filter until the group is picked; its Delete button removes it.
+                Assert.Null(unpicked);
+                Assert.NotNull(picked);
+                Assert.Null(deleted);
                 string img = "<img src=\"" + web.Url + "/img/image0.png\">";
                 Assert.Equal(new[] { "To: ana@test.example Dear Ana!" + img, "To: eva@test.example Dear Eva!" + img }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")) + " " +
                     System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<(?!img)[^>]*>", "")).OrderBy(m => m));

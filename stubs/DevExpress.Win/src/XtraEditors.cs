@@ -273,10 +273,12 @@ namespace DevExpress.XtraEditors
         public event EventHandler SelectedIndexChanged;
     }
 
-    /// <summary>A drop-down of the rows of Properties.DataSource; EditValue is the ValueMember of the chosen row.</summary>
+    /// <summary>A drop-down of the rows of Properties.DataSource; EditValue is the ValueMember of the picked row, null
+    /// until one is picked. The rows are copied into the list, so it follows no current row of the data source.</summary>
     public class GridLookUpEdit : ButtonEdit
     {
         ComboBox Combo { get { return (ComboBox)Inner; } }
+        IList rows;
         protected override Control CreateInner()
         {
             var c = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
@@ -288,20 +290,31 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemGridLookUpEdit Properties { get { return (RepositoryItemGridLookUpEdit)base.Properties; } }
         protected override void ApplyProperties()
         {
-            var p = Properties;
-            var v = EditValue;
+            if (rows is IBindingList) ((IBindingList)rows).ListChanged -= Fill;
+            rows = ListBindingHelper.GetList(Properties.DataSource) as IList;
+            if (rows is IBindingList) ((IBindingList)rows).ListChanged += Fill;
+            Combo.DisplayMember = Properties.DisplayMember ?? "";
+            Fill(null, null);
+        }
+        // Refills the list when its rows change, keeping the picked row.
+        void Fill(object sender, ListChangedEventArgs e)
+        {
+            var row = Combo.SelectedItem;
             updating = true;
-            Combo.DataSource = null;
-            Combo.DisplayMember = p.DisplayMember ?? "";
-            Combo.ValueMember = p.ValueMember ?? "";
-            Combo.DataSource = p.DataSource;
-            if (v != null) EditValue = v;
+            Combo.Items.Clear();
+            if (rows != null) Combo.Items.AddRange(rows.Cast<object>().ToArray());
+            Combo.SelectedItem = row;
             updating = false;
+        }
+        object ValueOf(object row)
+        {
+            var p = row == null || string.IsNullOrEmpty(Properties.ValueMember) ? null : TypeDescriptor.GetProperties(row).Find(Properties.ValueMember, true);
+            return p == null ? row : p.GetValue(row);
         }
         public override object EditValue
         {
-            get { return Combo.DataSource == null ? null : Combo.ValueMember != "" ? Combo.SelectedValue : Combo.SelectedItem; }
-            set { if (Combo.DataSource == null) ApplyProperties(); if (value == null || value is DBNull) Combo.SelectedIndex = -1; else if (Combo.ValueMember != "") Combo.SelectedValue = value; else Combo.SelectedItem = value; }
+            get { return ValueOf(Combo.SelectedItem); }
+            set { Combo.SelectedIndex = value == null || value is DBNull ? -1 : Combo.Items.Cast<object>().ToList().FindIndex(r => Equals(ValueOf(r), value)); }
         }
     }
 

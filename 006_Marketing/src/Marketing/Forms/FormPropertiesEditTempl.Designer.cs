@@ -99,7 +99,8 @@ namespace Marketing.Forms
             this.lcbTemplate.Location = new System.Drawing.Point(100, 29);
             this.lcbTemplate.Name = StringResources.ReadString(9597);
             this.lcbTemplate.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
-            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo),
+            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Delete)});
             this.lcbTemplate.Properties.DataSource = this.xpCollectionTemplates;
             this.lcbTemplate.Properties.DisplayMember = StringResources.ReadString(9628);
             this.lcbTemplate.Properties.PopupFormSize = new System.Drawing.Size(400, 150);
@@ -109,6 +110,7 @@ namespace Marketing.Forms
             this.lcbTemplate.StyleController = this.layoutControl;
             this.lcbTemplate.TabIndex = 10;
             this.lcbTemplate.ToolTip = StringResources.ReadString(9641);
+            this.lcbTemplate.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.ButtonEdit_Templates_ButtonClick);
             this.lcbTemplate.EditValueChanged += new System.EventHandler(this.LookUpEdit_EditValueChanged);
             // 
             // gridLookUpEditView
