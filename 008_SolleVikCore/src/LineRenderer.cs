@@ -39,7 +39,8 @@ namespace SolleVik.Core
         {
             if (!base.Prepare(layer, grapher, graphics, clipArea))
                 return false;
-            _PenStyle.CustomPen = _CustomPen ?? _PenStyle.CreatePen((float)grapher.GetPenWeight(_PenStyle.Weight));
+            if (grapher != null) // counting records (RecalculateFrequency) prepares without a grapher and needs no pen
+                _PenStyle.CustomPen = _CustomPen ?? _PenStyle.CreatePen((float)grapher.GetPenWeight(_PenStyle.Weight));
             return true;
         }
 

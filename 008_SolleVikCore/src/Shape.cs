@@ -271,7 +271,7 @@ namespace SolleVik.Core
             Vector a = DrawPoints, b = shape.DrawPoints;
             if (IsClosed() && a.Count > 0 && a[0] != a[a.Count - 1]) { a = new Vector(a); a.Add(a[0]); }
             if (shape.IsClosed() && b.Count > 0 && b[0] != b[b.Count - 1]) { b = new Vector(b); b.Add(b[0]); }
-            return Globals.VectIntersect(a, b, null, false, false);
+            return Globals.VectIntersect(a, b, null, true, false);
         }
 
         #endregion

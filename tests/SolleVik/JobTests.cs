@@ -105,6 +105,10 @@ namespace Marketing.Tests.SolleVik
             Assert.Equal(new[] { "Brno", "Cork" }, Names(towns, selected));
             MapUtils.PolygonSelect(gm, TestMap.Square(-1, -1, 20), "Zones", "", SpatialRelation.FullyContains);
             Assert.Equal(new[] { 1 }, gm.Selection[zones]);
+            // Only outlines that really meet intersect: the triangle's box overlaps zone 1, its edges cross zone 2 alone.
+            gm.Selection.Clear();
+            MapUtils.PolygonSelect(gm, new PolygonShape(new[] { new PointReal(14, 40), new PointReal(40, 14), new PointReal(40, 40), new PointReal(14, 40) }), "Zones", "", SpatialRelation.Intersects);
+            Assert.Equal(new[] { 2 }, gm.Selection[zones]);
 
             Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
             Layer hitLayer;
@@ -177,6 +181,10 @@ namespace Marketing.Tests.SolleVik
             Assert.Equal("364 - 500", ranges.Renderers[2].Legend);
             ranges.CreateAutomaticThematicRange(towns, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, false, false, false, 0, 0);
             Assert.Equal(3, ranges.Renderers.Count);
+            // Counting the records of each band works for line and area ranges alike.
+            ranges.CreateAutomaticThematicRange(towns, 2, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            ranges.RecalculateFrequency(towns);
+            Assert.Equal(new[] { 2, 3 }, ranges.Renderers.ConvertAll(r => r.Frequency));
         }
 
         [Fact]
