@@ -346,7 +346,10 @@ namespace SolleVik.Core
                 symbolRealSizeF = new System.Drawing.SizeF(symbolWidth, symbolHeight);
             }
 
-            SizeReal symbolRealSize = grapher.SizeToReal(symbolRealSizeF);
+            // Measured around the marker's own point: on a tile map a pixel's real size depends on where it is.
+            System.Drawing.PointF at = grapher.RealToPointF(Points[0]);
+            RectReal symbolRealArea = grapher.RectToReal(new System.Drawing.RectangleF(at.X - symbolRealSizeF.Width / 2, at.Y - symbolRealSizeF.Height / 2, symbolRealSizeF.Width, symbolRealSizeF.Height));
+            SizeReal symbolRealSize = new SizeReal(symbolRealArea.Width, symbolRealArea.Height);
 
             // A size that is zero or negative draws nothing. This also keeps RHW nonzero for the
             // division in the transform branch.

@@ -23,8 +23,9 @@ namespace Marketing.Tests.App
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         // Starts the program, clicks MainForm's "Customer map" item and runs job on the map window
-        // once it shows; the map and MainForm are closed afterwards. prepare gets the data folder first.
-        static void OnMap(Action<MapMainForm> job, Action<string> prepare = null)
+        // once it shows; the map and MainForm are closed afterwards. prepare gets the data folder first;
+        // again, when given, runs on the map opened a second time from MainForm.
+        static void OnMap(Action<MapMainForm> job, Action<string> prepare = null, Action<MapMainForm> again = null)
         {
             string home = Path.Combine(Path.GetTempPath(), "marketing-map-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
@@ -50,7 +51,11 @@ namespace Marketing.Tests.App
                 var ribbon = (DevExpress.XtraBars.Ribbon.RibbonControl)main.GetType().GetProperty("Ribbon").GetValue(main);
                 BarItem item = ribbon.Items.First(i => i.Caption == "Customer map");
                 // The map dialog runs inside the click; MainForm closes once it returns.
-                try { item.GetType().GetMethod("OnClick", All).Invoke(item, new object[] { null }); }
+                try
+                {
+                    item.GetType().GetMethod("OnClick", All).Invoke(item, new object[] { null });
+                    if (again != null && error == null) { job = again; Application.Idle += idle; item.GetType().GetMethod("OnClick", All).Invoke(item, new object[] { null }); }
+                }
                 catch (Exception ex) { error = ex; Application.Idle -= idle; }
                 main.Close();
             };
@@ -125,15 +130,15 @@ namespace Marketing.Tests.App
             uow.CommitChanges();
         }
 
-        // Adds a customer, centres the map on 59.5 N 10.25 E at zoom 15 and places the marker dx
+        // Adds a customer, centres the map on lat/lng (59.5 N 10.25 E) at zoom 15 and places the marker dx
         // pixels right of the centre with the place-markers tool; gives the marker's pixel.
-        static Point PlaceCustomer(MapMainForm map, string name = "Ana", int dx = 0)
+        static Point PlaceCustomer(MapMainForm map, string name = "Ana", int dx = 0, double lat = 59.5, double lng = 10.25)
         {
             AddCustomer(name);
             var mc = map.MapControl;
             mc.Refresh();
             mc.TileMap.Zoom = 15;
-            mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(59.5, 10.25, 15);
+            mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(lat, lng, 15);
             mc.Refresh();
             Point a = new Point(mc.Width / 2 + dx, mc.Height / 2);
             map.GetType().GetMethod("cmdPlaceMarkers_ItemClick", All).Invoke(map, new object[] { null, null });
@@ -157,10 +162,19 @@ namespace Marketing.Tests.App
 
         // A placed customer marker is drawn at its point in its pixel size; dragged with no tool
         // running it moves, and the customer's latitude and longitude in the database follow.
+        // Reopened, the map draws her marker 32 pixels high at zoom 2 too; a customer in Tokyo is
+        // drawn, and the ribbon's "Pan right" and the panner's left arrow move the tiles and the
+        // markers with them.
         [Fact]
         public void DraggingACustomerMarkerSavesItsPosition()
         {
             string home = null; PointReal to = new PointReal();
+            Func<MapMainForm, Bitmap> shoot = map =>
+            {
+                var shot = new Bitmap(map.MapControl.Width, map.MapControl.Height);
+                using (var g = Graphics.FromImage(shot)) map.MapControl.PaintTo(g);
+                return shot;
+            };
             OnMap(map =>
             {
                 Point a = PlaceCustomer(map), b = new Point(a.X + 40, a.Y - 30);
@@ -174,10 +188,28 @@ namespace Marketing.Tests.App
                 Mouse(map.MapControl, "MouseMove", b);
                 Mouse(map.MapControl, "MouseUp", b);
                 to = map.MapControl.Grapher.PointToReal(b);
-            }, h => MarkerImages(home = h));
+            }, h => MarkerImages(home = h), map =>
+            {
+                var mc = map.MapControl;
+                shoot(map).Dispose();
+                mc.TileMap.Zoom = 2;
+                mc.TileMap.CurrentPositionGPixel = mc.Grapher.Projection.FromLatLngToPixel(to.Y, to.X, 2);
+                using (var shot = shoot(map))
+                    Assert.Equal(32, Enumerable.Range(0, mc.Height).Count(y => shot.GetPixel(mc.Width / 2, y).ToArgb() == Color.Magenta.ToArgb()));
+                Point a = PlaceCustomer(map, "Taro", 0, 35.68, 139.69);
+                using (var shot = shoot(map)) Assert.Equal(Color.Magenta.ToArgb(), shot.GetPixel(a.X, a.Y).ToArgb());
+                PointReal start = mc.TileMap.CurrentPositionGPixel;
+                map.GetType().GetMethod("actionPanRight_ItemClick", All).Invoke(map, new object[] { null, null });
+                for (int i = 0; i < 100 && mc.EventPlayer.IsAlive; i++) { Application.DoEvents(); Thread.Sleep(20); }
+                Assert.Equal(start.X + 128, mc.TileMap.CurrentPositionGPixel.X, 6);
+                using (var shot = shoot(map)) Assert.Equal(Color.Magenta.ToArgb(), shot.GetPixel(a.X - 128, a.Y).ToArgb());
+                Mouse(mc, "MouseDown", new Point(20, 40));
+                Assert.Equal(start.X + 128 - mc.Width / 2.0, mc.TileMap.CurrentPositionGPixel.X, 6);
+                using (var shot = shoot(map)) Assert.Equal(Color.Magenta.ToArgb(), shot.GetPixel(a.X - 128 + mc.Width / 2, a.Y).ToArgb());
+            });
             using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(home, "Marketing", "Data", "marketing", "marketing.sqlite")), AutoCreateOption.None)))
             {
-                var customer = new XPCollection<Customer>(uow).Single();
+                var customer = new XPCollection<Customer>(uow).Single(c => c.Name == "Ana");
                 Assert.Equal(to.Y, customer.Latitude, 9);
                 Assert.Equal(to.X, customer.Longitude, 9);
             }

@@ -106,11 +106,11 @@ namespace SolleVik.WinForms
             set { _SmoothingMode = value; Invalidate(); }
         }
 
-        /// <summary>The map area the control shows.</summary>
+        /// <summary>The map area the control shows (on a tile map, the lat/lng area of the tile view).</summary>
         [Browsable(false)]
         public RectReal CurrentViewArea
         {
-            get { return Grapher.CurrentParams.VisualWindow; }
+            get { return GMapType != MapType.Default ? Grapher.RectToReal(ClientRectangle) : Grapher.CurrentParams.VisualWindow; }
         }
 
         public event MapTypeChanged MapTypeChanged;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using SolleVik.Core;
+using SolleVik.Core.GMap;
 
 namespace SolleVik.WinForms.Animate
 {
@@ -29,7 +30,7 @@ namespace SolleVik.WinForms.Animate
         public abstract void Frame(double fraction);
     }
 
-    /// <summary>Pans the view by an offset in pixels.</summary>
+    /// <summary>Pans the view by an offset in pixels (on a tile map, the tile view's position).</summary>
     public class EventPan : EventAnimate
     {
         private PointReal _Start;
@@ -42,11 +43,16 @@ namespace SolleVik.WinForms.Animate
 
         public override void Begin()
         {
-            _Start = Player.MapControl.Grapher.CurrentParams.MidPoint;
+            _Start = Player.MapControl.GMapType != MapType.Default ? Player.MapControl.TileMap.CurrentPositionGPixel : Player.MapControl.Grapher.CurrentParams.MidPoint;
         }
 
         public override void Frame(double fraction)
         {
+            if (Player.MapControl.GMapType != MapType.Default)
+            {
+                Player.MapControl.TileMap.CurrentPositionGPixel = new PointReal(_Start.X + _Pan.X * fraction, _Start.Y + _Pan.Y * fraction);
+                return;
+            }
             Grapher g = Player.MapControl.Grapher;
             double dx = g.PixelsToRealX((float)(_Pan.X * fraction)) - g.PixelsToRealX(0);
             double dy = g.PixelsToRealY((float)(_Pan.Y * fraction)) - g.PixelsToRealY(0);

@@ -42,12 +42,15 @@ namespace SolleVik.WinForms.OverlayControls
             MapControl.Invalidate();
         }
 
-        /// <summary>Moves the view by a fraction of its width (dx) and height (dy).</summary>
+        /// <summary>Moves the view by a fraction of its width (dx) and height (dy): the tile view's position, or the window.</summary>
         protected void PanBy(double dx, double dy)
         {
-            RectReal v = MapControl.CurrentViewArea;
-            PointReal m = MapControl.Grapher.CurrentParams.MidPoint;
-            MapControl.Grapher.ReCentre(m.X + dx * v.Width, m.Y + dy * v.Height);
+            RectReal v = MapControl.CurrentViewArea, t = MapControl.Grapher.TileParams.VisualWindow;
+            PointReal m = MapControl.Grapher.CurrentParams.MidPoint, c = MapControl.TileMap.CurrentPositionGPixel;
+            if (MapControl.GMapType != MapType.Default)
+                MapControl.TileMap.CurrentPositionGPixel = new PointReal(c.X + dx * t.Width, c.Y - dy * t.Height);
+            else
+                MapControl.Grapher.ReCentre(m.X + dx * v.Width, m.Y + dy * v.Height);
             MapControl.Invalidate();
         }
     }
