@@ -178,9 +178,8 @@ namespace Marketing.Tests.App
             OnMap(map =>
             {
                 Point a = PlaceCustomer(map), b = new Point(a.X + 40, a.Y - 30);
-                using (var shot = new Bitmap(map.MapControl.Width, map.MapControl.Height))
+                using (var shot = shoot(map))
                 {
-                    using (var g = Graphics.FromImage(shot)) map.MapControl.PaintTo(g);
                     Assert.Equal(Color.Magenta.ToArgb(), shot.GetPixel(a.X, a.Y).ToArgb());
                     Assert.NotEqual(Color.Magenta.ToArgb(), shot.GetPixel(b.X, b.Y).ToArgb());
                 }

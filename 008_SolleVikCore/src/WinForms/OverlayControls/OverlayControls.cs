@@ -45,12 +45,18 @@ namespace SolleVik.WinForms.OverlayControls
         /// <summary>Moves the view by a fraction of its width (dx) and height (dy): the tile view's position, or the window.</summary>
         protected void PanBy(double dx, double dy)
         {
-            RectReal v = MapControl.CurrentViewArea, t = MapControl.Grapher.TileParams.VisualWindow;
-            PointReal m = MapControl.Grapher.CurrentParams.MidPoint, c = MapControl.TileMap.CurrentPositionGPixel;
             if (MapControl.GMapType != MapType.Default)
+            {
+                RectReal t = MapControl.Grapher.TileParams.VisualWindow;
+                PointReal c = MapControl.TileMap.CurrentPositionGPixel;
                 MapControl.TileMap.CurrentPositionGPixel = new PointReal(c.X + dx * t.Width, c.Y - dy * t.Height);
+            }
             else
+            {
+                RectReal v = MapControl.CurrentViewArea;
+                PointReal m = MapControl.Grapher.CurrentParams.MidPoint;
                 MapControl.Grapher.ReCentre(m.X + dx * v.Width, m.Y + dy * v.Height);
+            }
             MapControl.Invalidate();
         }
     }
