@@ -86,7 +86,8 @@ namespace FTPUploader
                 str = assembly.GetManifestResourceStream("FTPUploader.Resources.ftp.png");
                 if (str != null)
                 {
-                    pic = new Bitmap(str);
+                    using (Image tmp = new Bitmap(str))
+                        pic = new Bitmap(tmp);
                     str.Close();
                 }
 
