@@ -522,7 +522,7 @@ namespace Lorbefen.BrimeNia.Core
 		//-----------------------------------------------------------------------------------------
 		public override bool IsClosed()
 		{
-			return _ArcStyle == ArcStyle.Opened;
+			return _ArcStyle != ArcStyle.Opened;
 		}
 
 		//-----------------------------------------------------------------------------------------
