@@ -10,8 +10,8 @@ namespace Lorbefen.BrimeNia.Core
     {
         #region Member Vars
         /// <summary>
-        /// The field starts as Solid while the designer default is None, so a fresh instance
-        /// differs from the declared default.
+        /// The field starts as Solid, matching the designer default, so a fresh instance
+        /// equals the declared default.
         /// </summary>
         private FillStyle _Style = FillStyle.Solid;
         private Color _Color = Color.Black;
@@ -21,7 +21,7 @@ namespace Lorbefen.BrimeNia.Core
 
         #region Properties
         [Description("The fill style for the shape.")]
-        [DefaultValue(FillStyle.None)]
+        [DefaultValue(FillStyle.Solid)]
         public FillStyle Style
         {
             get
