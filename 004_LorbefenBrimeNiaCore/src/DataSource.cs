@@ -1327,6 +1327,7 @@ namespace Lorbefen.BrimeNia.Core
             {
                 if (!enumerator.IsDeleted) result.Add(enumerator.Oid);
             }
+            layer.CancelScope();
             return result;
         }
 
@@ -1576,6 +1577,7 @@ namespace Lorbefen.BrimeNia.Core
             layer = Layers[nameParts[0]];
             oid = -1;
             if (layer == null) return null;
+            if (nameParts.Length < 2) return null;
             BaseShape found = null;
             IShapeEnumerator enumerator = layer.GetEnumerator();
             enumerator.Reset();
