@@ -84,9 +84,9 @@ namespace Lorbefen.BrimeNia.Core.Expressions
 					case MathFunction.Sin : return Math.Sin(Param(0).AsFloat);
 					case MathFunction.Sqr : {double x = Param(0).AsFloat; return x*x;}
 					case MathFunction.Sqrt : return Math.Sqrt(Param(0).AsFloat);
-					// Computed as exp(y·ln x): Power(2, 3) = exp(3·0.693…) ≈ 8. Zero x with
-					// positive y gives 0. Negative x gives NaN.
-					case MathFunction.Power : return Math.Exp(Param(1).AsFloat * Math.Log(Param(0).AsFloat));
+					// Computed with Math.Pow: Power(2, 3) = 8. Zero x with
+					// positive y gives 0. Negative x with a non-integer y gives NaN.
+					case MathFunction.Power : return Math.Pow(Param(0).AsFloat, Param(1).AsFloat);
 					default : return base.AsFloat;
 				}
 			}
