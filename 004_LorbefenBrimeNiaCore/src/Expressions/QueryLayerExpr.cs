@@ -62,17 +62,19 @@ namespace Lorbefen.BrimeNia.Core.Expressions
 
         private void DoQuery(BaseShape testShape, SpatialRelation relation)
         {
-            // The enumerator is still used without a null check after this branch, so DoQuery
-            // needs a non-null enumerator.
+            // Without an enumerator the primary layer itself is filtered and walked.
             if (_enumerator == null)
             {
                 _primaryLayer.SetGraphicFilter(testShape.Bounds);
                 _primaryLayer.First();
             }
-            // The bounding-box filter narrows candidates first; the exact relation test below then
-            // decides each feature.
-            _enumerator.SetGraphicFilter(testShape.Bounds, false);
-            _enumerator.Reset();
+            else
+            {
+                // The bounding-box filter narrows candidates first; the exact relation test below then
+                // decides each feature.
+                _enumerator.SetGraphicFilter(testShape.Bounds, false);
+                _enumerator.Reset();
+            }
 
             try
             {
@@ -82,8 +84,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     {
                         if (_primaryLayer.CurrentRow.IsDeleted)
                         {
-                            // In the layer branch the cursor moves only on deleted rows, so other
-                            // rows do not advance the loop.
+                            // Deleted rows are skipped by moving the cursor on here.
                             _primaryLayer.Next();
                             continue;
                         }
@@ -94,6 +95,9 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     }
 
                     BaseShape shp = (_enumerator == null) ? _primaryLayer.CurrentRow.LoadShape() : _enumerator.LoadShape();
+                    int oid = (_enumerator == null) ? _primaryLayer.CurrentRow.Oid : _enumerator.Oid;
+                    if (_enumerator == null)
+                        _primaryLayer.Next();           // advance the layer cursor past this row
                     if (shp == null)
                         continue;                       // a primary shape was not found - next
                     bool queryCheck = false;            // no match found yet
@@ -128,7 +132,6 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     }
                     if (queryCheck)
                     {
-                        int oid = (_enumerator == null) ? _primaryLayer.CurrentRow.Oid : _enumerator.Oid;
                         // Marks are only ever set to true, so repeated queries over several test
                         // shapes build a union of matches.
                         _oidList[oid] = true;
@@ -176,10 +179,11 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 else if (Parameters.Count > 3)
                 {
                     // More than three parameters are taken as a fixed list of record numbers from
-                    // the layer in the third position.
+                    // the layer in the third position, except four of boolean and string type.
                     for (int i = 3; i < Parameters.Count; i++)
                     {
-                        if (Parameters.ExpressionType(i) != ExpressionType.Integer)
+                        if (Parameters.ExpressionType(i) != ExpressionType.Integer &&
+                            !(Parameters.Count == 4 && Parameters.ExpressionType(2) == ExpressionType.Boolean && Parameters.ExpressionType(i) == ExpressionType.String))
                         {
                             Globals.GisError(String.Format(StringManager.Strings.Expression_InvalidParams, "QUERY_LAYER"));
                             break;
@@ -293,17 +297,17 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 case queryLayerKind.ComplexExpression:
                     {
                         SparseArray specialList;
-                        if (queryLayerType == queryLayerKind.QueryVector)
+                        if (Param(2) is QueryVectorExpr)
                         {
                             secondLayer = ((QueryVectorExpr)Param(2)).PrimaryLayer;
                             specialList = ((QueryVectorExpr)Param(2)).RecordList;
                         }
-                        else if (queryLayerType == queryLayerKind.QueryScope)
+                        else if (Param(2) is QueryScopeExpr)
                         {
                             secondLayer = ((QueryScopeExpr)Param(2)).PrimaryLayer;
                             specialList = ((QueryScopeExpr)Param(2)).RecordList;
                         }
-                        else if ((queryLayerType == queryLayerKind.QueryLayer) || queryLayerType == queryLayerKind.ComplexExpression)
+                        else if (Param(2) is QueryLayerExpr)
                         {
                             secondLayer = ((QueryLayerExpr)Param(2)).PrimaryLayer;
                             specialList = ((QueryLayerExpr)Param(2)).RecordList;
