@@ -169,6 +169,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
 							else
 								_recordList[ recOid ] = true;
 						}
+						if( _enumerator == null )
+							_primaryLayer.Next();
 					}
 				} //while
 			}
