@@ -281,7 +281,7 @@ namespace Lorbefen.BrimeNia.Core
 
 		/// <summary>
 		/// A factor above 1 zooms in. Each span in pixels (world span times scale) is kept while
-		/// the scale is divided. For example, a factor of 2 on a window 100 units wide halves it to
+		/// the scale is multiplied. For example, a factor of 2 on a window 100 units wide halves it to
 		/// 50 units around midPoint.
 		/// </summary>
 		public void Zoom(double factor, PointReal midPoint)
@@ -299,8 +299,8 @@ namespace Lorbefen.BrimeNia.Core
             double xw = (CurrentParams.VisualWindow.Emax.X - CurrentParams.VisualWindow.Emin.X) * CurrentParams.XScale;
             double yw = (CurrentParams.VisualWindow.Emax.Y - CurrentParams.VisualWindow.Emin.Y) * CurrentParams.YScale;
 
-            CurrentParams.XScale /= factor;
-            CurrentParams.YScale /= factor;
+            CurrentParams.XScale *= factor;
+            CurrentParams.YScale *= factor;
 
             CurrentParams.VisualWindow.Emax.X = CurrentParams.MidPoint.X + xw / CurrentParams.XScale / 2;
             CurrentParams.VisualWindow.Emin.X = CurrentParams.MidPoint.X - xw / CurrentParams.XScale / 2;
@@ -483,9 +483,8 @@ namespace Lorbefen.BrimeNia.Core
 			CurrentParams.YScale /= zy;
 
 			_InUpdate = true;
-			// The centre is taken from the unnormalised viewWin; its midpoint is the same either
-			// way.
-			ReCentre((viewWin.Emin.X + viewWin.Emax.X) / 2, (viewWin.Emin.Y + viewWin.Emax.Y) / 2);
+			// The centre is taken from myWindow, the normalised window actually applied.
+			ReCentre((myWindow.Emin.X + myWindow.Emax.X) / 2, (myWindow.Emin.Y + myWindow.Emax.Y) / 2);
 			_InUpdate = false;
 		}
 
