@@ -232,6 +232,7 @@ namespace Lorbefen.BrimeNia.Core
 								found=false;
 								connectedShape=null;
 								IShapeEnumerator shapeEnumerator=layer.GetEnumerator();
+								IShapeEnumerator solverEnumerator=this._Solver.Enumerator;
 								shapeEnumerator.SetGraphicFilter(bounds,false);
 								try
 								{
@@ -266,6 +267,7 @@ namespace Lorbefen.BrimeNia.Core
 								finally
 								{
 									layer.CancelFilter();
+									this._Solver.Enumerator=solverEnumerator;
 								}
 								if (found) break;
 								nn++;
@@ -284,11 +286,17 @@ namespace Lorbefen.BrimeNia.Core
 							double d1=Globals.Dist2D(pnts[pnts.Count-1],points[ind]);
 							// The neighbour is reversed when its last point is nearer the matched
 							// end, so its first point follows on. It is appended only if that
-							// first point lies within ToleranceForJoining. Appending always goes
-							// to the tail, even when the match was found at the head.
+							// first point lies within ToleranceForJoining. A tail match is appended
+							// at the tail, a head match is reversed and put before the head.
 							if (d1<d0) pnts.RevertDirection();
 							if (Globals.Dist2D(points[ind],pnts[0])> this._ToleranceForJoining) break;
-							points.AddVector(pnts);
+							if (nn==0) points.AddVector(pnts);
+							else
+							{
+								pnts.RevertDirection();
+								pnts.AddVector(points);
+								points=pnts;
+							}
 							DrawnShapes.Add(cnt);
 						}
 						if (points.Count<2) continue;
