@@ -78,10 +78,10 @@ namespace Lorbefen.BrimeNia.Core
 
 		public override bool ContainsCentroid(BaseShape shape)
 		{
-			double X, Y;
-			shape.Centroid(out X, out Y);
+			PointReal c;
+			shape.Centroid(out c.X, out c.Y);
 			double dummy=0.0;
-			return (DrawPoints.PointOnPolyLine2D(Points[0], ref dummy, 0.0, TransformMatrix)==-1);
+			return (DrawPoints.PointOnPolyLine2D(c, ref dummy, 0.0, TransformMatrix)==-1);
 		}
 
 		public override bool Outside(BaseShape shape)
