@@ -266,6 +266,9 @@ namespace Lorbefen.BrimeNia.Core
             if (h == 0.0)
                 return;
 
+            if (Globals.Symbols.Count == 0)
+                return;
+
             Int16 SymIndex = ((this.SymbolStyle.Index > Globals.Symbols.Count - 1) ? (short)0 : this.SymbolStyle.Index);
             Symbol Sym = Globals.Symbols[SymIndex];
 
@@ -388,8 +391,8 @@ namespace Lorbefen.BrimeNia.Core
             // widened so it always includes the anchor.
             if (!Sym.InsertionPoint.IsInvalid())
             {
-                Double XScale = h / Sym.Bounds.Width;
-                Double YScale = h / Sym.Bounds.Height;
+                Double XScale = h / Math.Max(Sym.Bounds.Width, Sym.Bounds.Height);
+                Double YScale = XScale;
                 Double XShift = (Sym.Centroid.X - Sym.InsertionPoint.X) * XScale;
                 Double YShift = (Sym.Centroid.Y - Sym.InsertionPoint.Y) * YScale;
 
