@@ -574,7 +574,8 @@ namespace Lorbefen.BrimeNia.Core
 				Node.ControlPoints[0] = Value;
 				
 				if(index > 0 && 
-					BezierList[numbp].TangentType == BezierTangentType.Tangent)
+					BezierList.IndexOfSegment(index - 1) >= 0 &&
+					BezierList[BezierList.IndexOfSegment(index - 1)].TangentType == BezierTangentType.Tangent)
 				{
 					closingIndex = BezierList.IndexOfSegment(index - 1);
 					if(closingIndex >= 0)						
