@@ -282,7 +282,7 @@ namespace Lorbefen.BrimeNia.Core
                 // Leaf node 
                 for (i = 0; i < Page.FullEntries; i++)
                 {
-                    // With the limit off, every leaf entry is added without an overlap test; inner
+                    // With the limit off, leaf entries are tested for overlap only; inner
                     // pages are still pruned by overlap.
                     if (useMinDrawLimit)
                     {
@@ -291,7 +291,7 @@ namespace Lorbefen.BrimeNia.Core
                             ol.Add(Page.Entries[i].Child);
                         }
                     }
-                    else
+                    else if (RTree.Overlaps_rect(Page.Entries[i].R, r))
                     {
                         ol.Add(Page.Entries[i].Child);
                     }
@@ -394,9 +394,8 @@ namespace Lorbefen.BrimeNia.Core
                 {
                     area = RTree.Area_rect(Page.Entries[i].R);
                     // A parent's rectangle covers its children, so a branch smaller than Area1
-                    // cannot hold a large enough leaf entry; the pruning uses Area1 for every
-                    // operator, including LT and LE.
-                    if (area >= Area1)
+                    // cannot hold a large enough leaf entry; LT and LE search every branch.
+                    if (area >= Area1 || Compare == CompareOperator.LT || Compare == CompareOperator.LE)
                     {   // This branch should be searched
                         int oldoid = Oid;
                         RTreePage oldpage = Page;
