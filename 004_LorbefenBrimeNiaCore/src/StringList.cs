@@ -320,10 +320,10 @@ namespace Lorbefen.BrimeNia.Core
 			}
 			set
 			{
-                // Only the strings are replaced here. The object list is not changed.
-                this._data.Clear();
+                // The strings are replaced here, and each new string gets a null object.
+                this.Clear();
                 for (int i = 0; i < value.Length; i ++)
-                    this._data.Add(value[i]);
+                    this.Add(value[i]);
 			}
 		}
 
@@ -439,7 +439,8 @@ namespace Lorbefen.BrimeNia.Core
 					continue;
 				if (name.Equals(s.Substring(0, pos)))
 				{
-					_data[i] = name + VALUE_SEPARATOR + value;
+					if (this._objects != null)
+						this._objects[i] = value;
 					return;
 				}
 			}
@@ -481,18 +482,18 @@ namespace Lorbefen.BrimeNia.Core
 		public void CopyFrom(object o)
 		{
 			// Only strings are copied. An argument of any other type leaves this list empty.
-			this._data.Clear();
+			this.Clear();
 			if (o is StringList)
 			{
                 StringList source = (StringList)o;
                 for (int i = 0; i < source.Count; i++)
-                    this._data.Add(source._data[i]);
+                    this.Add(source._data[i]);
 			}
 			else if (o is string[])
 			{
                 string[] source = o as string[];
                 for (int i = source.GetLowerBound(0); i <= source.GetUpperBound(0); i ++)
-                    _data.Add((string)source[i]); 
+                    this.Add((string)source[i]); 
 			}
 		}
 
