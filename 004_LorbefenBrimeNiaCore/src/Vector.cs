@@ -369,8 +369,10 @@ namespace Lorbefen.BrimeNia.Core
 		public Vector Clone()
 		{
 			Vector Result = new Vector(this.Count);
-			// The clone receives the points only. Parts are not copied here.
+			// The clone receives the points and then the part starts.
 			Result.AddVector(this);
+			for (int I = 0; I < Parts.Count; I++)
+				Result.Parts.Add(Parts[I]);
 			return Result;
 		}
 
@@ -512,11 +514,11 @@ namespace Lorbefen.BrimeNia.Core
 					if (I >= Parts.Count)
 						break;
 					Part = (int)Parts[I];
-					Point = I < Parts.Count-1 ? (int)Parts[I+1]-1 : Count-1;
+					Point = I < Parts.Count-1 ? (int)Parts[I+1]-1 : Count;
 				} 
 				while (true);
 				// This removes the part entry for the deleted point. Temp is built from the old
-				// parts, while Count is already reduced, so the last part covers one fewer slot.
+				// parts, so the last part ends at Count, the old last index.
 				Temp.RemoveAt(index);
 				Globals.ReindexParts(Temp);
 				Parts.Clear();
@@ -601,14 +603,17 @@ namespace Lorbefen.BrimeNia.Core
 		public void RemoveDuplicates()
 		{
 			bool changes = false;
+			bool saveDisabled = _disabledEvents;
+			_disabledEvents = true;
 			// Walks from the end so that removing an item does not shift indices that are still to
 			// be checked. Only adjacent duplicates are removed.
 			for(int i = Count-1; i >= 1; i--)
 				if (base[i-1].IsEqualTo(base[i]))
 				{
-					base.RemoveAt(i);
+					RemoveAt(i);
 					changes = true;
 				}
+			_disabledEvents = saveDisabled;
 			if (changes)
 				Changed();
 		}
@@ -1012,7 +1017,7 @@ namespace Lorbefen.BrimeNia.Core
 					{
 						result = -1;
 						Dist = aux;
-						Globals.Preferences.GNumPoint = part1 + i - 1;
+						Globals.Preferences.GNumPoint = i - 1;
 					}
 					P1 = P2;
 				}
@@ -1204,7 +1209,7 @@ namespace Lorbefen.BrimeNia.Core
 				// The part starts are mirrored into the reversed index space. Entry 0 stays 0, and
 				// each later start is taken from the mirrored end of a part.
 				for (j = 1; j < Parts.Count; j++)
-					Parts[j] = Count - 1 - PP1[Parts.Count - j];
+					Parts[j] = Count - PP1[Parts.Count - j];
 			}
 			Changed();
 		}
@@ -1386,7 +1391,7 @@ namespace Lorbefen.BrimeNia.Core
 			totalDistanceTravelled = 0;
 			// Starts on the first segment when it is long enough. Otherwise the walk starts from
 			// the next vertex.
-			i = distance2 > distance ? index1 : index1 + 1;
+			i = distance2 >= distance ? index1 : index1 + 1;
 			if (totalDistanceTravelled + distance2 < distance)
 			{
 				do
@@ -1646,10 +1651,10 @@ namespace Lorbefen.BrimeNia.Core
 						}
 						if (u2<1.0) 
 						{
-							// p1 may already have been moved by u1 above, so u2 is measured from
-							// the shifted start.
-							p2.X = p1.X+u2*dx; 
-							p2.Y = p1.Y+u2*dy;
+							// u2 is measured back from the original end, so a moved p1 does not
+							// change it.
+							p2.X = p2.X-(1.0-u2)*dx; 
+							p2.Y = p2.Y-(1.0-u2)*dy;
 						}
 						result1 = true;
 					}
@@ -1670,8 +1675,8 @@ namespace Lorbefen.BrimeNia.Core
 			else
 			{
 				part1 = (int)Parts[0];
-				// Unlike the other part walks, the end here is Parts[1] and not Parts[1]-1.
-				part2 = (int)Parts[1];
+				// As in the other part walks, the end here is Parts[1]-1.
+				part2 = (int)Parts[1] - 1;
 			}
 			do
 			{
