@@ -71,9 +71,9 @@ namespace Lorbefen.BrimeNia.Core
         private PointReal FromPixelToLatLng(System.Drawing.Point pixel, int zoom)
         {
             double x = ((double)pixel.X - (double)this._PixelOrigo[zoom].X) / this._PixelsPerLonDegree[zoom];
-            // Latitude is treated as linear in pixels here, not the inverse of the projection used
-            // in FromLatLngToPixel.
-            double y = -1.0 * ((double)pixel.Y - (double)this._PixelOrigo[zoom].Y) / this._PixelsPerLonDegree[zoom];
+            // Latitude is the inverse of the projection used in FromLatLngToPixel.
+            double mercY = ((double)this._PixelOrigo[zoom].Y - (double)pixel.Y) / this._PixelsPerLonRadian[zoom];
+            double y = (2.0 * System.Math.Atan(System.Math.Exp(mercY)) - System.Math.PI / 2.0) / 0.017453292519943295;
             return new PointReal(x, y);
         }
         public int CalculateZoomLevelForBounds(RectReal bounds, System.Drawing.Size viewSize)
