@@ -590,7 +590,7 @@ namespace MarketingBO.MapXpo {
                     }
                 }
 
-                layerName = Path.GetFileNameWithoutExtension(fname);
+                layerName = (lkind == LayerStorageMedia.Memory) ? fname : Path.GetFileNameWithoutExtension(fname);
                 // Throws if two file names share a name without extension.
                 _LayerInfoDict.Add(layerName, new LayerInfo(lkind, fname, prjparams));
             }
