@@ -30,7 +30,10 @@ public class DownloadImage
         {
             WebClient client = new WebClient();
             Stream stream = client.OpenRead(_imageUrl);
-            bitmap = new Bitmap(stream);
+            using (Bitmap decoded = new Bitmap(stream))
+            {
+                bitmap = new Bitmap(decoded);
+            }
             stream.Flush();
             stream.Close();
             return true;
