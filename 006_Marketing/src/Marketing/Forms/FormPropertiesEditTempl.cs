@@ -117,7 +117,12 @@ namespace Marketing.Forms
                 bindingSource.DataSource = objects;
 
                 Templates object_current = bindingSource.Current as Templates;
+                if (object_current == null)
+                {
+                    return;
+                }
                 object_current.Delete();
+                _unitOfWork.CommitChanges();
                 // Delete only marks the object, and purging removes the marked objects of this
                 // session.
                 PurgeResult result = object_current.Session.PurgeDeletedObjects();
