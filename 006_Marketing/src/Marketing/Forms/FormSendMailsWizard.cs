@@ -327,6 +327,14 @@ namespace Marketing.Forms
             }
             catch
             {
+                if (showMessages)
+                {
+                    throw;
+                }
+
+                Cursor.Current = lastCursor;
+                XtraMessageBox.Show("No se pudo cargar la plantilla seleccionada");
+                return string.Empty;
             }
 
             GeneralInformation geninf = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
@@ -721,7 +729,21 @@ namespace Marketing.Forms
                         continue;
                     }                    
 
-                    msg.To.Add(sendInfo.ListaCorreos[i]);
+                    try
+                    {
+                        msg.To.Add(sendInfo.ListaCorreos[i]);
+                    }
+                    catch (FormatException fex)
+                    {
+                        string badAddress = sendInfo.ListaCorreos[i];
+                        MethodInvoker badAddressMethod = () =>
+                        {
+                            meStatus.EditValue += fex.Message + " " + badAddress + Environment.NewLine;
+                        };
+
+                        BeginInvoke(badAddressMethod);
+                        continue;
+                    }
                     // The sender address is also the SMTP user name.
                     msg.From = new MailAddress(generalConfiguration.Email, generalConfiguration.Name, Encoding.UTF8);
                     msg.Subject = this.Subject;
