@@ -431,15 +431,23 @@ namespace Marketing.Map
 
             string content = string.Empty;
 
-            using (HttpWebResponse responce = request.GetResponse() as HttpWebResponse)
+            try
             {
-                using (Stream responseStream = responce.GetResponseStream())
+                using (HttpWebResponse responce = request.GetResponse() as HttpWebResponse)
                 {
-                    using (StreamReader oRead = new StreamReader(responseStream))
+                    using (Stream responseStream = responce.GetResponseStream())
                     {
-                        content = oRead.ReadToEnd();
+                        using (StreamReader oRead = new StreamReader(responseStream))
+                        {
+                            content = oRead.ReadToEnd();
+                        }
                     }
                 }
+            }
+            catch (WebException ex)
+            {
+                DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message);
+                return;
             }
 
             // With an empty body nothing is parsed, and the earlier coordinates stay in place.
@@ -578,8 +586,8 @@ namespace Marketing.Map
                 // очищаем все маркеры
                 LauncherProgram.MapWindow.Current.Markers.Clear();
 
-                // PointReal takes latitude first here, as in the save handler.
-                PointReal marker = new PointReal(fLat, fLng);
+                // PointReal takes longitude (X) first here, as in the save handler.
+                PointReal marker = new PointReal(fLng, fLat);
 
                 Point point = LauncherProgram.MapWindow.MapControl.Grapher.RealToPoint(marker);
                 // Screen Y grows downward, so the marker is placed one marker height below the
@@ -659,8 +667,8 @@ namespace Marketing.Map
             // nothing.
             if((fCustomer != null) && (fLng != 0) && (fLat != 0))
             {
-                fCustomer.Latitude  = fLng;
-                fCustomer.Longitude = fLat;
+                fCustomer.Latitude  = fLat;
+                fCustomer.Longitude = fLng;
                 fCustomer.Save();
                 Session currentSession = fCustomer.Session;
                 // The map record is linked to the customer by ObjectXPO_Key equal to the
@@ -680,7 +688,7 @@ namespace Marketing.Map
                     return;
                 // Only the first point is replaced. UpdateBounds must run before UpdateShape so
                 // the stored bounds match the moved point.
-                shape.Points[0] = new PointReal(fLat, fLng);
+                shape.Points[0] = new PointReal(fLng, fLat);
                 shape.UpdateBounds();
                 customersLayer.UpdateShape(c.Oid, shape);
                 // Commits only when the session already has an open transaction.
