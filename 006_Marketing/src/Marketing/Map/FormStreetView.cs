@@ -190,7 +190,7 @@ namespace Marketing.Map
                 if (dblLongitude != 0)
                 {
                     String strHtml = Properties.Resources.StreetView;
-                    strHtml = strHtml.Replace(@"[Latitud]", dblLatitude.ToString()).Replace(@"[Longitud]", dblLongitude.ToString()).Replace(@"[FrameWidth]", this.MapTypes.ClientSize.Width.ToString()).Replace(@"[FrameHeight]", this.MapTypes.ClientSize.Height.ToString());
+                    strHtml = strHtml.Replace(@"[Latitud]", dblLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture)).Replace(@"[Longitud]", dblLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture)).Replace(@"[FrameWidth]", this.MapTypes.ClientSize.Width.ToString()).Replace(@"[FrameHeight]", this.MapTypes.ClientSize.Height.ToString());
                     var streetViewTempPath = Path.Combine(LauncherProgram.GetDataFolderPath(), "StreetViewTemp");
                     if (!Directory.Exists(streetViewTempPath))
                     {
