@@ -709,6 +709,8 @@ namespace Marketing.Map
         private void commander_ShapeEnter(object sender, ShapeEnterEventArgs e)
         {
             if (string.Compare(e.Layer.Name, LayerNames.SELMGR, true) != 0) { return; }
+            hoveredLayer = e.Layer;
+            hoveredOid = e.Oid;
             hoveredShapeKey = MergeFieldRegistry.GetAddressAt(e.Layer, e.Oid, true);
             if (!String.IsNullOrEmpty(hoveredShapeKey)) { mapControl.Refresh(); }
         }
