@@ -362,9 +362,10 @@ namespace Marketing.Map
 
             RGBToHSL(rgb, out hx, out sx, out lx);
 
-            // Inverse of the hue and saturation scaling in HSLRangeToRGB.
+            // Inverse of the hue, saturation and lightness scaling in HSLRangeToRGB.
             h = (int)Math.Round(hx * (MaxPhase - 1));
             s = (int)Math.Round(sx * MaxPhase);
+            l = (int)Math.Round(lx * MaxPhase);
         }
 
         /// <summary>
