@@ -375,7 +375,9 @@ namespace Marketing.Map {
         private void picPal1_MouseDown(object sender, MouseEventArgs e)
         {
             moving1 = true;
-            UpdateColor1RGB(e.X, e.Y);
+            if (picPal1.Image != null && e.X >= 0 && e.Y >= 0 && e.X < picPal1.Image.Width && e.Y < picPal1.Image.Height) {
+                UpdateColor1RGB(e.X, e.Y);
+            }
         }
 
         private void picPal1_MouseMove(object sender, MouseEventArgs e)
