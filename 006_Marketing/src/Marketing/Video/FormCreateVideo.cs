@@ -556,11 +556,11 @@ namespace Marketing.Video
 
                             // The original is renamed only after the last clone is taken, so every
                             // copy still starts from the unnumbered main-image field. The original
-                            // uses a different format string from the copies, with imageCount as
+                            // uses a different format string from the copies, with 1 as
                             // its number.
                             if (i == imageCount - 1)
                             {
-                                itip.FieldName = string.Format(StringResources.ReadString(44886), i + 1);
+                                itip.FieldName = string.Format(StringResources.ReadString(44886), 1);
                                 orgTrkItm[indexTrack].UpdateTrackItem(indexTrackItm[indexTrack], itip);
                             }
 
@@ -1110,6 +1110,7 @@ namespace Marketing.Video
             oInfo.RedirectStandardError = true;
 
             Process pp = Process.Start(oInfo);
+            pp.BeginOutputReadLine();
             StreamReader oener = pp.StandardError;
 
             // Standard error is read to the end before WaitForExit, so the encoder cannot block on
