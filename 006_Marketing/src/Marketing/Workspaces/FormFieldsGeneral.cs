@@ -216,10 +216,13 @@ namespace Marketing.Workspaces
                             {
 
                                 bResult = service.UploadPhoto(textValue1, Convert.ToString(GI.Name), "https://maps.google.com/maps?q=", Convert.ToString(GI.Slogan), true, ref textValue3, ref urlPhoto);
-                                // PhotoID and URLPhoto take whatever the call left in the ref
-                                // arguments, whether or not bResult reports success.
-                                GI.PhotoID = textValue3;
-                                GI.URLPhoto = urlPhoto;
+                                // PhotoID and URLPhoto take what the call left in the ref
+                                // arguments only when bResult reports success.
+                                if (bResult)
+                                {
+                                    GI.PhotoID = textValue3;
+                                    GI.URLPhoto = urlPhoto;
+                                }
                             }
                         }
                     }
@@ -282,8 +285,8 @@ namespace Marketing.Workspaces
         {
             using (MemoryStream ms = new MemoryStream(byteArrayIn))
             {
-                System.Drawing.Image returnImage = System.Drawing.Image.FromStream(ms);
-                return returnImage;
+                using (System.Drawing.Image returnImage = System.Drawing.Image.FromStream(ms))
+                    return new Bitmap(returnImage);
             }
         }
 
