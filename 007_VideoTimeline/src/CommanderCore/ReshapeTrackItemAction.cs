@@ -392,6 +392,7 @@ namespace VideoTimeline.CommanderCore
 			// segment does nothing.
 			if (itemTest >= 0 && pip <= tolerance)
 				{
+				trackControl.Undo.UnTransform(_CurrentTrack, _CurrentOid);
 				trackItem.Points.RemoveAt(itemTest);
 
 				trackItem.UpdateBounds();
@@ -1015,6 +1016,7 @@ namespace VideoTimeline.CommanderCore
 			{
 			_CurrentTrack = null;
 			_CurrentOid = 0;
+			_IsOneSelected = false;
 			_Reshaping = false;
 			if (_OldContextMenu != null)
 				{
