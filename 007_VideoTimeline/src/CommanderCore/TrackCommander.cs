@@ -477,13 +477,12 @@ namespace VideoTimeline.CommanderCore {
 						if (_FollowTrackItemLeave && _TrackedShape.Track != null && (!object.ReferenceEquals(_TrackedShape.Track, track) || _TrackedShape.Oid != oid)) {
 						  OnTrackItemLeave(_TrackedShape.Track, _TrackedShape.Oid);
 						}
-						// _TrackedShape is updated only when Enter tracking is on, so with Leave
-						// tracking alone the Leave check compares against a value never set in
-						// this method.
+						// _TrackedShape records the item under the pointer whether or not Enter
+						// tracking is on, so the Leave check always compares against it.
 						if (_FollowTrackItemEnter && (!object.ReferenceEquals(_TrackedShape.Track, track) || _TrackedShape.Oid != oid)) {
 							OnTrackItemEnter(track, oid, CurrentPoint);
-						  _TrackedShape = new TrackOidPair(track, oid);
 						}
+						_TrackedShape = new TrackOidPair(track, oid);
 					}
 					else {
 						if (_FollowTrackItemLeave && _TrackedShape.Track != null) {
@@ -1160,14 +1159,14 @@ namespace VideoTimeline.CommanderCore {
 
 							if (mode == GroupMode.Window) {
 								RectReal bounds = trackItem.Bounds;
-								// With PartialSelect, the IsInsideBounds test is used; the
-								// selection changes but updated stays false here.
+								// With PartialSelect, the IsInsideBounds test is used.
 								if (PartialSelect) {
 									if (bounds.IsInsideBounds(frame)) {
 										if (select)
 											_TrackControl.Selection.Add(track, index);
 										else
 											_TrackControl.Selection.Unselect(track, index);
+										updated = true;
 										PointReal maxBounds = outSelRect.Emax;
 										PointReal minBounds = outSelRect.Emin;
 										Globals.MaxBound(ref maxBounds, itemBounds.Emax);
