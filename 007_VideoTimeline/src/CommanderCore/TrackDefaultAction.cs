@@ -208,8 +208,8 @@ namespace VideoTimeline.CommanderCore
 					// Track indexes come from dividing the absolute Y by the track height, so
 					// tracks lie at negative Y going down. Example: height 40, start Y -50 and end
 					// Y -130 give tracks 1 and 3, so the sizer is shifted by 2 * 40 = 80.
-					oldTrack = (int)(System.Math.Abs(_ReferenceStart.Y) / Commander.TrackControl.TracksSource.TrackHeight);
-					newTrack = (int)(System.Math.Abs(_ReferenceEnd.Y) / Commander.TrackControl.TracksSource.TrackHeight);
+					oldTrack = (int)(System.Math.Max(0.0, -_ReferenceStart.Y) / Commander.TrackControl.TracksSource.TrackHeight);
+					newTrack = (int)(System.Math.Max(0.0, -_ReferenceEnd.Y) / Commander.TrackControl.TracksSource.TrackHeight);
 					RectReal bounds;
 					if (_AddingTrackItem != null)
 					{
@@ -332,9 +332,9 @@ namespace VideoTimeline.CommanderCore
 					_AddingTrackItem.UpdateBounds();
 					_AddingTrackItem.Enabled = true;
 
-					// newTrack is used as an index without a range check here. It has to fall
-					// inside Tracks, or the indexer fails.
-					Track track = Commander.TrackControl.TracksSource.Tracks[newTrack];
+					// newTrack is limited to the last track so that it falls inside Tracks.
+					// It has to fall inside Tracks, or the indexer fails.
+					Track track = Commander.TrackControl.TracksSource.Tracks[System.Math.Min(newTrack, Commander.TrackControl.TracksSource.Tracks.Count - 1)];
 					int oid = track.AddTrackItem(_AddingTrackItem);
 
 					_Sizer = null;
@@ -476,22 +476,22 @@ namespace VideoTimeline.CommanderCore
                 int pixelsToMove = (e.Control) ? 10 : 1;
                 double axisX = trackctrl.Grapher.DistToRealX(pixelsToMove);
                 double axisY = trackctrl.Grapher.DistToRealY(pixelsToMove);
-                if (e.KeyData == Keys.Down)
+                if (e.KeyCode == Keys.Down)
                 {
                     axisX = 0;
                     axisY = -axisY;
                 }
-                else if (e.KeyData == Keys.Up)
+                else if (e.KeyCode == Keys.Up)
                 {
                     axisX = 0;
                     // aixY already set
                 }
-                else if (e.KeyData == Keys.Right)
+                else if (e.KeyCode == Keys.Right)
                 {
                     axisY = 0;
                     // aixX already set
                 }
-                else if (e.KeyData == Keys.Left)
+                else if (e.KeyCode == Keys.Left)
                 {
                     axisY = 0;
                     axisX = -axisX;
