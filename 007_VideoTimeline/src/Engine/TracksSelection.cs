@@ -88,8 +88,7 @@ namespace VideoTimeline.Engine
                 list = new List<int>();
                 base.Add(track, list);
             }
-            // AddItem always appends, so the list cannot be empty here; an id already present is
-            // added a second time.
+            // AddItem appends only an id not already present, so the list cannot be empty here.
             AddItem(track, list, oid);
             if (list.Count == 0)
                 Remove(track);
@@ -97,6 +96,7 @@ namespace VideoTimeline.Engine
 
         private void AddItem(Track track, List<int> list, int oid)
         {
+            if (list.IndexOf(oid) >= 0) return;
             list.Add(oid);
             // While an update is in progress the change event is held back, and EndUpdate raises
             // it once.
@@ -432,8 +432,9 @@ namespace VideoTimeline.Engine
                 List<int> list;
                 if (!TryGetValue(track, out list))
                 {
-                    // A new list is filled here but never added to the dictionary.
+                    // A new list is stored for the track and filled here.
                     list = new List<int>();
+                    base.Add(track, list);
                     AddItem(track, list, oid);
                     if (list.Count == 0)
                         Remove(track);
