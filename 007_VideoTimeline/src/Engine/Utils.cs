@@ -252,9 +252,9 @@ namespace VideoTimeline.Engine
                     }
                 }
             }
-            // max is inclusive, but the width is max.X - min.X, so the last visible column and row
-            // are dropped; visible pixels spanning x 2 to 5 give width 3.
-            Rectangle rc = new Rectangle(min.X, min.Y, max.X - min.X, max.Y - min.Y);
+            // max is inclusive, so the width is max.X - min.X + 1; visible pixels spanning x 2 to
+            // 5 give width 4.
+            Rectangle rc = new Rectangle(min.X, min.Y, max.X - min.X + 1, max.Y - min.Y + 1);
             Bitmap cropped = new Bitmap(rc.Width, rc.Height);
             using (Graphics g = Graphics.FromImage(cropped))
             {
