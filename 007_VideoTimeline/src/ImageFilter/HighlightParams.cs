@@ -275,7 +275,8 @@ public class HighlightParams : ImageFilterParams
 	}
 
 	/// <summary>
-	/// Draws the chosen shape into bitmap in place and returns the same instance. Each type stacks
+	/// Draws the chosen shape into bitmap, first replacing it with a 32-bit ARGB copy when its format
+	/// differs, and returns that instance. Each type stacks
 	/// layers in a fixed order. A layer that reads outB blends over the layers before it, and one
 	/// that reads blue blends over the original pixel. Reordering layers therefore changes the
 	/// image.
@@ -285,7 +286,7 @@ public class HighlightParams : ImageFilterParams
 		Rectangle rectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 		if (bitmap.PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			bitmap.MakeTransparent();
+			bitmap = bitmap.Clone(rectangle, PixelFormat.Format32bppArgb);
 		}
 		// Locking as Format32bppArgb gives 4 bytes per pixel in B, G, R, A order whatever the
 		// bitmap's own format. The pointer walk below relies on that layout.
