@@ -123,7 +123,8 @@ namespace VideoTimeline.ImageFilter
             System.Drawing.Imaging.PixelFormat r;
 
             // check pixel format of the source image
-            if (!filter.FormatTranslations.TryGetValue(image.PixelFormat, out r))
+            if (!filter.FormatTranslations.TryGetValue(image.PixelFormat, out r) ||
+                !AForge.Imaging.Filters.Grayscale.CommonAlgorithms.RMY.FormatTranslations.ContainsKey(image.PixelFormat))
             {
                 return image;
             }
