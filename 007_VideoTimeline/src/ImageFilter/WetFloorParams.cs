@@ -225,7 +225,7 @@ namespace VideoTimeline.ImageFilter
                                 {
                                     origPix = BitmapFilter.GetPixel(srcData, rx, i, srcComponents);
 
-                                    if (origPix == trans && PcTrans)
+                                    if (origPix.ToArgb() == trans.ToArgb() && PcTrans)
                                         origPix = Color.FromArgb(0, origPix);
 
                                     if (origPix.A > 0)
@@ -259,7 +259,7 @@ namespace VideoTimeline.ImageFilter
 
                         }
 
-                        if (origPix == trans && PcTrans)
+                        if (origPix.ToArgb() == trans.ToArgb() && PcTrans)
                             origPix = Color.FromArgb(0, origPix);
 
                         if (origPixClone != origPix)
