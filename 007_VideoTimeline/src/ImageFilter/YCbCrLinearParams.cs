@@ -57,11 +57,11 @@ namespace VideoTimeline.ImageFilter
         public double InYHigh { get; set; }
 
         [FilterProperty]
-        [FilterRange(0, 1.0, 0.1, true)]
+        [FilterRange(-0.5, 0.5, 0.1, true)]
         public double OutCbLow { get; set; }
 
         [FilterProperty]
-        [FilterRange(0, 1.0, 0.1, true)]
+        [FilterRange(-0.5, 0.5, 0.1, true)]
         public double OutCbHigh { get; set; }
 
         [FilterProperty]
