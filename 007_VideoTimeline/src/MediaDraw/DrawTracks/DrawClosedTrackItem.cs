@@ -88,10 +88,11 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                 jb = BrushStyle.CreateGradientBrush(BrushStyle.GradientParameters, grapher.RealToRect(Bounds));
                 BrushStyle.CustomBrush = jb;
             }
-            // The fill is first drawn in normal mode whatever the requested mode is; the requested
+            // In other modes the fill is first drawn in normal mode; the requested
             // mode is then drawn on top.
-            DrawPoints.DrawClosed(grapher, graphics, clipArea, Bounds, 
-                PenStyle, BrushStyle, TransformMatrix, ShapeDrawMode.DrawNormal);
+            if (mode != ShapeDrawMode.DrawNormal)
+                DrawPoints.DrawClosed(grapher, graphics, clipArea, Bounds, 
+                    PenStyle, BrushStyle, TransformMatrix, ShapeDrawMode.DrawNormal);
 
             if (mode == ShapeDrawMode.DrawNormal)
             {
