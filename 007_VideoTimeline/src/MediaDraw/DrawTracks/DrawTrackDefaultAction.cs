@@ -502,22 +502,22 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                 moveX = ctrl.Grapher.DistToRealX(step);
                 moveY = ctrl.Grapher.DistToRealY(step);
 
-                if (e.KeyData == Keys.Down)
+                if (e.KeyCode == Keys.Down)
                 {
                     moveX = 0.0;
                     // Down is the negative Y direction in track space; Up keeps the positive
                     // offset.
                     moveY = -moveY;
                 }
-                else if (e.KeyData == Keys.Up)
+                else if (e.KeyCode == Keys.Up)
                 {
                     moveX = 0.0;
                 }
-                else if (e.KeyData == Keys.Right)
+                else if (e.KeyCode == Keys.Right)
                 {
                     moveY = 0.0;
                 }
-                else if (e.KeyData == Keys.Left)
+                else if (e.KeyCode == Keys.Left)
                 {
                     moveY = 0.0;
                     moveX = -moveX;
