@@ -90,10 +90,12 @@ namespace VideoTimeline.MediaDraw.DrawTracks
         public void DeleteSelection()
         {
             // all items must be removed from their tracks
-            foreach (DrawTrack track in this)
+            List<DrawTrack> items = new List<DrawTrack>(this);
+            items.Sort((a, b) => b.EventIndex.CompareTo(a.EventIndex));
+            foreach (DrawTrack track in items)
             {
-                // Each entry removes the event at its own EventIndex from its track, and this
-                // happens before the selection is emptied.
+                // Each entry removes the event at its own EventIndex from its track, highest index
+                // first, and this happens before the selection is emptied.
                 track.Events.RemoveAt(track.EventIndex);
             }
             // and of course remove them from selection as well
@@ -196,8 +198,7 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                 if (canvasReal.IsFullInsideBounds(res))
                     res = canvasReal;
                 else if (!res.IsFullInsideBounds(canvasReal))
-                    if (canvasReal.IsFullInsideBounds(res))
-                        res = canvasReal.IntersectRect(res);
+                    res = canvasReal.IntersectRect(res);
             }
             
             return res;
@@ -223,7 +224,8 @@ namespace VideoTimeline.MediaDraw.DrawTracks
         public void Toggle(DrawTrack track)
         {
             if (!Enabled) return;
-            BeginUpdate();
+            bool oldInUpdate = _InUpdate;
+            if (!oldInUpdate) BeginUpdate();
             try
             {
                 int i = IndexOf(track);
@@ -234,7 +236,7 @@ namespace VideoTimeline.MediaDraw.DrawTracks
             }
             finally
             {
-                EndUpdate();
+                if (!oldInUpdate) EndUpdate();
             }
         }
 
