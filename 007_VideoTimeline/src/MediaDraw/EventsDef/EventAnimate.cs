@@ -268,7 +268,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 					{
 						// Stops at the last segment, so a position past the end keeps extending
 						// along the final segment's direction.
-						if (lPos >= lCount) break;
+						if (lPos >= lCount) { lPos--; break; }
 						d1 += d2;
 						d2 = Globals.Dist2D(_MyPath[lPos], _MyPath[lPos + 1]);
 						if (d1 + d2 >= dpos) break;
