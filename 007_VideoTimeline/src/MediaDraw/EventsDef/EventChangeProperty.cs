@@ -201,8 +201,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
        
         /// <summary>
-        /// Every branch reads the value from the shape as it is on this frame, not from _Current.
-        /// It blends toward the target by position and stores the shape back through
+        /// Every branch records the value on the first frame of a run in _Current and blends from
+        /// it toward the target by position, then stores the shape back through
         /// Layer.UpdateShape. A name that no branch handles only reaches base.Update.
         /// </summary>
         public override void Update(TimeSpan t, double position, Graphics graphics)
@@ -242,10 +242,10 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 if (_Current == null)
                    _Current = old;
 
-                // Linear blend from this frame's value toward the target. For example, an old
-                // value of 0.2, a target of "1.0" and a position of 0.5 give 0.2 + (1.0 - 0.2) *
+                // Linear blend from the recorded starting value toward the target. For example, a
+                // start value of 0.2, a target of "1.0" and a position of 0.5 give 0.2 + (1.0 - 0.2) *
                 // 0.5 = 0.6. Convert.ToSingle parses the string with the current culture.
-                old = (float)((Convert.ToSingle(_NewValue) - old) * position) + old;
+                old = (float)((Convert.ToSingle(_NewValue) - (float)_Current) * position) + (float)_Current;
 
                 if (string.Compare(_PropertyName, "fillopacity", true) == 0)
                     ms.FillOpacity = old;
@@ -277,7 +277,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 // The target string must parse as a decimal int, which Color.FromArgb treats as
                 // packed ARGB including alpha. A non-numeric value throws FormatException.
-                SetCurrentColor(Shape, MediaDrawUtils.InterpolateColor(currentColor, Color.FromArgb(Convert.ToInt32(_NewValue)), position));
+                SetCurrentColor(Shape, MediaDrawUtils.InterpolateColor((Color)_Current, Color.FromArgb(Convert.ToInt32(_NewValue)), position));
 
                 Layer.UpdateShape((int)Oid, Shape);                
             }
@@ -298,7 +298,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 // The target is given on a 0-100 scale and divided by 100 to match the hue from
                 // RGBToHSL. For example, a value of "50" targets 0.5. Saturation and lightness are
                 // left as read, so only the hue moves.
-                double h2 = (Convert.ToDouble(_NewValue) / 100 - h1) * position + h1;
+                double h2 = (Convert.ToDouble(_NewValue) / 100 - (double)_Current / 100) * position + (double)_Current / 100;
 
                 currentColor = SpectroScope.HSLToRGB(h2, s1, l1);
 
@@ -321,9 +321,9 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 if (_Current == null)
                     _Current = s1 * 100;
 
-                // Same 0-100 scaling as hue. For example, s1 = 0.2, a target of "80" and a
-                // position of 0.5 give 0.2 + (0.8 - 0.2) * 0.5 = 0.5.
-                double s2 = (Convert.ToDouble(_NewValue) / 100 - s1) * position + s1;
+                // Same 0-100 scaling as hue. For example, a starting saturation of 0.2, a target of
+                // "80" and a position of 0.5 give 0.2 + (0.8 - 0.2) * 0.5 = 0.5.
+                double s2 = (Convert.ToDouble(_NewValue) / 100 - (double)_Current / 100) * position + (double)_Current / 100;
 
                 currentColor = SpectroScope.HSLToRGB(h1, s2, l1);
 
@@ -346,7 +346,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                     _Current = l1 * 100;
 
                 // Same 0-100 scaling. Hue and saturation are kept, so only the brightness changes.
-                double l2 = (Convert.ToDouble(_NewValue) / 100 - l1) * position + l1;
+                double l2 = (Convert.ToDouble(_NewValue) / 100 - (double)_Current / 100) * position + (double)_Current / 100;
 
                 currentColor = SpectroScope.HSLToRGB(h1, s1, l2);
 
@@ -363,7 +363,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 // Stroke thickness stays a float, so fractional steps are kept, unlike the glow
                 // and shadow thicknesses below.
-                ms.StrokeThickness = (float)((Convert.ToSingle(_NewValue) - val) * position) + val;
+                ms.StrokeThickness = (float)((Convert.ToSingle(_NewValue) - (float)_Current) * position) + (float)_Current;
 
                 Layer.UpdateShape((int)Oid, Shape);
             }
@@ -376,7 +376,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 // The cast to int truncates. For example, a value of 2 with a target of 5 at
                 // position 0.5 gives 3.5, which becomes 3, so the value moves in whole steps.
-                ms.Glow.Thickness1 = (int)((Convert.ToSingle(_NewValue) - val) * position + val);
+                ms.Glow.Thickness1 = (int)((Convert.ToSingle(_NewValue) - (float)_Current) * position + (float)_Current);
 
                 Layer.UpdateShape((int)Oid, Shape);
             }
@@ -387,7 +387,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 if (_Current == null)
                     _Current = val;
 
-                ms.Glow.Thickness2 = (int)((Convert.ToSingle(_NewValue) - val ) * position + val);
+                ms.Glow.Thickness2 = (int)((Convert.ToSingle(_NewValue) - (float)_Current) * position + (float)_Current);
                 
                 Layer.UpdateShape((int)Oid, Shape);
             }
@@ -398,7 +398,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 if (_Current == null)
                     _Current = val;
 
-                ms.DropShadow.Thickness = (int)((Convert.ToSingle(_NewValue) - val)* position + val);
+                ms.DropShadow.Thickness = (int)((Convert.ToSingle(_NewValue) - (float)_Current) * position + (float)_Current);
                 
                 Layer.UpdateShape((int)Oid, Shape);
             }
