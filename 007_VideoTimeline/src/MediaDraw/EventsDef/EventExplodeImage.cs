@@ -135,65 +135,71 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 this._DeathZone = Grapher.RealToRect(deathZoneShape.Bounds);                
             }
             //
+            _emitters.Clear();
+            _emitter = new Emitter();
+            //
             base.BeforeStart();
         }
 
         public override void Update(TimeSpan ts, double position, Graphics graphics)
         {
             //
-            _emitters.Add(_emitter);
-            //
-            _emitter.AddAction(new DeathZone(new RectangleZone(this._DeathZone.Left, this._DeathZone.Top, this._DeathZone.Left + this._DeathZone.Width, this._DeathZone.Top + this._DeathZone.Height), true));
-            _emitter.AddAction(new Move());
-            _emitter.AddAction(new Scale(1f, 0.1f));
-            //
-            BaseShape shape = Layer.LoadShape(Oid);
-            //
-            this._ImageWidth = (int)shape.Bounds.Width;
-            this._ImageHeight = (int)shape.Bounds.Height;
-            this._ImageOffsetX = (int)shape.Bounds.Xmin;
-            // Xmin together with Ymax is the bounds corner that is turned into the drawing offset
-            // below, where the pieces start.
-            this._ImageOffsetY = (int)shape.Bounds.Ymax;
-            //
-            PointF offSet = (PointF)Grapher.RealToPoint(new PointReal(this._ImageOffsetX, this._ImageOffsetY));
-            //
-            Explosion explosion = new Explosion(this._Power, this._Origin.X, this._Origin.Y, this._ExpansionRate);
-            _emitter.AddAction(explosion);
-            //
-            bool Cloned;
-            // Cloned tells whether this method owns the returned image. The finally block disposes
-            // it only in that case.
-            Image image = Globals.Preferences.GetImage(((MediaImageShape)shape).ImageName, out Cloned);
-            //
-            try
+            if (_emitters.Count == 0)
             {
-                // The picture is first scaled to the shape's bounds size, so the pieces match the
-                // size of the shape on the canvas. A zero width or height makes this constructor
-                // throw.
-                using (Bitmap tempImage = new Bitmap(this._ImageWidth, this._ImageHeight))
+                _emitters.Add(_emitter);
+                //
+                _emitter.AddAction(new DeathZone(new RectangleZone(this._DeathZone.Left, this._DeathZone.Top, this._DeathZone.Left + this._DeathZone.Width, this._DeathZone.Top + this._DeathZone.Height), true));
+                _emitter.AddAction(new Move());
+                _emitter.AddAction(new Scale(1f, 0.1f));
+                //
+                BaseShape shape = Layer.LoadShape(Oid);
+                //
+                this._ImageWidth = (int)shape.Bounds.Width;
+                this._ImageHeight = (int)shape.Bounds.Height;
+                this._ImageOffsetX = (int)shape.Bounds.Xmin;
+                // Xmin together with Ymax is the bounds corner that is turned into the drawing offset
+                // below, where the pieces start.
+                this._ImageOffsetY = (int)shape.Bounds.Ymax;
+                //
+                PointF offSet = (PointF)Grapher.RealToPoint(new PointReal(this._ImageOffsetX, this._ImageOffsetY));
+                //
+                Explosion explosion = new Explosion(this._Power, this._Origin.X, this._Origin.Y, this._ExpansionRate);
+                _emitter.AddAction(explosion);
+                //
+                bool Cloned;
+                // Cloned tells whether this method owns the returned image. The finally block disposes
+                // it only in that case.
+                Image image = Globals.Preferences.GetImage(((MediaImageShape)shape).ImageName, out Cloned);
+                //
+                try
                 {
-                    using (Graphics g = Graphics.FromImage(tempImage))
+                    // The picture is first scaled to the shape's bounds size, so the pieces match the
+                    // size of the shape on the canvas. A zero width or height makes this constructor
+                    // throw.
+                    using (Bitmap tempImage = new Bitmap(this._ImageWidth, this._ImageHeight))
                     {
-                        g.DrawImage(image, new Rectangle(0, 0, (int)this._ImageWidth, (int)this._ImageHeight), new Rectangle(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);
-                    }
-                    //
-                    ParticleUtils.CreateRectangleParticlesFromBitmapData(this._emitter, tempImage, this._ParticleSize, (int)offSet.X, (int)offSet.Y);
-                    this._emitter.Start();
-                    //
-                    this._WasVisible = ((IMediaShape)shape).Visible;
-                    if (this._WasVisible)
-                    {
-                        ((IMediaShape)shape).Visible = false;
-                        this.Layer.UpdateShape(this.Oid, shape);
+                        using (Graphics g = Graphics.FromImage(tempImage))
+                        {
+                            g.DrawImage(image, new Rectangle(0, 0, (int)this._ImageWidth, (int)this._ImageHeight), new Rectangle(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);
+                        }
+                        //
+                        ParticleUtils.CreateRectangleParticlesFromBitmapData(this._emitter, tempImage, this._ParticleSize, (int)offSet.X, (int)offSet.Y);
+                        this._emitter.Start();
+                        //
+                        this._WasVisible = ((IMediaShape)shape).Visible;
+                        if (this._WasVisible)
+                        {
+                            ((IMediaShape)shape).Visible = false;
+                            this.Layer.UpdateShape(this.Oid, shape);
+                        }
                     }
                 }
-            }
-            finally
-            {
-                if (Cloned == true)
+                finally
                 {
-                    image.Dispose();
+                    if (Cloned == true)
+                    {
+                        image.Dispose();
+                    }
                 }
             }
             //
@@ -220,11 +226,11 @@ namespace VideoTimeline.MediaDraw.EventsDef
             //
             if (TimelineGlobals.PlayingSequentially)
             {
-                // During sequential playback, only the images of particles that are still alive
+                // During sequential playback, only the images of particles that have died
                 // are disposed here.
                 foreach (Particle particle in _emitter.Particles)
                 {
-                    if (particle.Image != null && !particle.IsDead)
+                    if (particle.Image != null && particle.IsDead)
                     {
                         particle.Image.Dispose();
                     }
@@ -238,6 +244,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
                     if (particle.Image != null)
                         particle.Image.Dispose();
                 }
+                _emitters.Clear();
+                _emitter = new Emitter();
             }
             //
             base.Update(ts, position, graphics);
