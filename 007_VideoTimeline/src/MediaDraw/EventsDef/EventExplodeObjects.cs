@@ -145,6 +145,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
         public override void Update(TimeSpan ts, double position, Graphics graphics)
         {
             Rectangle rect = new Rectangle(0, 0, TracksSource.Width, TracksSource.Height);
+            if (!_emitters.Contains(_emitter))
+            {
             _emitters.Add(_emitter);
 
             // Particles die once they are more than 5 pixels outside the track frame.
@@ -153,6 +155,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             _emitter.AddAction(new Scale(1f, .1f));
             Explosion E = new Explosion(_Power, _Centroid.X, _Centroid.Y, _ExpansionRate);
             _emitter.AddAction(E);
+            }
             _emitter.Start();
             
             RectReal RWin = this.Grapher.CurrentParams.VisualWindow;
@@ -174,7 +177,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                     PointReal PrCenter = RBShape.Center;
                     // Y is flipped because particle Y grows downward while real Y grows upward
                     // from the window top.
-                    PointReal PTrgt = new PointReal(P.X, RWin.Ymax - P.Y);
+                    PointReal PTrgt = new PointReal(RWin.Xmin + this.Grapher.DistToRealX(P.X), RWin.Ymax - this.Grapher.DistToRealY(P.Y));
                    
                     double Tx = PTrgt.X - PrCenter.X;
                     double Ty = PTrgt.Y - PrCenter.Y;
