@@ -58,6 +58,9 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
         public override void BeforeStart()
         {
+            // The layer is resolved and its shapes are made visible on every run, so a replay
+            // fades them out again.
+            _HideLayer = null;
             if (_HideLayer == null)
             {
                 // The name is looked up directly on Layer.Layers, not through DataSource as the
