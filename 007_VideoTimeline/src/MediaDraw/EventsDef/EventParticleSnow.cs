@@ -250,6 +250,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             {
                 // When seeking, the simulation is rerun up to the requested time so snow looks the
                 // same at any position.
+                _TimeLast = ts.TotalSeconds;
                 for (int i = 0; i < _emitters.Count; i++)
                 {
                     _emitters[0].RunAhead((float)ts.TotalSeconds, (float)TracksSource.FrameRate);
