@@ -320,14 +320,14 @@ namespace VideoTimeline.MediaDraw.EventsDef
 				// Requires at least two path points.
 				double currSegmentLength = Globals.Dist2D( _MyPath[0], _MyPath[1] );
 				double acumLength = 0;
-				int j = currSegmentLength >= _PathPos ? 0 : 1;
-				if ( acumLength + currSegmentLength < _PathPos )
+				int j = currSegmentLength >= _PathPos || max < 2 ? 0 : 1;
+				if ( j > 0 && acumLength + currSegmentLength < _PathPos )
 				{
 					while ( j < max )
 					{
 						acumLength += currSegmentLength;
 						currSegmentLength = Globals.Dist2D( _MyPath[j], _MyPath[j + 1] );
-						if ( acumLength + currSegmentLength >= _PathPos )
+						if ( acumLength + currSegmentLength >= _PathPos || j == max - 1 )
 							break;
 						j++;
 					}
