@@ -222,6 +222,15 @@ namespace VideoTimeline.MediaDraw.EventsDef
                     }
                 }
 
+                if (bitmap1 == null || bitmap2 == null)
+                {
+                    if (disposeBitmap1 && bitmap1 != null)
+                        bitmap1.Dispose();
+                    if (disposeBitmap2 && bitmap2 != null)
+                        bitmap2.Dispose();
+                    throw new ArgumentException(string.Format("Zone not found {0}.{1}", Layer.Name, Oid));
+                }
+
                 // The screen size is given to the particle library before the emitter starts.
                 FlintSharp.Utils.ScreenSize = new SizeF((float)this.TracksSource.Width, (float)this.TracksSource.Height);
 
@@ -244,7 +253,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 // This is the scale of screen pixels per bitmap pixel. For example, a zone 200 px
                 // wide holding a 100 px bitmap gives 2.
                 width = (float)Grapher.RealToDistX(shapeZone1.Bounds.Width) / bitmap1.Width;
-                height = (float)Grapher.RealToDistX(shapeZone1.Bounds.Height) / bitmap1.Height;
+                height = (float)Grapher.RealToDistY(shapeZone1.Bounds.Height) / bitmap1.Height;
                 _emitters[0].AddInitializer(new Position(new BitmapDataZone(bitmap1, pt.X, pt.Y, width, height)));
 
                 // Age
@@ -253,7 +262,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 // Compute zone intersection
                 pt = Grapher.RealToPoint(new PointReal(shapeZone2.Bounds.Xmin, shapeZone2.Bounds.Ymax));
                 width = (float)Grapher.RealToDistX(shapeZone2.Bounds.Width) / bitmap2.Width;
-                height = (float)Grapher.RealToDistX(shapeZone2.Bounds.Height) / bitmap2.Height;
+                height = (float)Grapher.RealToDistY(shapeZone2.Bounds.Height) / bitmap2.Height;
                 // Particles move from their start positions toward points sampled from the second
                 // bitmap.
                 _emitters[0].AddAction(new TweenToZone(new BitmapDataZone(bitmap2, pt.X, pt.Y, width, height)));
