@@ -60,8 +60,9 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
         public override void BeforeStart()
         {
-            // The layer is resolved and shapes are prepared only once; later runs reuse the cached
-            // layer and the stored starting opacities.
+            // The layer is resolved and shapes are prepared on every run, so a renamed layer or
+            // shapes added since the previous run are picked up.
+            _Layer = null;
             if (_Layer == null)
             {
                 _Layer = Layer.Layers.DataSource.Layers[_LayerName];
