@@ -495,7 +495,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 				{
 					// Font height tracks the vertical scale from the size captured at BeforeStart,
 					// rather than compounding.
-					mtshape.FontHeightInPoints = (float)( _SourceFontHeightInPoints * currentY );
+					mtshape.FontHeightInPoints = (float)( _SourceFontHeightInPoints * currentScaleY );
 					mtshape.UpdateBounds( Grapher );
 				}
 			}
