@@ -149,9 +149,13 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
 		public override void AfterFinish()
 		{
-			// Clearing _Setup means the next run appends four more offsets to the lists, while
-			// Update still reads only the first four.
+			// Clearing _Setup and the lists means the next run works out four fresh offsets,
+			// which Update then reads.
 			_Setup = false;
+			_DeltaX.Clear();
+			_DeltaY.Clear();
+			_PreviousTx.Clear();
+			_PreviousTy.Clear();
 			base.AfterFinish();
 		}
 		#endregion
