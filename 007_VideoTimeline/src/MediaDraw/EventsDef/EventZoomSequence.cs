@@ -17,6 +17,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
     public class EventZoomSequence : EventBase
     {
         private RectReal _PivotView;
+        private RectReal _InitialPivotView;
         private string kf;
         List<SequenceItem> _Sequence = new List<SequenceItem>();
         List<SequenceWorkable> _Workable = new List<SequenceWorkable>(); 
@@ -160,6 +161,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 if (shape == null) throw new System.ArgumentException(string.Format("Shape not found {0}", InitialZoomShapeName));
                 _PivotView = shape.Bounds;
             }
+            _InitialPivotView = _PivotView;
 
             base.BeforeStart();
         }
@@ -168,6 +170,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
         {
             // _PivotView is the view zoomed from. Each item that has already finished moves the
             // pivot forward to its own target.
+            _PivotView = _InitialPivotView;
             RectReal _view = _PivotView;
             double tse = ts.TotalMilliseconds;
             //
