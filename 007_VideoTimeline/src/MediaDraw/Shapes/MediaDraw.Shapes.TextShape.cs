@@ -335,6 +335,7 @@ namespace VideoTimeline.MediaDraw.Shapes
                             }
                             else
                                 t_Brush = new SolidBrush(FontStyle.BrushStyle.Color);
+                            t_OwnBrush = true;
                             SetTextEffect(outlineText, t_Brush);
                             // Draw the outlined, drop-shadowed string.
                             outlineText.DrawString(graphics, font.FontFamily,
