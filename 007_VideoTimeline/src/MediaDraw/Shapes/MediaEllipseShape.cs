@@ -211,6 +211,14 @@ namespace VideoTimeline.MediaDraw.Shapes
         {
             graphics.SmoothingMode = SmoothingMode;
 
+            if (this.Points.Count < 2)
+            {
+                base.Draw(grapher, ref bitmap, graphics, clipArea,
+                  region, drawMode);
+                DrawText(grapher, graphics, clipArea, drawMode);
+                return;
+            }
+
             OutlineText pOutlineText;
 
             Brush brush = null;
@@ -313,8 +321,12 @@ namespace VideoTimeline.MediaDraw.Shapes
                         brush.Dispose();
                     }
 
-                    // The early return skips the transform reset and the selection handles, so the
-                    // text is drawn here under the still-rotated transform.
+                    // The early return skips the selection handles, so the transform is reset
+                    // here before the text is drawn.
+                    if (RotateAngle != 0)
+                    {
+                        graphics.ResetTransform();
+                    }
                     DrawText(grapher, graphics, clipArea, drawMode);
 
                     return;
