@@ -396,10 +396,13 @@ namespace VideoTimeline.MediaDraw.Shapes
                 base.Image = localImage;
             }
 
+            Image unfilteredImage = null;
+            Bitmap imageForFilter = null;
             if ((drawMode == ShapeDrawMode.Normal) && (base.Image != null))
             {
-                Bitmap imageForFilter = base.Image as Bitmap;
-                // The filter result replaces base.Image on every Normal-mode draw. Because of the
+                unfilteredImage = base.Image;
+                imageForFilter = (base.Image is Bitmap) ? new Bitmap(base.Image) : null;
+                // The filter result stands in for base.Image during this Normal-mode draw only. Because of the
                 // ref argument, ApplyFilter can substitute the bitmap it was given.
                 base.Image = _ImageFilterParams.ApplyFilter(ref imageForFilter);
             }
@@ -462,6 +465,13 @@ namespace VideoTimeline.MediaDraw.Shapes
             }
 
             base.Draw(grapher, ref bitmap, graphics, clipArea, region, drawMode);
+
+            if (unfilteredImage != null)
+            {
+                if ((base.Image != null) && (base.Image != unfilteredImage)) base.Image.Dispose();
+                if ((imageForFilter != null) && (imageForFilter != base.Image)) imageForFilter.Dispose();
+                base.Image = unfilteredImage;
+            }
 
             // Only an image fetched during this draw is disposed. base.Image is cleared first so
             // the shape keeps no reference to a disposed image.
