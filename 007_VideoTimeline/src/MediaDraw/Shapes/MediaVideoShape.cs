@@ -305,6 +305,12 @@ namespace VideoTimeline.MediaDraw.Shapes
                         graphics.SmoothingMode = oldSmoothingMode;
                     }
                 }
+                if (!TimelineGlobals.PlayingSequentially)
+                {
+                    IDisposable disposableGrabber = fg as IDisposable;
+                    if (disposableGrabber != null)
+                        disposableGrabber.Dispose();
+                }
             }
         }
         #region properties
