@@ -309,9 +309,9 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                     Vector MyPoints = GetDrawPoints();             // Get points as they were drawn
                     PointReal PrOrgToValue = Globals.Perpend(value, MyPoints[3], MyPoints[4]);
                     PointReal PrMid = new PointReal((MyPoints[3].X + MyPoints[4].X) / 2.0, (MyPoints[3].Y + MyPoints[4].Y) / 2.0);
-                    double MaxDist = Globals.Dist2D(MyPoints[3], MyPoints[4])/2.0;
+                    double MaxDist = Globals.Dist2D(MyPoints[3], MyPoints[4]);
                     double Dist = Globals.Dist2D(PrMid, PrOrgToValue);
-                    // Distance from the side midpoint relative to half the side; clamped to
+                    // Distance from the side midpoint relative to the full side; clamped to
                     // 0.01..0.49 to match the width range.
                     _ArrowSemiHeightDelta = Math.Max(0.01, Math.Min(0.49, Dist / MaxDist));
                 }
