@@ -335,12 +335,12 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
 
                     PointReal center = new PointReal((drawPoints[3].X + drawPoints[4].X) / 2.0, (drawPoints[3].Y + drawPoints[4].Y) / 2.0);
 
-                    double fullLen = Globals.Dist2D(drawPoints[3], drawPoints[4]) / 2.0;
+                    double fullLen = Globals.Dist2D(drawPoints[3], drawPoints[4]);
                     double delta = Globals.Dist2D(center, projected);
 
-                    // This is the distance from the middle of the 3–4 edge as a fraction of half
-                    // that edge, limited to 0.01..0.49. On an edge of 80, a drag 20 from the
-                    // middle gives 0.49, not 0.5.
+                    // This is the distance from the middle of the 3–4 edge as a fraction of that
+                    // edge, limited to 0.01..0.49. On an edge of 80, a drag 20 from the
+                    // middle gives 0.25.
                     this._ArrowSemiHeightDelta = Math.Max(0.01, Math.Min(0.49, delta / fullLen));
                 }
 
