@@ -109,7 +109,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes {
       PointReal pt4r = new PointReal(ptCG.X + Math.Cos(alpha) * dblr, ptCG.Y + Math.Sin(alpha) * dblr);
 
       // Two crossing diamonds, each running through two opposite edge midpoints and two inner
-      // points. Their intersection gives the four-pointed outline.
+      // points. Their union gives the four-pointed outline.
       PolygonShape sp1 = new PolygonShape(new PointReal[] { pt12, pt2r, pt34, pt4r, pt12 });
       PolygonShape sp2 = new PolygonShape(new PointReal[] { pt1r, pt23, pt3r, pt45, pt1r });
       ShapeList s1 = new ShapeList();
@@ -118,9 +118,9 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes {
 
       s1.Add(sp1);
       s2.Add(sp2);
-      ClipPolygon.PolygonClip(PolygonClipOperation.Intersection, s1, s2, s, null);
+      ClipPolygon.PolygonClip(PolygonClipOperation.Union, s1, s2, s, null);
 
-      // Nothing is drawn, text included, when the intersection returns no polygon, for example on
+      // Nothing is drawn, text included, when the union returns no polygon, for example on
       // a degenerate box.
       if (s.Count == 0)
         return;
