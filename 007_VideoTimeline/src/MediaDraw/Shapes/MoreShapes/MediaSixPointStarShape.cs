@@ -75,14 +75,14 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
             
             Vector wps = GetDrawPoints();
             Vector subPts1 = new Vector(4);
-            // First triangle: the midpoint of edge 2–3, and two points each halfway between a
-            // corner and the midpoint of a neighbouring edge. Index 4 is read, so GetDrawPoints
+            // First triangle: the midpoint of edge 2–3, and two points between a corner and the
+            // midpoint of a neighbouring edge, placed by CenterDelta. Index 4 is read, so GetDrawPoints
             // must return at least five points.
             subPts1.Add(new PointReal((wps[2].X + wps[3].X)/2, (wps[2].Y + wps[3].Y)/2));
             PointReal midp = new PointReal((wps[1].X + wps[2].X)/2, (wps[1].Y + wps[2].Y)/2);
-            subPts1.Add(new PointReal((midp.X + wps[1].X)/2, (midp.Y + wps[1].Y)/2));
+            subPts1.Add(new PointReal(midp.X + (wps[1].X - midp.X)*_CenterDelta, midp.Y + (wps[1].Y - midp.Y)*_CenterDelta));
             midp = new PointReal((wps[3].X + wps[4].X)/2, (wps[3].Y + wps[4].Y)/2);
-            subPts1.Add(new PointReal((midp.X + wps[0].X)/2, (midp.Y + wps[0].Y)/2));
+            subPts1.Add(new PointReal(midp.X + (wps[0].X - midp.X)*_CenterDelta, midp.Y + (wps[0].Y - midp.Y)*_CenterDelta));
             // Repeats the first point to close the ring for the polygon clipper.
             subPts1.Add(subPts1[0]);
             PolygonShape polygon1 = new PolygonShape(subPts1);
@@ -90,10 +90,10 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
             Vector subPts2 = new Vector(4);
             // Second triangle, mirrored from the first. Its apex is the midpoint of edge 0–1.
             midp = new PointReal((wps[1].X + wps[2].X)/2, (wps[1].Y + wps[2].Y)/2);
-            subPts2.Add(new PointReal((midp.X + wps[2].X)/2, (midp.Y + wps[2].Y)/2));
+            subPts2.Add(new PointReal(midp.X + (wps[2].X - midp.X)*_CenterDelta, midp.Y + (wps[2].Y - midp.Y)*_CenterDelta));
             subPts2.Add(new PointReal((wps[0].X + wps[1].X)/2, (wps[0].Y + wps[1].Y)/2));
             midp = new PointReal((wps[3].X + wps[4].X)/2, (wps[3].Y + wps[4].Y)/2);
-            subPts2.Add(new PointReal((midp.X + wps[3].X)/2, (midp.Y + wps[3].Y)/2));
+            subPts2.Add(new PointReal(midp.X + (wps[3].X - midp.X)*_CenterDelta, midp.Y + (wps[3].Y - midp.Y)*_CenterDelta));
             subPts2.Add(subPts2[0]);
             PolygonShape polygon2 = new PolygonShape(subPts2);
 
