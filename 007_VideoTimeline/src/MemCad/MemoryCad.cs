@@ -853,9 +853,9 @@ namespace VideoTimeline.MemCad {
             RTreePage page = new RTreePage();
             page.Parent = -1;
             page.FullEntries = 0;
-            // The new root here is marked as not a leaf, while AddLayer and LayerRebuildTree mark
-            // their empty roots as leaves.
-            page.IsLeaf = false;
+            // The new root here is marked as a leaf, as AddLayer and LayerRebuildTree mark their
+            // empty roots.
+            page.IsLeaf = true;
 
             // add it
             int rootPageOid = memLayer.AddRTreePage(page);
