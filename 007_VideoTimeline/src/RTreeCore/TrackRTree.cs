@@ -511,6 +511,8 @@ namespace VideoTimeline.RTreeCore
                 }
             }
             SwapEntry(ref r[seed0], ref r[n-2]);
+            if (seed1 == n-2)
+                seed1 = seed0;
             SwapEntry(ref r[seed1], ref r[n-1]);
         }
 
@@ -525,8 +527,8 @@ namespace VideoTimeline.RTreeCore
             Int32 resultN;
             double area1, area2, area;
                        
-            area1 = Delta_rect(r[0].R, mbr0);
-            area2 = Delta_rect(r[0].R, mbr1);
+            area1 = Delta_rect(mbr0, r[0].R);
+            area2 = Delta_rect(mbr1, r[0].R);
 
             if (area1 < area2) // add E[0].R to MBR[0]
             {
@@ -541,8 +543,8 @@ namespace VideoTimeline.RTreeCore
 
             for (Int32 i = 1; i < n; i++)
             {
-                area1 = Delta_rect(r[i].R, mbr0);
-                area2 = Delta_rect(r[i].R, mbr1);
+                area1 = Delta_rect(mbr0, r[i].R);
+                area2 = Delta_rect(mbr1, r[i].R);
 
                 if (Math.Min(area1, area2) < area)
                 {
