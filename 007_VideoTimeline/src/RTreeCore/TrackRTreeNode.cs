@@ -205,7 +205,7 @@ namespace VideoTimeline.RTreeCore
         public IEnumerable<int> OverlapSearch(RectReal r)
         {
             // This is a lazy iterator: the node's page is swapped while a caller enumerates, and
-            // it is only restored after each child subtree has been fully consumed.
+            // it is restored after each child subtree is consumed or the enumeration is disposed.
             if (this.Page.IsLeaf)
             {
                 for (int i = 0; i < this.Page.FullEntries; i++)
@@ -223,12 +223,17 @@ namespace VideoTimeline.RTreeCore
                         int Oid = this.Oid;
 
                         this.ReadFromDb(this.Page.Entries[i].Child);
-                        foreach (var a in this.OverlapSearch(r))
+                        try
                         {
-                            yield return a;
+                            foreach (var a in this.OverlapSearch(r))
+                            {
+                                yield return a;
+                            }
                         }
-
-                        this.ReadFromDb(Oid);
+                        finally
+                        {
+                            this.ReadFromDb(Oid);
+                        }
                     }
                 }
             }
@@ -423,9 +428,9 @@ namespace VideoTimeline.RTreeCore
 				for (int i = 0; i < this.Page.FullEntries; i++)
 				{
 					area = TrackRTree.Area_rect(this.Page.Entries[i].R);
-					// Subtrees whose box area is below Area1 are not visited, whatever the
-					// operator.
-					if (area >= Area1)
+					// Subtrees whose box area is below Area1 are not visited, except for the
+					// lower-than operators.
+					if (area >= Area1 || Compare == CompareOperator.LOWER || Compare == CompareOperator.LOWER_OR_EQUAL)
 					{
 						int Oid = this.Oid;
 						RTreePage tmpPage = this.Page;
