@@ -80,9 +80,12 @@ namespace VideoTimeline.TrackItems
         }
       }
       
-      DrawPoints.DrawClosed(grapher, graphics, clipArea, this.Bounds, 
-        this.PenStyle, this.BrushStyle, 
-        this.TransformMatrix, ShapeDrawMode.Draw);
+      // In other modes the item is first drawn in normal mode; the requested mode is then drawn
+      // on top.
+      if (mode != ShapeDrawMode.Draw)
+        DrawPoints.DrawClosed(grapher, graphics, clipArea, this.Bounds, 
+          this.PenStyle, this.BrushStyle, 
+          this.TransformMatrix, ShapeDrawMode.Draw);
 
       if (mode == ShapeDrawMode.Draw)
       {
@@ -237,30 +240,26 @@ namespace VideoTimeline.TrackItems
         }
           
         int ptCount = 0;
+        int totalPts = 0;
         closelimit = 0.0;
 
-        for (int i= 0; i<polys1.Count; i++)
+        for (int j=0; j<polys2.Count; j++)
         {
-          for (int j=0; j<polys2.Count; j++)
-          {
-            Vector poly = polys1[i];
+          Vector poly = polys2[j];
 
-            for (int k=0; k<poly.Count; k++)
+          for (int k=0; k<poly.Count; k++)
+          {
+            // Counts the item's vertices that lie inside this shape and compares that
+            // count with the item's point count.
+            totalPts++;
+            if (IsPointInsideMe(poly[k]))
             {
-              // Counts this shape's vertices that fall on the item's polylines and compares that
-              // count with the item's point count.
-              if (polys2[j].PointOnPolyLine2D(
-                poly[k], ref closelimit, 
-                TimelineGlobals.Preferences.TouchLimit,
-                MatrixReal.IDENTITY_MATRIX2D) != -1)
-              {
-                ptCount++;
-              }
+              ptCount++;
             }
           }
         }
 
-        if (ptCount == item.DrawPoints.Count)
+        if (ptCount == totalPts)
           return true;
 
         return false;
