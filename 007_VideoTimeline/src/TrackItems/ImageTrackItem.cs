@@ -551,9 +551,10 @@ namespace VideoTimeline.TrackItems
                             // Once a transition is applied, the plain shape draw below is skipped
                             // so the frame is not drawn twice.
                             applied = true;
+                            Image imFilterSave = imageShape.Image;
                             if (imageShape.Image != null)
                             {
-                                Bitmap bm = imageShape.Image as Bitmap;
+                                Bitmap bm = imageShape.Image is Bitmap ? (Bitmap)imageShape.Image.Clone() : null;
                                 if (trackItem is ImageTrackItem && bm != null)
                                 {
                                     // The filter may replace the bitmap, so its result is stored
@@ -563,6 +564,10 @@ namespace VideoTimeline.TrackItems
                                 else if (trackItem is VideoTrackItem && bm != null)
                                 {
                                     imageShape.Image = (Image)imageShape.ImageFilterParams.ApplyFilter(ref bm);
+                                }
+                                if (bm != null && bm != imageShape.Image)
+                                {
+                                    bm.Dispose();
                                 }
                             }
                             // The start transition goes from a frame cleared to the background
@@ -608,6 +613,11 @@ namespace VideoTimeline.TrackItems
                                     }
                                 }
                             }
+                            if (imageShape.Image != imFilterSave)
+                            {
+                                if (imageShape.Image != null) imageShape.Image.Dispose();
+                                imageShape.Image = imFilterSave;
+                            }
                         }
                     }
                     // Unlike the start check, this window is closed on both ends, so the frames
@@ -636,9 +646,10 @@ namespace VideoTimeline.TrackItems
                         if (!skip2)
                         {
                             applied = true;
+                            Image imFilterSave = imageShape.Image;
                             if (imageShape.Image != null)
                             {
-                                Bitmap bm = imageShape.Image as Bitmap;
+                                Bitmap bm = imageShape.Image is Bitmap ? (Bitmap)imageShape.Image.Clone() : null;
                                 if (trackItem is ImageTrackItem && bm != null)
                                 {
                                     imageShape.Image = (Image)imageShape.ImageFilterParams.ApplyFilter(ref bm);
@@ -646,6 +657,10 @@ namespace VideoTimeline.TrackItems
                                 else if (trackItem is VideoTrackItem && bm != null)
                                 {
                                     imageShape.Image = (Image)imageShape.ImageFilterParams.ApplyFilter(ref bm);
+                                }
+                                if (bm != null && bm != imageShape.Image)
+                                {
+                                    bm.Dispose();
                                 }
                             }
                             using (Image brm = new Bitmap(source.Width, source.Height, source.VideoPixelFormat))
@@ -681,6 +696,11 @@ namespace VideoTimeline.TrackItems
                                         t.Dispose();
                                     }
                                 }
+                            }
+                            if (imageShape.Image != imFilterSave)
+                            {
+                                if (imageShape.Image != null) imageShape.Image.Dispose();
+                                imageShape.Image = imFilterSave;
                             }
                         }
                     }
@@ -719,10 +739,13 @@ namespace VideoTimeline.TrackItems
                             {
                                 using (Graphics g = Graphics.FromImage(imCur))
                                 {
-                                    g.DrawImage(imageShape.Image,
-                                        new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                                        new Rectangle(0, 0, imageShape.Image.Width, imageShape.Image.Height),
-                                        GraphicsUnit.Pixel);
+                                    if (imageShape.Image != null)
+                                    {
+                                        g.DrawImage(imageShape.Image,
+                                            new Rectangle(0, 0, bitmap.Width, bitmap.Height),
+                                            new Rectangle(0, 0, imageShape.Image.Width, imageShape.Image.Height),
+                                            GraphicsUnit.Pixel);
+                                    }
                                 }
                                 using (Image imCurM = new Bitmap(bitmap.Width, bitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
                                 {
