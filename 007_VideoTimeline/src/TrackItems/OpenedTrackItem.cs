@@ -153,7 +153,9 @@ namespace VideoTimeline.TrackItems
         public override bool ContainsCentroid(TrackItem item)
         {
             double distance = 0;
-            return this.DrawPoints.PointOnPolyLine2D(Points[0], ref distance, 0, TransformMatrix) == -1;
+            PointReal centroid;
+            item.Centroid(out centroid);
+            return this.DrawPoints.PointOnPolyLine2D(centroid, ref distance, 0, TransformMatrix) == -1;
         }
 
         public override bool Outside(TrackItem item)
