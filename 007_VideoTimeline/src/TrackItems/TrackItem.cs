@@ -821,7 +821,7 @@ namespace VideoTimeline.TrackItems
             }
             else
             {
-                return DrawPoints.PointOnPolyLine2D(new PointReal(p.X, p.Y), ref ldist, TimelineGlobals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D) >= -1;
+                return DrawPoints.PointOnPolyLine2D(new PointReal(p.X, p.Y), ref ldist, TimelineGlobals.Preferences.TouchLimit, TransformMatrix) >= -1;
             }
         }
 
