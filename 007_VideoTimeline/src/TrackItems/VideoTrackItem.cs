@@ -98,8 +98,9 @@ namespace VideoTimeline.TrackItems
                 if (_Buffer != null)
                 {
                     using (MemoryStream mstream = new MemoryStream(_Buffer))
+                    using (Image src = Image.FromStream(mstream))
                     {
-                        imgret = Image.FromStream(mstream);
+                        imgret = new Bitmap(src);
                     }
                 }
                 return imgret;
@@ -162,7 +163,8 @@ namespace VideoTimeline.TrackItems
                         Stream s = asm.GetManifestResourceStream("VideoTimeline.Resources.movie.png");
                         if (s != null)
                         {
-                            img = new Bitmap(s);
+                            using (Bitmap src = new Bitmap(s))
+                                img = new Bitmap(src);
                             s.Close();
                         }
                     }
@@ -320,9 +322,10 @@ namespace VideoTimeline.TrackItems
             if (File.Exists(path))
             {
                 FrameGrabber fgrab;
+                bool ownGrab = !TimelineGlobals.PlayingSequentially;
                 // Grabbers are cached by path only during sequential playback. Otherwise a new
-                // grabber is created on every call.
-                if (TimelineGlobals.PlayingSequentially)
+                // grabber is created on every call and released after use.
+                if (!ownGrab)
                 {
                     if (!TimelineGlobals.CachedFrameGrabbers.TryGetValue(path, out fgrab))
                     {
@@ -337,6 +340,8 @@ namespace VideoTimeline.TrackItems
 
                 if (tsrel.TotalSeconds > fgrab.MediaLength)
                 {
+                    if (ownGrab)
+                        ReleaseGrabber(fgrab);
                     dispose = false;
                     return null;
                 }
@@ -363,6 +368,8 @@ namespace VideoTimeline.TrackItems
                 }
 
                 img = fgrab.GetImageAtTime(ol);
+                if (ownGrab)
+                    ReleaseGrabber(fgrab);
 
                 if (_ImageShape.ChromaKey.ChromaType == ChromaKeyType.KeyBlue || _ImageShape.ChromaKey.ChromaType == ChromaKeyType.KeyGreen)
                     _ImageShape.ChromaKey.Render(img as Bitmap);
@@ -374,6 +381,13 @@ namespace VideoTimeline.TrackItems
 
             dispose = false;
             return null;
+        }
+
+        private static void ReleaseGrabber(FrameGrabber grab)
+        {
+            IDisposable d = (object)grab as IDisposable;
+            if (d != null)
+                d.Dispose();
         }
 
         public override void BlendImageAtSampleTime(TracksSource source, Track track, int trackno, Grapher grapher, Graphics graphics, TimeSpan tsabs, BaseTrackItem overlap, bool forceFull, ref Bitmap bitmap)
