@@ -997,14 +997,14 @@ namespace VideoTimeline.TracksCore
                 RectReal rex1 = new RectReal(tis1.Xmin, tis1.Ymin, tis1.Xmax, tis1.Ymax);
                 RectReal rex2 = new RectReal(tis2.Xmin, tis2.Ymin, tis2.Xmax, tis2.Ymax);
 
-                // Only custom fields and tree rectangles change places; the records' stored bounds
-                // columns are not rewritten in this loop.
+                // Only custom fields change places; the records' stored bounds columns are not
+                // rewritten in this loop.
                 Storage.SwapCustomFields(obj1, obj2);
 
-                 // Both updates use the rectangles read before either one runs, so the two entries
-                 // trade extents.
-                 RTree.Update(rex1, list[i], rex2);
-                 RTree.Update(rex2, list[pos], rex1);
+                 // Each tree entry keeps the rectangle stored in its own record, so the tree stays
+                 // in step with the records' bounds.
+                 RTree.Update(rex1, list[i], rex1);
+                 RTree.Update(rex2, list[pos], rex2);
 
                  if (sendBack) i--; else i++;
             }
