@@ -145,10 +145,11 @@ namespace VideoTimeline.TracksCore
         /// <param name="relation">Требуемое отношение объектов с фильтром</param>
         public TrackItemStorageEnumerator(Track track, PolygonTrackItem polygon, SpatialRelation relation)
         {
-            // Only the filter is stored here; records are matched against it in MoveNext.
+            // The filter is stored here; records are matched against it in MoveNext.
             _Track = track;
             _Item = polygon;
             _Relation = relation;
+            _Enumerator = _Track.Storage.GetStorageEnumerator();
         }
 
         /// <summary>
@@ -160,6 +161,7 @@ namespace VideoTimeline.TracksCore
         {
             _Track = track;
             _Item = polyline;
+            _Enumerator = _Track.Storage.GetStorageEnumerator();
         }
 
         /// <summary>
@@ -184,6 +186,7 @@ namespace VideoTimeline.TracksCore
                 new PointReal(xmin, ymin)
             });
             _Relation = relation;
+            _Enumerator = _Track.Storage.GetStorageEnumerator();
         }
 
         /// <summary>
