@@ -49,6 +49,9 @@ namespace VideoTimeline.TracksCore
         /// </summary>
         public int BringToTop(int index)
         {
+            if (index >= 0 && index == Count - 1)
+                return index;
+
             if (index < 0 || index >= Count - 1)
                 return 0;
 
