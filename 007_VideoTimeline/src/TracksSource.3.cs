@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using Lorbefen.BrimeNia.Core;
 using VideoTimeline.MediaDraw.Shapes;
@@ -41,7 +42,7 @@ namespace VideoTimeline
                         // ArgumentException. This stops generation of the whole script rather than
                         // falling back to the stored center.
                         if (shapeAG == null || !(shapeAG is MediaAreaGuideShape)) 
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", dzinfo.AreaGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", dzinfo.AreaGuide));
                         // Only the center follows the guide. The radii are always the ones stored
                         // in the zone settings.
                         center = shapeAG.Bounds.Center;
@@ -58,7 +59,7 @@ namespace VideoTimeline
                     {
                         cntr = new PointF((float)center.X, (float)center.Y);
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {4}=new DiscZone(new Point({0},{1}),{2},{3});
 ",
                         cntr.X,cntr.Y, dzinfo.OuterRadius, dzinfo.InnerRadius, zonevarname));
@@ -72,7 +73,7 @@ namespace VideoTimeline
                         Layer layer;
                         BaseShape shapeAG = ds.FindShapeByName(sdzinfo.AreaGuide, out layer, out layerIndex);
                         if (shapeAG == null || !(shapeAG is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", sdzinfo.AreaGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", sdzinfo.AreaGuide));
                         scenter = shapeAG.Bounds.Center;
                     }
 
@@ -85,7 +86,7 @@ namespace VideoTimeline
                     {
                         scntr = new PointF((float)scenter.X, (float)scenter.Y);
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {6}=new DiscSectorZone(new Point({0},{1}),{2},{3},{4},{5});
 ",
                         scntr.X, scntr.Y, sdzinfo.OuterRadius, sdzinfo.InnerRadius, 
@@ -100,20 +101,23 @@ namespace VideoTimeline
                     // replaces them with raw map coordinates when transformCoords is false.
                     PointF p1 = gr.RealToPointF(lzinfo.Point1);
                     PointF p2 = gr.RealToPointF(lzinfo.Point2);
+                    PointReal lp1 = lzinfo.Point1, lp2 = lzinfo.Point2;
                     if (!string.IsNullOrEmpty(lzinfo.PolylineGuide))
                     {
                         int layerIndex;
                         Layer layer;
                         BaseShape polyAG = ds.FindShapeByName(lzinfo.PolylineGuide, out layer, out layerIndex);
                         if (polyAG == null || !(polyAG is MediaPolylineGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only polyline guide shape) {0}", lzinfo.PolylineGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only polyline guide shape) {0}", lzinfo.PolylineGuide));
                         // Only the first two vertices of the polyline guide define the line, and
                         // further vertices are ignored. With fewer than two points, the stored
                         // endpoints are kept.
                         if (polyAG.Points.Count > 1)
                         {
-                            p1 = gr.RealToPointF(polyAG.Points[0]);
-                            p2 = gr.RealToPointF(polyAG.Points[1]);
+                            lp1 = polyAG.Points[0];
+                            lp2 = polyAG.Points[1];
+                            p1 = gr.RealToPointF(lp1);
+                            p2 = gr.RealToPointF(lp2);
                         }
                     }
                     if(transformCoords)
@@ -121,10 +125,10 @@ namespace VideoTimeline
                     }
                     else
                     {
-                        p1 = new PointF((float)lzinfo.Point1.X,(float)lzinfo.Point1.Y);
-                        p2=new PointF((float)lzinfo.Point2.X,(float)lzinfo.Point2.Y);
+                        p1 = new PointF((float)lp1.X,(float)lp1.Y);
+                        p2=new PointF((float)lp2.X,(float)lp2.Y);
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {4}=new LineZone(new Point({0},{1}),new Point({2},{3}));
 ",
                         p1.X, p1.Y, p2.X, p2.Y,zonevarname));
@@ -138,7 +142,7 @@ namespace VideoTimeline
                         Layer layer;
                         BaseShape gShape = ds.FindShapeByName(lrzinfo.AreaGuide, out layer, out layerIndex);
                         if (gShape == null || !(gShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", lrzinfo.AreaGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", lrzinfo.AreaGuide));
                         // The guide's bounds replace the stored rectangle only when the guide has
                         // at least two points. With fewer, the stored rectangle is used.
                         if (gShape.Points.Count > 1)
@@ -167,7 +171,7 @@ namespace VideoTimeline
                         x2=(float)lrzinfo.Rectangle.Xmax;
                         y2=(float)lrzinfo.Rectangle.Ymax;
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {8}=new LinearRectangleZone({0},{1},{2},{3},ZonePosition.{4},ZoneDirection.{5},{6},{7});
 ",
                         x1,y1,x2,y2, MediaGlobals.ToLowerCamelCase(lrzinfo.StartPosition.ToString()),
@@ -181,7 +185,7 @@ namespace VideoTimeline
                     StringBuilder sbzone = new StringBuilder();
                     // The container must be created in the script before any addZone call that
                     // refers to it.
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {0}=new MultiZone();
 ",
                        zonevarname ));
@@ -192,32 +196,35 @@ namespace VideoTimeline
                         // Clears the buffer so each pass appends only the current sub-zone's
                         // statement, not all earlier ones again.
                         sbzone.Length = 0; 
-                        // Every sub-zone is written to the same script variable "subzone" and
-                        // added right away. The next sub-zone overwrites it, so the assignment and
+                        // Every sub-zone of this container is written to the same script variable
+                        // and added right away. The next sub-zone overwrites it, so the assignment and
                         // its addZone call must stay adjacent and in this order.
-                        CreateJsZone(ds,grapher, sbzone, subzone,transformCoords,"subzone");
+                        string subvarname = zonevarname.StartsWith("subzone") ? zonevarname + "_" : "subzone";
+                        CreateJsZone(ds,grapher, sbzone, subzone,transformCoords,subvarname);
                         sb.AppendLine(sbzone.ToString());
-                        sb.AppendLine(string.Format(@"
-        {0}.addZone(subzone);
+                        sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
+        {0}.addZone({1});
 ",
-                       zonevarname ));
+                       zonevarname, subvarname ));
                     }
                     break;
                 case ZoneId.Point:
                     PointZoneInfo pzinfo = (PointZoneInfo)zoneinfo;
                     PointF pcenter = grapher.RealToPointF(pzinfo.Point);
+                    PointReal ppoint = pzinfo.Point;
                     if (!string.IsNullOrEmpty(pzinfo.AreaGuide))
                     {
                         int layerIndex;
                         Layer layer;
                         BaseShape gShape = ds.FindShapeByName(pzinfo.AreaGuide, out layer, out layerIndex);
                         if (gShape == null || !(gShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", pzinfo.AreaGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", pzinfo.AreaGuide));
                         // The guide's bounds center replaces the point only when the guide has at
                         // least two points.
                         if (gShape.Points.Count > 1)
                         {
-                            pcenter = grapher.RealToPointF(gShape.Bounds.Center);
+                            ppoint = gShape.Bounds.Center;
+                            pcenter = grapher.RealToPointF(ppoint);
                         }
                     }
 
@@ -226,10 +233,10 @@ namespace VideoTimeline
                     }
                     else
                     {
-                        pcenter = new PointF((float)pzinfo.Point.X, (float)pzinfo.Point.Y);
+                        pcenter = new PointF((float)ppoint.X, (float)ppoint.Y);
                     }
 
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {2}=new PointZone(new Point({0},{1}));
 ",
                        pcenter.X,pcenter.Y,zonevarname));
@@ -237,16 +244,18 @@ namespace VideoTimeline
                 case ZoneId.Rectangle:
                     RectangleZoneInfo rzinfo = (RectangleZoneInfo) zoneinfo;
                     RectangleF rectf = grapher.RealToRectF(rzinfo.Rectangle);
+                    var rrect = rzinfo.Rectangle;
                     if (!string.IsNullOrEmpty(rzinfo.AreaGuide))
                     {
                         int layerIndex;
                         Layer layer;
                         BaseShape gShape = ds.FindShapeByName(rzinfo.AreaGuide, out layer, out layerIndex);
                         if (gShape == null || !(gShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", rzinfo.AreaGuide));
+                            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", rzinfo.AreaGuide));
                         if (gShape.Points.Count > 1)
                         {
-                            rectf = grapher.RealToRectF(gShape.Bounds);
+                            rrect = gShape.Bounds;
+                            rectf = grapher.RealToRectF(rrect);
                         }
                     }
                     float rx1, ry1, rx2, ry2;
@@ -259,12 +268,12 @@ namespace VideoTimeline
                     }
                     else
                     {
-                        rx1=(float)rzinfo.Rectangle.Xmin;
-                        ry1=(float)rzinfo.Rectangle.Ymin;
-                        rx2=(float)rzinfo.Rectangle.Xmax;
-                        ry2=(float)rzinfo.Rectangle.Ymax;
+                        rx1=(float)rrect.Xmin;
+                        ry1=(float)rrect.Ymin;
+                        rx2=(float)rrect.Xmax;
+                        ry2=(float)rrect.Ymax;
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {4}=new RectangleZone({0},{1},{2},{3});
 ",
                         rx1,ry1,rx2,ry2,zonevarname));
