@@ -99,10 +99,10 @@ namespace VideoTimeline
                     // resultAction is built only for Accelerate. Every other case produces script
                     // text alone.
                     resultAction = new FlintSharp.Actions.Accelerate(ai.AccelerationX, ai.AccelerationY);
-                    // Numbers are formatted with the current culture. Under a culture that uses a
-                    // comma as the decimal separator, a value such as 1.5 becomes "1,5", and the
-                    // JavaScript call gets an extra argument.
-                    sb.AppendLine(string.Format(@"
+                    // Numbers are formatted with the invariant culture, so a value such as 1.5 is
+                    // written as "1.5" under any culture and the JavaScript call gets exactly
+                    // two arguments.
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new Accelerate({0},{1});
 ", ai.AccelerationX, ai.AccelerationY, varactionname));
                     break;
@@ -110,20 +110,20 @@ namespace VideoTimeline
                     agei = (AgeInfo)act;
                     // Enum names are converted to lower camel case to match the member names on
                     // EaseCategory and EaseType in the script.
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new Age(EaseCategory.{0},EaseType.{1});
 ", MediaGlobals.ToLowerCamelCase(agei.EaseCategory.ToString()), MediaGlobals.ToLowerCamelCase(agei.EaseType.ToString()), varactionname));
                     break;
                 case ActionId.AntiGravity:
                     agi = (AntiGravityInfo)act;
                     p = grapher.RealToPointF(agi.Point);
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {4}=new AntiGravity({0},{1},{2},{3});
 ", agi.Power, p.X, p.Y, agi.Epsilon, varactionname));
                     break;
                 case ActionId.ApproachNeighbours:
                     ani = (ApproachNeighboursInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new ApproachNeighbours({0},{1});
 ", ani.MaxDistance, ani.Acceleration, varactionname));
                     break;
@@ -137,43 +137,43 @@ namespace VideoTimeline
                         // Only a MediaAreaGuideShape is accepted. A missing name or any other
                         // shape type stops the whole export with an ArgumentException.
                         if (areaGuideShape == null || !(areaGuideShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", bbi.AreaGuide));
+                            throw new ArgumentException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", bbi.AreaGuide));
                         // Left and Top are written before Right and Bottom, which matches the
                         // argument order of the BoundingBox constructor.
                         bfRect = grapher.RealToRectF(areaGuideShape.Bounds);
 
-                        sb.AppendLine(string.Format(@"
+                        sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {4}=new BoundingBox({0},{1},{2},{3});
 ", bfRect.Left, bfRect.Top, bfRect.Right, bfRect.Bottom, varactionname));
                     }
                     break;
                 case ActionId.Collide:
                     ci = (CollideInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new Collide({0},{1});
 ", ci.Radius, ci.Bounce, varactionname));
                     break;
                 case ActionId.ColorChange:
                     cci = (ColorChangeInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new ColorChange({0},{1});
 ", cci.StartColor, cci.EndColor, varactionname));
                     break;
                 case ActionId.ColorRotate:
                     cri = (ColorRotateInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new ColorRotate({0},{1});
 ", cri.IntensityStart, cri.IntensityEnd, varactionname));
                     break;
                 case ActionId.DeathOffScreen:
                     doi = (DeathOffScreenInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new DeathOffScreen({0});
 ", doi.Padding, varactionname));
                     break;
                 case ActionId.DeathSpeed:
                     dsi = (DeathSpeedInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new DeathSpeed({0},{1});
 ", dsi.Limit, dsi.IsMinimum.ToString().ToLower(), varactionname));
                     break;
@@ -184,7 +184,7 @@ namespace VideoTimeline
                     // to. DeathZone, Jet and TweenToZone all reuse that name.
                     CreateJsZone(ds, grapher, actsb, dzi.Zone, true, "zone");
                     sb.AppendLine(actsb.ToString());
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new DeathZone(zone,{1});
 ", varactionname, dzi.InvertZone ? "true" : "false"));
                     break;
@@ -197,29 +197,29 @@ namespace VideoTimeline
                     {
                         areaGuideShape = ds.FindShapeByName(ei.AreaGuide, out areaGuideShapeParent, out areaGuideShapePos);
                         if (areaGuideShape == null || !(areaGuideShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", ei.AreaGuide));
+                            throw new ArgumentException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", ei.AreaGuide));
                         p = grapher.RealToPointF(areaGuideShape.Bounds.Center);
                     }
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {6}=new Explosion({0},{1},{2},{3},{4},{5});
 ", ei.Power, p.X, p.Y, ei.ExpansionRate, ei.Depth, ei.Epsilon, varactionname));
                     break;
                 case ActionId.Fade:
                     fi = (FadeInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new Fade({0},{1});
 ", fi.StartAlpha, fi.EndAlpha, varactionname));
                     break;
                 case ActionId.Friction:
                     fri = (FrictionInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new Friction({0});
 ", fri.FrictionValue, varactionname));
                     break;
                 case ActionId.GravityWell:
                     gri = (GravityWellInfo)act;
                     p = grapher.RealToPointF(gri.Point);
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {4}=new GravityWell({0},{1},{2},{3});
 ", gri.Power, p.X, p.Y, gri.Epsilon, varactionname));
                     break;
@@ -228,130 +228,130 @@ namespace VideoTimeline
                     actsb.Length = 0;
                     CreateJsZone(ds, grapher, actsb, ji.Zone, true, "zone");
                     sb.AppendLine(actsb.ToString());
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {3}=new Jet({0},{1},zone,{2});
 ", ji.X, ji.Y, ji.InvertZone.ToString().ToLower(), varactionname));
                     break;
                 case ActionId.LinearDrag:
                     ldi = (LinearDragInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new LinearDrag({0});
 ", ldi.Drag, varactionname));
                     break;
                 case ActionId.MatchRotateVelocity:
                     mrvi = (MatchRotateVelocityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new MatchRotateVelocity({0},{1});
 ", mrvi.MaxDistance, mrvi.Acceleration, varactionname));
                     break;
                 case ActionId.MatchVelocity:
                     mvi = (MatchVelocityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new MatchVelocity({0},{1});
 ", mvi.MaxDistance, mvi.Acceleration, varactionname));
                     break;
                 case ActionId.MinimumDistance:
                     mini = (MinimumDistanceInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new MinimumDistance({0},{1});
 ", mini.Minimum, mini.Acceleration, varactionname));
                     break;
                 case ActionId.MouseAntiGravity:
                     magi = (MouseAntiGravityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new MouseAntiGravity({0});
 ", magi.Power, varactionname));
                     break;
                 case ActionId.MouseGravity:
                     mgi = (MouseGravityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new MouseGravity({0},{1});
 ", mgi.Power, mgi.Epsilon, varactionname));
                     break;
                 case ActionId.Move:
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new Move();
 ", varactionname));
                     break;
                 case ActionId.MutualGravity:
                     mgi2 = (MutualGravityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new MutualGravity({0},{1});
 ", mgi2.Power, mgi2.MaxDistance, varactionname));
                     break;
                 case ActionId.QuadraticDrag:
                     qdi = (QuadraticDragInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new QuadraticDrag({0});
 ", qdi.Drag, varactionname));
                     break;
                 case ActionId.RandomDrift:
                     rdi = (RandomDriftInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new RandomDrift({0},{1});
 ", rdi.DriftX, rdi.DriftY, varactionname));
                     break;
                 case ActionId.Rotate:
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new Rotate();
 ", varactionname));
                     break;
                 case ActionId.RotateToDirection:
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new RotateToDirection();
 ", varactionname));
                     break;
                 case ActionId.RotationalFriction:
                     rfi = (RotationalFrictionInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new RotationalFriction({0});
 ", rfi.Friction, varactionname));
                     break;
                 case ActionId.RotationalLinearDrag:
                     rldi = (RotationalLinearDragInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new RotationalLinearDrag({0});
 ", rldi.Drag, varactionname));
                     break;
                 case ActionId.RotationalQuadraticDrag:
                     rqdi = (RotationalQuadraticDragInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {1}=new RotationalQuadraticDrag({0});
 ", rqdi.Drag, varactionname));
                     break;
                 case ActionId.Scale:
                     si = (ScaleInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new Scale({0},{1});
 ", si.StartScale, si.EndScale, varactionname));
                     break;
                 case ActionId.SpeedLimit:
                     sli = (SpeedLimitInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new SpeedLimit({0},{1});
 ", sli.Limit, sli.IsMinimum.ToString().ToLower(), varactionname));
                     break;
                 case ActionId.TargetColor:
                     tci = (TargetColorInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new TargetColor({0},{1});
 ", tci.Color, tci.Rate, varactionname));
                     break;
                 case ActionId.TargetRotateVelocity:
                     trvi = (TargetRotateVelocityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new TargetRotateVelocity({0},{1});
 ", trvi.TargetVelocity, trvi.Rate, varactionname));
                     break;
                 case ActionId.TargetScale:
                     tsi = (TargetScaleInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {2}=new TargetScale({0},{1});
 ", tsi.Scale, tsi.Rate, varactionname));
                     break;
                 case ActionId.TargetVelocity:
                     tvi = (TargetVelocityInfo)act;
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {3}=new TargetVelocity({0},{1},{2});
 ", tvi.VelocityX, tvi.VelocityY, tvi.Rate, varactionname));
                     break;
@@ -431,7 +431,7 @@ namespace VideoTimeline
                 case ActionId.TurnTowardsPoint:
                     ttpi = (TurnTowardsPointInfo)act;
                     p = grapher.RealToPointF(ttpi.Point);
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {3}=new TurnTowardsPoint({0},{1},{2});
 ", p.X, p.Y, ttpi.Power, varactionname));
                     break;
@@ -447,7 +447,7 @@ namespace VideoTimeline
                     {
                         areaGuideShape = ds.FindShapeByName(tpi.StartAreaGuide, out areaGuideShapeParent, out areaGuideShapePos);
                         if (areaGuideShape == null || !(areaGuideShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", tpi.StartAreaGuide));
+                            throw new ArgumentException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", tpi.StartAreaGuide));
                         p = grapher.RealToPointF(areaGuideShape.Bounds.Center);
                     }
 
@@ -455,11 +455,11 @@ namespace VideoTimeline
                     {
                         areaGuideShape = ds.FindShapeByName(tpi.EndAreaGuide, out areaGuideShapeParent, out areaGuideShapePos);
                         if (areaGuideShape == null || !(areaGuideShape is MediaAreaGuideShape))
-                            throw new ArgumentException(string.Format("Shape not found or incorrect type (use only area guide shape) {0}", tpi.EndAreaGuide));
+                            throw new ArgumentException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Shape not found or incorrect type (use only area guide shape) {0}", tpi.EndAreaGuide));
                         pt = grapher.RealToPointF(areaGuideShape.Bounds.Center);
                     }
 
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {4}=new TweenPosition({0},{1},{2},{3});
 ", p.X, p.Y, pt.X, pt.Y, varactionname));
                     break;
@@ -468,7 +468,7 @@ namespace VideoTimeline
                     actsb.Length = 0;
                     CreateJsZone(ds, grapher, actsb, ttzi.Zone, true, "zone");
                     sb.AppendLine(actsb.ToString());
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new TweenToZone(zone);
 ", varactionname));
                     break;
@@ -489,7 +489,7 @@ namespace VideoTimeline
                     // declared before the ZonedAction line that reads "zone1" and "actionz".
                     sb.AppendLine(actsb.ToString());
                     sb.AppendLine(actactsb.ToString());
-                    sb.AppendLine(string.Format(@"
+                    sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
         {0}=new ZonedAction(actionz,zone1);
 ", varactionname));
 
