@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
 using System.Drawing.Imaging;
+using System.Globalization;
 using Lorbefen.BrimeNia.Core;
 using VideoTimeline.TrackItems;
 using VideoTimeline.TracksCore;
@@ -63,8 +64,8 @@ namespace VideoTimeline
             int delay;
             PropertyItem pi;
 
-            // The property lookup throws when the GIF has no delay entry, so it is wrapped
-            // together with the frame copy loop.
+            // The property lookup throws when the GIF has no delay entry, so it is wrapped on
+            // its own, apart from the frame copy loop.
             try
             {
                 pi = image.GetPropertyItem(0x5100);
@@ -77,6 +78,14 @@ namespace VideoTimeline
                 // falls back to 200 ms.
                 if (delay == 0)
                     delay = 200;
+            }
+            catch
+            {
+                // If the delay property fails, the animation still gets a 200 ms delay.
+                delay = 200;
+            }
+            try
+            {
                 for (int i = 0; i < framesCount; i++)
                 {
                     // Select the frame
@@ -87,9 +96,12 @@ namespace VideoTimeline
             }
             catch
             {
-                // If the delay property or a frame clone fails, the animation still gets a 200 ms
-                // delay, but any frames not yet cloned stay null in the array.
-                delay = 200;
+                if (putIntoResourceManager)
+                    image.Dispose();
+                foreach (Image img in images)
+                    if (img != null)
+                        img.Dispose();
+                return string.Empty;
             }
 
 
@@ -100,14 +112,14 @@ namespace VideoTimeline
             foreach (Image img in images)
             {
                 sb0.Append(
-                    string.Format(@"    {1}.images[{0}] = new Image();", index, prefix)
+                    string.Format(CultureInfo.InvariantCulture, @"    {1}.images[{0}] = new Image();", index, prefix)
                     + Environment.NewLine);
                 // image data URL
                 sb0.Append(
-                        string.Format(@"dataUrl = {0};" + Environment.NewLine,
+                        string.Format(CultureInfo.InvariantCulture, @"dataUrl = {0};" + Environment.NewLine,
                         ImageShape.ToDataUrl(img)));
                 sb0.Append(
-                    string.Format(@"    this.addpreloadimage({1}.images[{0}], dataUrl, '');",index,  prefix)
+                    string.Format(CultureInfo.InvariantCulture, @"    this.addpreloadimage({1}.images[{0}], dataUrl, '');",index,  prefix)
                     + Environment.NewLine);
 
                 index++;
@@ -123,7 +135,7 @@ namespace VideoTimeline
 
             // The shared shape properties are written without a pen, as a GIF has no outline
             // stroke of its own.
-            return string.Format(
+            return string.Format(CultureInfo.InvariantCulture,
 @"
     {5}.opacity = {1};
     {5}.rotationAngle = {2};
@@ -147,7 +159,7 @@ namespace VideoTimeline
         /// </summary>
         private string GetShapeBrushJsProps(BrushStyle style, string prefix, string shapeprefix)
         {
-            return string.Format(
+            return string.Format(CultureInfo.InvariantCulture, 
 @"
     {7}.{6}.style = FillStyle.{0};
     {7}.{6}.color = '{1}';
@@ -175,25 +187,25 @@ namespace VideoTimeline
             if (((MediaImageShape)image).ImageFilterParams.FilterType == ImageFilterType.MotionBlur)
             {
                 MotionBlurParams param = ((MediaImageShape)image).ImageFilterParams as MotionBlurParams;
-                sb.Append(string.Format("{0}.filterParams = new MotionBlurParams();", suffix) + Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.angle = {1};", suffix, param.Angle) +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams = new MotionBlurParams();", suffix) + Environment.NewLine);
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.angle = {1};", suffix, param.Angle) +
                    Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.distance = {1};", suffix, param.Distance) +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.distance = {1};", suffix, param.Distance) +
                    Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.centered = {1};", suffix, param.Centered ? "true" : "false") +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.centered = {1};", suffix, param.Centered ? "true" : "false") +
                    Environment.NewLine);
             }
             else if (((MediaImageShape)image).ImageFilterParams.FilterType == ImageFilterType.ChromaKey)
             {
                 ChromaKeyParams param = ((MediaImageShape)image).ImageFilterParams as ChromaKeyParams;
-                sb.Append(string.Format("{0}.filterParams = new ChromaKeyParams();", suffix) + Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.chromaType = ChromaKeyType.{1};", suffix,
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams = new ChromaKeyParams();", suffix) + Environment.NewLine);
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.chromaType = ChromaKeyType.{1};", suffix,
                     MediaGlobals.ToLowerCamelCase(param.ChromaType.ToString())) + Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.alphaFuncLowBound = {1};", suffix, param.AlphaFunction_LowBound) +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.alphaFuncLowBound = {1};", suffix, param.AlphaFunction_LowBound) +
                    Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.alphaFuncUpperBound = {1};", suffix, param.AlphaFunction_UpperBound) +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.alphaFuncUpperBound = {1};", suffix, param.AlphaFunction_UpperBound) +
                    Environment.NewLine);
-                sb.Append(string.Format("{0}.filterParams.softenGreen = {1};", suffix, param.SoftenGreen) +
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}.filterParams.softenGreen = {1};", suffix, param.SoftenGreen) +
                    Environment.NewLine);
             }
             return sb.ToString();
@@ -210,7 +222,7 @@ namespace VideoTimeline
             StringBuilder sb0 = new StringBuilder();
             // Points are pushed in their stored order, which the script uses as the shape outline.
             foreach (PointReal p in shape.Points)
-                sb0.Append(string.Format("\r\n    {2}.v.points.push(new Point({0}, {1}));", p.X, p.Y, prefix));
+                sb0.Append(string.Format(CultureInfo.InvariantCulture, "\r\n    {2}.v.points.push(new Point({0}, {1}));", p.X, p.Y, prefix));
 
 
             IMediaShape mshape = shape as IMediaShape;
@@ -258,7 +270,7 @@ namespace VideoTimeline
             // come from the shape.
             if (usepen)
                 sb2.Append(
-string.Format(@"
+string.Format(CultureInfo.InvariantCulture, @"
     {6}.penStyle.style = LineStyle.{0};
     {6}.penStyle.color = '{1}';
     {6}.penStyle.thickness = {2};
@@ -274,7 +286,7 @@ string.Format(@"
     10.0,
     prefix, shape.CompositeOperation));
 
-            string res = string.Format(@"
+            string res = string.Format(CultureInfo.InvariantCulture, @"
 {0}
     {11}.name = '{1}';
     {11}.visible = {2};
@@ -318,7 +330,7 @@ string.Format(@"
 
             StringBuilder sb = new StringBuilder();
             sb.Append(
-string.Format(@"
+string.Format(CultureInfo.InvariantCulture, @"
     {15}.width={0};
     {15}.height={1};
     {15}.alignment=StringAlignment.{2};
