@@ -348,7 +348,13 @@ namespace VideoTimeline
                             (bs as MediaDraw.Shapes.MediaTextExShape).Text = (string)ssi.SavedData;
                         else if (bs is MediaDraw.Shapes.MediaImageShape && ssi.SavedInfoType == SavedInfoType.Text)
                             (bs as MediaDraw.Shapes.MediaImageShape).ImageName = (string)ssi.SavedData;
-                        // The shape is written back even when neither branch above matched,
+                        else if (bs != null && ssi.SavedInfoType == SavedInfoType.Text)
+                        {
+                            PropertyInfo textShapePI = bs.GetType().GetProperty("TextShape", BindingFlags.Public | BindingFlags.Instance);
+                            if (textShapePI != null && textShapePI.PropertyType.Equals(typeof(MediaDraw.Shapes.MediaTextExShape)))
+                                (textShapePI.GetValue(bs, null) as MediaDraw.Shapes.MediaTextExShape).Text = (string)ssi.SavedData;
+                        }
+                        // The shape is written back even when no branch above matched,
                         // storing it unchanged.
                         ati.Cad.Layers[ssi.Layer.Index].UpdateShape(ssi.Oid, bs);
                     }
