@@ -588,7 +588,11 @@ namespace VideoTimeline.Transitions
                 _Graphics.TranslateTransform(_xAumentaPos, _yAumentaPos);
                 _Barrido_Gr2.TranslateTransform((-1) * _xAumentaPos, (-1) * _yAumentaPos);
             }
-            // These shifts compose with the transforms left by earlier calls.
+            // Each call starts again from the starting offsets, and these shifts compose with them.
+            _Graphics.ResetTransform();
+            _Barrido_Gr2.ResetTransform();
+            _Graphics.TranslateTransform(_xAumentaPos, _yAumentaPos);
+            _Barrido_Gr2.TranslateTransform((-1) * _xAumentaPos, (-1) * _yAumentaPos);
             _Graphics.TranslateTransform((-1) * _xAumentaPos * (_CurrentPercentage / 100f), (-1) * _yAumentaPos * (_CurrentPercentage / 100f));
             _Barrido_Gr2.TranslateTransform(_xAumentaPos * (_CurrentPercentage / 100f), _yAumentaPos * (_CurrentPercentage / 100f));
 
@@ -799,6 +803,7 @@ namespace VideoTimeline.Transitions
         /// </summary>
         private void Empujar(TransEffects Efecto)
         {
+            _Graphics.ResetTransform();
             if (Efecto == TransEffects.SlideDown)
             {
                 // Starts B one full image off the side it slides in from, and the offset below
@@ -892,6 +897,8 @@ namespace VideoTimeline.Transitions
                 _EmpujaDivision_Gr2.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 _EmpujaDivision_Gr2.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             }
+            _Graphics.ResetTransform();
+            _EmpujaDivision_Gr2.ResetTransform();
             if (Efecto == TransEffects.SlideSplitHorizontal)
             {
                 _Graphics.TranslateTransform((-1) * Xetiq, 0);
@@ -944,6 +951,7 @@ namespace VideoTimeline.Transitions
                 x = _ImageWidth - (_ImageWidth * _Aumento);
                 y = 0;
             }
+            _Graphics.ResetTransform();
             _Graphics.DrawImageUnscaled(_ImageA, new Point(0, 0));
 
             // Rotates about the image centre, 360 degrees at 100 percent. The rectangle is
@@ -958,7 +966,7 @@ namespace VideoTimeline.Transitions
         /// </summary>
         private void PersianasH(TransEffects Efecto)
         {
-            for (int i = 0; i < _CurrentFrame; i++)
+            for (int i = _Contador; i <= _CurrentFrame; i++)
             {
                 int TotalBarras = 15;
                 // Each step adds a strip of H / (15 * TotalFrames) to every bar, so every band of
@@ -1005,7 +1013,7 @@ namespace VideoTimeline.Transitions
         /// </summary>
         private void PersianasV(TransEffects Efecto)
         {
-            for (int i = 0; i < _CurrentFrame; i++)
+            for (int i = _Contador; i <= _CurrentFrame; i++)
             {
                 int TotalBarras = 15;
                 // Same scheme as PersianasH along x, with W / (15 * TotalFrames) per step in bands
@@ -1049,7 +1057,7 @@ namespace VideoTimeline.Transitions
         /// </summary>
         private void Reloj(TransEffects Efecto)
         {
-            for (int i = 0; i < _CurrentFrame; i++)
+            for (int i = _Contador; i <= _CurrentFrame; i++)
             {
                 float Altura = (float)Math.Pow((Math.Pow((double)_ImageHeight, 2) + Math.Pow((double)_ImageWidth, 2)), 0.5); //Radio Temporal
                 int sweepAngle = 0;
@@ -1183,7 +1191,7 @@ namespace VideoTimeline.Transitions
         /// </summary>
         private void Simetrico(TransEffects Efecto)
         {
-            for (int i = 0; i < _CurrentFrame; i++)
+            for (int i = _Contador; i <= _CurrentFrame; i++)
             {
                 float Altura = (float)Math.Pow((Math.Pow((double)_ImageHeight, 2) + Math.Pow((double)_ImageWidth, 2)), 0.5); //Radio Temporal
                 int startAngle = 0;
