@@ -124,6 +124,7 @@ namespace VideoTimeline.Undo
 
         internal void AddUndo(Track track, int oid, UndoAction action)
         {
+            if (_Writer == null) return;
             TrackItem item = null;
             // Only Transform records store the item, so it's loaded first; if it can't be loaded
             // nothing is written and _Count stays the same.
@@ -189,6 +190,7 @@ namespace VideoTimeline.Undo
             if (_Stream != null) return;
             _GlobalUndoAction = action;
             OpenUndoStream();
+            if (_Stream == null) return;
             // The first Int32 of the undo file stores the end of recorded data; new records are
             // appended from there, over any bytes after it.
             _Stream.Position = _LastOffset;
@@ -226,6 +228,7 @@ namespace VideoTimeline.Undo
         {
             if (_Count == 0) return;
             OpenUndoStream();
+            if (_Stream == null) return;
 
             _TracksControl.Redo.BeginRedo();
             try
@@ -251,10 +254,6 @@ namespace VideoTimeline.Undo
                     int oid = _Reader.ReadInt32();
                     item = null;
                     Track layer = _TracksControl.TracksSource.Tracks.TrackByName(name);
-                    // Skipping here is done only after the oid is read, so the stream stays
-                    // aligned for Delete and Insert records that carry nothing more.
-                    if (layer == null) continue;
-
                     if (action == UndoAction.Transform)
                     {
                         int count = _Reader.ReadInt32();
@@ -262,6 +261,10 @@ namespace VideoTimeline.Undo
                         item = TimelineGlobals.CreateTrackItem(type, count);
                         item.LoadFromStream(_Reader);
                     }
+
+                    // Skipping here is done only after the whole record is read, so the stream
+                    // stays aligned for the records that follow.
+                    if (layer == null) continue;
 
                     // Each step goes into the redo history before it is applied to the track.
                     _TracksControl.Redo.AddRedo(layer, oid, action);
