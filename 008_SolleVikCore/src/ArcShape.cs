@@ -704,7 +704,7 @@ namespace SolleVik.Core
 
 		public override bool IsClosed()
 		{
-			return _ArcStyle == ArcStyle.Opened;
+			return _ArcStyle != ArcStyle.Opened;
 		}
 		#endregion
 
