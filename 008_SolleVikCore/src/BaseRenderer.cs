@@ -211,7 +211,7 @@ namespace SolleVik.Core
         {
             // With no solver, either because Prepare was not called or the expression was empty,
             // every shape passes.
-            if (_Solver == null)
+            if (_Solver == null || _Solver.Expression == null)
                 return true;
             // The solver evaluates against whatever ShapeItem was set last, so the item must be
             // assigned before reading AsBoolean.
