@@ -510,6 +510,12 @@ namespace SolleVik.Core
                 RectReal rect = a.Bounds;
                 cx = (rect.Emin.X + rect.Emax.X) / 2;
                 cy = (rect.Emin.Y + rect.Emax.Y) / 2;
+                Symbol block = Block();
+                if (block.InsertionPoint != null)
+                {
+                    cx -= block.Centroid.X - block.InsertionPoint.Value.X;
+                    cy -= block.Centroid.Y - block.InsertionPoint.Value.Y;
+                }
                 Points[0] = new PointReal(cx, cy);
 
                 RectReal blockrect = Block().Bounds;
