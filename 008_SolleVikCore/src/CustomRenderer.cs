@@ -183,8 +183,10 @@ namespace SolleVik.Core
                 return true;
             }
 
-            // The override pen and brush are assigned into the shape's own styles and stay there
-            // after drawing.
+            // The override pen and brush are assigned into the shape's own styles while drawing,
+            // and the shape's previous pen and brush are put back afterwards.
+            var oldPen = shape.PenStyle != null ? shape.PenStyle.CustomPen : null;
+            var oldBrush = shape.BrushStyle != null ? shape.BrushStyle.CustomBrush : null;
             if(shape.PenStyle != null && _Pen != null) shape.PenStyle.CustomPen = _Pen;
             if(shape.BrushStyle != null && _Brush != null) shape.BrushStyle.CustomBrush = _Brush;
             if(shape.MarkerStyle != null && _SymbolStyle != null) shape.MarkerStyle = _SymbolStyle;
@@ -195,10 +197,14 @@ namespace SolleVik.Core
             // both skipped, and the method returns false.
             if(handled) 
             {
+                if(shape.PenStyle != null && _Pen != null) shape.PenStyle.CustomPen = oldPen;
+                if(shape.BrushStyle != null && _Brush != null) shape.BrushStyle.CustomBrush = oldBrush;
                 return false;
             }
             shape.Draw(grapher, graphics, clipArea, mode);
             OnShapeRendered(layer, oid, shape, grapher, graphics, clipArea, mode);
+            if(shape.PenStyle != null && _Pen != null) shape.PenStyle.CustomPen = oldPen;
+            if(shape.BrushStyle != null && _Brush != null) shape.BrushStyle.CustomBrush = oldBrush;
             return true;
         }
 
