@@ -103,7 +103,7 @@ namespace SolleVik.Core.Expressions
 								item = new LikeItem();
 								item.LikeText = ls.ToString();
 								item.LikePos = LikePos.Left;
-								item.LikeCode = (s[i] == '_' ? LikeCode.None : LikeCode.Multi);
+								item.LikeCode = (s[i] == '_' ? LikeCode.Single : LikeCode.Multi);
 								LikeList.Add(item);
 							}
 							else
@@ -130,6 +130,7 @@ namespace SolleVik.Core.Expressions
 				{
 					item = new LikeItem();
 					item.LikePos = LikePos.Right;
+					item.LikeCode = LikeCode.Multi;
 					item.LikeText = ls.ToString();
 					LikeList.Add(item);
 				}
@@ -153,7 +154,7 @@ namespace SolleVik.Core.Expressions
 			if ((Start == 0) && (Substr.IndexOf("_") < 0))
 			{
 				res = Str.IndexOf(Substr);
-				if (res >= 0) Start = Start + Substr.Length;
+				if (res >= 0) Start = res + Substr.Length;
 			}
 			else
 			{
@@ -171,7 +172,7 @@ namespace SolleVik.Core.Expressions
 					}
 					if (j == m) 
 					{
-						Start = Start + Substr.Length;
+						Start = i + Substr.Length;
 						return i;
 					} 
 					i++;
