@@ -134,7 +134,10 @@ namespace SolleVik.Core.Expressions
                 case MathFunction.Power:
                     ok = ParameterCount == 2 && Param(0).ExpressionType >= ExpressionType.Float && Param(1).ExpressionType >= ExpressionType.Float;
                     break;
-                // Pi falls here and is rejected, because no parameter count is allowed for it.
+                case MathFunction.Pi:
+                    ok = ParameterCount == 0;
+                    break;
+                // Any other function falls here and is rejected.
                 default:
                     ok = false;
                     break;
