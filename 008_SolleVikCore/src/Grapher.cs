@@ -269,6 +269,7 @@ namespace SolleVik.Core
 			_InUpdate = true;
 			SetViewTo(CurrentParams.VisualWindow);
 			_InUpdate = false;
+			OnChange();
 		}
 		public bool CanPop()
 		{
@@ -335,8 +336,8 @@ namespace SolleVik.Core
 		{
 			_ViewportArea.Emin.X = area.Left;
 			_ViewportArea.Emax.Y = area.Top;
-			_ViewportArea.Emax.X = area.Width;
-			_ViewportArea.Emin.Y = area.Height;
+			_ViewportArea.Emax.X = area.Right - 1;
+			_ViewportArea.Emin.Y = area.Bottom - 1;
 		}
 		public void Window(RectReal area)
 		{
@@ -470,7 +471,7 @@ namespace SolleVik.Core
 				CurrentParams.MidPoint.X = (CurrentParams.VisualWindow.Emin.X + CurrentParams.VisualWindow.Emax.X) / 2;
 				CurrentParams.MidPoint.Y = (CurrentParams.VisualWindow.Emin.Y + CurrentParams.VisualWindow.Emax.Y) / 2;
 				CurrentParams.XScale /= Scale;
-				CurrentParams.YScale /= Scale;
+				CurrentParams.YScale /= yScale;
 				// While _InUpdate is set, ReCentre does not push again and its OnChange is
 				// swallowed, so the call raises exactly one Change.
 				_InUpdate = true;
@@ -691,11 +692,11 @@ namespace SolleVik.Core
 		}
 		public float RealToPointsX(double value)
 		{
-			return _IsPrinter ? (float)(value*72) : (float)(RealToPixelsX(value)*72/DpiX);
+			return _IsPrinter ? (float)(RealToPixelsX(value)*72/100) : (float)(RealToPixelsX(value)*72/DpiX);
 		}
 		public float RealToPointsY(double value)
 		{
-			return _IsPrinter ? (float)(value*72) : (float)(RealToPixelsY(value)*72.0/DpiY);
+			return _IsPrinter ? (float)(RealToPixelsY(value)*72.0/100) : (float)(RealToPixelsY(value)*72.0/DpiY);
 		}
 		/// <summary>
 		/// World and Pixel sizes are measured on the Y axis. Points and unknown unit types pass
@@ -1015,7 +1016,7 @@ namespace SolleVik.Core
 				TileParams.MidPoint.X = (TileParams.VisualWindow.Emin.X + TileParams.VisualWindow.Emax.X) / 2;
 				TileParams.MidPoint.Y = (TileParams.VisualWindow.Emin.Y + TileParams.VisualWindow.Emax.Y) / 2;
 				TileParams.XScale /= Scale;
-				TileParams.YScale /= Scale;
+				TileParams.YScale /= yScale;
 				// Keeps TileReCentre's TileChange from firing, so only the final one does.
 				_InUpdate = true;
 				TileReCentre((view.Emin.X + view.Emax.X) / 2,(view.Emin.Y + view.Emax.Y) / 2);
