@@ -114,8 +114,9 @@ namespace SolleVik.Core
                     {
                         if (reader.MoveToAttribute("ShapeID"))
                         {
+                            int shapeID = XmlConvert.ToInt32(reader.Value);
                             reader.MoveToElement();
-                            Shape shape = Globals.CreateShape(XmlConvert.ToInt32(reader.Value), 4);
+                            Shape shape = Globals.CreateShape(shapeID, 4);
                             shape.LoadFromXml(reader);
                             Shapes.Add(shape);
                         }
@@ -246,8 +247,10 @@ namespace SolleVik.Core
                 for (int i = 0; i < this.Count; i++)
                 {
                     Shapes[i].TransformMatrix = mr;
+                    Shapes[i].ApplyTransform();
                     Shapes[i].UpdateBounds();
                 }
+                UpdateBounds();
             }
             else if (index == 3)
             {
@@ -264,7 +267,7 @@ namespace SolleVik.Core
                         rec.RotationAngle += angle;
                         rec.UpdateBounds();
                         PointReal recMovePt;
-                        Centroid(out recMovePt);
+                        recMovePt = new PointReal((rec.Points[0].X + rec.Points[1].X) / 2, (rec.Points[0].Y + rec.Points[1].Y) / 2);
                         recMovePt = MatrixReal.TransformPoint2D(recMovePt, mr);
 
                         double hw = (rec.Points[1].X - rec.Points[0].X) / 2;
