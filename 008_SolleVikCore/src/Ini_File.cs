@@ -242,8 +242,8 @@ namespace SolleVik.Core
 
 		public void WriteFloat(string section, string key, double value)
 		{
-			// The "N" format keeps two decimals, so 3.14159 is stored as "3.14".
-			WriteString(section, key, value.ToString("N", _cultureInfo.NumberFormat));
+			// The "R" format keeps full precision, so 3.14159 is stored as "3.14159".
+			WriteString(section, key, value.ToString("R", _cultureInfo.NumberFormat));
 		}
 		
 		/// <summary>
