@@ -250,7 +250,7 @@ namespace SolleVik.Core
                             {
                                 foreach (ShapeItem item2 in Items2)
                                 {
-                                    if (DrawnList.IndexOfValue(item2.Oid) < 0)
+                                    if (!item2.IsDeleted && DrawnList.IndexOfValue(item2.Oid) < 0)
                                     {
                                         _Solver.ShapeItem = item2;
                                         string label2 = _Solver.Expression.AsString;
@@ -265,7 +265,7 @@ namespace SolleVik.Core
                                             TargetShape = item2.LoadShape();
                                             // Only a candidate that is inside the clip area is
                                             // joined; one that crosses the edge is skipped.
-                                            if (TargetShape.Bounds.IsInsideRect(clipArea))
+                                            if (TargetShape != null && TargetShape.Bounds.IsInsideRect(clipArea))
                                             {
                                                 IsFound = true;
                                                 P = item2.Oid;
@@ -302,8 +302,9 @@ namespace SolleVik.Core
                         // Final check to allow adding.
                         if (Globals.Dist2D(Road[EndIndex], EndRoad[0])  <= _ToleranceForJoining)
                         {
-                            // AddVector always appends at the tail. A match found at the road's
-                            // start (EndIndex 0) is still appended after the last point.
+                            // AddVector always appends at the tail, so for a match found at the
+                            // road's start (EndIndex 0) the road is reversed first.
+                            if (EndIndex == 0) Road.RevertDirection();
                             Road.AddVector(EndRoad);
                             DrawnList.Add(P);
                         }
