@@ -443,12 +443,12 @@ namespace SolleVik.Core
 			if (!this._Visible) return;
 			// 1/72 inch, converted to paper units and then to pixels.
 			float gap = 0.0138888888888889f; //2 pixels aprox in 144 ppi
-			if (_mapShape.PaperUnits == ScaleUnits.Mms) gap /= 25.4f; else if (_mapShape.PaperUnits == ScaleUnits.Cms) gap /= 2.54f;
+			if (_mapShape.PaperUnits == ScaleUnits.Mms) gap *= 25.4f; else if (_mapShape.PaperUnits == ScaleUnits.Cms) gap *= 2.54f;
 			gap = PageGrapher.RealToPixelsY(gap);
 			// Points to inches (1/72), then to paper units, then to a point size for the page
 			// scale. For example 7 pt is about 0.097 inch, or 2.47 mm.
 			float newSize = _FontSize * 1f / 72f;
-			if (_mapShape.PaperUnits == ScaleUnits.Mms) newSize /= 25.4f; else if (_mapShape.PaperUnits == ScaleUnits.Cms) newSize /= 2.54f;
+			if (_mapShape.PaperUnits == ScaleUnits.Mms) newSize *= 25.4f; else if (_mapShape.PaperUnits == ScaleUnits.Cms) newSize *= 2.54f;
 			newSize = PageGrapher.RealToPointsY(newSize);
 			Font font = new Font(this._FontName, newSize, this._FontStyle);
 			Reposition();
@@ -626,6 +626,7 @@ namespace SolleVik.Core
 						else if (String.Compare(reader.LocalName, "MinorBrush", true) == 0) this._MinorBrush.LoadFromXml(reader, "MinorBrush");
 						else if (String.Compare(reader.LocalName, "MajorBrush", true) == 0) this._MajorBrush.LoadFromXml(reader, "MajorBrush");
 						else if (String.Compare(reader.LocalName, "IntervalLength", true) == 0) this._IntervalLength = XmlConvert.ToDouble(reader.ReadString());
+						else if (String.Compare(reader.LocalName, "IntervalNumber", true) == 0) this._intervalNumber = System.Xml.XmlConvert.ToInt32(reader.ReadString());
 						else if (String.Compare(reader.LocalName, "NumDecimals", true) == 0) this._NumDecimals = System.Xml.XmlConvert.ToInt32(reader.ReadString());
 						else if (String.Compare(reader.LocalName, "Units", true) == 0) this._Units = (CoordUnits)Enum.Parse(typeof(CoordUnits), reader.ReadString(), true);
 						else if (String.Compare(reader.LocalName, "ShowTrailingZeros", true) == 0) this._ShowTrailingZeros = XmlConvert.ToBoolean(reader.ReadString());
@@ -659,6 +660,7 @@ namespace SolleVik.Core
 			this._MinorBrush.SaveToXml(writer, "MinorBrush");
 			this._MajorBrush.SaveToXml(writer, "MajorBrush");
 			writer.WriteElementString("IntervalLength", XmlConvert.ToString(this._IntervalLength));
+			writer.WriteElementString("IntervalNumber", XmlConvert.ToString(this._intervalNumber));
 			writer.WriteElementString("NumDecimals", XmlConvert.ToString(this._NumDecimals));
 			writer.WriteElementString("Units", this._Units.ToString());
 			writer.WriteElementString("ShowTrailingZeros", XmlConvert.ToString(this._ShowTrailingZeros));
