@@ -117,12 +117,12 @@ namespace SolleVik.Core
                                     // shapeTypeID; with a null shapeType the ID is -1 and nothing
                                     // is ever matched. Equal point vectors are required, so the
                                     // same outline started at another vertex is kept.
-                                    if ((test.TypeID == shapeTypeID) && (test.TypeID == candidate.TypeID) && (test.Points.Equals(candidate.Points)))
+                                    if ((test.TypeID == shapeTypeID) && (test.TypeID == candidate.TypeID) && (test.Points.Equals(candidate.Points)) && (testLayer != layer || item.Oid > oid))
                                     {
                                         // Oids are only collected during the scan and deleted
                                         // afterwards, so the shape items being enumerated are not
-                                        // changed mid-iteration. Both members of a duplicate pair
-                                        // are visited as "test", so each adds the other's oid.
+                                        // changed mid-iteration. Within the test layer only the
+                                        // higher oid of a pair is queued, so one copy survives.
                                         oids.Add(item.Oid);
                                     }
                                 }
@@ -412,6 +412,9 @@ namespace SolleVik.Core
             onPoly = 0;
             onLine = 0;
 
+            List<LayerOidPair> polyLineItems = new List<LayerOidPair>();
+            List<LayerOidPair> polygonItems = new List<LayerOidPair>();
+
             List<int> oidsToUnselect = new List<int>();
 
             foreach (var pair in gm.Selection)
@@ -437,6 +440,7 @@ namespace SolleVik.Core
                                 // One layer entry is added per shape, so the same-layer test below
                                 // compares every contributing shape's layer.
                                 layersPoly.Add(pair.Key);
+                                polygonItems.Add(new LayerOidPair(pair.Key, shapeItem.Oid));
 
                                 // save selected layer and oid for future use
                                 if (polygonLayer == null)
@@ -453,6 +457,7 @@ namespace SolleVik.Core
                                     polyLinePoints.Add(pointsParts[ivec]);
 
                                 layersPolyLine.Add(pair.Key);
+                                polyLineItems.Add(new LayerOidPair(pair.Key, shapeItem.Oid));
                                 if (polylineLayer == null)
                                 {
                                     polylineLayer = pair.Key;
@@ -564,6 +569,13 @@ namespace SolleVik.Core
                     gm.AddShape(gm.Gis.CurrentLayerName, newShape);
             }
 
+            if (deleteOriginals && polyLinePoints.Count <= 1)
+                for (i = 0; i < polyLineItems.Count; i++)
+                    gm.Selection.Unselect(polyLineItems[i].Layer, polyLineItems[i].Oid);
+            if (deleteOriginals && polygonPoints.Count <= 1)
+                for (i = 0; i < polygonItems.Count; i++)
+                    gm.Selection.Unselect(polygonItems[i].Layer, polygonItems[i].Oid);
+
             // Originals are deleted only if at least one joined shape was built, so a failed join
             // never loses data.
             if ((polyLinePoints.Count > 1 || polygonPoints.Count > 1) && deleteOriginals)
@@ -627,14 +639,14 @@ namespace SolleVik.Core
                 t = num/denom;
                 if (t > tL)
                     return false;
-                tE = t;
+                tE = Math.Max(tE, t);
             }
             else if (denom < 0)
             {
                 t = num/denom;
                 if (t < tE)
                     return false;
-                tL = t;
+                tL = Math.Min(tL, t);
             }
             else if (num > 0)
                 return false;
@@ -693,11 +705,11 @@ namespace SolleVik.Core
                                                             MatrixReal.Rotate2D(Math.PI / 2,
                                                                                 Polygon[j]));
 
-                    _edge.nx = tstInside.X;
-                    _edge.ny = tstInside.Y;
+                    _edge.nx = tstInside.X - _edge.xA;
+                    _edge.ny = tstInside.Y - _edge.yA;
 
                     denom = -_edge.nx * delta_x - _edge.ny * delta_y;
-                    num = (_edge.nx * (_edge.xA - x1) + _edge.ny * (_edge.yA - y1));
+                    num = (_edge.nx * (x1 - _edge.xA) + _edge.ny * (y1 - _edge.yA));
 
                     if (!ClipParam(denom, num, ref t_en, ref t_ex))
                     {
@@ -1068,7 +1080,10 @@ namespace SolleVik.Core
                 src = shapeList[i].Layer.LoadShape(shapeList[i].Oid);
                 // create a polygon from a polyline
                 if (src == null || ((src is PolylineShape) && (src.Points.Count < 3)) || (src is RectangleShape) || (src is ImageShape))
+                {
+                    gm.Selection.Unselect(shapeList[i].Layer, shapeList[i].Oid);
                     continue;
+                }
 
                 newShape = new PolygonShape(src.DrawPoints.Count);
 
