@@ -548,7 +548,7 @@ namespace SolleVik.Core
                     double distance = 0;
                     //if one of its segments intersect with the marker Ok!
                     int code = shape.DrawPoints.PointOnPolyLine2D(Points[0], ref distance, 0, TransformMatrix);
-                    return code == (int)GEOIntersectionType.Outside;
+                    return code != (int)GEOIntersectionType.None && code != (int)GEOIntersectionType.Outside;
                 }
             }
             else if (Points.Count > 1)
