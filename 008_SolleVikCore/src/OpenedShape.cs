@@ -106,7 +106,9 @@ namespace SolleVik.Core
 		public override bool ContainsCentroid(Shape shape)
 		{
 			double distance = 0;
-			return this.DrawPoints.PointOnPolyLine2D(this.Points[0], ref distance, 0.0, this.TransformMatrix) == -1;
+			PointReal center;
+			shape.Centroid(out center);
+			return this.DrawPoints.PointOnPolyLine2D(center, ref distance, 0.0, this.TransformMatrix) == -1;
 		}
 
 		public override bool Outside(Shape shape)
@@ -238,7 +240,7 @@ namespace SolleVik.Core
 			else{ PointReal center; Centroid(out center); movePt = center; }        
 			double y = movePt.Y, x = movePt.X;
 			PointReal Emax = Bounds.Emax;
-			rotatePt = new PointReal(y, x + (Emax.X - movePt.X) * 0.6666666666666666);
+			rotatePt = new PointReal(x + (Emax.X - movePt.X) * 0.6666666666666666, y);
 		}
 
 		public override int PointCode(PointReal point, double aperture, ref double distance, bool selectPickingInside, bool useDrawPoints)
