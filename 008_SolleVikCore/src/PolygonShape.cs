@@ -349,6 +349,8 @@ namespace SolleVik.Core {
                 {
                     existarc = false;
                     existbz = false;
+                    while (j < ArcsStartIndex.Count && ArcsStartIndex[j] < i) j++;
+                    while (x < BezierList.Count && BezierList[x].Index < i) x++;
                     // Both lists are sorted, so j and x walk them in step with i; when an arc and
                     // a curve share a node the arc wins.
                     if (updatemore && j < ArcsStartIndex.Count && i == ArcsStartIndex[j]) existarc = true;
@@ -365,8 +367,9 @@ namespace SolleVik.Core {
                             shp.UpdateBounds();
                             for (y = 0; y < shp.DrawPoints.Count; y++)
                                 _DrawVector.Add(shp.DrawPoints[y]);
-                            // The arc already draws its three nodes, so all three are skipped.
-                            i += 3;
+                            // The arc already draws its first two nodes, so they are skipped; its
+                            // end node begins the next segment.
+                            i += 2;
                             j++;
                         }
                         else
