@@ -390,7 +390,7 @@ namespace SolleVik.Core
 
 							j++;
 							//next arc ?
-							if (j < ArcsStartIndex.Count && ArcsStartIndex[j] == i + 2)
+							if ((j < ArcsStartIndex.Count && ArcsStartIndex[j] == i + 2) || (bezier && e < BezierList.Count && BezierList[e].Index == i + 2))
 								i = i + 2;
 							else
 								i = i + 3;
