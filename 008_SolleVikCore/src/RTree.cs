@@ -310,8 +310,8 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// For each axis where p lies outside the box, takes the distance to the far side; an axis
-        /// where p lies within the box adds nothing.
+        /// For each axis where p lies outside the box, takes the distance to the far side; on an
+        /// axis where p lies within the box, takes the distance to the farther side.
         /// </summary>
         double MaxDist(PointReal p, PointReal a, PointReal b)
         {
@@ -327,6 +327,12 @@ namespace SolleVik.Core
                 dist += (b.X - p.X) * (b.X - p.X);
             }
 
+            else
+            {
+                double fx = Math.Max(p.X - a.X, b.X - p.X);
+                dist += fx * fx;
+            }
+
             if (p.Y > b.Y)
             {
                 dist += (p.Y - a.Y) * (p.Y - a.Y);
@@ -337,15 +343,21 @@ namespace SolleVik.Core
                 dist += (b.Y - p.Y) * (b.Y - p.Y);
             }
 
+            else
+            {
+                double fy = Math.Max(p.Y - a.Y, b.Y - p.Y);
+                dist += fy * fy;
+            }
+
             return Math.Sqrt(dist);
         }
 
         /// <summary>
-        /// Measures only to the box's Emin corner, which for point features is the point itself.
+        /// Measures to the nearest point of the box, which for point features is the point itself.
         /// </summary>
         double Calc_Euclidean(RectReal bounds, PointReal query)
         {
-            return Math.Sqrt((bounds.Emin.X - query.X) * (bounds.Emin.X - query.X) + (bounds.Emin.Y - query.Y) * (bounds.Emin.Y - query.Y));
+            return MinDist(query, bounds.Emin, bounds.Emax);
         }
         
         /// <summary>
@@ -500,12 +512,12 @@ namespace SolleVik.Core
             else
             {
                 List<Branch> ABL = new List<Branch>();
-                Gen_ABL(curr_node, ABL, query, true);
+                Gen_ABL(curr_node, ABL, query, false);
                 for (i = 0; i < ABL.Count; i++)
                 {
                     Branch tmpBr = ABL[i];
-                    // Branches here are sorted by MaxDist, so this cut-off can skip subtrees that
-                    // still hold qualifying entries.
+                    // Branches here are sorted by MinDist, so once one lies beyond dist no later
+                    // one can hold a qualifying entry.
                     if (tmpBr.Min > dist)
                     {
                         break;
@@ -694,7 +706,7 @@ namespace SolleVik.Core
 
         public static bool Meet_rect(RectReal r1, RectReal r2)
         {
-            return (r1.Xmin == r2.Xmax || r2.Xmin == r1.Xmax || r1.Ymin == r2.Ymax || r2.Ymin == r1.Ymax);
+            return Overlaps_rect(r1, r2) && (r1.Xmin == r2.Xmax || r2.Xmin == r1.Xmax || r1.Ymin == r2.Ymax || r2.Ymin == r1.Ymax);
         }
 
         public static bool Equal_rect(RectReal r1, RectReal r2)
@@ -752,10 +764,9 @@ namespace SolleVik.Core
             int minNodeIndex;
             double minRectArea;
 
-            // Delta_rect is given the entry first, so it measures growth of the entry, not of the
-            // group box.
-            double newDelta0 = Delta_rect(r[0].R, mbr0);
-            double newDelta1 = Delta_rect(r[0].R, mbr1);
+            // Delta_rect is given the group box first, so it measures growth of the group box.
+            double newDelta0 = Delta_rect(mbr0, r[0].R);
+            double newDelta1 = Delta_rect(mbr1, r[0].R);
 
             if (newDelta0 < newDelta1)
             {
@@ -770,8 +781,8 @@ namespace SolleVik.Core
 
             for (int index = 1; index < n; ++index)
             {
-                newDelta0 = Delta_rect(r[index].R, mbr0);
-                newDelta1 = Delta_rect(r[index].R, mbr1);
+                newDelta0 = Delta_rect(mbr0, r[index].R);
+                newDelta1 = Delta_rect(mbr1, r[index].R);
 
                 if (Math.Min(newDelta0, newDelta1) < minRectArea)
                 {
