@@ -342,7 +342,7 @@ namespace SolleVik.Core
 		}
 		/// <summary>
 		/// BT is inclusive at both ends and is the only operator that uses Area2. Inner entries are
-		/// descended only when their area is at least Area1.
+		/// descended only when their area is at least Area1, except for LT and LE, which descend all.
 		/// </summary>
 		public void FindArea(CompareOperator Compare, double Area1, double Area2, List<int> ol)
 		{
@@ -388,7 +388,7 @@ namespace SolleVik.Core
 				for (i = 0; i < Page.FullEntries; i++)
 				{
 					AValue = RTree.Area_rect(Page.Entries[i].R);
-					if (AValue >= Area1)
+					if (AValue >= Area1 || Compare == CompareOperator.LT || Compare == CompareOperator.LE)
 					{
 						int tmpOid = Oid;
 						RTreePage pPage = Page;
