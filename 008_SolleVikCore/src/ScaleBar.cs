@@ -156,7 +156,7 @@ namespace SolleVik.Core {
             set { this._Transparent = value; }
         }
 
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool Visible {
             get { return this._Visible; }
             set { this._Visible = value; }
