@@ -244,8 +244,8 @@ namespace SolleVik.Core
                     if (index == -1)
                         continue;
                     containedLayer.RemoveAt(index);
-                    // No null check on the GraphicMaster here, unlike the single-item Unselect.
-                    _GraphicMaster.OnShapeUnselected(layer, oid);
+                    if (_GraphicMaster != null)
+                        _GraphicMaster.OnShapeUnselected(layer, oid);
                 }
                 if (containedLayer.Count == 0)
                     this.Remove(layer);
@@ -267,12 +267,19 @@ namespace SolleVik.Core
             BeginUpdate();
             // The list is enumerated before the layer entry is removed, so the enumeration is not
             // invalidated.
-            foreach (Int32 oid in containedLayer)
+            try
             {
-                _GraphicMaster.OnShapeUnselected(layer, oid);
+                foreach (Int32 oid in containedLayer)
+                {
+                    if (_GraphicMaster != null)
+                        _GraphicMaster.OnShapeUnselected(layer, oid);
+                }
+                this.Remove(layer);
             }
-            this.Remove(layer);
-            EndUpdate();
+            finally
+            {
+                EndUpdate();
+            }
         }
 
         /// <summary>
@@ -455,7 +462,7 @@ namespace SolleVik.Core
         /// <paramname="oid">The object ID to be toggled.</param>
         public void Toggle(Layer layer, Int32 oid)
         {
-            if (!Enabled)
+            if (!Enabled || (!layer.Selectable && !IsSelected(layer, oid)))
                 return;
             // The update block makes a toggle raise at most one change notification, including
             // when it goes through Unselect.
