@@ -66,7 +66,7 @@ namespace SolleVik.Core
         public void Add(StringList sl) 
         {
             if (sl._Objects != null && _Objects == null)
-                _Objects = new List<object>();
+                _Objects = new List<object>(new object[_Data.Count]);
 
             if (_Objects != null && sl._Objects != null)
                 for (int i = 0; i < sl.Count; i++)
@@ -270,9 +270,9 @@ namespace SolleVik.Core
             }
             set
             {
-                _Data.Clear();
+                Clear();
                 for (int i = 0; i < value.Length; i++)
-                    _Data.Add(value[i]);
+                    Add(value[i]);
             }
         }
 
@@ -385,7 +385,8 @@ namespace SolleVik.Core
                 int p = s.IndexOf(VALUE_SEPARATOR);
                 if (p >= 0 && name.Equals(s.Substring(0, p)))
                 {
-                    _Data[i] = name + VALUE_SEPARATOR + value;
+                    if (_Objects != null)
+                        _Objects[i] = value;
                     return;
                 }
                 i++;
@@ -424,20 +425,20 @@ namespace SolleVik.Core
         /// </summary>
         public void CopyFrom(object o)
         {
-            _Data.Clear();
+            Clear();
             if (o == null)
                 return;
             if (o is StringList)
             {
                 StringList sl = (StringList)o;
                 for (int i = 0; i < sl.Count; i++)
-                    _Data.Add(sl._Data[i]);
+                    Add(sl._Data[i]);
             }
             else if (o is string[])
             {
                 String[] ls = (String[])o;
                 for (int i = ls.GetLowerBound(0); i <= ls.GetUpperBound(0); i++)
-                    _Data.Add(ls[i]);
+                    Add(ls[i]);
             }
         }
 
