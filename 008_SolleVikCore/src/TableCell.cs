@@ -513,8 +513,9 @@ namespace SolleVik.Core
                         {
                             // Reading the attribute moves the reader onto it. It has to return to
                             // the element before the shape parses its content.
+                            int shapeID = XmlConvert.ToInt32(reader.Value);
                             reader.MoveToElement();
-                            Shape shape = Globals.CreateShape(XmlConvert.ToInt32(reader.Value), 1);
+                            Shape shape = Globals.CreateShape(shapeID, 1);
                             shape.LoadFromXml(reader);
                             _value = shape;
                         }
