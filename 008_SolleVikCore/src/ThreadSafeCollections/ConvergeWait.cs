@@ -12,6 +12,7 @@ namespace SolleVik.Core.ThreadSafeCollections
 		private int _currentWaitingCount = 0;
 		private int _totalThreadsToWaitOn = 1;
 		private bool _isReset = false;
+		private readonly object _sync = new object();
 		
 		public ConvergeWait(int numberOfThreads):base(false, EventResetMode.ManualReset)
 		{
@@ -39,11 +40,14 @@ namespace SolleVik.Core.ThreadSafeCollections
 				}
 			}
 
-			_isReset = true;
-			_totalThreadsToWaitOn = numberOfThreads;
-			// The count is cleared before the event is closed.
-			Interlocked.Exchange(ref _currentWaitingCount, 0);
-			return base.Reset();
+			lock(_sync)
+			{
+				_isReset = true;
+				_totalThreadsToWaitOn = numberOfThreads;
+				// The count is cleared before the event is closed.
+				Interlocked.Exchange(ref _currentWaitingCount, 0);
+				return base.Reset();
+			}
 		}
 
 		public bool Reset()
@@ -56,20 +60,23 @@ namespace SolleVik.Core.ThreadSafeCollections
 		/// </summary>
 		public new void Set()
 		{
-			// When not armed, the event opens at once and the count is marked complete.
-			if(!_isReset)
+			lock(_sync)
 			{
-				base.Set();
-				_isReset = false;
-				Interlocked.Exchange(ref _currentWaitingCount, _totalThreadsToWaitOn);
-			}
-			else
-			{
-				int curWaiting = Interlocked.Increment(ref _currentWaitingCount);
-				if( curWaiting == _totalThreadsToWaitOn)
+				// When not armed, the event opens at once and the count is marked complete.
+				if(!_isReset)
 				{
 					base.Set();
 					_isReset = false;
+					Interlocked.Exchange(ref _currentWaitingCount, _totalThreadsToWaitOn);
+				}
+				else
+				{
+					int curWaiting = Interlocked.Increment(ref _currentWaitingCount);
+					if( curWaiting == _totalThreadsToWaitOn)
+					{
+						base.Set();
+						_isReset = false;
+					}
 				}
 			}
 		}
