@@ -758,13 +758,14 @@ namespace SolleVik.Core
         public void RemoveDuplicates()
         {
             bool changed = false;
-            // Walking backwards lets base.RemoveAt shift only points already checked; Parts is not
-            // adjusted, so on multi-part vectors the start indexes can point past their parts
-            // afterwards.
+            // Walking backwards lets base.RemoveAt shift only points already checked; part start
+            // indexes after a removed point move down by one.
             for (Int32 i = Count - 1; i >= 1; i--)
                 if ((this[i - 1]).Equals(this[i]))
                 {
                     base.RemoveAt(i);
+                    for (Int32 j = 0; j < Parts.Count; j++)
+                        if (Parts[j] > i) Parts[j]--;
                     changed = true;
                 }
 
@@ -1220,10 +1221,8 @@ namespace SolleVik.Core
                     {
                         result = (Int32)PointStatus.ptsInsidePolyLine;
                         Dist = d;
-                        // The value stored adds startPoint to the absolute index k - 1, so for
-                        // parts after the first it is offset by the part's start; it equals the
-                        // segment's first point only in the first part.
-                        Globals.Preferences.GNumPoint = startPoint + k - 1;
+                        // The value stored is the absolute index of the segment's first point.
+                        Globals.Preferences.GNumPoint = k - 1;
                     }
 
                     p1 = p2;
@@ -1450,9 +1449,9 @@ namespace SolleVik.Core
                 for (i = 0; i < Parts.Count; i++)
                     tempParts[i] = Convert.ToInt32(Parts[i]);
                 // Part i now starts just after the mirror of the old end of its matching part; for
-                // example 10 points with parts {0,4} become {0,5}. Part 0 stays 0.
+                // example 10 points with parts {0,4} become {0,6}. Part 0 stays 0.
                 for (i = 1; i < Parts.Count; i++)
-                    this.Parts[i] = (Count - 1 - tempParts[Parts.Count - i]);
+                    this.Parts[i] = (Count - tempParts[Parts.Count - i]);
             }
 
             Changed();
@@ -1646,7 +1645,7 @@ namespace SolleVik.Core
             Double totalLen = 0;
             // n stays on the first segment when the distance falls within it, else moves to the
             // next point.
-            n = sideLen > distance ? index1 : (index1 + 1);
+            n = sideLen >= distance ? index1 : (index1 + 1);
 
             if (totalLen + sideLen < distance)
             {
@@ -1915,16 +1914,16 @@ namespace SolleVik.Core
                 {
                     if (u1 > 0)
                     {
-                        // p1 moves first and p2 is then worked out from the moved p1, so u2 scales
-                        // the offset from the new start rather than the original one.
+                        // p1 moves first and p2 is then worked out from the moved p1, so u2 - u1
+                        // scales the offset from the new start.
                         p1.X += u1 * p;
                         p1.Y += u1 * q;
                     }
 
                     if (u2 < 1)
                     {
-                        p2.X = p1.X + u2 * p;
-                        p2.Y = p1.Y + u2 * q;
+                        p2.X = p1.X + (u2 - u1) * p;
+                        p2.Y = p1.Y + (u2 - u1) * q;
                     }
 
                     drawn = true;
