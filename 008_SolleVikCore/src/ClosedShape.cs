@@ -138,9 +138,9 @@ namespace SolleVik.Core
 				List<Vector> l1=Globals.GetListOfVectors((Shape)this);
 				int c=0;
 				d=0.0;
-                for (int i = 0; i < l1.Count; i++)
+                for (int j = 0; j < shape.Points.Count; j++)
                 {
-                    for (int j = 0; j < shape.Points.Count; j++)
+                    for (int i = 0; i < l1.Count; i++)
                         if (l1[i].PointInPolygon2D(shape.Points[j], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D) == -2)
                         {
                             c++;
@@ -166,7 +166,7 @@ namespace SolleVik.Core
 						{
 							int c=0, j;
 							for (j=0; j<shape.DrawPoints.Count; j++)
-								if (this.DrawPoints.PointInPolygon2D(shape.DrawPoints[j], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)!=-2) c++;
+								if (this.DrawPoints.PointInPolygon2D(shape.DrawPoints[j], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)==-2) c++;
 							return c==shape.DrawPoints.Count;
 						}
 					}
@@ -182,21 +182,22 @@ namespace SolleVik.Core
 								{
 									return false;
 								}
-						int c=0;
-						double dd=0.0;
-						for (int i=0; i<l1.Count; i++)
+						int c=0, n=0;
+						for (int j=0; j<l2.Count; j++)
 						{
-							for (int j=0; j<l2.Count; j++)
+							Vector v=l2[j];
+							n+=v.Count;
+							for (int k=0; k<v.Count; k++)
 							{
-								Vector v=l1[i];
-								for (int k=0; k<v.Count; k++)
-									if (l2[j].PointOnPolyLine2D(v[k], ref dd, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)!=-1)
+								for (int i=0; i<l1.Count; i++)
+									if (l1[i].PointInPolygon2D(v[k], out d, Globals.Preferences.TouchLimit, MatrixReal.IDENTITY_MATRIX2D)==-2)
 									{
 										c++;
+										break;
 									}
 							}
 						}
-						return c==shape.DrawPoints.Count;
+						return c==n;
 					}
 				}
 				else
