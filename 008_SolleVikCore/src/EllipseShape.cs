@@ -284,7 +284,7 @@ namespace SolleVik.Core {
  
 		/// <summary>
 		/// Gives handles in the order UpdateControlPoint and GetControlPointType expect: eight box
-		/// points, then move (8) and rotate (9), all rotated about the move point.
+		/// points rotated about the box centre, then move (8) and rotate (9) rotated about the move point.
 		/// </summary>
 		public 
 		override Vector GetControlPoints()  
@@ -314,9 +314,12 @@ namespace SolleVik.Core {
 
 			if (_RotationAngle != 0)
 			{
-				R = MatrixReal.Rotate2D(_RotationAngle, MovePt);
+				R = MatrixReal.Rotate2D(_RotationAngle, new PointReal((Rect.Emin.X + Rect.Emax.X) / 2, (Rect.Emin.Y + Rect.Emax.Y) / 2));
+				for (int i = 0; i < 8; i++)
+					ControlPoints[i] = MatrixReal.TransformPoint2D(ControlPoints[i], R);
 
-				for (int i = 0; i < ControlPoints.Count; i++)
+				R = MatrixReal.Rotate2D(_RotationAngle, MovePt);
+				for (int i = 8; i < ControlPoints.Count; i++)
 					ControlPoints[i] = MatrixReal.TransformPoint2D(ControlPoints[i], R);
 			}
 
@@ -345,8 +348,8 @@ namespace SolleVik.Core {
 			Vector ControlPoints = GetControlPoints();
 			for (int i = 0; i < ControlPoints.Count; i++)
 				ControlPoints[i] = MatrixReal.TransformPoint2D(ControlPoints[i], TransformMatrix);
-			CtrX = ControlPoints[8].X;
-			CtrY = ControlPoints[8].Y;
+			CtrX = (ControlPoints[0].X + ControlPoints[4].X) / 2;
+			CtrY = (ControlPoints[0].Y + ControlPoints[4].Y) / 2;
 			Dx = Globals.Dist2D(ControlPoints[0], ControlPoints[1]);
 			// Handle 7 is the left edge midpoint, so Dy is half the height, while Dx from handle 0
 			// to 1 is half the width.
