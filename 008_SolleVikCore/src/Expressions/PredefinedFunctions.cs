@@ -57,9 +57,9 @@ namespace SolleVik.Core.Expressions
                         return Math.Sqrt((double)Param(0).AsFloat);
 
                     case MathFunction.Power:
-                        // Power is computed as exp(y ln x), so a negative or zero base gives NaN
-                        // or an infinity instead of the usual result.
-                        return Math.Exp((double)Param(1).AsFloat * Math.Log((double)Param(0).AsFloat));
+                        // Computed with Math.Pow: a zero base with a positive exponent gives 0, and a
+                        // negative base with a non-integer exponent gives NaN.
+                        return Math.Pow((double)Param(0).AsFloat, (double)Param(1).AsFloat);
 
                     default:
                         return base.AsFloat;
