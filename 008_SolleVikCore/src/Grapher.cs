@@ -283,7 +283,7 @@ namespace SolleVik.Core
 			Zoom(factor,CurrentParams.MidPoint);
 		}
 		/// <summary>
-		/// factor &gt; 1 widens the visible extent (zooms out) and factor &lt; 1 narrows it. Zero
+		/// factor &gt; 1 narrows the visible extent (zooms in) and factor &lt; 1 widens it. Zero
 		/// or negative factors are ignored.
 		/// </summary>
 		public void Zoom(double factor,PointReal midPoint)
@@ -298,12 +298,12 @@ namespace SolleVik.Core
 			CurrentParams.MidPoint.Y = midPoint.Y;
 			// W and H are the window size in pixels. They are held constant while the scales
 			// change. Example: 100 units at XScale 8 gives W = 800. With factor 2, XScale becomes
-			// 4 and the new width is 800/4 = 200 units, centred on midPoint.
+			// 16 and the new width is 800/16 = 50 units, centred on midPoint.
 			double W = (CurrentParams.VisualWindow.Emax.X - CurrentParams.VisualWindow.Emin.X) * CurrentParams.XScale;
 			double H = (CurrentParams.VisualWindow.Emax.Y - CurrentParams.VisualWindow.Emin.Y) * CurrentParams.YScale;
 
-			CurrentParams.XScale /= factor;
-			CurrentParams.YScale /= factor;
+			CurrentParams.XScale *= factor;
+			CurrentParams.YScale *= factor;
 			CurrentParams.VisualWindow.Emax.X = CurrentParams.MidPoint.X + W/CurrentParams.XScale/2;
 			CurrentParams.VisualWindow.Emin.X = CurrentParams.MidPoint.X - W/CurrentParams.XScale/2;
 			CurrentParams.VisualWindow.Emax.Y = CurrentParams.MidPoint.Y + H/CurrentParams.YScale/2;
