@@ -359,6 +359,9 @@ namespace SolleVik.Core
             double RHW = symbolRealSize.Width / 2; // Half Width
             double RHH = symbolRealSize.Height / 2; // Half Height
 
+            if (Globals.Symbols.Count == 0)
+                return;
+
             // A symbol index beyond the loaded symbols falls back to symbol 0.
             short MarkerIndex = MarkerStyle.Index > Globals.Symbols.Count - 1 ? (short)0 : MarkerStyle.Index;
             Symbol symbol = Globals.Symbols[MarkerIndex];
