@@ -572,7 +572,8 @@ namespace SolleVik.Core {
                 j = BezierList[numbp].Index;
                 a1 = Globals.Angle2D(Points[j], Value) - Globals.Angle2D(Points[j], bzpTmp.ControlPoints[0]);
                 bzpTmp.ControlPoints[0] = Value;
-                if (j > 0 && BezierList[numbp].TangentType == BezierTangentType.Tangent)
+                if (j > 0 && BezierList.IndexOfSegment(j - 1) >= 0 &&
+                    BezierList[BezierList.IndexOfSegment(j - 1)].TangentType == BezierTangentType.Tangent)
                 {
                     k = BezierList.IndexOfSegment(j - 1);
                     if (k >= 0)
