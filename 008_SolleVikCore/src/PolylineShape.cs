@@ -629,7 +629,8 @@ namespace SolleVik.Core
 				newbz.ControlPoints[0] = value;
 
 				//update previous bezier, if there is one:
-				if (bindex > 0 && BezierList[numbp].TangentType == BezierTangentType.Tangent)
+				if (bindex > 0 && BezierList.IndexOfSegment(bindex - 1) >= 0 &&
+					BezierList[BezierList.IndexOfSegment(bindex - 1)].TangentType == BezierTangentType.Tangent)
                 {
 					bindex2 = BezierList.IndexOfSegment(bindex - 1);
 					if (bindex2 >= 0)
@@ -659,8 +660,8 @@ namespace SolleVik.Core
 				if (bindex < Points.Count - 1)
                 {
 					bindex2 = BezierList.IndexOfSegment(bindex + 1);
-					// Unlike the start case, this side checks the tangent type of the following
-					// curve, not the edited one.
+					// As in the start case, this side checks the tangent type of the neighbouring
+					// curve, here the following one.
 					if (bindex2 >= 0 && BezierList[bindex2].TangentType == BezierTangentType.Tangent)
                     {
 						ang = Globals.Angle2D(Points[bindex + 1], value) - Globals.Angle2D(Points[bindex + 1], opt);
