@@ -939,9 +939,10 @@ namespace SolleVik.Core
             settings.IgnoreComments = true;
             settings.IgnoreWhitespace = true;
             settings.CloseInput = true;
-            // CloseInput lets the reader own the file it opens. The file is left open if this
-            // method returns early or throws, because the reader is never closed here.
-            XmlReader reader = XmlReader.Create(fileName, settings);
+            // CloseInput lets the reader own the file it opens, so disposing the reader also
+            // closes the file.
+            using (XmlReader reader = XmlReader.Create(fileName, settings))
+            {
 
             // Moves the reader onto the root element, so the loop below starts reading from inside
             // it.
@@ -1366,6 +1367,7 @@ namespace SolleVik.Core
                             return;
                         break;
                 }
+            }
             }
         }
 
