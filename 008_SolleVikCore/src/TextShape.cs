@@ -216,7 +216,7 @@ namespace SolleVik.Core
 		public double TextHeight(Grapher grapher)
 		{
 			double h=Globals.Dist2D(Points[0], Points[1]);
-			return (h!=0)?h:grapher.RealToPointsY(this._FontHeightInPoints);
+			return (h!=0)?h:(grapher!=null ? grapher.PointsToRealY(this._FontHeightInPoints) : this._FontHeightInPoints);
 		}
 		public double TextHeight()
 		{
