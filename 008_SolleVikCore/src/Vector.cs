@@ -450,10 +450,11 @@ namespace SolleVik.Core
         /// <returns>The vector clone.</returns>
         public Vector Clone()
         {
-            // The clone gets the points only; Parts and CanGrow keep their defaults, so a
-            // multi-part vector clones as a single part.
+            // The clone gets the points and then the part starts; CanGrow keeps its default.
             Vector clone = new Vector(Count);
             clone.AddVector(this);
+            for (Int32 i = 0; i < Parts.Count; i++)
+                clone.Parts.Add(Parts[i]);
             return clone;
         }
 
@@ -624,9 +625,9 @@ namespace SolleVik.Core
 
             // Create an index list from the parts list.
             Int32 i = 0;
-            // The index list is built after the point is removed, so it holds one entry fewer than
-            // the parts imply and its last part ends one point earlier; for example parts {0,3} on
-            // 6 points become part IDs 0,0,0,1,1 for the 5 points left.
+            // The index list is built from the old parts after the point is removed, so the last
+            // part ends at Count, the old last index; for example parts {0,3} on 6 points give
+            // part IDs 0,0,0,1,1,1 before the removed entry is dropped.
             Int32 endIndex1 = Parts[i];
             Int32 endIndex2 = Parts[(i + 1)] - 1;
             Int32 k;
@@ -638,7 +639,7 @@ namespace SolleVik.Core
                 if (i >= Parts.Count) break;
 
                 endIndex1 = Parts[i];
-                endIndex2 = (i < (Parts.Count - 1)) ? (Parts[(i + 1)] - 1) : (Count - 1);
+                endIndex2 = (i < (Parts.Count - 1)) ? (Parts[(i + 1)] - 1) : Count;
             }
             while (true);
 
