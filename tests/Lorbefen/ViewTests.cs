@@ -58,6 +58,19 @@ namespace Marketing.Tests.Lorbefen
         }
 
         [Fact]
+        public void ZoomByTwoHalvesTheWindow()
+        {
+            Layer layer; int a, b;
+            Cad cad = Drawing(out layer, out a, out b);
+            GraphicMaster gm = new GraphicMaster(cad);
+            gm.SetSize(new Size(300, 200));
+            gm.ZoomWindow(new RectReal(0, 0, 3000, 2000));
+            double width = gm.Grapher.VisualWindow.Width;
+            gm.Grapher.Zoom(2);
+            Assert.Equal(width / 2, gm.Grapher.VisualWindow.Width, 6);
+        }
+
+        [Fact]
         public void SymbolsFileRoundTrip()
         {
             string file = Path.Combine(Path.GetTempPath(), "sym_" + Guid.NewGuid().ToString("N") + ".sym");
@@ -125,6 +138,8 @@ namespace Marketing.Tests.Lorbefen
             ZoomLevelCalculator zoom = new ZoomLevelCalculator(20);
             int level = zoom.CalculateZoomLevelForBounds(new RectReal(-10, -10, 10, 10), new Size(256, 256));
             Assert.True(zoom.CalculateBoundsForZoomLevel(level, new Size(256, 256)).Width >= 20);
+            // The whole world at level 0 reaches the Mercator limit, about 85.05 degrees.
+            Assert.Equal(85.0511, zoom.CalculateBoundsForZoomLevel(0, new Size(256, 256)).Emax.Y, 3);
             string file = Path.Combine(Path.GetTempPath(), "prefs_" + Guid.NewGuid().ToString("N") + ".xml");
             int old = Globals.Preferences.ApertureWidth;
             try
