@@ -127,6 +127,7 @@ namespace Marketing.Tests.Lorbefen
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop * 2 + 1 > SQRT(100) + 10 AND AREA() = 100").ToArray());
             Assert.Equal(new[] { a, b }, cad.QueryExpression("Towns", "DISTANCE(0, 0, 3, 4) = 5").ToArray());
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop BETWEEN 10 AND 20 AND Name IN ('Beta', 'Gamma') AND IIF(Pop > 10, 1, 0) = 1").ToArray());
+            Assert.Equal(new[] { a, b }, cad.QueryExpression("Towns", "POWER(-2, 3) = -8").ToArray());
             cad.AddLayer("Zones");
             Layer zones = cad.Layers["Zones"];
             AddZone(zones, 25, -5, 40, 40);
