@@ -55,6 +55,20 @@ namespace Marketing.Tests.Lorbefen
             v.CanGrow = false;
             Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
         }
+
+        [Fact]
+        public void MultiPartVectorKeepsItsParts()
+        {
+            Vector v = new Vector();
+            v.Lines = new[] { "(0,0),(10,0),(10,10);(20,20),(30,30)" };
+            Assert.Equal(new[] { 0, 3 }, v.Clone().Parts.ToArray());
+            Vector reversed = v.Clone();
+            reversed.RevertDirection();
+            Assert.Equal(new[] { 0, 2 }, reversed.Parts.ToArray());
+            v.RemoveAt(4);
+            Assert.Equal(4, v.Count);
+            Assert.Equal(new[] { 0, 3 }, v.Parts.ToArray());
+        }
     
         static AreaRenderer Fill(string expression, Color color)
         {
