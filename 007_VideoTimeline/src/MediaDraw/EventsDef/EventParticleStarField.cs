@@ -190,6 +190,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             }
             else
             {
+                _TimeLast = ts.TotalSeconds;
                 for (int i = 0; i < _emitters.Count; i++)
                 {
                     _emitters[0].RunAhead((float)ts.TotalSeconds, (float)this.TracksSource.FrameRate);
