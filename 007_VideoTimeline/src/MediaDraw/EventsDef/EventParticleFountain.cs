@@ -227,6 +227,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             }
             else
             {
+                _TimeLast = ts.TotalSeconds;
                 for (int i = 0; i < _emitters.Count; i++)
                 {
                     // Runs ahead from the frame rate of the tracks, so the result depends only on
