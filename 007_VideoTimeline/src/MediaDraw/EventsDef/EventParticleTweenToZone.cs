@@ -313,6 +313,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             else
             {
                 // If not playing, run them always from scratch
+                _TimeLast = ts.TotalSeconds;
                 for (int i = 0; i < _emitters.Count; i++)
                 {
                     _emitters[0].RunAhead((float)ts.TotalSeconds, (float)this.TracksSource.FrameRate);
