@@ -340,6 +340,7 @@ namespace VideoTimeline.MediaDraw.Shapes
                         SetTextEffect(outlineText, gradientBrush);
                     }
                     outlineText.DrawString(graphics, font.FontFamily, FontStyle.Style, (int)fontHeightInPixels, Text, new Rectangle((int)r.Left, (int)r.Top, (int)r.Width, (int)r.Height), sf);
+                    gradientBrush.Dispose();
                     graphics.SmoothingMode = savedMode;
                 }
                 else
