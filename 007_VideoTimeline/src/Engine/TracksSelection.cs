@@ -365,7 +365,7 @@ namespace VideoTimeline.Engine
                     result = visualWindow;
                 else if (result.IsFullInsideBounds(visualWindow))
                 { }
-                else if (visualWindow.IsFullInsideBounds(result))
+                else
                     result = visualWindow.IntersectRect(result);
             }
             return result;
@@ -426,7 +426,9 @@ namespace VideoTimeline.Engine
             if (!Enabled)
                 return;
             // The batch means that, whichever branch runs, at most one change event is raised.
-            BeginUpdate();
+            bool alreadyActive = _InUpdate;
+            if (!alreadyActive)
+                BeginUpdate();
             try
             {
                 List<int> list;
@@ -450,7 +452,8 @@ namespace VideoTimeline.Engine
             }
             finally
             {
-                EndUpdate();
+                if (!alreadyActive)
+                    EndUpdate();
             }
         }
 
