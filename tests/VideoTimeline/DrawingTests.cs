@@ -7,8 +7,10 @@ using Lorbefen.BrimeNia.Core;
 using VideoTimeline;
 using VideoTimeline.CommanderCore;
 using VideoTimeline.MediaDraw;
+using VideoTimeline.MediaDraw.DrawTracks;
 using VideoTimeline.MediaDraw.EventsDef;
 using VideoTimeline.MediaDraw.Shapes;
+using VideoTimeline.MediaDraw.Shapes.MoreShapes;
 using VideoTimeline.MemCad;
 using VideoTimeline.TrackItems;
 using VideoTimeline.TracksCore;
@@ -126,6 +128,69 @@ namespace Marketing.Tests.VideoTimeline
         }
 
         [Fact]
+        public void AnimateEventPastItsPathEndGoesOnAlongTheLastSegment()
+        {
+            MemoryCad cad = new MemoryCad();
+            cad.New();
+            cad.AddLayer("Canvas");
+            Layer canvas = cad.Layers[0];
+            canvas.AddShape(new MediaPolylineGuideShape(new[] { new PointReal(0, 0), new PointReal(100, 0) }) { Name = "path" });
+            int oid = canvas.AddShape(new MediaEllipseShape(new PointReal(-10, -5), new PointReal(10, 5)));
+            // To above 1 runs past the path's end, as an overshooting easing does.
+            EventAnimate animate = new EventAnimate(canvas, oid) { AnimationPath = "Canvas.path", AnimationType = AnimationType.Normal, To = 1.5, Duration = 1000 };
+            animate.Start(null, null, new Grapher(96, 96), null);
+            animate.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
+            Assert.Equal(150, canvas.LoadShape(oid).Bounds.Center.X, 6);
+        }
+
+        [Fact]
+        public void LayerEventsPrepareTheirLayerAgainOnEveryRun()
+        {
+            MemoryCad cad = new MemoryCad();
+            cad.New();
+            cad.AddLayer("Canvas");
+            cad.AddLayer("Fx");
+            cad.AddLayer("Fx2");
+            Layer canvas = cad.Layers["Canvas"];
+            Layer fx = cad.Layers["Fx"];
+            int oid = fx.AddShape(new MediaEllipseShape(new PointReal(0, 0), new PointReal(20, 10)));
+            int oid2 = cad.Layers["Fx2"].AddShape(new MediaEllipseShape(new PointReal(30, 0), new PointReal(50, 10)) { Visible = false });
+            EventShowLayer show = new EventShowLayer(canvas, 0) { LayerName = "Fx", Duration = 1000 };
+            show.Start(null, null, new Grapher(96, 96), null);
+            show.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
+            // After the layer name is changed, the replay fades in the hidden shape of the new layer.
+            show.LayerName = "Fx2";
+            show.Start(null, null, new Grapher(96, 96), null);
+            show.AnimateAt(TimeSpan.FromMilliseconds(500), null);
+            Assert.True(((IMediaShape)cad.Layers["Fx2"].LoadShape(oid2)).Visible);
+
+            // Each run of the hide event shows the shapes, fades them and hides them at its end.
+            EventHideLayer hide = new EventHideLayer(canvas, 0) { LayerName = "Fx", Duration = 1000 };
+            for (int run = 0; run < 2; run++)
+            {
+                hide.Start(null, null, new Grapher(96, 96), null);
+                hide.AnimateAt(TimeSpan.FromMilliseconds(500), null);
+                Assert.True(((IMediaShape)fx.LoadShape(oid)).Visible);
+                hide.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
+                hide.AnimateAt(TimeSpan.FromMilliseconds(2040), null);
+                Assert.False(((IMediaShape)fx.LoadShape(oid)).Visible);
+            }
+        }
+
+        [Fact]
+        public void DeletingTwoSelectedEventsOfOneShapeRemovesThoseTwo()
+        {
+            List<EventBase> events = new List<EventBase>();
+            for (int i = 0; i < 3; i++) events.Add(new EventMove(null, 0) { Delay = i * 1000 });
+            EventBase kept = events[1];
+            DrawTracksSelection selection = new DrawTracksSelection();
+            selection.Add(new DrawTrack(events, 0, 0));
+            selection.Add(new DrawTrack(events, 2, 0));
+            selection.DeleteSelection();
+            Assert.Equal(new[] { kept }, events);
+        }
+
+        [Fact]
         public void AnimatorCanvasSavesAndOpensItsShapesAndTree()
         {
             MediaAnimatorShape animator = new MediaAnimatorShape(new PointReal(0, 0), new PointReal(480, 360));
@@ -155,6 +220,33 @@ namespace Marketing.Tests.VideoTimeline
             List<int> oids = new List<int>();
             while (found.MoveNext()) oids.Add(found.Oid);
             Assert.Equal(new[] { oid }, oids);
+        }
+
+        [Fact]
+        public void RotatedOutlinedEllipseLeavesTheGraphicsUnturnedForAFourPointStar()
+        {
+            MediaEllipseShape ellipse = new MediaEllipseShape(new PointReal(80, 80), new PointReal(95, 95));
+            ellipse.OutlineEffect = OutlineEffect.SingleOutline;
+            ellipse.RotateAngle = 0.5;
+            MediaFourPointStarShape star = new MediaFourPointStarShape(new PointReal(0, 0), new PointReal(100, 100));
+            star.BrushStyle.Style = FillStyle.Solid;
+            star.FillColor = Color.Blue;
+            using (Bitmap bmp = new Bitmap(100, 100))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                Grapher grapher = new Grapher(96, 96);
+                grapher.SetViewPort(new Size(100, 100));
+                grapher.SetWindow(new RectReal(0, 0, 100, 100));
+                Bitmap none = null;
+                ellipse.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
+                Assert.True(g.Transform.IsIdentity);
+                star.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
+                // The star's points reach the middle of each side; the corners stay empty.
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(50, 15).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(10, 50).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(15, 15).ToArgb());
+            }
         }
 
         [Fact]
