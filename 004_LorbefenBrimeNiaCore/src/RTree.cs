@@ -735,6 +735,8 @@ namespace Lorbefen.BrimeNia.Core
                 }
             }
             SwapEntry(ref r[choice1], ref r[n-2]);
+            if (choice2 == n-2)
+                choice2 = choice1;
             SwapEntry(ref r[choice2], ref r[n-1]);
         }
 
@@ -754,10 +756,9 @@ namespace Lorbefen.BrimeNia.Core
             int minNodeIndex;
             double minRectArea;
 
-            // Delta_rect is given the entry first, so it measures growth of the entry, not of the
-            // group box.
-            double newDelta0 = Delta_rect(r[0].R, mbr0);
-            double newDelta1 = Delta_rect(r[0].R, mbr1);
+            // Delta_rect is given the group box first, so it measures growth of the group box.
+            double newDelta0 = Delta_rect(mbr0, r[0].R);
+            double newDelta1 = Delta_rect(mbr1, r[0].R);
 
             if (newDelta0 < newDelta1)
             {
@@ -772,8 +773,8 @@ namespace Lorbefen.BrimeNia.Core
 
             for (int index = 1; index < n; ++index)
             {
-                newDelta0 = Delta_rect(r[index].R, mbr0);
-                newDelta1 = Delta_rect(r[index].R, mbr1);
+                newDelta0 = Delta_rect(mbr0, r[index].R);
+                newDelta1 = Delta_rect(mbr1, r[index].R);
 
                 if (Math.Min(newDelta0, newDelta1) < minRectArea)
                 {
