@@ -745,6 +745,8 @@ namespace SolleVik.Core
                 }
             }
             SwapEntry(ref r[choice1], ref r[n-2]);
+            if (choice2 == n-2)
+                choice2 = choice1;
             SwapEntry(ref r[choice2], ref r[n-1]);
         }
 
