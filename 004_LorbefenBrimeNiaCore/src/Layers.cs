@@ -33,11 +33,13 @@ namespace Lorbefen.BrimeNia.Core
         }
 
         /// <summary>
-        /// Moves the layer to the last slot by shifting the ones above it down one place. Returns 0
-        /// without changes when the index is out of range or already the last.
+        /// Moves the layer to the last slot by shifting the ones above it down one place. Returns
+        /// the index unchanged when it is already the last, and 0 without changes when it is out
+        /// of range.
         /// </summary>
         public int BringToTop(int index)
 		{
+            if (index >= 0 && index == Count - 1) return index;
             if (index < 0 || index >= Count - 1) return 0;
 
 			Layer layer = this[index];
