@@ -35,9 +35,10 @@ namespace SolleVik.Core
 		/// <returns>New index</returns>
 		public int BringToTop(int index)
 		{
-			// An index of Count - 1 returns 0 even though that layer already sits on top, and an
-			// out-of-range index also returns 0, so the result does not tell success from
-			// rejection.
+			// An index of Count - 1 already sits on top and is returned as it is; an out-of-range
+			// index returns 0.
+			if (index >= 0 && index == Count - 1)
+				return index;
 			if (index < 0 || index >= Count - 1)
 				return 0;
 
