@@ -99,8 +99,9 @@ namespace SolleVik.Core
                 _GraphicMaster.OnShapeSelecting(layer, oid, ref canSelect);
             if (!canSelect)
                 return;
-            // Duplicates are not checked, so adding an already selected oid stores it twice and
-            // SelectedCount counts both.
+            // An oid already selected is not stored a second time.
+            if (list.IndexOf(oid) >= 0)
+                return;
             list.Add(oid);
             if (_GraphicMaster != null)
                 _GraphicMaster.OnShapeSelected(layer, oid);
