@@ -535,14 +535,13 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                             OnTrackItemLeave(_TrackedShape.Track, _TrackedShape.Oid);
                         }
                            
-                        // _TrackedShape is only replaced inside the enter branch. With
-                        // FollowTrackItemLeave on and FollowTrackItemEnter off, the old shape
-                        // stays tracked and its leave fires again on each later move.
+                        // _TrackedShape records the item under the pointer whether or not Enter
+                        // tracking is on, so the Leave check always compares against it.
                         if (_FollowTrackItemEnter && ((_TrackedShape.Track != Track) || (_TrackedShape.Oid != Oid)))
                         {
                             OnTrackItemEnter(Track, CurrentPoint);
-                            _TrackedShape = new DrawTrackOidPair(Track, Oid);
                         }
+                        _TrackedShape = new DrawTrackOidPair(Track, Oid);
                     }
                     else
                     {
@@ -1297,8 +1296,7 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                         RectReal box = itemBoundsGeo;
 
                         // In partial mode, an item that only touches the frame matches. Otherwise
-                        // it must lie fully inside. This mode does not set atLeastOneSelected,
-                        // which is passed on to Selection.EndUpdate.
+                        // it must lie fully inside.
                         if (PartialSelect)
                         {
                             if (box.IsInsideBounds(frame))
@@ -1311,6 +1309,7 @@ namespace VideoTimeline.MediaDraw.DrawTracks
                                 {
                                     _TrackControl.Selection.Unselect(track);
                                 }
+                                atLeastOneSelected = true;
 
 
                                 PointReal maxBound = selection.Emax;
