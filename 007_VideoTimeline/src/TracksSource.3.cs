@@ -136,6 +136,7 @@ namespace VideoTimeline
                 case ZoneId.LinearRectangle:
                     LinearRectangleZoneInfo lrzinfo = (LinearRectangleZoneInfo)zoneinfo;
                     RectangleF lrectf = grapher.RealToRectF(lrzinfo.Rectangle);
+                    var lrrect = lrzinfo.Rectangle;
                     if (!string.IsNullOrEmpty(lrzinfo.AreaGuide))
                     {
                         int layerIndex;
@@ -147,7 +148,8 @@ namespace VideoTimeline
                         // at least two points. With fewer, the stored rectangle is used.
                         if (gShape.Points.Count > 1)
                         {
-                            lrectf = grapher.RealToRectF(gShape.Bounds);
+                            lrrect = gShape.Bounds;
+                            lrectf = grapher.RealToRectF(lrrect);
                         }
                     }
 
@@ -164,12 +166,13 @@ namespace VideoTimeline
                     }
                     else
                     {
-                        // In map mode the corners come straight from the stored rectangle as Xmin,
-                        // Ymin, Xmax, Ymax, without the pixel conversion.
-                        x1=(float)lrzinfo.Rectangle.Xmin;
-                        y1=(float)lrzinfo.Rectangle.Ymin;
-                        x2=(float)lrzinfo.Rectangle.Xmax;
-                        y2=(float)lrzinfo.Rectangle.Ymax;
+                        // In map mode the corners come straight from the rectangle (the guide's
+                        // bounds when one is used) as Xmin, Ymin, Xmax, Ymax, without the pixel
+                        // conversion.
+                        x1=(float)lrrect.Xmin;
+                        y1=(float)lrrect.Ymin;
+                        x2=(float)lrrect.Xmax;
+                        y2=(float)lrrect.Ymax;
                     }
                     sb.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
         {8}=new LinearRectangleZone({0},{1},{2},{3},ZonePosition.{4},ZoneDirection.{5},{6},{7});
