@@ -67,6 +67,21 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(Color.Black.ToArgb(), after.GetPixel(32, 24).ToArgb());
         }
     
+        [Fact]
+        public void SelectionTogglesAndUnselectsItems()
+        {
+            string file = Path.GetTempFileName(), picture = Path.ChangeExtension(Path.GetTempFileName(), ".png");
+            TracksSource source = NewProject(file, picture);
+            Track track = source.Tracks[0];
+            TracksSelection selection = new TracksSelection();
+            selection.Toggle(track, 1);
+            Assert.True(selection.IsSelected(track, 1));
+            selection.Add(track, 1);
+            Assert.Equal(1, selection.SelectedCount);
+            selection.Unselect(track, 1);
+            Assert.False(selection.IsSelected(track, 1));
+        }
+
         private static Grapher Frame(TracksSource source)
         {
             Grapher grapher = new Grapher(96, 96);
