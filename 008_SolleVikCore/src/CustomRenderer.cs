@@ -171,7 +171,7 @@ namespace SolleVik.Core
         {
             // When a Solver is set, a shape whose filter expression is false is skipped and not
             // drawn.
-            if(Solver != null) 
+            if(Solver != null && Solver.Expression != null) 
             {
                 Solver.ShapeItem = item;
                 if(!Solver.Expression.AsBoolean) return false;
