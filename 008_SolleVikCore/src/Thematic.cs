@@ -295,7 +295,7 @@ namespace SolleVik.Core
                     for (; i < Renderers.Count; i++)
                     {
                         renderer = Renderers[i];
-                        if (renderer.Solver != null)
+                        if (renderer.Solver != null && renderer.Solver.Expression != null)
                         {
                             renderer.Solver.ShapeItem = item;
                             if (renderer.Solver.Expression.AsBoolean)
