@@ -298,7 +298,7 @@ namespace Lorbefen.BrimeNia.Core
                     for (; i < Renderers.Count; i++)
                     {
                         renderer = Renderers[i];
-                        if (renderer.Solver != null)
+                        if (renderer.Solver != null && renderer.Solver.Expression != null)
                         {
                             renderer.Solver.Enumerator = enumerator;
                             if (renderer.Solver.Expression.AsBoolean)
