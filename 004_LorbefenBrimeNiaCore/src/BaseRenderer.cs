@@ -110,7 +110,7 @@ namespace Lorbefen.BrimeNia.Core
 		{			
 			// With no solver (no expression, or not prepared) this is always true. Otherwise it is
 			// the Boolean value of the parsed expression.
-			return (Solver != null) ? Solver.Expression.AsBoolean : true;
+			return (Solver != null && Solver.Expression != null) ? Solver.Expression.AsBoolean : true;
 		}
 
 		public virtual bool Draw(
@@ -357,7 +357,7 @@ namespace Lorbefen.BrimeNia.Core
 		{
 			// The filter comes first. Shapes failing the expression get neither custom drawing nor
 			// any paint hooks.
-			if (Solver != null && !Solver.Expression.AsBoolean)
+			if (Solver != null && Solver.Expression != null && !Solver.Expression.AsBoolean)
 				return false;
 			
 			// A CustomDraw handler replaces the whole built-in path. Overrides and the
