@@ -156,8 +156,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
         }
 
         /// <summary>
-        /// Returns the match index or int.MinValue. On success, Start is advanced only by the
-        /// length of Substr, not to the end of the match. '_' in Substr matches any one character.
+        /// Returns the match index or int.MinValue. On success, Start is moved to the end of the
+        /// match. '_' in Substr matches any one character.
         /// </summary>
         private int SQLPos(ref int Start, string Substr, string Str)
         {
@@ -176,7 +176,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
             {
                 RetPos = Str.IndexOf(Substr);
                 if (RetPos >= 0)
-                    Start = Start + Substr.Length;
+                    Start = RetPos + Substr.Length;
             }
             else
             {
@@ -192,7 +192,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     }
                     if (found == lenSubstr)
                     {
-                        Start = Start + Substr.Length;
+                        Start = i + Substr.Length;
                         return i;
                     }
                 }
