@@ -197,8 +197,10 @@ namespace Lorbefen.BrimeNia.Core
                 for (int i = 0; i < this.Count; i++)
                 {
                     Shapes[i].TransformMatrix = mr;
+                    Shapes[i].ApplyTransform(grapher);
                     Shapes[i].UpdateBounds(grapher);
                 }
+                UpdateBounds(null);
             }
             else if (index == 3)
             {
@@ -215,7 +217,7 @@ namespace Lorbefen.BrimeNia.Core
                         rec.RotationAngle += angle;
                         rec.UpdateBounds(null);
                         PointReal recMovePt;
-                        Centroid(out recMovePt.X, out recMovePt.Y);
+                        recMovePt = new PointReal((rec.Points[0].X + rec.Points[1].X) / 2, (rec.Points[0].Y + rec.Points[1].Y) / 2);
                         recMovePt = MatrixReal.TransformPoint2D(recMovePt, mr);
 
                         double hw = (rec.Points[1].X - rec.Points[0].X) / 2;
