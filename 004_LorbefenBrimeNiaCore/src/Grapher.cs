@@ -635,13 +635,13 @@ namespace Lorbefen.BrimeNia.Core
         }
 
         /// <summary>
-        /// For printers, the value is multiplied by 72 directly, without any world-to-device
-        /// conversion.
+        /// For printers, the device distance is taken at a fixed 100 units per inch, the
+        /// inverse of PointsToRealX.
         /// </summary>
         public float RealToPointsX(double value)
         {
             if (_IsPrinter)
-                return (float)(value * 72);
+                return (float)(RealToDistX(value) * 72 / 100);
             else
                 return (float)(RealToDistX(value) * 72 / DpiX);
         }
@@ -649,7 +649,7 @@ namespace Lorbefen.BrimeNia.Core
         public float RealToPointsY(double value)
         {
             if (_IsPrinter)
-                return (float)(value * 72);
+                return (float)(RealToDistY(value) * 72.0 / 100);
             else
                 return (float)(RealToDistY(value) * 72.0 / DpiY);
         }
