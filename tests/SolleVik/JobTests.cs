@@ -50,6 +50,8 @@ namespace Marketing.Tests.SolleVik
         [InlineData("Pop BETWEEN 200 AND 300", "Brno,Cork")]
         [InlineData("Name LIKE '%r%'", "Brno,Cork,Erie")]
         [InlineData("Name NOT LIKE 'D_x'", "Alba,Brno,Cork,Erie")]
+        [InlineData("Name LIKE '%o%r%' OR Name LIKE 'B%o%n%'", "Cork")]
+        [InlineData("Name LIKE 'D_x%' OR Name LIKE '%l%a'", "Alba,Dax")]
         [InlineData("IIF(Pop > 300, 'big', 'small') = 'big'", "Dax,Erie")]
         [InlineData("FORMAT('{0}-{1}', Name, Pop) = 'Cork-300'", "Cork")]
         [InlineData("DECODE(Pop, 100, 'one', 500, 'five', 'other') <> 'other'", "Alba,Erie")]
@@ -134,6 +136,12 @@ namespace Marketing.Tests.SolleVik
             Vector clipped = new Vector();
             Globals.ClipPolygonToArea(TestMap.Square(0, 0, 10).Points, clipped, new RectReal(2, -5, 20, 4));
             Assert.Equal(new RectReal(2, 0, 10, 4), clipped.Bounds);
+
+            // A line across a square away from the origin keeps only the part inside it.
+            Shape cut = MapUtils.ClipPolylineAgainstPolygon(new PolylineShape(new[] { new PointReal(0, 15), new PointReal(40, 15) }), TestMap.Square(10, 10, 10));
+            Assert.Equal(10, cut.Points.Bounds.Emin.X, 6);
+            Assert.Equal(20, cut.Points.Bounds.Emax.X, 6);
+            Assert.Equal(15, cut.Points.Bounds.Emin.Y, 6);
         }
 
         [Fact]
