@@ -349,6 +349,8 @@ namespace Lorbefen.BrimeNia.Core
 				{
 					contieneArc = false;
 					contieneCurvaBezier = false;
+					while (numv < ArcsStartIndex.Count && ArcsStartIndex[numv] < k) numv++;
+					while (index < BezierList.Count && BezierList[index].Index < k) index++;
 
 
 					// An arc takes priority over a curve that starts at the same point.
@@ -366,8 +368,9 @@ namespace Lorbefen.BrimeNia.Core
                             shp.UpdateBounds(grapher);
 
 							for(j = 0; j < shp.DrawPoints.Count; j++) _DrawVector.Add(shp.DrawPoints[j]);
-							// An arc uses three points, so the next two are not emitted again.
-							k += 3;
+							// An arc draws its first two points; its end point begins the next
+							// segment.
+							k += 2;
 							numv++;			  
 						}
 						else
