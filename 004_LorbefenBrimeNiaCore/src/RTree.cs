@@ -312,8 +312,8 @@ namespace Lorbefen.BrimeNia.Core
         }
 
         /// <summary>
-        /// For each axis where p lies outside the box, takes the distance to the far side; an axis
-        /// where p lies within the box adds nothing.
+        /// For each axis where p lies outside the box, takes the distance to the far side; on an
+        /// axis where p lies within the box, takes the distance to the farther side.
         /// </summary>
         double MaxDist(PointReal p, PointReal a, PointReal b)
         {
@@ -329,6 +329,12 @@ namespace Lorbefen.BrimeNia.Core
                 dist += (b.X - p.X) * (b.X - p.X);
             }
 
+            else
+            {
+                double fx = Math.Max(p.X - a.X, b.X - p.X);
+                dist += fx * fx;
+            }
+
             if (p.Y > b.Y)
             {
                 dist += (p.Y - a.Y) * (p.Y - a.Y);
@@ -339,15 +345,21 @@ namespace Lorbefen.BrimeNia.Core
                 dist += (b.Y - p.Y) * (b.Y - p.Y);
             }
 
+            else
+            {
+                double fy = Math.Max(p.Y - a.Y, b.Y - p.Y);
+                dist += fy * fy;
+            }
+
             return Math.Sqrt(dist);
         }
 
         /// <summary>
-        /// Measures only to the box's Emin corner, which for point features is the point itself.
+        /// Measures to the nearest point of the box, which for point features is the point itself.
         /// </summary>
         double Calc_Euclidean(RectReal bounds, PointReal query)
         {
-            return Math.Sqrt((bounds.Emin.X - query.X) * (bounds.Emin.X - query.X) + (bounds.Emin.Y - query.Y) * (bounds.Emin.Y - query.Y));
+            return MinDist(query, bounds.Emin, bounds.Emax);
         }
         
         /// <summary>
@@ -502,12 +514,12 @@ namespace Lorbefen.BrimeNia.Core
             else
             {
                 List<Branch> ABL = new List<Branch>();
-                Gen_ABL(curr_node, ABL, query, true);
+                Gen_ABL(curr_node, ABL, query, false);
                 for (i = 0; i < ABL.Count; i++)
                 {
                     Branch tmpBr = ABL[i];
-                    // Branches here are sorted by MaxDist, so this cut-off can skip subtrees that
-                    // still hold qualifying entries.
+                    // Branches here are sorted by MinDist, so once one lies beyond dist no later
+                    // one can hold a qualifying entry.
                     if (tmpBr.Min > dist)
                     {
                         break;
@@ -696,7 +708,7 @@ namespace Lorbefen.BrimeNia.Core
 
         public static bool Meet_rect(RectReal r1, RectReal r2)
         {
-            return (r1.Xmin == r2.Xmax || r2.Xmin == r1.Xmax || r1.Ymin == r2.Ymax || r2.Ymin == r1.Ymax);
+            return Overlaps_rect(r1, r2) && (r1.Xmin == r2.Xmax || r2.Xmin == r1.Xmax || r1.Ymin == r2.Ymax || r2.Ymin == r1.Ymax);
         }
 
         public static bool Equal_rect(RectReal r1, RectReal r2)
