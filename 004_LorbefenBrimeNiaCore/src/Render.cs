@@ -113,15 +113,15 @@ namespace Lorbefen.BrimeNia.Core
             for (int i = 0; i < count; i++)
             {
                 BaseRenderer renderer = this[i];
-                // Type 5 marks any other renderer class; LoadFromStream does not recognise it, yet
-                // its body is still written.
+                // Type 5 marks any other renderer class; LoadFromStream does not recognise it, so
+                // its body is not written.
                 byte renderType = 5;
                 if (renderer.GetType().Equals( typeof(LineRenderer))) renderType = 0;
                 else if (renderer.GetType().Equals(typeof(AreaRenderer))) renderType = 1;
                 else if (renderer.GetType().Equals(typeof(SymbolRenderer))) renderType = 2;
                 else if (renderer.GetType().Equals(typeof(CustomRenderer))) renderType = 3;
                 w.Write(renderType);
-                renderer.SaveToStream(w);
+                if (renderType != 5) renderer.SaveToStream(w);
             }
         }
     }
