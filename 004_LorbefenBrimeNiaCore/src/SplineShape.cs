@@ -147,13 +147,13 @@ namespace Lorbefen.BrimeNia.Core
         /// <summary>No validity checking, uses knots and weights to update spline.</summary>
         public static void CreateSpline(Int32 Order, Int32 PointsInCurve, Vector ControlPoints, Vector CurvePoints)
         {
-			CurvePoints.Clear();
 			// When too few samples are asked for, ten per control point are used.
 			if (!(PointsInCurve > ControlPoints.Count))
             {
 				PointsInCurve = ControlPoints.Count * 10;
-				ControlPoints.SetCount(PointsInCurve);
+				CurvePoints.SetCount(PointsInCurve);
 			}
+			CurvePoints.Clear();
 			for (Int32 I = 0; I < PointsInCurve; I++)
 				CurvePoints.Add(BSpline2D((Convert.ToDouble(I) / Convert.ToDouble(PointsInCurve)) * (ControlPoints.Count - 2), ControlPoints.Count - 1, Order, ControlPoints));
 			// The final control point is appended because the sampled parameter never reaches the
