@@ -103,9 +103,9 @@ namespace Lorbefen.BrimeNia.Core
             foreach (Thematic thematic in this)
                 if (thematic.Enabled && thematic.IsInZoomRange(grapher))
                 {
-                    // Only the first enabled, in-range group decides the result; later groups are
-                    // never consulted.
-                    return thematic.Renderers.Count>0;
+                    // Any enabled, in-range group with renderers decides the result; empty groups
+                    // are skipped.
+                    if (thematic.Renderers.Count>0) return true;
                 }
             return false;
         }
