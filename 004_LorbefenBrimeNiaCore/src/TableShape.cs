@@ -154,7 +154,7 @@ namespace Lorbefen.BrimeNia.Core
                             }
 
                             // Widths below zero are clamped to zero.
-                            this.ColWidths[controlIndex] = Math.Max(0d, (value.X - currPos - _cellSpacing - (cellBorderWidth * 2) - (_cellPadding * 2) - (_cellSpacing / 2)));
+                            this.ColWidths[controlIndex] = Math.Max(0d, (value.X - currPos - (cellBorderWidth * 2) - (_cellPadding * 2) - (_cellSpacing / 2)));
                         }
                     }
                     // Recomputes bounds after the size change so cell shapes and the frame follow
@@ -1232,9 +1232,16 @@ namespace Lorbefen.BrimeNia.Core
                     tableh += this.RowHeights[rowIndex];
                 }
             }
-            // Sets the far corner from the summed column widths and row heights only; spacing,
-            // padding, cell borders and skipped rows or columns are not added, and the Y offset is
-            // added upward from the first point.
+            // Sets the far corner from the full layout size of all rows and columns, including
+            // spacing, padding and borders, and the Y offset is added upward from the first point.
+            double borderWidth = grapher.DistToRealY(_borderWidth);
+            double cellBorderWidth = grapher.DistToRealY(_cellBorderWidth);
+            tablew = (borderWidth * 2) + _cellSpacing;
+            for (int colIndex = 0; colIndex < this.ColCount; colIndex++)
+                tablew += (cellBorderWidth * 2) + (_cellPadding * 2) + this.ColWidths[colIndex] + _cellSpacing;
+            tableh = (borderWidth * 2) + _cellSpacing;
+            for (int rowIndex = 0; rowIndex < this.RowCount; rowIndex++)
+                tableh += (cellBorderWidth * 2) + (_cellPadding * 2) + this.RowHeights[rowIndex] + _cellSpacing;
             this.Points[1] = new PointReal(this.Points[0].X + tablew, this.Points[0].Y + tableh);
             this.UpdateBounds(null);
         }
