@@ -37,6 +37,8 @@ namespace Marketing.Tests.SolleVik
             found.Sort();
             Assert.Equal(new[] { "Brno", "Cork" }, Names(towns, found));
             Assert.Equal(new[] { "Dax", "Erie" }, Names(towns, towns.RTree.K_NN_Search(new PointReal(36, 37), 2)));
+            // A zone is as near as its nearest edge, not its lower corner.
+            Assert.Equal(new[] { 1 }, zones.RTree.K_NN_Search(new PointReal(16, 16), 1));
 
             // Deleting takes the record out of the index.
             towns.DeleteShape(2);
