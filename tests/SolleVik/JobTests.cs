@@ -144,6 +144,11 @@ namespace Marketing.Tests.SolleVik
             Assert.Equal(10, cut.Points.Bounds.Emin.X, 6);
             Assert.Equal(20, cut.Points.Bounds.Emax.X, 6);
             Assert.Equal(15, cut.Points.Bounds.Emin.Y, 6);
+
+            // A segment cut at both ends keeps the part inside the area.
+            Vector segment = new Vector();
+            new Vector(new[] { new PointReal(0, 0), new PointReal(10, 0) }).ClipLiangBarsky(new RectReal(2, -1, 6, 1), segment);
+            Assert.Equal(new RectReal(2, 0, 6, 0), segment.Bounds);
         }
 
         [Fact]
