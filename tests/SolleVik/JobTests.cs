@@ -164,6 +164,10 @@ namespace Marketing.Tests.SolleVik
             red.BrushStyle.Style = FillStyle.Solid;
             red.BrushStyle.Color = Color.Red;
             thematic.Renderers.Add(red);
+            // An enabled group without renderers ahead of it does not hide the styling.
+            Thematic empty = new Thematic();
+            empty.Enabled = true;
+            zones.Thematics.Add(empty);
             zones.Thematics.Add(thematic);
             GraphicMaster gm = View(gis);
             using (Bitmap bmp = new Bitmap(100, 100))
