@@ -150,7 +150,8 @@ namespace YouTubeUploader
 
                 if (file != null)
                 {
-                    result = new System.Drawing.Bitmap(file);
+                    using (System.Drawing.Image tmp = new System.Drawing.Bitmap(file))
+                        result = new System.Drawing.Bitmap(tmp);
                     file.Close();
                 }
 
