@@ -176,7 +176,8 @@ namespace FlickrUploader
                 System.Drawing.Image bmp = null;
                 if (file != null)
                 {
-                   bmp  = new System.Drawing.Bitmap(file);
+                   using (System.Drawing.Image tmp = new System.Drawing.Bitmap(file))
+                       bmp  = new System.Drawing.Bitmap(tmp);
                   file.Close();
                 }
               
