@@ -98,7 +98,7 @@ namespace Marketing.Html5Canvas
                         clonedTracks[i].UpdateTrackItem(addIndex, clone);
                         if (j == SelectedCampaign.Images.Count - 1)
                         {
-                            imageItem.FieldName = string.Format(StringResources.ReadString(44886), j + 1);
+                            imageItem.FieldName = string.Format(StringResources.ReadString(44886), 1);
                             clonedTracks[i].UpdateTrackItem(containers[i], imageItem);
                         }
 
