@@ -214,6 +214,30 @@ namespace Marketing.Tests.App
             }
         }
 
+        // With "Track shapes" on, pointing at a placed customer's marker paints her name as a
+        // tooltip beside the marker; the map paints without an error.
+        [Fact]
+        public void TrackShapesPaintsTheHoveredCustomersTooltip()
+        {
+            string key = null; Exception painted = null;
+            ThreadExceptionEventHandler thrown = (s, e) => painted = e.Exception;
+            Application.ThreadException += thrown;
+            try
+            {
+                OnMap(map =>
+                {
+                    Point a = PlaceCustomer(map);
+                    ((BarCheckItem)map.GetType().GetField("cmdTrackShape", All).GetValue(map)).Checked = true;
+                    Mouse(map.MapControl, "MouseMove", a);
+                    key = (string)map.GetType().GetField("hoveredShapeKey", All).GetValue(map);
+                    map.MapControl.Refresh();
+                }, MarkerImages);
+            }
+            finally { Application.ThreadException -= thrown; }
+            Assert.StartsWith("Ana", key);
+            Assert.Null(painted);
+        }
+
         // Locating a placed customer: the find-customer window centres the map on her, and the
         // customer form in map mode goes to her when her marker is clicked.
         [Fact]
