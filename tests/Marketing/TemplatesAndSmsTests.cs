@@ -215,5 +215,60 @@ namespace Marketing.Tests.App
                 Assert.Equal(2, web.Requests.Count);
             }
         }
+
+        // A customer whose address has no "@" is skipped; the customers after her still get the
+        // message.
+        [Fact]
+        public void SendMailsSkipsAMalformedAddress()
+        {
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            var to = new List<string>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var c = smtp.AcceptTcpClient())
+                        {
+                            var r = new StreamReader(c.GetStream());
+                            var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                            w.WriteLine("220 test");
+                            for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
+                            {
+                                if (l.StartsWith("RCPT TO:")) lock (to) to.Add(l.Substring(8).Trim('<', '>', ' '));
+                                if (l.StartsWith("DATA")) { w.WriteLine("354 go"); for (string d; (d = r.ReadLine()) != ".";) { } }
+                                w.WriteLine("250 ok");
+                            }
+                        }
+                }
+                catch (SocketException) { } // stopped
+            }) { IsBackground = true }.Start();
+            string dir = Directory.CreateDirectory(Path.Combine(home, "Marketing", "Data", "marketing")).FullName;
+            using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
+            {
+                new GeneralInformation(uow) { Name = "Shop", Email = "shop@test.example", ServerSMTP = "127.0.0.1", SmtpPort = ((IPEndPoint)smtp.LocalEndpoint).Port };
+                new Campaign(uow) { Name = "Sale" };
+                new Templates(uow) { Name = "Offer", Template = System.Text.Encoding.Default.GetBytes(@"{\rtf1 Dear \{MERGEFIELD ""Name""\}!}") };
+                foreach (string c in new[] { "ana@test.example", "ben.test.example", "eva@test.example" })
+                    new Customer(uow) { Name = c.Substring(0, 3), Email = c, URLPhoto = c };
+                uow.CommitChanges();
+            }
+            Run("Send mails", form =>
+            {
+                var wizard = (DevExpress.XtraWizard.WizardControl)F(form, "wizardControl1");
+                ((System.ComponentModel.BackgroundWorker)F(form, "bwSendMail")).RunWorkerCompleted += (s, e) => form.BeginInvoke((Action)form.Close);
+                form.BeginInvoke((Action)(() =>
+                {
+                    ((ListBox)F(form, "lbDiffusionList")).SelectedIndex = 0;
+                    ((ListBox)F(form, "lbInterest")).SelectedIndex = 0;
+                    wizard.SelectedPageIndex = 4;
+                    ((DevExpress.XtraEditors.SimpleButton)F(form, "btnReporteListaDistribucion")).PerformClick();
+                }));
+            });
+            smtp.Stop();
+            Assert.Empty(boxes);
+            Assert.Equal(new[] { "ana@test.example", "eva@test.example" }, to);
+        }
     }
 }
