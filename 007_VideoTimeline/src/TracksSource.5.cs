@@ -338,7 +338,7 @@ namespace VideoTimeline
                                         if (evt is EventMove)
                                         {
                                             evtmove = evt as EventMove;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventMove();
     evt._layer = layer;
     evt._shape = shape;
@@ -355,7 +355,7 @@ namespace VideoTimeline
                                         else if (evt is EventScale)
                                         {
                                             evtscale = evt as EventScale;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventScale();
     evt._layer = layer;
     evt._shape = shape;
@@ -375,7 +375,7 @@ evtscale.AreaGuideShapeName
                                         else if (evt is EventRotate)
                                         {
                                             evtrotate = evt as EventRotate;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventRotate();
     evt._layer = layer;
     evt._shape = shape;
@@ -390,7 +390,7 @@ evtscale.AreaGuideShapeName
                                         else if (evt is EventTransformToAreaGuide)
                                         {
                                             evttoareaguide = evt as EventTransformToAreaGuide;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventTransformToAreaGuide();
     evt._layer = layer;
     evt._shape = shape;
@@ -416,7 +416,7 @@ MediaGlobals.ToLowerCamelCase(evttoareaguide.AnimationType.ToString()),evttoarea
                                         else if (evt is EventTransformToPolygonGuide)
                                         {
                                             evttopolyguide = evt as EventTransformToPolygonGuide;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventTransformToPolygonGuide();
     evt._layer = layer;
     evt._shape = shape;
@@ -432,7 +432,7 @@ shape.events.push(evt);
                                         else if (evt is EventShow)
                                         {
                                             evtshow = evt as EventShow;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventShow();
     evt._layer = layer;
     evt._shape = shape;
@@ -445,7 +445,7 @@ shape.events.push(evt);
                                         else if (evt is EventHide)
                                         {
                                             evthide = evt as EventHide;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventHide();
     evt._layer = layer;
     evt._shape = shape;
@@ -458,7 +458,7 @@ shape.events.push(evt);
                                         else if (evt is EventAnimate)
                                         {
                                             evtanimate = evt as EventAnimate;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventAnimate();
     evt._layer = layer;
     evt._shape = shape;
@@ -484,7 +484,7 @@ shape.events.push(evt);
                                         else if (evt is EventJsParticles)
                                         {
                                             evtjsparticles = evt as EventJsParticles;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticles();
     evt._layer = layer;
     evt._shape = shape;
@@ -535,10 +535,10 @@ shape.events.push(evt);
                                             // of the event duration. For example, a duration of
                                             // 4000 and FadeInPercent 0.25 give ti.fadeIn=1000. A
                                             // percent of zero or less emits no fade line at all.
-                                            fadein=(evtsound.FadeInPercent>0.0)?string.Format("   ti.fadeIn={0};", Math.Round((double)evtsound.Duration * evtsound.FadeInPercent)):string.Empty;
-                                            fadeout=(evtsound.FadeOutPercent>0.0)?string.Format("   ti.fadeOut={0};", Math.Round((double)evtsound.Duration * evtsound.FadeOutPercent)):string.Empty;
+                                            fadein=(evtsound.FadeInPercent>0.0)?string.Format(CultureInfo.InvariantCulture, "   ti.fadeIn={0};", Math.Round((double)evtsound.Duration * evtsound.FadeInPercent)):string.Empty;
+                                            fadeout=(evtsound.FadeOutPercent>0.0)?string.Format(CultureInfo.InvariantCulture, "   ti.fadeOut={0};", Math.Round((double)evtsound.Duration * evtsound.FadeOutPercent)):string.Empty;
 
-                                            sbtrack.Append(string.Format(@"
+                                            sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new AudioTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -557,7 +557,7 @@ shape.events.push(evt);
                                         else if (evt is EventChangeProperty)
                                         {
                                             evtprop = evt as EventChangeProperty;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventChangeProperty();
     evt._layer = layer;
     evt._shape = shape;
@@ -576,7 +576,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
                                         else if (evt is EventTypewriterText)
                                         {
                                             evttypewriter = evt as EventTypewriterText;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventTypewriterText();
     evt._layer = layer;
     evt._shape = shape;
@@ -593,7 +593,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
                                         else if (evt is EventShowLayer)
                                         {
                                             evtshowLayer= evt as EventShowLayer;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventShowLayer();
     evt._layer = layer;
     evt._shape = shape;
@@ -607,7 +607,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
                                         else if (evt is EventHideLayer)
                                         {
                                             evthideLayer = evt as EventHideLayer;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventHideLayer();
     evt._layer = layer;
     evt._shape = shape;
@@ -629,7 +629,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
                                             sbseqitems.Length = 0;
                                             foreach (SequenceItem seq in evtZoomSeq.Sequence)
                                             {
-                                                sbseqitems.Append(string.Format(@"
+                                                sbseqitems.Append(string.Format(CultureInfo.InvariantCulture, @"
     seqitem = new SequenceItem();
     seqitem.effect = SequenceTargetZoom.{0};
     seqitem.shapeName = '{1}';
@@ -639,7 +639,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
 ", MediaGlobals.ToLowerCamelCase(seq.Effect.ToString()), seq.ShapeName, seq.TransitionDuration.TotalMilliseconds, seq.KeepDuration.TotalMilliseconds));
                                             }
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventZoomSequence();
     evt._layer = layer;
     evt._shape = shape;
@@ -664,7 +664,7 @@ evtprop.PropertyName, evtprop.PropertyValue));
 
                                             evtexplodeimage = evt as EventExplodeImage;
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesExplode();
     evt._layer = layer;
     evt._shape = shape;
@@ -693,7 +693,7 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
                                             AddJsCustomParticles(resourceName, dicCustomJsParticles, sbCustomJsParticles);
 
                                             evtsnow = evt as EventParticleSnow;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesSnow();
     evt._layer = layer;
     evt._shape = shape;
@@ -712,8 +712,8 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
 ",
  evtsnow.Delay, evtsnow.Duration, MediaGlobals.ToLowerCamelCase(evtsnow.EasingFunction.ToString()),
  evtsnow.RunAhead, evtsnow.ZoneAreaGuide, MediaGlobals.ToLowerCamelCase(evtsnow.ParticleType.ToString()), 
- string.Format("{0},{1},{2},{3}", evtsnow.ColorInit1.R, evtsnow.ColorInit1.G, evtsnow.ColorInit1.B, evtsnow.ColorInit1.A),
- string.Format("{0},{1},{2},{3}", evtsnow.ColorInit2.R, evtsnow.ColorInit2.G, evtsnow.ColorInit2.B, evtsnow.ColorInit2.A),
+ string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtsnow.ColorInit1.R, evtsnow.ColorInit1.G, evtsnow.ColorInit1.B, evtsnow.ColorInit1.A),
+ string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtsnow.ColorInit2.R, evtsnow.ColorInit2.G, evtsnow.ColorInit2.B, evtsnow.ColorInit2.A),
  evtsnow.CompositeOperation
  ));
 
@@ -787,7 +787,7 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
                                                         // Each matches the property its JavaScript class
                                                         // reads.
                                                         sbparticles.Append("    evt.images.push(imgparticle);" + Environment.NewLine);
-                                                        sbparticles.Append(string.Format("    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
+                                                        sbparticles.Append(string.Format(CultureInfo.InvariantCulture, "    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
                                                     } //foreach  imgparticle
 
                                                 }
@@ -803,7 +803,7 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
 
                                             } // if ParticleType.Image
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesFountain();
     evt._layer = layer;
     evt._shape = shape;
@@ -823,8 +823,8 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
 ", evtfountain.Delay, evtfountain.Duration, MediaGlobals.ToLowerCamelCase(evtfountain.EasingFunction.ToString()),
  MediaGlobals.ToLowerCamelCase(evtfountain.ParticleType.ToString()),
  evtfountain.DeathZoneAreaGuide, evtfountain.EmitterAreaGuide, sbparticles.ToString(),
- string.Format("{0},{1},{2},{3}", evtfountain.ColorInit1.R, evtfountain.ColorInit1.G, evtfountain.ColorInit1.B, evtfountain.ColorInit1.A),
- string.Format("{0},{1},{2},{3}", evtfountain.ColorInit2.R, evtfountain.ColorInit2.G, evtfountain.ColorInit2.B, evtfountain.ColorInit2.A),
+ string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtfountain.ColorInit1.R, evtfountain.ColorInit1.G, evtfountain.ColorInit1.B, evtfountain.ColorInit1.A),
+ string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtfountain.ColorInit2.R, evtfountain.ColorInit2.G, evtfountain.ColorInit2.B, evtfountain.ColorInit2.A),
  evtfountain.CompositeOperation
  ));
                                         }
@@ -835,7 +835,7 @@ evtexplodeimage.ParticleSize, evtexplodeimage.Power, evtexplodeimage.ExpansionRa
 
                                             evtfireworks = evt as EventParticleFireworks;
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesFireworks();
     evt._layer = layer;
     evt._shape = shape;
@@ -910,7 +910,7 @@ evtfireworks.CompositeOperation
 
                                                         sbparticles.Append("    imgparticle = new Image();" + Environment.NewLine);
                                                         sbparticles.Append("    evt.renderer.images.push(imgparticle);" + Environment.NewLine);
-                                                        sbparticles.Append(string.Format("    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
+                                                        sbparticles.Append(string.Format(CultureInfo.InvariantCulture, "    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
                                                     } // foreach image
 
                                                 }
@@ -921,7 +921,7 @@ evtfireworks.CompositeOperation
 
                                             }//if ParticleType.Image
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesSpark();
     evt._layer = layer;
     evt._shape = shape;
@@ -952,8 +952,8 @@ MediaGlobals.ToLowerCamelCase(evtspark.VelocityDirection.ToString()), evtspark.V
 evtspark.MinLifetime, evtspark.MaxLifetime, 
 evtspark.MinScale, evtspark.MaxScale,
 evtspark.AnimationPath, sbparticles.ToString(),   
-string.Format("{0},{1},{2},{3}", evtspark.ColorInit1.R, evtspark.ColorInit1.G, evtspark.ColorInit1.B, evtspark.ColorInit1.A),
-string.Format("{0},{1},{2},{3}", evtspark.ColorInit2.R, evtspark.ColorInit2.G, evtspark.ColorInit2.B, evtspark.ColorInit2.A),
+string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtspark.ColorInit1.R, evtspark.ColorInit1.G, evtspark.ColorInit1.B, evtspark.ColorInit1.A),
+string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtspark.ColorInit2.R, evtspark.ColorInit2.G, evtspark.ColorInit2.B, evtspark.ColorInit2.A),
 evtspark.CompositeOperation
 
 ));
@@ -965,7 +965,7 @@ evtspark.CompositeOperation
                                             AddJsCustomParticles(resourceName, dicCustomJsParticles, sbCustomJsParticles);
 
                                             evtstarfield = evt as EventParticleStarField;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventParticlesStarField();
     evt._layer = layer;
     evt._shape = shape;
@@ -987,8 +987,8 @@ evtspark.CompositeOperation
 evtstarfield.Delay, evtstarfield.Duration, MediaGlobals.ToLowerCamelCase(evtstarfield.EasingFunction.ToString()),
 evtstarfield.RunAhead, evtstarfield.ZoneAreaGuide, MediaGlobals.ToLowerCamelCase(evtstarfield.ParticleType.ToString()),
 evtstarfield.VelocityX, evtstarfield.VelocityY, 
-string.Format("{0},{1},{2},{3}", evtstarfield.ColorInit1.R,evtstarfield.ColorInit1.G,evtstarfield.ColorInit1.B,evtstarfield.ColorInit1.A),
-string.Format("{0},{1},{2},{3}", evtstarfield.ColorInit2.R, evtstarfield.ColorInit2.G, evtstarfield.ColorInit2.B, evtstarfield.ColorInit2.A),
+string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtstarfield.ColorInit1.R,evtstarfield.ColorInit1.G,evtstarfield.ColorInit1.B,evtstarfield.ColorInit1.A),
+string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", evtstarfield.ColorInit2.R, evtstarfield.ColorInit2.G, evtstarfield.ColorInit2.B, evtstarfield.ColorInit2.A),
 evtstarfield.CompositeOperation
 
 ));
@@ -1044,7 +1044,7 @@ evtstarfield.CompositeOperation
 
                                                         sbparticles.Append("    imgparticle = new Image();" + Environment.NewLine);
                                                         sbparticles.Append("    evt.renderer.images.push(imgparticle);" + Environment.NewLine);
-                                                        sbparticles.Append(string.Format("    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
+                                                        sbparticles.Append(string.Format(CultureInfo.InvariantCulture, "    this.addpreloadimage(imgparticle,'{0}','{1}');", dataUrl, normalimage) + Environment.NewLine);
                                                     }
 
                                                 }
@@ -1094,14 +1094,14 @@ evtstarfield.CompositeOperation
                                             //update placeholders
                                             storageeventFileName = str.ToString();
                                             storageeventFileName = storageeventFileName.Replace("<particletype>", MediaGlobals.ToLowerCamelCase(evtcustomparticles.ParticleType.ToString()));
-                                            storageeventFileName = storageeventFileName.Replace("<rotation>", evtcustomparticles.EmitterRotation.ToString());
+                                            storageeventFileName = storageeventFileName.Replace("<rotation>", evtcustomparticles.EmitterRotation.ToString(CultureInfo.InvariantCulture));
                                             // RunAhead is divided by 1000 before it goes into the
                                             // template, so 1500 becomes 1.5. This assumes RunAhead
                                             // is held in milliseconds while the template expects
-                                            // seconds. The ToString calls here use the current
-                                            // culture, so the decimal separator follows the
-                                            // machine settings.
-                                            storageeventFileName = storageeventFileName.Replace("<runahead>", (evtcustomparticles.RunAhead / 1000.0).ToString());
+                                            // seconds. The ToString calls here use the invariant
+                                            // culture, so the decimal separator is a point on
+                                            // any machine.
+                                            storageeventFileName = storageeventFileName.Replace("<runahead>", (evtcustomparticles.RunAhead / 1000.0).ToString(CultureInfo.InvariantCulture));
                                             storageeventFileName = storageeventFileName.Replace("<compop>", evtcustomparticles.CompositeOperation);
                                             
                                             // This flag goes to the template alongside the
@@ -1130,8 +1130,8 @@ evtstarfield.CompositeOperation
                                                     // grapher view.
                                                     center = grph.RealToPointF(b.Bounds.Center);
                                                 }
-                                                storageeventFileName = storageeventFileName.Replace("<x>", center.X.ToString());
-                                                storageeventFileName = storageeventFileName.Replace("<y>", center.Y.ToString());
+                                                storageeventFileName = storageeventFileName.Replace("<x>", center.X.ToString(CultureInfo.InvariantCulture));
+                                                storageeventFileName = storageeventFileName.Replace("<y>", center.Y.ToString(CultureInfo.InvariantCulture));
 
                                             }
                                             else
@@ -1153,13 +1153,13 @@ evtstarfield.CompositeOperation
                                                 case CounterId.Blast:
                                                     blastinfo = (BlastInfo)evtcustomparticles.Counter;
                                                     if (blastinfo.UseRange)
-                                                        sbseq.AppendLine(string.Format("this.emitter.counter = new Blast({0},{1});", blastinfo.StartMin, blastinfo.StartMax));
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new Blast({0},{1});", blastinfo.StartMin, blastinfo.StartMax));
                                                     else
-                                                        sbseq.AppendLine(string.Format("this.emitter.counter = new Blast({0});", blastinfo.StartMin));
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new Blast({0});", blastinfo.StartMin));
                                                     break;
                                                 case CounterId.Pulse:
                                                     pulseinfo = (PulseInfo)evtcustomparticles.Counter;
-                                                    sbseq.AppendLine(string.Format("this.emitter.counter = new Pulse({0},{1});", pulseinfo.Period, pulseinfo.Quantity));
+                                                    sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new Pulse({0},{1});", pulseinfo.Period, pulseinfo.Quantity));
                                                     break;
                                                 case CounterId.SineCounter:
                                                     sineinfo = (SineCounterInfo)evtcustomparticles.Counter;
@@ -1167,15 +1167,15 @@ evtstarfield.CompositeOperation
                                                     // RateMin. Steady below uses RateMin, RateMax. Each
                                                     // follows the order its JavaScript constructor is
                                                     // called with, so they are not interchangeable.
-                                                    sbseq.AppendLine(string.Format("this.emitter.counter = new SineCounter({0},{1},{2});", sineinfo.Period, sineinfo.RateMax, sineinfo.RateMin));
+                                                    sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new SineCounter({0},{1},{2});", sineinfo.Period, sineinfo.RateMax, sineinfo.RateMin));
                                                     break;
                                                 case CounterId.Steady:
                                                     steadyinfo = (SteadyInfo)evtcustomparticles.Counter;
-                                                    sbseq.AppendLine(string.Format("this.emitter.counter = new Steady({0},{1});", steadyinfo.RateMin, steadyinfo.RateMax));
+                                                    sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new Steady({0},{1});", steadyinfo.RateMin, steadyinfo.RateMax));
                                                     break;
                                                 case CounterId.TimePeriod:
                                                     timeperiodinfo = (TimePeriodInfo)evtcustomparticles.Counter;
-                                                    sbseq.AppendLine(string.Format("this.emitter.counter = new TimePeriod({0},{1},{2},{3});",
+                                                    sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new TimePeriod({0},{1},{2},{3});",
                                                         timeperiodinfo.NumParticles,
                                                         timeperiodinfo.Duration,
                                                         MediaGlobals.ToLowerCamelCase(timeperiodinfo.EaseCategory.ToString()),
@@ -1187,7 +1187,7 @@ evtstarfield.CompositeOperation
                                                     break;
                                                 case CounterId.ImageCounter:
                                                     imagecounter = (ImageCounterInfo)evtcustomparticles.Counter;
-                                                    sbseq.AppendLine(string.Format("this.emitter.counter = new ImageCounter(this.tracksSource,this._shape,{0});", imagecounter.ParticleSize));
+                                                    sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, "this.emitter.counter = new ImageCounter(this.tracksSource,this._shape,{0});", imagecounter.ParticleSize));
                                                     break;
 
                                             }//end switch
@@ -1248,7 +1248,7 @@ evtstarfield.CompositeOperation
                                                     case ActivityId.MoveEmitter:
 
                                                         moveemitter = (MoveEmitterInfo)activity;
-                                                        sbseq.AppendLine(string.Format(@"
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     activity=new MoveEmitter({0},{1});
     this.emitter.addActivity(activity);
 ", moveemitter.VelX, moveemitter.VelY));
@@ -1319,12 +1319,12 @@ evtstarfield.CompositeOperation
                                                         // and MaxLifetime. Otherwise MinLifetime alone is
                                                         // passed, as a fixed lifetime.
                                                         if (lifetimeinfo.UseRange)
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new Lifetime({0},{1});
     this.emitter.addInitializer(initializer);
 ", lifetimeinfo.MinLifetime, lifetimeinfo.MaxLifetime));
                                                         else
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new Lifetime({0});
     this.emitter.addInitializer(initializer);
 ", lifetimeinfo.MinLifetime));
@@ -1342,7 +1342,7 @@ evtstarfield.CompositeOperation
                                                          // Position.
                                                          CreateJsZone(evtAnimator.Cad,grapher,sbshape,positioninfo.Zone,true,"zone");
 
-                                                        sbseq.AppendLine(string.Format(@"
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     {0}
     initializer=new Position(zone);
     this.emitter.addInitializer(initializer);
@@ -1363,7 +1363,7 @@ evtstarfield.CompositeOperation
                                                            sbshape.Length = 0;
                                                          CreateJsZone(evtAnimator.Cad,grapher,sbshape,posabsinfo.Zone,true,"zone");
 
-                                                        sbseq.AppendLine(string.Format(@"
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     {0}
     initializer=new PositionAbsolute(zone);
     this.emitter.addInitializer(initializer);
@@ -1377,14 +1377,14 @@ evtstarfield.CompositeOperation
                                                         
                                                         if (!rotatevelocityinfo.UseRange)
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new RotateVelocity({0});
     this.emitter.addInitializer(initializer);
 ", rotatevelocityinfo.MinAngularVelocity));
                                                         }
                                                         else
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new RotateVelocity({0},{1});
     this.emitter.addInitializer(initializer);
 ", rotatevelocityinfo.MinAngularVelocity, rotatevelocityinfo.MaxAngularVelocity));
@@ -1397,14 +1397,14 @@ evtstarfield.CompositeOperation
                                                         
                                                         if (!rotationinfo.UseRange)
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new Rotation({0});
     this.emitter.addInitializer(initializer);
 ", (float)(rotationinfo.MinAngle * (Math.PI / 180.0))));
                                                         }
                                                         else
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new Rotation({0},{1});
     this.emitter.addInitializer(initializer);
 ", (float)(rotationinfo.MinAngle * (Math.PI / 180.0)),(float)(rotationinfo.MaxAngle * (Math.PI / 180.0))));
@@ -1417,14 +1417,14 @@ evtstarfield.CompositeOperation
                                                         
                                                         if (rotabsinfo.UseRange)
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new RotationAbsolute({0},{1});
     this.emitter.addInitializer(initializer);
 ", (float)(rotabsinfo.MinAngle * (Math.PI / 180.0)), (float)(rotabsinfo.MaxAngle * (Math.PI / 180.0))));
                                                         }
                                                         else
                                                         {
-                                                            sbseq.AppendLine(string.Format(@"
+                                                            sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     initializer=new RotationAbsolute({0});
     this.emitter.addInitializer(initializer);
 ", (float)(rotabsinfo.MinAngle * (Math.PI / 180.0))));
@@ -1451,7 +1451,7 @@ evtstarfield.CompositeOperation
                                                          // false, while position zones use true.
                                                          CreateJsZone(evtAnimator.Cad,grapher,sbshape,velocityinfo.Zone,false,"zone");
 
-                                                        sbseq.AppendLine(string.Format(@"
+                                                        sbseq.AppendLine(string.Format(CultureInfo.InvariantCulture, @"
     {0}
     initializer=new Velocity(zone);
     this.emitter.addInitializer(initializer);
@@ -1478,7 +1478,7 @@ evtstarfield.CompositeOperation
                                                 CreateJsAction(evtcustomparticles,grapher,evtAnimator.Cad,action,sbevts,"action",ref animationPath);
 
                                                 sbseq.AppendLine(
-                                                string.Format(@"
+                                                string.Format(CultureInfo.InvariantCulture, @"
     {0}
     this.emitter.addAction(action);
 ",sbevts.ToString()));
@@ -1501,7 +1501,7 @@ evtstarfield.CompositeOperation
                                             // <custparticles> in BaseAnimator.js. It therefore
                                             // ends up in a different script from the event that
                                             // uses it.
-                                            sbCustomJsParticles.AppendLine(storageeventFileName.Replace("<ParticleName>", string.Format("CustParticle{0}", customJsParticlesCount)));
+                                            sbCustomJsParticles.AppendLine(storageeventFileName.Replace("<ParticleName>", string.Format(CultureInfo.InvariantCulture, "CustParticle{0}", customJsParticlesCount)));
                                             // The template's file name is recorded in the
                                             // dictionary. Each custom event still appends its own
                                             // copy of the template, under its own class name.
@@ -1509,7 +1509,7 @@ evtstarfield.CompositeOperation
 
                                             //event record
 
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new Event{0}();
     evt._layer = layer;
     evt._shape = shape;
@@ -1520,7 +1520,7 @@ evtstarfield.CompositeOperation
 {5}
 
     shape.events.push(evt);
-", string.Format("CustParticle{0}", customJsParticlesCount), evtcustomparticles.Delay, evtcustomparticles.Duration, MediaGlobals.ToLowerCamelCase(evtcustomparticles.EasingFunction.ToString()),
+", string.Format(CultureInfo.InvariantCulture, "CustParticle{0}", customJsParticlesCount), evtcustomparticles.Delay, evtcustomparticles.Duration, MediaGlobals.ToLowerCamelCase(evtcustomparticles.EasingFunction.ToString()),
 animationPath,
 sbparticles.ToString()));
 
@@ -1530,7 +1530,7 @@ sbparticles.ToString()));
                                         else if (evt is EventMoveToLayer)
                                         {
                                             evtmovetolayer = evt as EventMoveToLayer;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventMoveTolayer();
     evt._layer = layer;
     evt._shape = shape;
@@ -1544,7 +1544,7 @@ sbparticles.ToString()));
                                         else if (evt is EventClipRegion)
                                         {
                                             evtclip = evt as EventClipRegion;
-                                            sbevents.Append(string.Format(@"
+                                            sbevents.Append(string.Format(CultureInfo.InvariantCulture, @"
     evt = new EventClipRegion();
     evt._layer = layer;
     evt._shape = shape;
@@ -1567,7 +1567,7 @@ sbparticles.ToString()));
                                         {
                                             mpolyline = s as MediaPolylineShape;
 
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new PolylineShape();
 {0}
  
@@ -1579,7 +1579,7 @@ sbparticles.ToString()));
                                         else if (s is MediaPolygonShape)
                                         {
                                             spoly = s as MediaPolygonShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new PolygonShape();
 {0}
 {1}
@@ -1594,7 +1594,7 @@ sbparticles.ToString()));
                                         else if (s is MediaRoundRectangleShape)
                                         {
                                             srrect = s as MediaRoundRectangleShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new RectangleShape();
     shape.rotationAngle = {4};
     shape.radius = {5};
@@ -1611,7 +1611,7 @@ srrect.RotateAngle, srrect.Radius));
                                         else if (s is MediaArcShape)
                                         {
                                             arcshape = s as MediaArcShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new ArcShape();
     shape.arcStyle = ArcStyle.{4};
     shape.centerx = {5};
@@ -1631,7 +1631,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         {
 
                                             sellipse = s as MediaEllipseShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new EllipseShape();
     shape.rotationAngle = {4};
 {0}
@@ -1701,7 +1701,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                         if (string.IsNullOrEmpty(finalFileName))
                                                         {
                                                             index++;
-                                                            finalFileName = string.Format("WebImage{0}", index);
+                                                            finalFileName = string.Format(CultureInfo.InvariantCulture, "WebImage{0}", index);
                                                         }
                                                         ext = Path.GetExtension(finalFileName);
                                                         // An extensionless name gets .png here. The
@@ -1722,7 +1722,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                 }
                                             }
 
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new ImageShape();
     shape.opacity = {2};
     shape.imageUrl = '{3}';
@@ -1746,7 +1746,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaSplineShape)
                                         {
                                             mspline = s as MediaSplineShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new SplineShape();
     shape.order = {2};
     shape.pointsInCurve = {3};
@@ -1762,7 +1762,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaAnimationPathShape)
                                         {
                                             animShape = s as MediaAnimationPathShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new AnimationPathShape();
 {0}
  
@@ -1860,14 +1860,14 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                 foreach (Image gifimage in imgcollection)
                                                 {
                                                     img1 = gifimage;
-                                                    sbgifshapes.Append(string.Format("    shape.images[{0}] = new Image();", imagecount) + Environment.NewLine);
+                                                    sbgifshapes.Append(string.Format(CultureInfo.InvariantCulture, "    shape.images[{0}] = new Image();", imagecount) + Environment.NewLine);
 
                                                     // Every GIF frame is always embedded as a data URL,
                                                     // whatever copyimages or allImagesAsDataUrl say. The
                                                     // empty third argument of addpreloadimage means no
                                                     // separate file URL exists for these frames.
-                                                    sbgifshapes.Append(string.Format("dataUrl = {0};" + Environment.NewLine, ImageShape.ToDataUrl(img1)));
-                                                    sbgifshapes.Append(string.Format("    this.addpreloadimage(shape.images[{0}], dataUrl, '');", imagecount) + Environment.NewLine);
+                                                    sbgifshapes.Append(string.Format(CultureInfo.InvariantCulture, "dataUrl = {0};" + Environment.NewLine, ImageShape.ToDataUrl(img1)));
+                                                    sbgifshapes.Append(string.Format(CultureInfo.InvariantCulture, "    this.addpreloadimage(shape.images[{0}], dataUrl, '');", imagecount) + Environment.NewLine);
 
                                                     imagecount++;
                                                 }
@@ -1883,7 +1883,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                     img1 = gifimage;
                                                     img1.Dispose();
                                                 }
-                                                sbshapes.Append(string.Format(@"
+                                                sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new GifShape();
 {0}
     layer.shapes.push(shape);
@@ -1893,7 +1893,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaTextExShape)
                                         {
                                             textshape = s as MediaTextExShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new TextShape();
 {0}
 
@@ -1904,7 +1904,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaAreaGuideShape)
                                         {
                                             arearoundgeshape = s as MediaAreaGuideShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new AreaGuideShape();
     shape.rotationAngle = {2};
 {0}
@@ -1922,7 +1922,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaPolygonGuideShape)
                                         {
                                             polygonguideshape = s as MediaPolygonGuideShape;
-                                        sbshapes.Append(string.Format(@"
+                                        sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new PolygonGuideShape();
 {0}
 
@@ -1934,7 +1934,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaPolylineGuideShape)
                                         {
                                             polylineguideshape = s as MediaPolylineGuideShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new PolylineGuideShape();
 {0}
  
@@ -1977,7 +1977,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                         if (string.IsNullOrEmpty(finalFileName))
                                                         {
                                                             index++;
-                                                            finalFileName = string.Format("WebImage{0}", index);
+                                                            finalFileName = string.Format(CultureInfo.InvariantCulture, "WebImage{0}", index);
                                                         }
                                                         ext = Path.GetExtension(finalFileName);
                                                         if (string.IsNullOrEmpty(ext)) ext = ".png";
@@ -1990,7 +1990,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                                 }
                                             }
 
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new ImageWarpShape();
     shape.opacity = {2};
     shape.imageUrl = '{3}';
@@ -2014,7 +2014,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                                         else if (s is MediaEllipseGuideShape)
                                         {
                                             ellipseguideshape = s as MediaEllipseGuideShape;
-                                            sbshapes.Append(string.Format(@"
+                                            sbshapes.Append(string.Format(CultureInfo.InvariantCulture, @"
     shape = new EllipseGuideShape();
     shape.rotationAngle = {2};
 {0}
@@ -2037,7 +2037,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                             // the cad of the ti that is created next. The layer code is inserted
                             // into that item's block after `ti = new AnimatorTrackItem()`, so the
                             // order inside the generated code holds.
-                            sbLayers.Append(string.Format(@"
+                            sbLayers.Append(string.Format(CultureInfo.InvariantCulture, @"
     layer = new Layer('{0}');
     layer.visible = {1};
 
@@ -2051,7 +2051,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
 
                         // add trackitem to source
 
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new AnimatorTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2086,10 +2086,10 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
 
                         // For example, an item of 10000 ms with FadeOutPercent 0.1 gives
                         // ti.fadeOut=1000.
-                        fadein = (audioTrackItem.FadeInPercent > 0.0) ? string.Format("   ti.fadeIn={0};", Math.Round(audioTrackItem.Duration.TotalMilliseconds * audioTrackItem.FadeInPercent)) : string.Empty;
-                        fadeout = (audioTrackItem.FadeOutPercent > 0.0) ? string.Format("   ti.fadeOut={0};", Math.Round(audioTrackItem.Duration.TotalMilliseconds * audioTrackItem.FadeOutPercent)) : string.Empty;
+                        fadein = (audioTrackItem.FadeInPercent > 0.0) ? string.Format(CultureInfo.InvariantCulture, "   ti.fadeIn={0};", Math.Round(audioTrackItem.Duration.TotalMilliseconds * audioTrackItem.FadeInPercent)) : string.Empty;
+                        fadeout = (audioTrackItem.FadeOutPercent > 0.0) ? string.Format(CultureInfo.InvariantCulture, "   ti.fadeOut={0};", Math.Round(audioTrackItem.Duration.TotalMilliseconds * audioTrackItem.FadeOutPercent)) : string.Empty;
 
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new AudioTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2107,7 +2107,7 @@ MediaGlobals.ToLowerCamelCase(arcshape.ArcStyle.ToString()), arcshape.CenterX, a
                     {
                         gifTrackItem = overlap as GifTrackItem;
 
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new GifTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2161,7 +2161,7 @@ GetGifShapeJsProps(gifTrackItem.ImageShape, string.Empty, "ti.gifShape")));
                                     if (string.IsNullOrEmpty(finalFileName))
                                     {
                                         index++;
-                                        finalFileName = string.Format("WebImage{0}", index);
+                                        finalFileName = string.Format(CultureInfo.InvariantCulture, "WebImage{0}", index);
                                     }
                                     ext = Path.GetExtension(finalFileName);
                                     // Unlike image shapes, an image track keeps a name without an
@@ -2178,7 +2178,7 @@ GetGifShapeJsProps(gifTrackItem.ImageShape, string.Empty, "ti.gifShape")));
 
                         }
 
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new ImageTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2213,7 +2213,7 @@ GetGifShapeJsProps(gifTrackItem.ImageShape, string.Empty, "ti.gifShape")));
                         multilineTextTrackItem = overlap as MultilineTextTrackItem;
 
                         textshape = multilineTextTrackItem.TextShape;
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new TextTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2242,7 +2242,7 @@ GetTextJsProps(textshape, grapher, "ti.textShape")));
                         }//foreach subtitle
 
                         textshape = subtitlesTrackItem.TextShape;
-                        sbtrack.Append(string.Format(@"
+                        sbtrack.Append(string.Format(CultureInfo.InvariantCulture, @"
     ti = new SubtitlesTrackItem();
     ti.trackStart = {0};
     ti.trackEnd = {1};
@@ -2281,7 +2281,7 @@ GetTextJsProps(textshape, grapher, "ti.textShape")));
 
                 // Each exported track becomes a `track` array pushed onto this.source.tracks.
                 sbtrackjs = new StringBuilder();
-                sbtrackjs.Append(string.Format(@"
+                sbtrackjs.Append(string.Format(CultureInfo.InvariantCulture, @"
     track = [];
 
 {0}
@@ -2327,7 +2327,7 @@ GetTextJsProps(textshape, grapher, "ti.textShape")));
                             if (string.IsNullOrEmpty(finalFileName))
                             {
                                 index++;
-                                finalFileName = string.Format("WebImage{0}", index);
+                                finalFileName = string.Format(CultureInfo.InvariantCulture, "WebImage{0}", index);
                             }
                             ext = Path.GetExtension(finalFileName);
                             atext = Path.Combine(imagesSubdir, Path.ChangeExtension(finalFileName, ext));
@@ -2346,7 +2346,7 @@ GetTextJsProps(textshape, grapher, "ti.textShape")));
                     // it. Inside those handlers `this` is the image.
                     sbloadimages.Append("   var self = this;" + Environment.NewLine);
                     sbloadimages.Append("   this.imgposter = new Image();" + Environment.NewLine); ;
-                    sbloadimages.Append(string.Format("   this.imgposter.src='{0}';", normalimage)+ Environment.NewLine);
+                    sbloadimages.Append(string.Format(CultureInfo.InvariantCulture, "   this.imgposter.src='{0}';", normalimage)+ Environment.NewLine);
                     sbloadimages.Append("   this.imgposter.onload=function(){" + Environment.NewLine);
                     sbloadimages.Append("      self.source.canvasctx.drawImage(self.imgposter, 0, 0, self.source.canvas.width, self.source.canvas.height);" + Environment.NewLine);
                     sbloadimages.Append("      self.drawPlayButton();" + Environment.NewLine);
@@ -2361,19 +2361,19 @@ GetTextJsProps(textshape, grapher, "ti.textShape")));
                 }
                 else
                 {
-                    sbloadimages.Append(string.Format("      this.drawPlayButton(true);" + Environment.NewLine));
+                    sbloadimages.Append(string.Format(CultureInfo.InvariantCulture, "      this.drawPlayButton(true);" + Environment.NewLine));
                 }
             }
             else
             {
-                sbloadimages.Append(string.Format("      this.drawPlayButton(true);" + Environment.NewLine));
+                sbloadimages.Append(string.Format(CultureInfo.InvariantCulture, "      this.drawPlayButton(true);" + Environment.NewLine));
             }
 
            
 
             // Width, height, DPI and colour are written before resize() is called. The tracks and
             // the poster code come after it.
-            sbvars.Append(string.Format(@"
+            sbvars.Append(string.Format(CultureInfo.InvariantCulture, @"
     this.source = new TracksSource(canvas);
     this.source.width = {0};
     this.source.height = {1};
