@@ -126,10 +126,19 @@ namespace Marketing.Tests.VideoTimeline
             string file = Path.GetTempFileName(), picture = Path.ChangeExtension(Path.GetTempFileName(), ".png");
             TracksSource source = NewProject(file, picture);
             string images = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            List<string> scripts = source.Source2JavaScript(Frame(source), false, false, true, images, "img/", true, false, images, "snd/", "wowza", false);
+            AnimatorTrackItem animator = new AnimatorTrackItem();
+            animator.Cad.Layers[0].AddShape(new MediaEllipseShape(new PointReal(0, 0), new PointReal(10, 5)) { RotationAngle = 12.5 });
+            source.Tracks[2].AddTrackItem(animator);
+            // Under a culture that writes a decimal comma the scripts still get a decimal point.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            List<string> scripts;
+            try { scripts = source.Source2JavaScript(Frame(source), false, false, true, images, "img/", true, false, images, "snd/", "wowza", false); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(3, scripts.Count);
             Assert.Contains("ImageTrackItem", scripts[2]);
             Assert.Contains("wowza", scripts[2]);
+            Assert.Contains("shape.rotationAngle = 12.5;", scripts[2]);
         }
     
         private static Bitmap Filled(Color color, int w, int h)
