@@ -35,8 +35,7 @@ namespace DirectShowLib { }
 namespace VideoTimeline.Html5Canvas { }
 
 // Namespaces of the 004 library (Lorbefen.BrimeNia) that 007's using lines name and that 004 does
-// not declare yet. 007 takes no type from them; the empty declarations only let the using lines
-// resolve, and they can go once 004 declares these namespaces.
+// not declare. 007 takes no type from them; the empty declarations let the using lines resolve.
 namespace Lorbefen.BrimeNia.WinForms.Actions { }
 namespace Lorbefen.BrimeNia.WinForms.Api { }
 namespace Lorbefen.BrimeNia.WinForms.Extensions { }

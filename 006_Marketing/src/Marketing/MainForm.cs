@@ -16,7 +16,7 @@ using Shared;
 namespace Marketing
 {
     /// <summary>
-    /// The program's main window (no file of the first commit holds it; written from its callers).
+    /// The program's main window, as its callers use it.
     /// It sets the folders on LauncherProgram, opens the application database, loads the uploader
     /// plug-ins, and its ribbon opens the program's forms.
     /// </summary>

@@ -1,6 +1,6 @@
 namespace Marketing.Properties
 {
-    /// <summary>The program's text resources (the first commit ships no .resx; written from the callers).</summary>
+    /// <summary>The program's text resources, declared in code (there is no .resx), as the callers read them.</summary>
     internal static class Resources
     {
         /// <summary>The street view page FormStreetView fills: [Latitud], [Longitud], [FrameWidth], [FrameHeight].</summary>

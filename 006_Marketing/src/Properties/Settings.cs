@@ -2,7 +2,7 @@ using System.Configuration;
 
 namespace Marketing.Properties
 {
-    /// <summary>The program's application settings (the first commit ships no Settings.settings).
+    /// <summary>The program's application settings, declared in code (there is no Settings.settings).
     /// FormCreateVideo reads the renderer's command lines from it by name.</summary>
     internal sealed class Settings : ApplicationSettingsBase
     {

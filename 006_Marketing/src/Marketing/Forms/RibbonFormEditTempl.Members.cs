@@ -8,8 +8,8 @@ using Shared;
 
 namespace Marketing.Forms
 {
-    // The members of RibbonFormEditTempl that its own files call and no file of the first commit
-    // holds: the designer's fields, the constructor, EnterDialog and the three item handlers.
+    // Members of RibbonFormEditTempl that its other files call: the designer's fields, the
+    // constructor, EnterDialog and the three item handlers.
     public partial class RibbonFormEditTempl
     {
         private System.ComponentModel.IContainer components = null;

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 namespace Marketing.Map
 {
     /// <summary>
-    /// The two colour palettes ucColorMixer picks from (the first commit ships no palette images).
+    /// The two colour palettes ucColorMixer picks from, painted in code (there are no palette images).
     /// Each read paints a new 24bpp bitmap the size of the palette box, as a resource read would:
     /// colorpal1 runs the hues left to right, from white at the top through the full colour to
     /// black at the bottom; colorpal2 runs the hues from grey at the top to the full colour.

@@ -1,6 +1,6 @@
 namespace Marketing.Map
 {
-    // Members of MapMainForm that the map's dialogs call and no file of the first commit holds.
+    // Members of MapMainForm that the map's dialogs call.
     public partial class MapMainForm
     {
         /// <summary>Called as a map dialog closes: the map is repainted, so what the dialog changed shows.</summary>

@@ -2,7 +2,7 @@ using System;
 
 namespace Marketing.Video
 {
-    // A member of FormCreateVideo that its designer code wires and no file of the first commit holds.
+    // A member of FormCreateVideo that its designer code wires.
     public partial class FormCreateVideo
     {
         /// <summary>The Close button: stops a render that is still running, then closes the wizard.</summary>

@@ -1,7 +1,7 @@
 namespace Marketing.Workspaces
 {
-    // The designer part of FormFieldsGeneral (missing in the first commit): just the controls and
-    // fields its code uses, each editor under the name of the field the code binds to it.
+    // The designer part of FormFieldsGeneral: just the controls and fields its code uses, each
+    // editor under the name of the field the code binds to it.
     partial class FormFieldsGeneral
     {
         private System.ComponentModel.IContainer components = null;
