@@ -108,7 +108,7 @@ namespace Marketing.Tests.App
             return file;
         }
 
-        // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.2.cs:45:
+        // The group's item reaches EnterDialog, which stops at Frm_CreateHtml5CanvasMarketing.EnterDialog.cs:45:
         // Directory.GetFiles with the template file pattern, a hidden string read empty, which Mono
         // refuses (ArgumentException), so the dialog never shows. Past the
         // stop the test does what lines 58-88 would: lists the template (58-65), sets OutputRoot (68)

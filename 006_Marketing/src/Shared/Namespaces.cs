@@ -1,4 +1,4 @@
-// Namespaces the start files name in using lines (LauncherProgram.cs, Enums.cs, Frm_CreateHtml5CanvasMarketing.2.cs) whose classes no
+// Namespaces the start files name in using lines (LauncherProgram.cs, Enums.cs, Frm_CreateHtml5CanvasMarketing.EnterDialog.cs) whose classes no
 // file uses: declared here so the usings resolve. VideoTimeline.Classes.Defaults is only aliased.
 namespace Controller { class NamespaceHolder { } }
 namespace MapPrimitives { class NamespaceHolder { } }
