@@ -6,18 +6,18 @@ namespace Marketing.Workspaces
     {
         private System.ComponentModel.IContainer components = null;
         private Shared.ColorMixerDialogHelper formDataSource;
-        private DevExpress.Xpo.UnitOfWork unitOfWork3;
-        private string textValue1, textValue2, textValue3, textValue4, textValue5;
+        private DevExpress.Xpo.UnitOfWork unitOfWork;
+        private string imagePath, imagesFolder, photoId, messageText, messageCaption;
         private System.Windows.Forms.BindingSource bindingSource;
-        private DevExpress.XtraEditors.CheckEdit textEdit1, textEdit2, textEdit3, textEdit4, textEdit5, textEdit6, textEdit7, textEdit8,
-            textEdit9, textEdit10, textEdit11, textEdit12, textEdit13, textEdit14, textEdit15, textEdit16, textEdit17, textEdit18,
-            textEdit19, textEdit20, textEdit21, textEdit22;
-        private DevExpress.XtraEditors.CheckEdit pictureEdit;
-        private DevExpress.XtraEditors.CheckEdit memoEdit1, memoEdit2, memoEdit3;
-        private DevExpress.XtraEditors.CheckEdit spinEdit;
-        private DevExpress.XtraEditors.CheckEdit checkEdit1, checkEdit2, checkEdit3, checkEdit4;
-        private DevExpress.XtraEditors.CheckEdit comboBoxEdit;
-        private DevExpress.XtraEditors.CheckEdit radioGroup1, radioGroup2;
+        private DevExpress.XtraEditors.CheckEdit chkLawyers, chkAddress, chkSlogan, chkName, chkDescription, chkAttention, chkContact, chkCellphone,
+            chkBusiness, chkEmail, chkFacebook, chkTuenti, chkDigg, chkDelicius, chkTumblIr, chkFriendFeed, chkVirb, chkLickr,
+            chkGibbon, chkPinterest, chkYoutube, chkTwitter;
+        private DevExpress.XtraEditors.CheckEdit chkImage;
+        private DevExpress.XtraEditors.CheckEdit chkPhoneNumber, chkStumbleupon, chkViadeo;
+        private DevExpress.XtraEditors.CheckEdit chkWebPage;
+        private DevExpress.XtraEditors.CheckEdit chkGooglePlus, chkAboutMe, chkIdentica, chkBadoo;
+        private DevExpress.XtraEditors.CheckEdit chkInstagram;
+        private DevExpress.XtraEditors.CheckEdit chkVimeo, chkLinkedIn;
         private DevExpress.XtraEditors.ListBoxControl listBoxControl1, fontSourceList;
 
         public FormFieldsGeneral()
@@ -38,25 +38,25 @@ namespace Marketing.Workspaces
         {
             this.components = new System.ComponentModel.Container();
             this.bindingSource = new System.Windows.Forms.BindingSource(this.components);
-            this.textEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit2 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit3 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit4 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit5 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit6 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit7 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit8 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit9 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit10 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit11 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit12 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit13 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit14 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit15 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit16 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit17 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit18 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit19 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit20 = new DevExpress.XtraEditors.CheckEdit();
-            this.textEdit21 = new DevExpress.XtraEditors.CheckEdit(); this.textEdit22 = new DevExpress.XtraEditors.CheckEdit();
-            this.pictureEdit = new DevExpress.XtraEditors.CheckEdit();
-            this.memoEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.memoEdit2 = new DevExpress.XtraEditors.CheckEdit();
-            this.memoEdit3 = new DevExpress.XtraEditors.CheckEdit();
-            this.spinEdit = new DevExpress.XtraEditors.CheckEdit();
-            this.checkEdit1 = new DevExpress.XtraEditors.CheckEdit(); this.checkEdit2 = new DevExpress.XtraEditors.CheckEdit();
-            this.checkEdit3 = new DevExpress.XtraEditors.CheckEdit(); this.checkEdit4 = new DevExpress.XtraEditors.CheckEdit();
-            this.comboBoxEdit = new DevExpress.XtraEditors.CheckEdit();
-            this.radioGroup1 = new DevExpress.XtraEditors.CheckEdit(); this.radioGroup2 = new DevExpress.XtraEditors.CheckEdit();
+            this.chkLawyers = new DevExpress.XtraEditors.CheckEdit(); this.chkAddress = new DevExpress.XtraEditors.CheckEdit();
+            this.chkSlogan = new DevExpress.XtraEditors.CheckEdit(); this.chkName = new DevExpress.XtraEditors.CheckEdit();
+            this.chkDescription = new DevExpress.XtraEditors.CheckEdit(); this.chkAttention = new DevExpress.XtraEditors.CheckEdit();
+            this.chkContact = new DevExpress.XtraEditors.CheckEdit(); this.chkCellphone = new DevExpress.XtraEditors.CheckEdit();
+            this.chkBusiness = new DevExpress.XtraEditors.CheckEdit(); this.chkEmail = new DevExpress.XtraEditors.CheckEdit();
+            this.chkFacebook = new DevExpress.XtraEditors.CheckEdit(); this.chkTuenti = new DevExpress.XtraEditors.CheckEdit();
+            this.chkDigg = new DevExpress.XtraEditors.CheckEdit(); this.chkDelicius = new DevExpress.XtraEditors.CheckEdit();
+            this.chkTumblIr = new DevExpress.XtraEditors.CheckEdit(); this.chkFriendFeed = new DevExpress.XtraEditors.CheckEdit();
+            this.chkVirb = new DevExpress.XtraEditors.CheckEdit(); this.chkLickr = new DevExpress.XtraEditors.CheckEdit();
+            this.chkGibbon = new DevExpress.XtraEditors.CheckEdit(); this.chkPinterest = new DevExpress.XtraEditors.CheckEdit();
+            this.chkYoutube = new DevExpress.XtraEditors.CheckEdit(); this.chkTwitter = new DevExpress.XtraEditors.CheckEdit();
+            this.chkImage = new DevExpress.XtraEditors.CheckEdit();
+            this.chkPhoneNumber = new DevExpress.XtraEditors.CheckEdit(); this.chkStumbleupon = new DevExpress.XtraEditors.CheckEdit();
+            this.chkViadeo = new DevExpress.XtraEditors.CheckEdit();
+            this.chkWebPage = new DevExpress.XtraEditors.CheckEdit();
+            this.chkGooglePlus = new DevExpress.XtraEditors.CheckEdit(); this.chkAboutMe = new DevExpress.XtraEditors.CheckEdit();
+            this.chkIdentica = new DevExpress.XtraEditors.CheckEdit(); this.chkBadoo = new DevExpress.XtraEditors.CheckEdit();
+            this.chkInstagram = new DevExpress.XtraEditors.CheckEdit();
+            this.chkVimeo = new DevExpress.XtraEditors.CheckEdit(); this.chkLinkedIn = new DevExpress.XtraEditors.CheckEdit();
             this.listBoxControl1 = new DevExpress.XtraEditors.ListBoxControl();
             this.fontSourceList = new DevExpress.XtraEditors.ListBoxControl();
             var fields = new System.Windows.Forms.TableLayoutPanel { Dock = System.Windows.Forms.DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
@@ -71,10 +71,10 @@ namespace Marketing.Workspaces
                 "Contact", "Cellphone", "Email", "WebPage", "Facebook", "GooglePlus", "Twitter", "Youtube", "Instagram", "Pinterest",
                 "Gibbon", "Lickr", "LinkedIn", "Vimeo", "Stumbleupon", "Viadeo", "TumblIr", "Delicius", "Digg", "Tuenti", "FriendFeed",
                 "Identica", "AboutMe", "Badoo", "Virb", "Photo service", "Video service" };
-            System.Windows.Forms.Control[] editors = { textEdit9, pictureEdit, textEdit1, textEdit4, textEdit6, textEdit5, textEdit3, textEdit2,
-                memoEdit1, textEdit7, textEdit8, textEdit10, spinEdit, textEdit11, checkEdit1, textEdit22, textEdit21, comboBoxEdit, textEdit20,
-                textEdit19, textEdit18, radioGroup2, radioGroup1, memoEdit2, memoEdit3, textEdit15, textEdit14, textEdit13, textEdit12,
-                textEdit16, checkEdit3, checkEdit2, checkEdit4, textEdit17, listBoxControl1, fontSourceList };
+            System.Windows.Forms.Control[] editors = { chkBusiness, chkImage, chkLawyers, chkName, chkAttention, chkDescription, chkSlogan, chkAddress,
+                chkPhoneNumber, chkContact, chkCellphone, chkEmail, chkWebPage, chkFacebook, chkGooglePlus, chkTwitter, chkYoutube, chkInstagram, chkPinterest,
+                chkGibbon, chkLickr, chkLinkedIn, chkVimeo, chkStumbleupon, chkViadeo, chkTumblIr, chkDelicius, chkDigg, chkTuenti,
+                chkFriendFeed, chkIdentica, chkAboutMe, chkBadoo, chkVirb, listBoxControl1, fontSourceList };
             for (int i = 0; i < editors.Length; i++)
             {
                 editors[i].Width = 300;
@@ -82,8 +82,8 @@ namespace Marketing.Workspaces
                 fields.Controls.Add(editors[i], 1, i);
             }
             this.listBoxControl1.Height = this.fontSourceList.Height = 80;
-            this.listBoxControl1.DrawItem += new DevExpress.XtraEditors.ListBoxDrawItemEventHandler(this.DrawUploaderItem);
-            this.fontSourceList.DrawItem += new DevExpress.XtraEditors.ListBoxDrawItemEventHandler(this.DrawUploaderItem2);
+            this.listBoxControl1.DrawItem += new DevExpress.XtraEditors.ListBoxDrawItemEventHandler(this.DrawPhotoUploaderItem);
+            this.fontSourceList.DrawItem += new DevExpress.XtraEditors.ListBoxDrawItemEventHandler(this.DrawVideoUploaderItem);
             btnUploadLogo.Click += new System.EventHandler(this.UploadPhotoToService);
             linkServices.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.HandleLinkClicked);
             buttons.Controls.AddRange(new System.Windows.Forms.Control[] { btnCancel, btnOk, btnUploadLogo, linkServices });

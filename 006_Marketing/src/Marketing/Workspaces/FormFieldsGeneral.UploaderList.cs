@@ -2,7 +2,7 @@ namespace Marketing.Workspaces
 {
     public partial class FormFieldsGeneral : DevExpress.XtraEditors.XtraForm
     {
-        private void DrawUploaderItem(object sender, DevExpress.XtraEditors.ListBoxDrawItemEventArgs e) {
+        private void DrawPhotoUploaderItem(object sender, DevExpress.XtraEditors.ListBoxDrawItemEventArgs e) {
             MediaUploader.IMediaUploader item;
             // A negative index means there is no item to draw.
             if (e.Index < 0) {

@@ -21,16 +21,16 @@ namespace Marketing.Workspaces
 
             formDataSource = new ColorMixerDialogHelper(this, true);
 
-            unitOfWork3 = new UnitOfWork(AppDatabase.Database.DataLayer);
+            unitOfWork = new UnitOfWork(AppDatabase.Database.DataLayer);
 
             // The profile is kept as the single row with Oid 1. It is created and committed here
             // so every later step can assume it exists.
-            GeneralInformation GI = unitOfWork3.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
-            if (GI == null)
+            GeneralInformation generalInfo = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
+            if (generalInfo == null)
             {
-                GI =new  GeneralInformation(unitOfWork3);
-                GI.Save();
-                unitOfWork3.CommitChanges();
+                generalInfo =new  GeneralInformation(unitOfWork);
+                generalInfo.Save();
+                unitOfWork.CommitChanges();
             }
 
             int i = 0;
@@ -58,7 +58,7 @@ namespace Marketing.Workspaces
                 string[] parts =   Convert.ToString(value).Split(new char[] { ' ', ',', '.', ':', '\t' });
                 string name = parts[0].Replace("Uploader", "");
 
-                if (string.Compare(GI.ServiceVideo, name, true) == 0)
+                if (string.Compare(generalInfo.ServiceVideo, name, true) == 0)
                 {
                     fontSourceList.SelectedIndex = i;
                 }
@@ -71,78 +71,78 @@ namespace Marketing.Workspaces
                 string[] parts = Convert.ToString(value).Split(new char[] { ' ', ',', '.', ':', '\t' });
                 string name = parts[0].Replace("Uploader", "");
 
-                if (string.Compare(GI.ServicePhoto, name, true) == 0)
+                if (string.Compare(generalInfo.ServicePhoto, name, true) == 0)
                 {
                     listBoxControl1.SelectedIndex = i;
                 }
                 i++;
             }
 
-            XPCollection<GeneralInformation> GeneralInformation1 = new XPCollection<GeneralInformation>(unitOfWork3);
+            XPCollection<GeneralInformation> generalInfoRows = new XPCollection<GeneralInformation>(unitOfWork);
             try
             {
-                this.textEdit9.DataBindings.Add("Checked", this.bindingSource, "Business", true);
-                this.pictureEdit.DataBindings.Add("Checked", this.bindingSource, "Image", true);
-                this.textEdit1.DataBindings.Add("Checked", this.bindingSource, "Lawyers", true);
-                this.textEdit4.DataBindings.Add("Checked", this.bindingSource, "Name", true);
-                this.textEdit6.DataBindings.Add("Checked", this.bindingSource, "Attention", true);
-                this.textEdit5.DataBindings.Add("Checked", this.bindingSource, "Description", true);
-                this.textEdit3.DataBindings.Add("Checked", this.bindingSource, "Slogan", true);
-                this.textEdit2.DataBindings.Add("Checked", this.bindingSource, "Address", true);
-                this.memoEdit1.DataBindings.Add("Checked", this.bindingSource, "PhoneNumber", true);
-                this.textEdit7.DataBindings.Add("Checked", this.bindingSource, "Contact", true);
-                this.textEdit8.DataBindings.Add("Checked", this.bindingSource, "Cellphone", true);
-                this.textEdit10.DataBindings.Add("Checked", this.bindingSource, "Email", true);
-                this.spinEdit.DataBindings.Add("Checked", this.bindingSource, "WebPage", true);
-                this.textEdit11.DataBindings.Add("Checked", this.bindingSource, "Facebook", true);
-                this.checkEdit1.DataBindings.Add("Checked", this.bindingSource, "GooglePlus", true);
-                this.textEdit22.DataBindings.Add("Checked", this.bindingSource, "Twitter", true);
-                this.textEdit21.DataBindings.Add("Checked", this.bindingSource, "Youtube", true);
-                this.comboBoxEdit.DataBindings.Add("Checked", this.bindingSource, "Instagram", true);
-                this.textEdit20.DataBindings.Add("Checked", this.bindingSource, "Pinterest", true);
-                this.textEdit19.DataBindings.Add("Checked", this.bindingSource, "Gibbon", true);
-                this.textEdit18.DataBindings.Add("Checked", this.bindingSource, "Lickr", true);
-                this.radioGroup2.DataBindings.Add("Checked", this.bindingSource, "LinkedIn", true);
-                this.radioGroup1.DataBindings.Add("Checked", this.bindingSource, "Vimeo", true);
-                this.memoEdit2.DataBindings.Add("Checked", this.bindingSource, "Stumbleupon", true);
-                this.memoEdit3.DataBindings.Add("Checked", this.bindingSource, "Viadeo", true);
-                this.textEdit15.DataBindings.Add("Checked", this.bindingSource, "TumblIr", true);
-                this.textEdit14.DataBindings.Add("Checked", this.bindingSource, "Delicius", true);
-                this.textEdit13.DataBindings.Add("Checked", this.bindingSource, "Digg", true);
-                this.textEdit12.DataBindings.Add("Checked", this.bindingSource, "Tuenti", true);
-                this.textEdit16.DataBindings.Add("Checked", this.bindingSource, "FriendFeed", true);
-                this.checkEdit3.DataBindings.Add("Checked", this.bindingSource, "Identica", true);
-                this.checkEdit2.DataBindings.Add("Checked", this.bindingSource, "AboutMe", true);
-                this.checkEdit4.DataBindings.Add("Checked", this.bindingSource, "Badoo", true);
-                this.textEdit17.DataBindings.Add("Checked", this.bindingSource, "Virb", true);
-                this.bindingSource.DataSource = GeneralInformation1;
+                this.chkBusiness.DataBindings.Add("Checked", this.bindingSource, "Business", true);
+                this.chkImage.DataBindings.Add("Checked", this.bindingSource, "Image", true);
+                this.chkLawyers.DataBindings.Add("Checked", this.bindingSource, "Lawyers", true);
+                this.chkName.DataBindings.Add("Checked", this.bindingSource, "Name", true);
+                this.chkAttention.DataBindings.Add("Checked", this.bindingSource, "Attention", true);
+                this.chkDescription.DataBindings.Add("Checked", this.bindingSource, "Description", true);
+                this.chkSlogan.DataBindings.Add("Checked", this.bindingSource, "Slogan", true);
+                this.chkAddress.DataBindings.Add("Checked", this.bindingSource, "Address", true);
+                this.chkPhoneNumber.DataBindings.Add("Checked", this.bindingSource, "PhoneNumber", true);
+                this.chkContact.DataBindings.Add("Checked", this.bindingSource, "Contact", true);
+                this.chkCellphone.DataBindings.Add("Checked", this.bindingSource, "Cellphone", true);
+                this.chkEmail.DataBindings.Add("Checked", this.bindingSource, "Email", true);
+                this.chkWebPage.DataBindings.Add("Checked", this.bindingSource, "WebPage", true);
+                this.chkFacebook.DataBindings.Add("Checked", this.bindingSource, "Facebook", true);
+                this.chkGooglePlus.DataBindings.Add("Checked", this.bindingSource, "GooglePlus", true);
+                this.chkTwitter.DataBindings.Add("Checked", this.bindingSource, "Twitter", true);
+                this.chkYoutube.DataBindings.Add("Checked", this.bindingSource, "Youtube", true);
+                this.chkInstagram.DataBindings.Add("Checked", this.bindingSource, "Instagram", true);
+                this.chkPinterest.DataBindings.Add("Checked", this.bindingSource, "Pinterest", true);
+                this.chkGibbon.DataBindings.Add("Checked", this.bindingSource, "Gibbon", true);
+                this.chkLickr.DataBindings.Add("Checked", this.bindingSource, "Lickr", true);
+                this.chkLinkedIn.DataBindings.Add("Checked", this.bindingSource, "LinkedIn", true);
+                this.chkVimeo.DataBindings.Add("Checked", this.bindingSource, "Vimeo", true);
+                this.chkStumbleupon.DataBindings.Add("Checked", this.bindingSource, "Stumbleupon", true);
+                this.chkViadeo.DataBindings.Add("Checked", this.bindingSource, "Viadeo", true);
+                this.chkTumblIr.DataBindings.Add("Checked", this.bindingSource, "TumblIr", true);
+                this.chkDelicius.DataBindings.Add("Checked", this.bindingSource, "Delicius", true);
+                this.chkDigg.DataBindings.Add("Checked", this.bindingSource, "Digg", true);
+                this.chkTuenti.DataBindings.Add("Checked", this.bindingSource, "Tuenti", true);
+                this.chkFriendFeed.DataBindings.Add("Checked", this.bindingSource, "FriendFeed", true);
+                this.chkIdentica.DataBindings.Add("Checked", this.bindingSource, "Identica", true);
+                this.chkAboutMe.DataBindings.Add("Checked", this.bindingSource, "AboutMe", true);
+                this.chkBadoo.DataBindings.Add("Checked", this.bindingSource, "Badoo", true);
+                this.chkVirb.DataBindings.Add("Checked", this.bindingSource, "Virb", true);
+                this.bindingSource.DataSource = generalInfoRows;
 
                 // Cancel rolls back any open transaction. Only OK persists the edits and the
                 // chosen services.
                 if (this.ShowDialog() != DialogResult.OK)
                 {
-                    if (unitOfWork3.InTransaction)
-                        unitOfWork3.RollbackTransaction();
+                    if (unitOfWork.InTransaction)
+                        unitOfWork.RollbackTransaction();
                 }
                 else
                 {
-                    if (unitOfWork3.InTransaction)
+                    if (unitOfWork.InTransaction)
                     {
-                        unitOfWork3.CommitChanges();
+                        unitOfWork.CommitChanges();
                     }
 
                     // The names are derived with the same split-and-strip rule used for
                     // preselecting, so a saved name reselects the same entry next time.
                     string[] parts = Convert.ToString(fontSourceList.SelectedValue).Split(new char[] { ' ', ',', '.', ':', '\t' });
-                    string name1 = parts[0].Replace("Uploader", "");
+                    string videoServiceName = parts[0].Replace("Uploader", "");
 
-                    string[] parts1 = Convert.ToString(listBoxControl1.SelectedValue).Split(new char[] { ' ', ',', '.', ':', '\t' });
-                    string name2 = parts1[0].Replace("Uploader", "");
+                    string[] photoParts = Convert.ToString(listBoxControl1.SelectedValue).Split(new char[] { ' ', ',', '.', ':', '\t' });
+                    string photoServiceName = photoParts[0].Replace("Uploader", "");
 
-                    GI.ServicePhoto = name2;
-                    GI.ServiceVideo = name1;
-                    GI.Save();
-                    unitOfWork3.CommitChanges();
+                    generalInfo.ServicePhoto = photoServiceName;
+                    generalInfo.ServiceVideo = videoServiceName;
+                    generalInfo.Save();
+                    unitOfWork.CommitChanges();
                 }
 
 
@@ -150,7 +150,7 @@ namespace Marketing.Workspaces
             finally
             {
                 // The collection is disposed whether the dialog is accepted, cancelled or throws.
-                if (GeneralInformation1 != null) GeneralInformation1.Dispose();
+                if (generalInfoRows != null) generalInfoRows.Dispose();
             }
 
 
@@ -158,19 +158,19 @@ namespace Marketing.Workspaces
 
         private void InitializePhotoFolder(object sender, EventArgs e)
         {
-            XPCollection<GeneralInformation> GeiInfo = new XPCollection<GeneralInformation>(unitOfWork3);
+            XPCollection<GeneralInformation> GeiInfo = new XPCollection<GeneralInformation>(unitOfWork);
             // Same single-row guarantee as in EnterDialog, so the row exists before the images
             // folder path is set.
-            GeneralInformation GI = unitOfWork3.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
-            if (GI == null)
+            GeneralInformation generalInfo = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
+            if (generalInfo == null)
             {
-                GI = new GeneralInformation(unitOfWork3);
-                GI.Save();
-                unitOfWork3.CommitChanges();
+                generalInfo = new GeneralInformation(unitOfWork);
+                generalInfo.Save();
+                unitOfWork.CommitChanges();
             }
             // The trailing separator is needed because CreateFileImage appends the file name by
             // plain concatenation, for example "...\Newsletter\Content\Images\" + "Image457.png".
-            textValue2 = System.IO.Path.Combine(LauncherProgram.ExportFolder, @"Newsletter\Content\Images") + System.IO.Path.DirectorySeparatorChar;
+            imagesFolder = System.IO.Path.Combine(LauncherProgram.ExportFolder, @"Newsletter\Content\Images") + System.IO.Path.DirectorySeparatorChar;
             //generar la ruta de las imagenes 
 
         }
@@ -185,16 +185,16 @@ namespace Marketing.Workspaces
         {
             string urlPhoto = null;
 
-            textValue5 = "Pregunta";
-            textValue4 = "¿Está seguro que desea sustituir el logo de su empresa actual por este? El cambio será global.";
+            messageCaption = "Pregunta";
+            messageText = "¿Está seguro que desea sustituir el logo de su empresa actual por este? El cambio será global.";
 
             bool bResult = false;
 
             // Cancel is the default button, so pressing Enter does not replace the logo.
-            if (XtraMessageBox.Show(textValue4, textValue5, System.Windows.Forms.MessageBoxButtons.OKCancel,
+            if (XtraMessageBox.Show(messageText, messageCaption, System.Windows.Forms.MessageBoxButtons.OKCancel,
             System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.OK)
             {
-                GeneralInformation GI = unitOfWork3.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
+                GeneralInformation generalInfo = unitOfWork.FindObject<GeneralInformation>(CriteriaOperator.Parse("Oid = 1"));
                 Random random = new Random();//es para que genere cualquier numero
                 // The upper bound of Next is exclusive, so the suffix runs from 100 to 998 and the
                 // file is named like "Image457.png". Two uploads can draw the same number.
@@ -204,42 +204,42 @@ namespace Marketing.Workspaces
                 {
                     // With no stored logo, the user is told and the method returns without
                     // contacting any service or committing.
-                    if (GI.Photo != null)
+                    if (generalInfo.Photo != null)
                     {
-                        textValue1 = CreateFileImage(GI.Photo, "Image" + randomNumber.ToString());
+                        imagePath = CreateFileImage(generalInfo.Photo, "Image" + randomNumber.ToString());
                         //Enviar la imagen al servidor
                         foreach (MediaUploader.IMediaUploader service in LauncherProgram.MainWindow.Uploaders)
                         {
                             // Only an uploader whose UploaderID equals the stored ServicePhoto
                             // exactly, case included, receives the file.
-                            if (service.UploaderID == GI.ServicePhoto)
+                            if (service.UploaderID == generalInfo.ServicePhoto)
                             {
 
-                                bResult = service.UploadPhoto(textValue1, Convert.ToString(GI.Name), "https://maps.google.com/maps?q=", Convert.ToString(GI.Slogan), true, ref textValue3, ref urlPhoto);
+                                bResult = service.UploadPhoto(imagePath, Convert.ToString(generalInfo.Name), "https://maps.google.com/maps?q=", Convert.ToString(generalInfo.Slogan), true, ref photoId, ref urlPhoto);
                                 // PhotoID and URLPhoto take what the call left in the ref
                                 // arguments only when bResult reports success.
                                 if (bResult)
                                 {
-                                    GI.PhotoID = textValue3;
-                                    GI.URLPhoto = urlPhoto;
+                                    generalInfo.PhotoID = photoId;
+                                    generalInfo.URLPhoto = urlPhoto;
                                 }
                             }
                         }
                     }
                     else
                     {
-                        textValue4 = "Esta firma no tiene ninguna imagen";
+                        messageText = "Esta firma no tiene ninguna imagen";
 
-                        DialogResult result = XtraMessageBox.Show(textValue4);
+                        DialogResult result = XtraMessageBox.Show(messageText);
                         return;
                     }
 
 
                     // The commit happens only when a transaction is open. Errors from saving or
                     // uploading are shown in a message box instead of propagating.
-                    if (unitOfWork3.InTransaction)
+                    if (unitOfWork.InTransaction)
                     {
-                        unitOfWork3.CommitChanges();
+                        unitOfWork.CommitChanges();
                     }
                 }
                 catch (Exception ex)
@@ -255,12 +255,12 @@ namespace Marketing.Workspaces
             using (MemoryStream ms = new MemoryStream(byteArrayIn))
             using (System.Drawing.Image returnImage = System.Drawing.Image.FromStream(ms))
             {
-                // textValue1 also keeps the last written path as form state, which the upload
+                // imagePath also keeps the last written path as form state, which the upload
                 // handler reads.
-                textValue1 = textValue2 + nameImg + ".png";//Obteniendo la url de donde se guardara la image y ponyendole la extencion y el nobre de la image.
-                returnImage.Save(textValue1, System.Drawing.Imaging.ImageFormat.Png); //Guardar la ampliacion seleccionada.
+                imagePath = imagesFolder + nameImg + ".png";//Obteniendo la url de donde se guardara la image y ponyendole la extencion y el nobre de la image.
+                returnImage.Save(imagePath, System.Drawing.Imaging.ImageFormat.Png); //Guardar la ampliacion seleccionada.
             }
-            return textValue1;
+            return imagePath;
         }
 
         /// <summary>
@@ -271,9 +271,9 @@ namespace Marketing.Workspaces
         public string CreateFileImage(Image image, string nameImg)
         {
 
-            textValue1 = textValue2 + nameImg + ".png";//Obteniendo la url de donde se guardara la image y ponyendole la extencion y el nobre de la image.
-            image.Save(textValue1, System.Drawing.Imaging.ImageFormat.Png); //Guardar la ampliacion seleccionada.
-            return textValue1;
+            imagePath = imagesFolder + nameImg + ".png";//Obteniendo la url de donde se guardara la image y ponyendole la extencion y el nobre de la image.
+            image.Save(imagePath, System.Drawing.Imaging.ImageFormat.Png); //Guardar la ampliacion seleccionada.
+            return imagePath;
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace Marketing.Workspaces
             }
         }
 
-        private void DrawUploaderItem2(object sender, DevExpress.XtraEditors.ListBoxDrawItemEventArgs e)
+        private void DrawVideoUploaderItem(object sender, DevExpress.XtraEditors.ListBoxDrawItemEventArgs e)
         {
             // A negative index arrives when there is no item to draw, such as in an empty list.
             if (e.Index < 0)
