@@ -440,7 +440,7 @@ namespace Marketing.Map {
             moving4 = false;
         }
 
-        private void num_EditValueChanged(object sender, EventArgs e)
+        private void RgbEdit_EditValueChanged(object sender, EventArgs e)
         {
             // Changes made by this code are ignored; only user edits convert.
             if (bInitializing) return;
@@ -467,7 +467,7 @@ namespace Marketing.Map {
             }
         }
         
-        private void num_EditValueChanged2(object sender, EventArgs e)
+        private void HslEdit_EditValueChanged(object sender, EventArgs e)
         {
             if (bInitializing) return;
             int iSpnIn;
@@ -838,7 +838,7 @@ namespace Marketing.Map {
             this.spnLum.Size = new Size(76, 20);
             this.spnLum.StyleController = this.layoutControl1;
             this.spnLum.TabIndex = 14;
-            this.spnLum.EditValueChanged += new EventHandler(this.num_EditValueChanged2);
+            this.spnLum.EditValueChanged += new EventHandler(this.HslEdit_EditValueChanged);
             // 
             // spnSat
             // 
@@ -853,7 +853,7 @@ namespace Marketing.Map {
             this.spnSat.Size = new Size(76, 20);
             this.spnSat.StyleController = this.layoutControl1;
             this.spnSat.TabIndex = 13;
-            this.spnSat.EditValueChanged += new EventHandler(this.num_EditValueChanged2);
+            this.spnSat.EditValueChanged += new EventHandler(this.HslEdit_EditValueChanged);
             // 
             // spnHue
             // 
@@ -868,7 +868,7 @@ namespace Marketing.Map {
             this.spnHue.Size = new Size(76, 20);
             this.spnHue.StyleController = this.layoutControl1;
             this.spnHue.TabIndex = 12;
-            this.spnHue.EditValueChanged += new EventHandler(this.num_EditValueChanged2);
+            this.spnHue.EditValueChanged += new EventHandler(this.HslEdit_EditValueChanged);
             // 
             // cboAlpha
             // 
@@ -883,7 +883,7 @@ namespace Marketing.Map {
             this.cboAlpha.Size = new Size(112, 20);
             this.cboAlpha.StyleController = this.layoutControl1;
             this.cboAlpha.TabIndex = 25;
-            this.cboAlpha.EditValueChanged += new EventHandler(this.num_EditValueChanged);
+            this.cboAlpha.EditValueChanged += new EventHandler(this.RgbEdit_EditValueChanged);
             // 
             // spnBlu
             // 
@@ -898,7 +898,7 @@ namespace Marketing.Map {
             this.spnBlu.Size = new Size(112, 20);
             this.spnBlu.StyleController = this.layoutControl1;
             this.spnBlu.TabIndex = 24;
-            this.spnBlu.EditValueChanged += new EventHandler(this.num_EditValueChanged);
+            this.spnBlu.EditValueChanged += new EventHandler(this.RgbEdit_EditValueChanged);
             // 
             // spnGre
             // 
@@ -913,7 +913,7 @@ namespace Marketing.Map {
             this.spnGre.Size = new Size(112, 20);
             this.spnGre.StyleController = this.layoutControl1;
             this.spnGre.TabIndex = 23;
-            this.spnGre.EditValueChanged += new EventHandler(this.num_EditValueChanged);
+            this.spnGre.EditValueChanged += new EventHandler(this.RgbEdit_EditValueChanged);
             // 
             // spnRed
             // 
@@ -928,7 +928,7 @@ namespace Marketing.Map {
             this.spnRed.Size = new Size(112, 20);
             this.spnRed.StyleController = this.layoutControl1;
             this.spnRed.TabIndex = 22;
-            this.spnRed.EditValueChanged += new EventHandler(this.num_EditValueChanged);
+            this.spnRed.EditValueChanged += new EventHandler(this.RgbEdit_EditValueChanged);
             // 
             // picPal1
             // 
