@@ -19,14 +19,14 @@ namespace Lorbefen.BrimeNia.Core
         /// <summary>
         /// Exposed through the Region property, which handlers may set.
         /// </summary>
-        private Region aj;
+        private Region _Region;
 
         public Layer Layer => _Layer;
         public int Oid => _Oid;
         public BaseShape Shape => _Shape;
         public Grapher Grapher => _Grapher;
         public Graphics Graphics => _Graphics;
-        public Region Region { get => aj; set => aj = value; }
+        public Region Region { get => _Region; set => _Region = value; }
         public ShapeDrawMode DrawMode => _DrawMode;
         public RectReal ClipArea => _ClipArea;
 
