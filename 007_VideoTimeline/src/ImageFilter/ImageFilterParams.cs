@@ -13,7 +13,7 @@ namespace VideoTimeline.ImageFilter
     public class ImageFilterParams : ICloneable
     {
         private string _Id = Utils.GetRandomString();
-        private Point at;
+        private Point _Position;
 
         protected virtual ImageFilterType GetFilterType()
         { return ImageFilterType.None; }
@@ -26,9 +26,9 @@ namespace VideoTimeline.ImageFilter
             writer.Write(headerInfo);
             // A flag byte comes before the id so an empty or null id is written as one byte with
             // no string, and loads back as an empty string.
-            byte ignoreId = (string.IsNullOrEmpty(_Id) == false) ? (byte)1 : (byte)0;
-            writer.Write(ignoreId);
-            if (ignoreId != 0) writer.Write(_Id);
+            byte hasId = (string.IsNullOrEmpty(_Id) == false) ? (byte)1 : (byte)0;
+            writer.Write(hasId);
+            if (hasId != 0) writer.Write(_Id);
             writer.Write(Position.X);
             writer.Write(Position.Y);
         }
@@ -65,8 +65,8 @@ namespace VideoTimeline.ImageFilter
 
         public Point Position
         {
-            get { return at; }
-            set { at = value; }
+            get { return _Position; }
+            set { _Position = value; }
         }
 
         /// <summary>
