@@ -18,7 +18,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
     {
         private RectReal _PivotView;
         private RectReal _InitialPivotView;
-        private string kf;
+        private string _InitialZoomShapeName;
         List<SequenceItem> _Sequence = new List<SequenceItem>();
         List<SequenceWorkable> _Workable = new List<SequenceWorkable>(); 
 
@@ -50,7 +50,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
             return bref;
         }
 
-        public string InitialZoomShapeName { get => kf; set => kf = value; }
+        public string InitialZoomShapeName { get => _InitialZoomShapeName; set => _InitialZoomShapeName = value; }
 
         public List<SequenceItem> Sequence { get { return _Sequence; } }
 
