@@ -1187,7 +1187,7 @@ namespace Marketing.Forms
 
 
             //get local variables from thread arguments
-            var infoss = e.Argument as SendInfo;
+            var sendInfo = e.Argument as SendInfo;
 
             //init new unit of work
             uow = new UnitOfWork(AppDatabase.Database.DataLayer);
@@ -1216,7 +1216,7 @@ namespace Marketing.Forms
                 remitente = remitente.Replace(" ", "");
                 remitente = remitente.Replace("-", "");
 
-                usersactionsCount = infoss.UsersIds.Count;
+                usersactionsCount = sendInfo.UsersIds.Count;
 
 
                 // The progress bar's Maximum was set in the click handler from usersactionsCount,
@@ -1224,12 +1224,12 @@ namespace Marketing.Forms
                 // makes the UI thread copy the count set just above into Maximum before any step
                 // is made.
                 this.backgroundWorker1.ReportProgress(-1);
-                for (int i = 0; i < infoss.UsersIds.Count; i++)
+                for (int i = 0; i < sendInfo.UsersIds.Count; i++)
                 {
                     //check if we have a valid user id
-                    var user1 = this.uowWizard.GetObjectByKey<MarketingBO.Customer>(infoss.UsersIds[i]);
+                    var customer = this.uowWizard.GetObjectByKey<MarketingBO.Customer>(sendInfo.UsersIds[i]);
                     // Customers that can no longer be loaded are skipped without a progress step.
-                    if (user1 == null)
+                    if (customer == null)
                         continue;
 
 
@@ -1248,7 +1248,7 @@ namespace Marketing.Forms
                     {
 
 
-                        string message1 = campaign.MessageSMS;
+                        string smsText = campaign.MessageSMS;
 
                         //pausar si usuario detiene la descarga con el boton cancelar
                         //se envia cancelar desde el cliente
@@ -1257,193 +1257,193 @@ namespace Marketing.Forms
                             break;
                         }
 
-                        var user2 = this.uowWizard.GetObjectByKey<MarketingBO.Customer>(infoss.UsersIds[i]);
+                        var recipient = this.uowWizard.GetObjectByKey<MarketingBO.Customer>(sendInfo.UsersIds[i]);
                         //REMPLANZOS
-                        if (message1 != string.Empty)
+                        if (smsText != string.Empty)
                         {
-                            if (message1.Contains(StringResources.ReadString(67822)))
+                            if (smsText.Contains(StringResources.ReadString(67822)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67822), globalConfiguration.Name);
+                                smsText = smsText.Replace(StringResources.ReadString(67822), globalConfiguration.Name);
                             }
-                            if (message1.Contains(StringResources.ReadString(67851)))
+                            if (smsText.Contains(StringResources.ReadString(67851)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67851), globalConfiguration.Address);
+                                smsText = smsText.Replace(StringResources.ReadString(67851), globalConfiguration.Address);
                             }
-                            if (message1.Contains(StringResources.ReadString(67886)))
+                            if (smsText.Contains(StringResources.ReadString(67886)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67886), globalConfiguration.City);
+                                smsText = smsText.Replace(StringResources.ReadString(67886), globalConfiguration.City);
                             }
-                            if (message1.Contains(StringResources.ReadString(67915)))
+                            if (smsText.Contains(StringResources.ReadString(67915)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67915), globalConfiguration.State);
+                                smsText = smsText.Replace(StringResources.ReadString(67915), globalConfiguration.State);
                             }
-                            if (message1.Contains(StringResources.ReadString(67946)))
+                            if (smsText.Contains(StringResources.ReadString(67946)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67946), globalConfiguration.PhoneContact.ToString());
+                                smsText = smsText.Replace(StringResources.ReadString(67946), globalConfiguration.PhoneContact.ToString());
                             }
-                            if (message1.Contains(StringResources.ReadString(67991)))
+                            if (smsText.Contains(StringResources.ReadString(67991)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(67991), globalConfiguration.NameContact);
+                                smsText = smsText.Replace(StringResources.ReadString(67991), globalConfiguration.NameContact);
                             }
-                            if (message1.Contains(StringResources.ReadString(68034)))
+                            if (smsText.Contains(StringResources.ReadString(68034)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68034), globalConfiguration.Slogan);
+                                smsText = smsText.Replace(StringResources.ReadString(68034), globalConfiguration.Slogan);
                             }
-                            if (message1.Contains(StringResources.ReadString(68067)))
+                            if (smsText.Contains(StringResources.ReadString(68067)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68067), globalConfiguration.Email);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68098)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68098), user2.UserId);
+                                smsText = smsText.Replace(StringResources.ReadString(68067), globalConfiguration.Email);
                             }
 
-
-                            if (message1.Contains(StringResources.ReadString(68125)))
+                            if (smsText.Contains(StringResources.ReadString(68098)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68125), user2.GroupName);
+                                smsText = smsText.Replace(StringResources.ReadString(68098), recipient.UserId);
                             }
 
 
-                            if (message1.Contains(StringResources.ReadString(68168)))
+                            if (smsText.Contains(StringResources.ReadString(68125)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68168), user2.GroupDescription);
-                            }
-                            if (message1.Contains(StringResources.ReadString(68225)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68225), user2.Name);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68256)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68256), user2.LastName);
+                                smsText = smsText.Replace(StringResources.ReadString(68125), recipient.GroupName);
                             }
 
 
-                            if (message1.Contains(StringResources.ReadString(68295)))
+                            if (smsText.Contains(StringResources.ReadString(68168)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68295), user2.FullName);
+                                smsText = smsText.Replace(StringResources.ReadString(68168), recipient.GroupDescription);
+                            }
+                            if (smsText.Contains(StringResources.ReadString(68225)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68225), recipient.Name);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68256)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68256), recipient.LastName);
                             }
 
 
-                            if (message1.Contains(StringResources.ReadString(68334)))
+                            if (smsText.Contains(StringResources.ReadString(68295)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68334), user2.PostalCode.ToString());
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68377)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68377), user2.Email);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68410)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68410), user2.Address);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68447)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68447), user2.City);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68478)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68478), user2.State);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68511)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68511), user2.Age.ToString());
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68540)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68540), user2.Phone1);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68575)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68575), user2.Phone2);
-                            }
-
-                            if (message1.Contains(StringResources.ReadString(68610)))
-                            {
-                                message1 = message1.Replace(StringResources.ReadString(68610), user2.Fax);
+                                smsText = smsText.Replace(StringResources.ReadString(68295), recipient.FullName);
                             }
 
 
-                            if (message1.Contains(StringResources.ReadString(68639)))
+                            if (smsText.Contains(StringResources.ReadString(68334)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68639), user2.Cell);
+                                smsText = smsText.Replace(StringResources.ReadString(68334), recipient.PostalCode.ToString());
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68680)))
+                            if (smsText.Contains(StringResources.ReadString(68377)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68680), user2.Profession);
+                                smsText = smsText.Replace(StringResources.ReadString(68377), recipient.Email);
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68713)))
+                            if (smsText.Contains(StringResources.ReadString(68410)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68713), user2.Gender);
+                                smsText = smsText.Replace(StringResources.ReadString(68410), recipient.Address);
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68748)))
+                            if (smsText.Contains(StringResources.ReadString(68447)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68447), recipient.City);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68478)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68478), recipient.State);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68511)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68511), recipient.Age.ToString());
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68540)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68540), recipient.Phone1);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68575)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68575), recipient.Phone2);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68610)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68610), recipient.Fax);
+                            }
+
+
+                            if (smsText.Contains(StringResources.ReadString(68639)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68639), recipient.Cell);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68680)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68680), recipient.Profession);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68713)))
+                            {
+                                smsText = smsText.Replace(StringResources.ReadString(68713), recipient.Gender);
+                            }
+
+                            if (smsText.Contains(StringResources.ReadString(68748)))
                             {
                                 // Dates in the message use the format from resource 50821, as do
                                 // the campaign start and end dates below.
-                                message1 = message1.Replace(StringResources.ReadString(68748), user2.RegistrationDate.ToString(StringResources.ReadString(50821)));
+                                smsText = smsText.Replace(StringResources.ReadString(68748), recipient.RegistrationDate.ToString(StringResources.ReadString(50821)));
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68803)))
+                            if (smsText.Contains(StringResources.ReadString(68803)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68803), campaign.Name);
+                                smsText = smsText.Replace(StringResources.ReadString(68803), campaign.Name);
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68834)))
+                            if (smsText.Contains(StringResources.ReadString(68834)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68834), campaign.Description);
+                                smsText = smsText.Replace(StringResources.ReadString(68834), campaign.Description);
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68879)))
+                            if (smsText.Contains(StringResources.ReadString(68879)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68879), campaign.DateStart.ToString(StringResources.ReadString(50821)));
+                                smsText = smsText.Replace(StringResources.ReadString(68879), campaign.DateStart.ToString(StringResources.ReadString(50821)));
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68920)))
+                            if (smsText.Contains(StringResources.ReadString(68920)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68920), campaign.DateEnd.ToString(StringResources.ReadString(50821)));
+                                smsText = smsText.Replace(StringResources.ReadString(68920), campaign.DateEnd.ToString(StringResources.ReadString(50821)));
                             }
 
 
-                            if (message1.Contains(StringResources.ReadString(68957)))
+                            if (smsText.Contains(StringResources.ReadString(68957)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68957), campaign.CampaignLimit.ToString());
+                                smsText = smsText.Replace(StringResources.ReadString(68957), campaign.CampaignLimit.ToString());
                             }
 
-                            if (message1.Contains(StringResources.ReadString(68990)))
+                            if (smsText.Contains(StringResources.ReadString(68990)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(68990), campaign.URLVideo);
+                                smsText = smsText.Replace(StringResources.ReadString(68990), campaign.URLVideo);
                             }
 
-                            if (message1.Contains(StringResources.ReadString(69031)))
+                            if (smsText.Contains(StringResources.ReadString(69031)))
                             {
-                                message1 = message1.Replace(StringResources.ReadString(69031), campaign.Html5CanvasRemoteWebPage);
+                                smsText = smsText.Replace(StringResources.ReadString(69031), campaign.Html5CanvasRemoteWebPage);
                             }
 
                             //tags para campaña
-                            if (message1.Contains(StringResources.ReadString(69082)))
+                            if (smsText.Contains(StringResources.ReadString(69082)))
                             {
                                 // This tag becomes a formatted link built from the campaign page
                                 // and the customer's name, or it is removed when the campaign has
                                 // no page.
                                 if (!string.IsNullOrEmpty(campaign.Html5CanvasRemoteWebPage))
                                 {
-                                    message1 = message1.Replace(StringResources.ReadString(69082), string.Format(StringResources.ReadString(58466), campaign.Html5CanvasRemoteWebPage, user2.Name, user2.LastName));
+                                    smsText = smsText.Replace(StringResources.ReadString(69082), string.Format(StringResources.ReadString(58466), campaign.Html5CanvasRemoteWebPage, recipient.Name, recipient.LastName));
                                 }
                                 else
                                 {
-                                    message1 = message1.Replace(StringResources.ReadString(69082), "");
+                                    smsText = smsText.Replace(StringResources.ReadString(69082), "");
                                 }
                             }
 
@@ -1452,7 +1452,7 @@ namespace Marketing.Forms
 
                         // This check is made after the message is built, so a skipped customer
                         // still costs the replacement work but gets no progress step.
-                        if (string.IsNullOrEmpty(infoss.ListaCelulares[i]))
+                        if (string.IsNullOrEmpty(sendInfo.ListaCelulares[i]))
                             continue;
 
                         try
@@ -1462,7 +1462,7 @@ namespace Marketing.Forms
                             Invoke(new MethodInvoker(delegate()
                             {
                                 this.memoLog.EditValue = this.memoLog.EditValue +
-                                    string.Format(StringResources.ReadString(89384), user1.Phone2) + System.Environment.NewLine;
+                                    string.Format(StringResources.ReadString(89384), customer.Phone2) + System.Environment.NewLine;
                             }));
 
                             //Enviar
@@ -1476,8 +1476,8 @@ namespace Marketing.Forms
                             web.QueryString.Add(StringResources.ReadString(69308), user);
                             web.QueryString.Add(StringResources.ReadString(69321), pass);
                             web.QueryString.Add(StringResources.ReadString(69334), remitente);
-                            web.QueryString.Add(StringResources.ReadString(69353), infoss.ListaCelulares[i]);
-                            web.QueryString.Add(StringResources.ReadString(69380), message1);
+                            web.QueryString.Add(StringResources.ReadString(69353), sendInfo.ListaCelulares[i]);
+                            web.QueryString.Add(StringResources.ReadString(69380), smsText);
                             web.QueryString.Add(StringResources.ReadString(69395), StringResources.ReadString(69406));
                             web.QueryString.Add(StringResources.ReadString(69409), globalConfiguration.ReporteSMS ? StringResources.ReadString(69422) : StringResources.ReadString(69406));
                             web.QueryString.Add(StringResources.ReadString(69425), globalConfiguration.DescuentoSMS ? StringResources.ReadString(69422) : StringResources.ReadString(69406));
