@@ -14,15 +14,15 @@ namespace Marketing.Forms
             {
                 // The button's Tag picks the action: 0 opens the browsing dialog, 1 shows the path
                 // in the file explorer, and any other value does nothing.
-                int com = Convert.ToInt32(e.Button.Tag);
-                if (com == 0)
+                int buttonAction = Convert.ToInt32(e.Button.Tag);
+                if (buttonAction == 0)
                 {
                     // The using block disposes the dialog once EnterDialog returns.
-                    using (Frm_BrowseUrl sridUrl = new Frm_BrowseUrl())
-                        sridUrl.EnterDialog(this.linkEdit.Text);
+                    using (Frm_BrowseUrl browseDialog = new Frm_BrowseUrl())
+                        browseDialog.EnterDialog(this.linkEdit.Text);
                     return;
                 }
-                if (com == 1)
+                if (buttonAction == 1)
                 {
                     System.Diagnostics.Process.Start("EXPLORER.EXE", "/select, \"" + this.linkEdit.Text);
                 }
@@ -32,8 +32,8 @@ namespace Marketing.Forms
         private void HandleDialogButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
         {
             if (this.browseEdit.Text != String.Empty)
-                using (Frm_BrowseUrl sridUrl = new Frm_BrowseUrl())
-                    sridUrl.EnterDialog(this.browseEdit.Text);
+                using (Frm_BrowseUrl browseDialog = new Frm_BrowseUrl())
+                    browseDialog.EnterDialog(this.browseEdit.Text);
         }
 
         protected override void Dispose(bool disposing)

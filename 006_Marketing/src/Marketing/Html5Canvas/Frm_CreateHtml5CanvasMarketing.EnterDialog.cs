@@ -96,7 +96,7 @@ namespace Marketing.Html5Canvas
         /// </summary>
         private bool UpdateCadShapes(MemoryCad cadBase, Grapher grapher, int frameCount)
         {
-            bool resul = false;
+            bool changed = false;
 
             // Type indices are looked up once per call and compared against each entry before
             // loading, so only matching shapes are deserialized.
@@ -139,7 +139,7 @@ namespace Marketing.Html5Canvas
                             if (UpdateCadShapes(shape.Cad, gp, frameCount))
                             {
                                 esh.UpdateShape(shape);
-                                resul = true;
+                                changed = true;
                             }
                         }
                     }
@@ -174,7 +174,7 @@ namespace Marketing.Html5Canvas
                             shape.AdjustSize(grapher, text);
                             shape.Text = text;
                             esh.UpdateShape(shape);
-                            resul = true;
+                            changed = true;
                         }
                     }
                     else if (esh.ShapeIndex == imageShapeIndex)
@@ -186,7 +186,7 @@ namespace Marketing.Html5Canvas
                             // The whole field name is replaced, not just the matched part.
                             shape.FieldName = string.Format(Shared.StringResources.ReadString(44847), frameCount);
                             esh.UpdateShape(shape);
-                            resul = true;
+                            changed = true;
                         }
                     }
                     else
@@ -198,12 +198,12 @@ namespace Marketing.Html5Canvas
                             {
                                 shape.FieldName = string.Format(Shared.StringResources.ReadString(44847), frameCount);
                                 esh.UpdateShape(shape);
-                                resul = true;
+                                changed = true;
                             }
                         }
                 }
             }
-            return resul;
+            return changed;
         }
     }
 }
