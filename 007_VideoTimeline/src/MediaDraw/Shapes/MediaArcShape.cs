@@ -73,9 +73,8 @@ namespace VideoTimeline.MediaDraw.Shapes
             base.SaveToStream(writer);
             // Always writes 100 ahead of the flags; LoadFromStream skips this value without
             // checking it.
-            System.Int16 val16 = (System.Int16)0;
-            val16 = 100;
-            writer.Write(val16);
+            short headerInfo = 100;
+            writer.Write(headerInfo);
             System.Byte val8 = (System.Byte)(_Visible ? 1 : 0);
             writer.Write(val8);
             val8 = (System.Byte)_SmoothingMode;

@@ -160,7 +160,7 @@ namespace VideoTimeline.MediaDraw.Shapes
             _Glow.LoadFromStream(reader);
             // A zero presence byte loads as an empty string, never null, so a null name saved and
             // reloaded comes back as "".
-            _FieldName = reader.ReadByte() == (byte)0 ? (string)"" : (string)reader.ReadString();
+            _FieldName = reader.ReadByte() == 0 ? "" : reader.ReadString();
             _AudioOn = reader.ReadByte() == (byte)0 ? false : true;
             _ChromaKey.LoadFromStream(reader);
             // This read must consume both the filter-type byte and the parameter block that
@@ -172,7 +172,7 @@ namespace VideoTimeline.MediaDraw.Shapes
             // whatever value it had before the load.
             if (version > 100)
             {
-                _VideoUrl = reader.ReadByte() == (byte)0 ? (string)"" : (string)reader.ReadString();
+                _VideoUrl = reader.ReadByte() == 0 ? "" : reader.ReadString();
             }
         }
 
