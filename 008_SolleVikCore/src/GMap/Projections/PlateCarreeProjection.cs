@@ -45,13 +45,12 @@ namespace SolleVik.Core.GMap.Projections
             Size tileMatrixSizePx = GetTileMatrixSizePixel(zoom);
 
             double mapSizeX = tileMatrixSizePx.Width;
-            double mapSizeY = tileMatrixSizePx.Height;
-            double resolution = ((double)360 / (double)mapSizeX);
+            double resolution = 360.0 / mapSizeX;
                 
             // Y grows southward from lat 90. At the same resolution, 180 degrees of latitude span
             // half the width.
-            ret.Y = ((double)(90 - lat)) / resolution;
-            ret.X = ((double)(lng + 180.0)) / resolution;
+            ret.Y = (90 - lat) / resolution;
+            ret.X = (lng + 180.0) / resolution;
             return ret;
         }
 
@@ -65,8 +64,7 @@ namespace SolleVik.Core.GMap.Projections
             Size tileMatrixSizePx = GetTileMatrixSizePixel(zoom);
 
             double mapSizeX = tileMatrixSizePx.Width;
-            double mapSizeY = tileMatrixSizePx.Height;
-            double resolution = ((double)360 / (double)mapSizeX);
+            double resolution = 360.0 / mapSizeX;
             ret.Lat = (90 - y * resolution);
             ret.Lng = (x * resolution - 180);
             return ret;
