@@ -434,7 +434,7 @@ namespace SolleVik.Core
 				finally
 				{
 					if (imgTick != null)
-						((IDisposable)imgTick).Dispose();
+						imgTick.Dispose();
 				}
             }
 

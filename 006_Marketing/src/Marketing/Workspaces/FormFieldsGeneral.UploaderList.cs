@@ -15,7 +15,7 @@ namespace Marketing.Workspaces
                 try {
                     e.Graphics.FillRectangle(highlightText, e.Bounds);
                 } finally {
-                    if (highlightText != null) ((System.IDisposable)highlightText).Dispose();
+                    if (highlightText != null) highlightText.Dispose();
                 }
             } else {
                 System.Drawing.Brush light;
@@ -23,7 +23,7 @@ namespace Marketing.Workspaces
                 try {
                     e.Graphics.FillRectangle(light, e.Bounds);
                 } finally {
-                    if (light != null) ((System.IDisposable)light).Dispose();
+                    if (light != null) light.Dispose();
                 }
             }
             System.Drawing.Image img;
@@ -51,7 +51,7 @@ namespace Marketing.Workspaces
             } finally {
                 // The icon is disposed after every draw, so each read of GetUploaderIcon must give
                 // this handler an image it may own.
-                if (img != null) ((System.IDisposable)img).Dispose();
+                if (img != null) img.Dispose();
             }
             // Marks the item as painted so the list box's default drawing does not paint over it.
             e.Handled = true;

@@ -93,7 +93,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 }
                 finally
                 {
-                    if (g != null) ((IDisposable)g).Dispose();
+                    if (g != null) g.Dispose();
                 }
                 VideoTimeline.Engine.BitmapFilter.Pixelate(bitmap, (short)n, false);
                 g = Graphics.FromImage(Image);
@@ -103,7 +103,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 }
                 finally
                 {
-                    if (g != null) ((IDisposable)g).Dispose();
+                    if (g != null) g.Dispose();
                 }
             }
             base.Update(t, position, graphics);

@@ -312,7 +312,7 @@ namespace VideoTimeline.MediaDraw.Shapes
                     {
                         if (path != null)
                         {
-                            ((IDisposable)path).Dispose();
+                            path.Dispose();
                         }
                     }
                     
