@@ -140,7 +140,7 @@ namespace Marketing.Map
             {
                 commander = new ColorMixerDialogHelper(this, true);
                 commander.EventsSource = this;
-                commander.SetUpMouseAndKeyboardEvents((Control)this, true);
+                commander.SetUpMouseAndKeyboardEvents(this, true);
 
                 StreetViewPointer.Commander = LauncherProgram.MapWindow.commander;
                 StreetViewPointer.Cursor = Cursors.Hand;
