@@ -58,8 +58,7 @@ namespace Marketing.Workspaces
         }
 
         private void HandleLinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
-            System.Diagnostics.Process container;
-            container = System.Diagnostics.Process.Start(Shared.StringResources.ReadString(5141));
+            System.Diagnostics.Process.Start(Shared.StringResources.ReadString(5141));
         }
     }
 }

@@ -230,7 +230,7 @@ namespace Marketing.Workspaces
                     {
                         messageText = "Esta firma no tiene ninguna imagen";
 
-                        DialogResult result = XtraMessageBox.Show(messageText);
+                        XtraMessageBox.Show(messageText);
                         return;
                     }
 
