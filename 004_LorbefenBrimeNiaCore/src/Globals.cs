@@ -377,8 +377,7 @@ namespace Lorbefen.BrimeNia.Core
             // The constructor that takes a point count is preferred. The parameterless constructor
             // is used when that one does not exist or numPoints is not positive.
             object obj = (constInfo != null && numPoints > 0) ? constInfo.Invoke(new object[] { numPoints }) : Activator.CreateInstance(type);
-            BaseShape shape = (BaseShape)obj;
-            return shape;
+            return (BaseShape)obj;
         }
 
         private static void CalculateAnchorPoints(PointReal LineFrom, PointReal LineTo, double Distance,

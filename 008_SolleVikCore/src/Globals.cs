@@ -313,8 +313,7 @@ namespace SolleVik.Core
             // The constructor that takes a point count is preferred. The parameterless constructor
             // is used when that one does not exist or numPoints is not positive.
             object obj = (constInfo != null && numPoints > 0) ? constInfo.Invoke(new object[] { numPoints }) : Activator.CreateInstance(type);
-            Shape shape = (Shape)obj;
-            return shape;
+            return (Shape)obj;
         }
 
         /// <summary>
