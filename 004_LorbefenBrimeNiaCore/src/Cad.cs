@@ -568,8 +568,8 @@ namespace Lorbefen.BrimeNia.Core
 			int rootOid = Convert.ToInt32(drTree["Oid"]);
 			layer.RTree.RootOid = rootOid;
 			layer.RTree.Depth = 0;
-			layer.RTree.BucketSize = 56;
-			layer.RTree.LowerBound = 20;
+			layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+			layer.RTree.LowerBound = RTree.LOWER_BOUND;
 
 			//Here add new row in Layers table
 			DataTable dtHead = _Storage.Tables["Layers"];

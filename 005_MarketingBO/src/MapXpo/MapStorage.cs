@@ -165,8 +165,8 @@ namespace MarketingBO.MapXpo {
                 int oid = store.AddRTreePage(page);
                 layer.RTree.RootOid = oid;
                 layer.RTree.Depth = 0;
-                layer.RTree.BucketSize = 56;
-                layer.RTree.LowerBound = 20;
+                layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+                layer.RTree.LowerBound = RTree.LOWER_BOUND;
             } 
 
             layer.SetDefaults();
@@ -241,8 +241,8 @@ namespace MarketingBO.MapXpo {
                 int oid = store.AddRTreePage(page);
                 layer.RTree.RootOid = oid;
                 layer.RTree.Depth = 0;
-                layer.RTree.BucketSize = 56;
-                layer.RTree.LowerBound = 20;
+                layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+                layer.RTree.LowerBound = RTree.LOWER_BOUND;
                 layer.Save();
             }
 
@@ -313,8 +313,8 @@ namespace MarketingBO.MapXpo {
             int oid = store.AddRTreePage(page);
             layer.RTree.RootOid = oid;
             layer.RTree.Depth = 0;
-            layer.RTree.BucketSize = 56;
-            layer.RTree.LowerBound = 20;
+            layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+            layer.RTree.LowerBound = RTree.LOWER_BOUND;
 
             layer.SetDefaults();
 
@@ -364,8 +364,8 @@ namespace MarketingBO.MapXpo {
             int oid = memStorage.MapMemLayer.AddRTreePage(page);
             layer.RTree.RootOid = oid;
             layer.RTree.Depth = 0;
-            layer.RTree.BucketSize = 56;
-            layer.RTree.LowerBound = 20;
+            layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+            layer.RTree.LowerBound = RTree.LOWER_BOUND;
 
             int topZOrder = 0;
             foreach (Layer _layer in Gis.Layers) {
@@ -793,8 +793,8 @@ namespace MarketingBO.MapXpo {
             int oid = memStorage.MapMemLayer.AddRTreePage(page);
             layer.RTree.RootOid = oid;
             layer.RTree.Depth = 0;
-            layer.RTree.BucketSize = 56;
-            layer.RTree.LowerBound = 20;
+            layer.RTree.BucketSize = RTree.BUCKET_SIZE;
+            layer.RTree.LowerBound = RTree.LOWER_BOUND;
 
             int topZOrder = 0;
             foreach (Layer _layer in Gis.Layers) {
