@@ -35,7 +35,7 @@ namespace Lorbefen.BrimeNia.Core {
 
         /// <summary>Equal within Globals.TOL_EPSILON on both coordinates.</summary>
         public bool IsFuzzEqualTo(PointReal p) {
-            return Math.Abs(X - p.X) <= 0.00000001 && Math.Abs(Y - p.Y) <= 0.00000001;
+            return Math.Abs(X - p.X) <= Globals.TOL_EPSILON && Math.Abs(Y - p.Y) <= Globals.TOL_EPSILON;
         }
 
         public bool FuzzEquals(PointReal p) {

@@ -591,7 +591,7 @@ namespace Lorbefen.BrimeNia.Core
 						alfa = Globals.Angle2D(Node.ControlPoints[0],Points[index]);
 
 						if(Math.Abs(Globals.Angle2D(Node.ControlPoints[0],
-							neighbour.ControlPoints[1]) - alfa) > 0.00000001)
+							neighbour.ControlPoints[1]) - alfa) > Globals.TOL_EPSILON)
 						{
 							d = Globals.Dist2D(Points[index],neighbour.ControlPoints[1]);
 							neighbour.ControlPoints[1] = Globals.Point2D(
@@ -617,7 +617,7 @@ namespace Lorbefen.BrimeNia.Core
 						alfa = Globals.Angle2D(Node.ControlPoints[0],Points[index]);
 
 						// Realignment happens only when the angles differ by more than 1e-8.
-						if(Math.Abs(Globals.Angle2D(Node.ControlPoints[0],neighbour.ControlPoints[1]) - alfa) > 0.00000001)
+						if(Math.Abs(Globals.Angle2D(Node.ControlPoints[0],neighbour.ControlPoints[1]) - alfa) > Globals.TOL_EPSILON)
 						{
 							d = Globals.Dist2D(Points[index],neighbour.ControlPoints[1]);
 							neighbour.ControlPoints[1] = Globals.Point2D(Points[index].X + d * Math.Cos(alfa),Points[index].Y + d * Math.Sin(alfa));
@@ -646,7 +646,7 @@ namespace Lorbefen.BrimeNia.Core
 						
 						neighbour.ControlPoints[0] = Globals.TransformPoint2D(neighbour.ControlPoints[0],Globals.Rotate2D(R,Points[index + 1]));
                         alfa = Globals.Angle2D(Node.ControlPoints[1], Points[index + 1]);
-                        if (Math.Abs(Globals.Angle2D(Node.ControlPoints[1], neighbour.ControlPoints[0]) - alfa) > 0.00000001)
+                        if (Math.Abs(Globals.Angle2D(Node.ControlPoints[1], neighbour.ControlPoints[0]) - alfa) > Globals.TOL_EPSILON)
 						{
 							d = Globals.Dist2D(Points[index + 1],neighbour.ControlPoints[0]);	
 							neighbour.ControlPoints[0] = Globals.Point2D(Points[index + 1].X + d * Math.Cos(alfa),Points[index + 1].Y + d * Math.Sin(alfa));			
@@ -665,7 +665,7 @@ namespace Lorbefen.BrimeNia.Core
 						
 							neighbour.ControlPoints[0] = Globals.TransformPoint2D(neighbour.ControlPoints[0],Globals.Rotate2D(R,Points[0]));
                             alfa = Globals.Angle2D(Node.ControlPoints[1], Points[0]);
-                            if (Math.Abs(Globals.Angle2D(Node.ControlPoints[1], neighbour.ControlPoints[0]) - alfa) > 0.00000001)
+                            if (Math.Abs(Globals.Angle2D(Node.ControlPoints[1], neighbour.ControlPoints[0]) - alfa) > Globals.TOL_EPSILON)
 							{
 								d = Globals.Dist2D(Points[0],neighbour.ControlPoints[0]);	
 								neighbour.ControlPoints[0] = Globals.Point2D(Points[0].X + d * Math.Cos(alfa),Points[0].Y + d * Math.Sin(alfa));	
