@@ -74,7 +74,7 @@ namespace SolleVik.Core
 			int result=base.PointCode(point, aperture, ref distance, selectPickingInside, useDrawPoints);
 			// The interior is picked only when the base found no hit and selectPickingInside is
 			// set.
-			if (result>=-2 || !selectPickingInside) return result;
+			if (result>=Globals.PICKED_INTERIOR || !selectPickingInside) return result;
 			Vector pts=useDrawPoints?DrawPoints:Points;
 			if (pts.Parts.Count<2)
 				result=pts.PointInPolygon2D(point, out distance, aperture, TransformMatrix);
