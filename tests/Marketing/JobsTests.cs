@@ -24,8 +24,12 @@ namespace Marketing.Tests.App
             // The program's plug-ins, beside it as in 006's output.
             string bin = Path.GetDirectoryName(Launcher.Assembly.Location), plugins = Path.Combine(bin, "Plugins");
             Directory.CreateDirectory(plugins);
+            // A copy already loaded by an earlier test is deleted, not written over: the loaded image stays mapped.
             foreach (string dll in Directory.GetFiles(Path.Combine(bin, "..", "..", "..", "006_Marketing", "bin", "Release", "Plugins")))
-                File.Copy(dll, Path.Combine(plugins, Path.GetFileName(dll)), true);
+            {
+                File.Delete(Path.Combine(plugins, Path.GetFileName(dll)));
+                File.Copy(dll, Path.Combine(plugins, Path.GetFileName(dll)));
+            }
             bool clicked = false;
             var handled = new System.Collections.Generic.List<Form>();
             Exception error = null;

@@ -141,7 +141,8 @@ namespace Marketing.Tests.App
             string dir = Path.Combine(home, "Marketing", "Data", "marketing"), bin = Path.GetDirectoryName(Launcher.Assembly.Location);
             Directory.CreateDirectory(dir);
             Directory.CreateDirectory(Path.Combine(bin, "Plugins"));
-            File.Copy(Path.Combine(bin, "..", "..", "..", "006_Marketing", "bin", "Release", "Plugins", "FTPUploader.dll"), Path.Combine(bin, "Plugins", "FTPUploader.dll"), true);
+            File.Delete(Path.Combine(bin, "Plugins", "FTPUploader.dll"));
+            File.Copy(Path.Combine(bin, "..", "..", "..", "006_Marketing", "bin", "Release", "Plugins", "FTPUploader.dll"), Path.Combine(bin, "Plugins", "FTPUploader.dll"));
             using (var ftp = new Marketing.Tests.Uploaders.LoopbackFtp(false))
             using (var web = new Marketing.Tests.Uploaders.LoopbackHttp(h => ""))
             {
