@@ -110,34 +110,8 @@ namespace Marketing.Tests.App
         [Fact]
         public void SendMailsSendsTheMergedMessageToTheFilteredCustomers()
         {
-            var smtp = new TcpListener(IPAddress.Loopback, 0);
-            smtp.Start();
             var mails = new List<string>();
-            new System.Threading.Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                        using (var c = smtp.AcceptTcpClient())
-                        {
-                            var r = new StreamReader(c.GetStream());
-                            var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
-                            w.WriteLine("220 test");
-                            for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
-                            {
-                                if (l.StartsWith("DATA"))
-                                {
-                                    w.WriteLine("354 go");
-                                    var m = new System.Text.StringBuilder();
-                                    for (string d; (d = r.ReadLine()) != ".";) m.Append(d).Append('\n');
-                                    lock (mails) mails.Add(m.ToString());
-                                }
-                                w.WriteLine("250 ok");
-                            }
-                        }
-                }
-                catch (SocketException) { } // stopped
-            }) { IsBackground = true }.Start();
+            var smtp = StartSmtp(new List<string>(), mails);
             string dir = Path.Combine(home, "Marketing", "Data", "marketing"), bin = Path.GetDirectoryName(Launcher.Assembly.Location);
             Directory.CreateDirectory(dir);
             Directory.CreateDirectory(Path.Combine(bin, "Plugins"));
@@ -217,14 +191,11 @@ namespace Marketing.Tests.App
             }
         }
 
-        // A customer whose address has no "@" is skipped; the customers after her still get the
-        // message.
-        [Fact]
-        public void SendMailsSkipsAMalformedAddress()
+        // A loopback SMTP server that records each recipient and each message it is given.
+        static TcpListener StartSmtp(List<string> recipients, List<string> mails)
         {
             var smtp = new TcpListener(IPAddress.Loopback, 0);
             smtp.Start();
-            var to = new List<string>();
             new System.Threading.Thread(() =>
             {
                 try
@@ -237,14 +208,30 @@ namespace Marketing.Tests.App
                             w.WriteLine("220 test");
                             for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT");)
                             {
-                                if (l.StartsWith("RCPT TO:")) lock (to) to.Add(l.Substring(8).Trim('<', '>', ' '));
-                                if (l.StartsWith("DATA")) { w.WriteLine("354 go"); for (string d; (d = r.ReadLine()) != ".";) { } }
+                                if (l.StartsWith("RCPT TO:")) lock (recipients) recipients.Add(l.Substring(8).Trim('<', '>', ' '));
+                                if (l.StartsWith("DATA"))
+                                {
+                                    w.WriteLine("354 go");
+                                    var m = new System.Text.StringBuilder();
+                                    for (string d; (d = r.ReadLine()) != ".";) m.Append(d).Append('\n');
+                                    lock (mails) mails.Add(m.ToString());
+                                }
                                 w.WriteLine("250 ok");
                             }
                         }
                 }
                 catch (SocketException) { } // stopped
             }) { IsBackground = true }.Start();
+            return smtp;
+        }
+
+        // A customer whose address has no "@" is skipped; the customers after her still get the
+        // message.
+        [Fact]
+        public void SendMailsSkipsAMalformedAddress()
+        {
+            var to = new List<string>();
+            var smtp = StartSmtp(to, new List<string>());
             string dir = Directory.CreateDirectory(Path.Combine(home, "Marketing", "Data", "marketing")).FullName;
             using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(SQLiteConnectionProvider.GetConnectionString(Path.Combine(dir, "marketing.sqlite")), AutoCreateOption.DatabaseAndSchema)))
             {
