@@ -224,19 +224,9 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 }
             }
             //
-            if (TimelineGlobals.PlayingSequentially)
-            {
-                // During sequential playback, only the images of particles that have died
-                // are disposed here.
-                foreach (Particle particle in _emitter.Particles)
-                {
-                    if (particle.Image != null && particle.IsDead)
-                    {
-                        particle.Image.Dispose();
-                    }
-                }
-            }
-            else
+            // During sequential playback the emitter and its particles' images are kept for the
+            // next frame (the emitter drops dead particles itself).
+            if (!TimelineGlobals.PlayingSequentially)
             {
                 // Outside sequential playback, every particle image is disposed after it is drawn.
                 foreach (Particle particle in _emitter.Particles)
