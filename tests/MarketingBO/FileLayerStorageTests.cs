@@ -41,6 +41,8 @@ namespace Marketing.Tests.MarketingBO
                 var layer = Open(uow, file);
                 layer.AddShape(new PointShape(new PointReal(1, 2)));
                 int second = layer.AddShape(new PointShape(new PointReal(3, 4)));
+                var fls = (FileLayerStorage)layer.Storage;
+                Assert.Equal(fls.LoadShapeStorage(second).Geometry.Length, fls.LoadShapeStorage(1).Geometry.Length);
                 var row = uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("VentasLayerXpoId = ?", second));
                 row.Customer = new Customer(uow) { Name = "Ana" };
                 uow.CommitChanges();

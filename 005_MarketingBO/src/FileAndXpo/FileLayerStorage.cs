@@ -819,7 +819,7 @@ namespace MarketingBO.FileAndXpo
                 _DataStream.Writer.Write(obj.Geometry);
 
                 // Update the record header with the length
-                rec.RecLength = _DataStream.Stream.Length - nu.Offset + 1;
+                rec.RecLength = obj.Geometry.Length;
                 // Rewinds to the record start to overwrite the first header with the final length.
                 _DataStream.Stream.Seek(nu.Offset, SeekOrigin.Begin);
                 rec.SaveToStream(_DataStream.Writer);
