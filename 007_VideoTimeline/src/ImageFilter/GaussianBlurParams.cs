@@ -115,10 +115,10 @@ namespace VideoTimeline.ImageFilter
             if (this.Radius == 0)
                 return image;
 
+            Bitmap resImage = image.Clone() as Bitmap;
             BitmapData srcData = BitmapFilter.LockImage(image);
             int srcDataSize = BitmapFilter.GetPixelSize(srcData);
 
-            Bitmap resImage = image.Clone() as Bitmap;
             BitmapData resData = BitmapFilter.LockImage(resImage);
             int resDataSize = BitmapFilter.GetPixelSize(resData);
 

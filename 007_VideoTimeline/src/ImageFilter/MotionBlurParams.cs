@@ -353,11 +353,12 @@ namespace VideoTimeline.ImageFilter
 
             Point[] points = this.LinePoints;
 
+            // Results go to a copy, so every average reads unblurred source pixels. The copy is
+            // made before the source is locked, as a locked bitmap cannot be cloned.
+            Bitmap resImage = image.Clone() as Bitmap;
             BitmapData srcData = BitmapFilter.LockImage(image);
             int srcDataSize = BitmapFilter.GetPixelSize(srcData);
 
-            // Results go to a copy, so every average reads unblurred source pixels.
-            Bitmap resImage = image.Clone() as Bitmap;
             BitmapData resData = BitmapFilter.LockImage(resImage);
             int resDataSize = BitmapFilter.GetPixelSize(resData);
             
