@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using Lorbefen.BrimeNia.Core;
 using VideoTimeline;
+using VideoTimeline.Engine;
 using VideoTimeline.MediaDraw.EventsDef;
 using VideoTimeline.MediaDraw.Shapes;
 using VideoTimeline.TrackItems;
@@ -69,6 +70,53 @@ namespace Marketing.Tests.VideoTimeline
             // Launched upward from the spout (150 px down the frame), none fallen below it yet.
             Assert.Equal(0, RedPixels(source, 1.5, 160));
             Assert.Equal(drawn, RedPixels(source, 1.5));
+        }
+
+        [Fact]
+        public void FireworksBurstAgainWhenPlaybackRestarts()
+        {
+            TracksSource source = new TracksSource();
+            new MemSourceStorage(source).New();
+            source.Width = 200; source.Height = 200;
+            AnimatorTrackItem item = new AnimatorTrackItem();
+            Layer canvas = item.Cad.Layers[0];
+            BaseShape zone = new MediaRoundRectangleShape(new PointReal(50, 50), new PointReal(150, 150)) { Name = "zone", Visible = false };
+            MediaEllipseShape spark = new MediaEllipseShape(new PointReal(0, 0), new PointReal(10, 10)) { Visible = false };
+            spark.BrushStyle.Style = FillStyle.Solid;
+            foreach (BaseShape s in new[] { zone, spark }) { s.UpdateBounds(null); canvas.AddShape(s); }
+            EventParticleFireworks fireworks = new EventParticleFireworks(canvas, 1) { Delay = 0, Duration = 20000, ZoneAreaGuide = "Canvas.zone" };
+            Grapher grapher = new Grapher(96, 96);
+            grapher.SetViewPort(new Size(source.Width, source.Height));
+            grapher.SetWindow(0, source.Width, 0, source.Height);
+            bool sequential = TimelineGlobals.PlayingSequentially;
+            TimelineGlobals.PlayingSequentially = true;
+            try
+            {
+                using (Bitmap bmp = new Bitmap(source.Width, source.Height))
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    // A first run to 8 s, then a second from the start: once the first run's sparks
+                    // have died, new bursts must still be lit.
+                    foreach (int end in new[] { 8000, 6000 })
+                    {
+                        fireworks.Start(source, item, grapher, bmp);
+                        for (int ms = 0; ms <= end; ms += 40)
+                        {
+                            g.Clear(Color.White);
+                            fireworks.AnimateAt(TimeSpan.FromMilliseconds(ms), g);
+                        }
+                    }
+                    int lit = 0;
+                    for (int x = 0; x < bmp.Width; x++)
+                        for (int y = 0; y < bmp.Height; y++)
+                            if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) lit++;
+                    Assert.True(lit > 0, lit.ToString());
+                }
+            }
+            finally
+            {
+                TimelineGlobals.PlayingSequentially = sequential;
+            }
         }
 
         [Fact]

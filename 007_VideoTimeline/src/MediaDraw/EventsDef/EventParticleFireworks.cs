@@ -146,11 +146,12 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 _emitters.Clear();
                 for (int i = 0; i < _NumEmitters; i++) _emitters.Add(new FlintSharp.Emitters.Emitter());
-
-                // Negative times mark "no frame yet" so the first Update starts both clocks.
-                _TimeLast = -1;
-                _TimeLastCreate = -1;
             }
+
+            // Negative times mark "no frame yet" so the first Update of each start starts both
+            // clocks.
+            _TimeLast = -1;
+            _TimeLastCreate = -1;
 
             base.BeforeStart();
 
