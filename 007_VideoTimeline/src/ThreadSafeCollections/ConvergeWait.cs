@@ -75,8 +75,8 @@ namespace VideoTimeline.ThreadSafeCollections
                 Int32 currentWaitingCount = Interlocked.Increment(ref _currentWaitingCount);
                 if (currentWaitingCount == _totalThreadsToWaitOn)
                 {
-                    base.Set();
                     _isReset = false;
+                    base.Set();
                 }
             }
         }
