@@ -39,7 +39,7 @@ namespace Marketing.Forms
             // the Accept and Cancel buttons, so Enter and Escape close the dialog too.
             var result=ShowDialog();
 			
-            if (result != DialogResult.OK || imageListBox.SelectedIndex < 0)
+            if (result != DialogResult.OK || imageListBox.SelectedIndex < 0 && textListBox.SelectedIndex < 0)
                 return null;
 			
             // The visible tab decides which list's value is returned. The image tab is selected
