@@ -64,6 +64,7 @@ namespace Marketing.Tests.App
         [Fact]
         public void TemplatesSavesTheEditedDocumentWithItsMergeField()
         {
+            var images = new List<Type>();
             foreach (string name in new[] { "Offer", "Promo", "News" })
                 Run("Templates", form =>
                 {
@@ -77,12 +78,17 @@ namespace Marketing.Tests.App
                     }
                     else if (form is Marketing.Forms.FormInsertField)
                     {
-                        var list = (ListBox)F(form, "imageListBox");
+                        // The image tab lists the picture fields; Name is picked on the text tab.
+                        images.AddRange(((ListBox)F(form, "imageListBox")).Items.Cast<Marketing.MergeFieldInfo>().Select(f => f.PropertyInfo.PropertyType));
+                        ((DevExpress.XtraLayout.TabbedControlGroup)F(form, "tabbedGroup")).SelectedTabPage = (DevExpress.XtraLayout.LayoutControlGroup)F(form, "textTabGroup");
+                        var list = (ListBox)F(form, "textListBox");
                         list.SelectedIndex = list.Items.Cast<Marketing.MergeFieldInfo>().ToList().FindIndex(f => f.Name == "Name");
                         form.DialogResult = DialogResult.OK;
                     }
                 });
             Assert.Empty(boxes);
+            Assert.NotEmpty(images);
+            Assert.All(images, t => Assert.Equal(typeof(System.Drawing.Image), t));
             Exception picked = null, deleted = null;
             Run("Templates", form => form.BeginInvoke((Action)(() =>
             {

@@ -27,10 +27,10 @@ namespace Marketing.Forms
                 // to the other list.
                 if (item.Value.PropertyInfo.PropertyType.Equals(typeof(Image)))
                 {
-                    int i = this.textListBox.Items.Add(item.Value);
+                    int i = this.imageListBox.Items.Add(item.Value);
                 }
                 else{
-                    int i = this.imageListBox.Items.Add(item.Value);
+                    int i = this.textListBox.Items.Add(item.Value);
                 
                 }
                
