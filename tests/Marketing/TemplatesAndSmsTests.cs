@@ -148,7 +148,7 @@ namespace Marketing.Tests.App
                     uow.CommitChanges();
                 }
                 string interests = null;
-                object unpicked = null, picked = null, deleted = null;
+                object unpicked = null, picked = null, deleted = null, interestOnly = null;
                 Exception error = null;
                 Run("Send mails", form =>
                 {
@@ -171,6 +171,9 @@ namespace Marketing.Tests.App
                             groups.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single().PerformClick();
                             deleted = customers.Filter;
                             groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Last();
+                            // The box whose caption names the campaign's interest is ticked first, alone.
+                            new[] { "chkMailsProcessed", "chkFilterInterest" }.Select(n => (DevExpress.XtraEditors.CheckEdit)F(form, n)).Single(c => c.Properties.Caption.Contains("interés")).Checked = true;
+                            interestOnly = string.Join(",", customers.Cast<Customer>().Select(c => c.Name));
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkMailsProcessed")).Checked = true;
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkFilterInterest")).Checked = true;
                             wizard.SelectedPageIndex = 3;
@@ -188,6 +191,8 @@ namespace Marketing.Tests.App
                 Assert.Null(unpicked);
                 Assert.NotNull(picked);
                 Assert.Null(deleted);
+                // The interest box keeps the group's customers with the campaign's interest, whether or not on the map's list.
+                Assert.Equal("Ana,Dora,Eva", interestOnly);
                 string img = "<img src=\"" + web.Url + "/img/image0.png\">";
                 Assert.Equal(new[] { "To: ana@test.example Dear Ana!" + img, "To: eva@test.example Dear Eva!" + img }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")) + " " +
                     System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<(?!img)[^>]*>", "")).OrderBy(m => m));

@@ -1278,7 +1278,7 @@ namespace Marketing.Forms
             // 
             this.chkFilterInterest.Location = new System.Drawing.Point(12, 60);
             this.chkFilterInterest.Name = "chkFilterInterest";
-            this.chkFilterInterest.Properties.Caption = "Enviar solo a quienes tienen el interés en la campaña";
+            this.chkFilterInterest.Properties.Caption = "Usar filtros avanzados del mapa";
             this.chkFilterInterest.Size = new System.Drawing.Size(710, 19);
             this.chkFilterInterest.StyleController = this.layoutControl3;
             this.chkFilterInterest.TabIndex = 9;
@@ -1297,7 +1297,7 @@ namespace Marketing.Forms
             // 
             this.chkMailsProcessed.Location = new System.Drawing.Point(12, 36);
             this.chkMailsProcessed.Name = "chkMailsProcessed";
-            this.chkMailsProcessed.Properties.Caption = "Incluir correos procesados anteriormente";
+            this.chkMailsProcessed.Properties.Caption = "Enviar solo a quienes tienen el interés en la campaña";
             this.chkMailsProcessed.Size = new System.Drawing.Size(274, 19);
             this.chkMailsProcessed.StyleController = this.layoutControl3;
             this.chkMailsProcessed.TabIndex = 7;
