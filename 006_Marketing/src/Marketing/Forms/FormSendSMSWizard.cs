@@ -1207,7 +1207,7 @@ namespace Marketing.Forms
 
             remitente = globalConfiguration.RemitenteSMS;
 
-            // Any exception other than the inner SmtpException lands here and ends the whole run,
+            // Any exception other than the inner WebException lands here and ends the whole run,
             // not just the current customer. Since this is the worker thread, the message is shown
             // via BeginInvoke.
             try
@@ -1503,7 +1503,7 @@ namespace Marketing.Forms
 
 
                         }
-                        catch (SmtpException MyException)
+                        catch (WebException MyException)
                         {
                             MethodInvoker action = () =>
                             {
