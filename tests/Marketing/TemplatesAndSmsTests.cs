@@ -64,6 +64,7 @@ namespace Marketing.Tests.App
         [Fact]
         public void TemplatesSavesTheEditedDocumentWithItsMergeField()
         {
+            var images = new List<Type>();
             foreach (string name in new[] { "Offer", "Promo", "News" })
                 Run("Templates", form =>
                 {
@@ -77,12 +78,17 @@ namespace Marketing.Tests.App
                     }
                     else if (form is Marketing.Forms.FormInsertField)
                     {
-                        var list = (ListBox)F(form, "imageListBox");
+                        // The image tab lists the picture fields; Name is picked on the text tab.
+                        images.AddRange(((ListBox)F(form, "imageListBox")).Items.Cast<Marketing.MergeFieldInfo>().Select(f => f.PropertyInfo.PropertyType));
+                        ((DevExpress.XtraLayout.TabbedControlGroup)F(form, "tabbedGroup")).SelectedTabPage = (DevExpress.XtraLayout.LayoutControlGroup)F(form, "textTabGroup");
+                        var list = (ListBox)F(form, "textListBox");
                         list.SelectedIndex = list.Items.Cast<Marketing.MergeFieldInfo>().ToList().FindIndex(f => f.Name == "Name");
                         form.DialogResult = DialogResult.OK;
                     }
                 });
             Assert.Empty(boxes);
+            Assert.NotEmpty(images);
+            Assert.All(images, t => Assert.Equal(typeof(System.Drawing.Image), t));
             Exception picked = null, deleted = null;
             Run("Templates", form => form.BeginInvoke((Action)(() =>
             {
@@ -142,7 +148,7 @@ namespace Marketing.Tests.App
                     uow.CommitChanges();
                 }
                 string interests = null;
-                object unpicked = null, picked = null, deleted = null;
+                object unpicked = null, picked = null, deleted = null, interestOnly = null;
                 Exception error = null;
                 Run("Send mails", form =>
                 {
@@ -165,6 +171,9 @@ namespace Marketing.Tests.App
                             groups.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single().PerformClick();
                             deleted = customers.Filter;
                             groups.EditValue = ((XPCollection)groups.Properties.DataSource).Cast<Group>().Last();
+                            // The box whose caption names the campaign's interest is ticked first, alone.
+                            new[] { "chkMailsProcessed", "chkFilterInterest" }.Select(n => (DevExpress.XtraEditors.CheckEdit)F(form, n)).Single(c => c.Properties.Caption.Contains("interés")).Checked = true;
+                            interestOnly = string.Join(",", customers.Cast<Customer>().Select(c => c.Name));
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkMailsProcessed")).Checked = true;
                             ((DevExpress.XtraEditors.CheckEdit)F(form, "chkFilterInterest")).Checked = true;
                             wizard.SelectedPageIndex = 3;
@@ -182,6 +191,8 @@ namespace Marketing.Tests.App
                 Assert.Null(unpicked);
                 Assert.NotNull(picked);
                 Assert.Null(deleted);
+                // The interest box keeps the group's customers with the campaign's interest, whether or not on the map's list.
+                Assert.Equal("Ana,Dora,Eva", interestOnly);
                 string img = "<img src=\"" + web.Url + "/img/image0.png\">";
                 Assert.Equal(new[] { "To: ana@test.example Dear Ana!" + img, "To: eva@test.example Dear Eva!" + img }, mails.Select(m => m.Split('\n').First(l => l.StartsWith("To:")) + " " +
                     System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.Unicode.GetString(Convert.FromBase64String(m.Substring(m.IndexOf("\n\n")))), "<(?!img)[^>]*>", "")).OrderBy(m => m));
