@@ -122,11 +122,13 @@ namespace Marketing.Tests.Lorbefen
             cad.New();
             DBColumnCollection cols = new DBColumnCollection();
             cols.Add("Pop", typeof(int), 0);
+            cols.Add("Kind", typeof(string), 10);
             Layer layer = cad.Layers[cad.AddLayer("Towns", cols)];
             for (int i = 0; i < 6; i++)
             {
                 DBColumnCollection v = new DBColumnCollection();
                 v.Add("Pop", typeof(int), 0).Value = i * 10;
+                v.Add("Kind", typeof(string), 10).Value = "town";
                 layer.AddShape(Square(i * 20, 0, 10), v);
             }
             Thematic th = new Thematic();
@@ -139,6 +141,10 @@ namespace Marketing.Tests.Lorbefen
             th.CreateAutomaticThematicRange(layer, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, false, false, false, 0, 0);
             th.RecalculateFrequency(layer);
             Assert.Equal(new[] { 2, 2, 2 }, new[] { th.Renderers[0].Frequency, th.Renderers[1].Frequency, th.Renderers[2].Frequency });
+            // One distinct text value, or one range asked for, gives one renderer in the start colour.
+            th.CreateAutomaticThematicRangeStrField(layer, "Kind", Color.White, Color.Red, Color.Black, Color.Black, false);
+            Assert.Equal(1, th.Renderers.Count);
+            Assert.Equal(Color.White.ToArgb(), ((AreaRenderer)th.Renderers[0]).BrushStyle.Color.ToArgb());
         }
     }
 }
