@@ -781,9 +781,9 @@ namespace Lorbefen.BrimeNia.Core
                         // the last colour.
                         colorStart = rangesColors[Math.Min(rangesColors.Length - 1, i)];
                         // line - user scale
-                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / (numRanges - 1)));
-                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / (numRanges - 1)));
-                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / (numRanges - 1)));
+                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
+                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
+                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
 
                         lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                     }
@@ -795,16 +795,16 @@ namespace Lorbefen.BrimeNia.Core
                 else
                 {
                     // brush
-                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / (numRanges - 1)));
-                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / (numRanges - 1)));
-                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / (numRanges - 1)));
+                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     colorStart = System.Drawing.Color.FromArgb(r, g, b);
 
                     // line - user scale
-                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / (numRanges - 1)));
-                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / (numRanges - 1)));
-                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / (numRanges - 1)));
+                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                 }

@@ -145,6 +145,10 @@ namespace Marketing.Tests.Lorbefen
             th.CreateAutomaticThematicRangeStrField(layer, "Kind", Color.White, Color.Red, Color.Black, Color.Black, false);
             Assert.Equal(1, th.Renderers.Count);
             Assert.Equal(Color.White.ToArgb(), ((AreaRenderer)th.Renderers[0]).BrushStyle.Color.ToArgb());
+            th.CreateAutomaticThematicRange(layer, 1, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            th.RecalculateFrequency(layer);
+            Assert.Equal(1, th.Renderers.Count);
+            Assert.Equal(6, th.Renderers[0].Frequency);
         }
     }
 }
