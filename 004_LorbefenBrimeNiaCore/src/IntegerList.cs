@@ -100,18 +100,18 @@ namespace Lorbefen.BrimeNia.Core
 
 		public bool Find(int value, ref int index)
 		{
-			// The search moves left when the middle item is smaller than the value, so it finds
-			// values only in a list sorted in descending order. For example, in [9,7,4] searching
-			// for 4 moves right twice and gives index 2.
+			// The search moves right when the middle item is smaller than the value, so it finds
+			// values in a list sorted in ascending order, as Sort leaves it. For example, in [4,7,9]
+			// searching for 9 looks at 7, moves right and gives index 2.
 			int half, l = 0, r = this.Count-1;
 			index = -1;
 			while (l <= r)
 			{
 				half = (l + r) / 2;
                 if (this[half] < value)
-					r = half - 1;
-                else if (this[half] > value)
 					l = half + 1;
+                else if (this[half] > value)
+					r = half - 1;
 				else 
 				{
 					index = half;

@@ -68,6 +68,9 @@ namespace Marketing.Tests.Lorbefen
             v.RemoveAt(4);
             Assert.Equal(4, v.Count);
             Assert.Equal(new[] { 0, 3 }, v.Parts.ToArray());
+            int at = -1;
+            Assert.True(v.Parts.Find(3, ref at));
+            Assert.Equal(1, at);
         }
     
         static AreaRenderer Fill(string expression, Color color)
