@@ -54,6 +54,13 @@ namespace Marketing.Tests.Lorbefen
             Vector v = new Vector(new PointReal[] { new PointReal(0, 0), new PointReal(1, 1) });
             v.CanGrow = false;
             Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
+            // A single typed number is a number, not a point.
+            ParsedData single = new ParsedData();
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.ParsedData = single;
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Scanner.Init("12");
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.Parse();
+            Assert.Equal(InputType.FloatValue, single.Command);
+            Assert.Equal(12, single.FloatValue);
         }
 
         [Fact]
