@@ -111,10 +111,12 @@ namespace Lorbefen.BrimeNia.Core
 		{
 			base.LoadFromStream(r);
             // Fields are read back in exactly the order SaveToStream writes them: alignment, line
-            // alignment, flags as one byte each, then Height as a double.
+            // alignment, flags as one byte each (two when the first has bit 0x80), then Height
+            // as a double.
             _Alignment = (StringAlignment)r.ReadByte();
             _LineAlignment = (StringAlignment)r.ReadByte();
-            _FormatFlags = (StringFormatFlags)r.ReadByte();
+            byte b = r.ReadByte();
+            _FormatFlags = (StringFormatFlags)((b & 0x80) != 0 ? (b & 0x7F) | (r.ReadByte() << 8) : b);
 			_Height = r.ReadDouble();
 			// Bounds are recomputed from the loaded Width, Height and Angle because the points
 			// themselves are rebuilt, not trusted from the stream.
@@ -130,10 +132,12 @@ namespace Lorbefen.BrimeNia.Core
 			w.Write(b);
 			b = (byte)_LineAlignment;
 			w.Write(b);
-			// Only the low byte of the flags is written, so any flag value above 255 is lost on a
-			// save and load round trip.
-			b = (byte)_FormatFlags;
+			// Flags above 255, such as NoWrap, go in a second byte, marked by bit 0x80 of the
+			// first, which no flag uses. Flags up to 255 keep the one byte of older saves.
+			b = (byte)((int)_FormatFlags > 0xFF ? ((int)_FormatFlags & 0x7F) | 0x80 : (int)_FormatFlags);
 			w.Write(b);
+			if ((b & 0x80) != 0)
+				w.Write((byte)((int)_FormatFlags >> 8));
 			w.Write(_Height);
 		}
 		/// <summary> 

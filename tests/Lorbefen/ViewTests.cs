@@ -123,6 +123,10 @@ namespace Marketing.Tests.Lorbefen
             moved.UpdateControlPoint(null, 1, new PointReal(40, 40));
             layer.UpdateShape(4, moved);
             Assert.Equal(new RectReal(1, 2, 40, 40), layer.LoadShape(4).Bounds);
+            // Format flags above the low byte, such as NoWrap and NoClip, are kept.
+            TextExShape note = new TextExShape(p, "note", 10, 5, 10, 0);
+            note.FormatFlags = table.Cells[0, 0].FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip | StringFormatFlags.DirectionVertical;
+            Assert.Equal(note.FormatFlags, ((TextExShape)layer.LoadShape(layer.AddShape(note))).FormatFlags);
         }
     
         [Fact]
