@@ -469,8 +469,8 @@ namespace Lorbefen.BrimeNia.Core
     /// <param name="r">The reader for the stream.</param>
     public void LoadFromStream(BinaryReader r)
     {
-      // The version is read to move past it. Every later field must follow the order used in
-      // SaveToStream.
+      // Every field after the version must follow the order used in SaveToStream. From version
+      // 101 on, the format flags take four bytes instead of one.
       Int16 version = r.ReadInt16();
 
       _colSpan = r.ReadInt32();
@@ -480,8 +480,7 @@ namespace Lorbefen.BrimeNia.Core
 
       _flign = (StringAlignment)r.ReadByte();
       _lineAlign = (StringAlignment)r.ReadByte();
-      // The flags are written as a single byte, so only their low 8 bits are read back here.
-      _formatFlags = (StringFormatFlags)r.ReadByte();
+      _formatFlags = version > 100 ? (StringFormatFlags)r.ReadInt32() : (StringFormatFlags)r.ReadByte();
       _stringTrimming =  (StringTrimming)r.ReadByte();        
 
       _backColor = Globals.ReadColor(r);
@@ -518,7 +517,7 @@ namespace Lorbefen.BrimeNia.Core
     /// <param name="w">The writer for the stream</param>
     public void SaveToStream(BinaryWriter w)
     {
-		  Int16 version = 100;
+		  Int16 version = 101;
       w.Write(version);
 
       w.Write(_colSpan);
@@ -530,9 +529,8 @@ namespace Lorbefen.BrimeNia.Core
 		  w.Write(b);
       b = (byte)_lineAlign;
       w.Write(b);
-		  // Each enum value is cast to a byte, which keeps only its low 8 bits.
-		  b = (byte)_formatFlags;
-		  w.Write(b);
+		  // The flags are written whole, as values such as NoWrap lie above the low 8 bits.
+		  w.Write((int)_formatFlags);
       b = (byte)_stringTrimming;
       w.Write(b);
 		  Globals.WriteColor(_backColor, w);

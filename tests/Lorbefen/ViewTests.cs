@@ -127,6 +127,7 @@ namespace Marketing.Tests.Lorbefen
             TextExShape note = new TextExShape(p, "note", 10, 5, 10, 0);
             note.FormatFlags = table.Cells[0, 0].FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip | StringFormatFlags.DirectionVertical;
             Assert.Equal(note.FormatFlags, ((TextExShape)layer.LoadShape(layer.AddShape(note))).FormatFlags);
+            Assert.Equal(note.FormatFlags, ((TableShape)layer.LoadShape(layer.AddShape(table))).Cells[0, 0].FormatFlags);
         }
     
         [Fact]
