@@ -775,7 +775,9 @@ namespace Lorbefen.BrimeNia.Core
 
 		public void PaintShapes(RectReal mapArea, DataSource dataSource, Graphics graphics, Grapher grapher, Selection selection, PrintMode printMode, Region region)
 		{
-			Loop(new PaintParams(mapArea, dataSource, graphics, grapher, selection, printMode, region));
+			// A painter of its own keeps the paint params, draw count and cancel flag of a
+			// background screen paint that is still running.
+			new MapPainter(_GraphicMaster, _Control).Loop(new PaintParams(mapArea, dataSource, graphics, grapher, selection, printMode, region));
 		}
 		#endregion
 

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using Lorbefen.BrimeNia.Core;
 using Xunit;
 
@@ -125,6 +126,37 @@ namespace Marketing.Tests.Lorbefen
             Assert.True(dark > 10, "label text drawn");
         }
     
+        [Fact]
+        public void PrintWhileTheScreenPaintsKeepsItsGraphics()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            Layer layer = cad.Layers[cad.AddLayer("Towns")];
+            layer.AddShape(Square(0, 0, 40));
+            ThreadNotifierControl control = new ThreadNotifierControl();
+            GraphicMaster gm = new GraphicMaster(cad, control);
+            gm.SetSize(new Size(100, 100));
+            gm.ZoomWindow(new RectReal(0, 0, 100, 100));
+            ManualResetEvent screenPaintStarted = new ManualResetEvent(false), printed = new ManualResetEvent(false), screenPaintDone = new ManualResetEvent(false);
+            int printThread = Thread.CurrentThread.ManagedThreadId;
+            cad.BeforePaintLayers += (s, e) => { if (Thread.CurrentThread.ManagedThreadId != printThread) { screenPaintStarted.Set(); printed.WaitOne(5000); } };
+            control.RepaintAsyncCompleted += (s, e) => screenPaintDone.Set();
+            using (Bitmap screen = new Bitmap(100, 100))
+            using (Bitmap page = new Bitmap(100, 100))
+            using (Graphics pageGraphics = Graphics.FromImage(page))
+            {
+                Graphics screenGraphics = Graphics.FromImage(screen);
+                ThreadPool.QueueUserWorkItem(_ => gm.Painter.RepaintAsync(gm.Grapher, gm.Grapher.VisualWindow, screenGraphics, null));
+                Assert.True(screenPaintStarted.WaitOne(5000));
+                gm.Painter.PaintShapes(gm.Grapher.VisualWindow, cad, pageGraphics, gm.Grapher, null, PrintMode.All, null);
+                printed.Set();
+                Assert.True(screenPaintDone.WaitOne(5000));
+                // The finished screen paint releases its own Graphics, not the printer's.
+                pageGraphics.FillRectangle(Brushes.Red, 0, 0, 1, 1);
+                Assert.ThrowsAny<Exception>(() => screenGraphics.FillRectangle(Brushes.Red, 0, 0, 1, 1));
+            }
+        }
+
         [Fact]
         public void ThematicRangesSplitTheValues()
         {
