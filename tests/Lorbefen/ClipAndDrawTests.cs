@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using Lorbefen.BrimeNia.Core;
 using Xunit;
 
@@ -54,6 +55,13 @@ namespace Marketing.Tests.Lorbefen
             Vector v = new Vector(new PointReal[] { new PointReal(0, 0), new PointReal(1, 1) });
             v.CanGrow = false;
             Assert.ThrowsAny<Exception>(() => v.AddPoints(new PointReal[] { new PointReal(2, 2), new PointReal(3, 3), new PointReal(4, 4) }));
+            // A single typed number is a number, not a point.
+            ParsedData single = new ParsedData();
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.ParsedData = single;
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Scanner.Init("12");
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.Parse();
+            Assert.Equal(InputType.FloatValue, single.Command);
+            Assert.Equal(12, single.FloatValue);
         }
 
         [Fact]
@@ -68,6 +76,9 @@ namespace Marketing.Tests.Lorbefen
             v.RemoveAt(4);
             Assert.Equal(4, v.Count);
             Assert.Equal(new[] { 0, 3 }, v.Parts.ToArray());
+            int at = -1;
+            Assert.True(v.Parts.Find(3, ref at));
+            Assert.Equal(1, at);
         }
     
         static AreaRenderer Fill(string expression, Color color)
@@ -116,17 +127,50 @@ namespace Marketing.Tests.Lorbefen
         }
     
         [Fact]
+        public void PrintWhileTheScreenPaintsKeepsItsGraphics()
+        {
+            Cad cad = new Cad();
+            cad.New();
+            Layer layer = cad.Layers[cad.AddLayer("Towns")];
+            layer.AddShape(Square(0, 0, 40));
+            ThreadNotifierControl control = new ThreadNotifierControl();
+            GraphicMaster gm = new GraphicMaster(cad, control);
+            gm.SetSize(new Size(100, 100));
+            gm.ZoomWindow(new RectReal(0, 0, 100, 100));
+            ManualResetEvent screenPaintStarted = new ManualResetEvent(false), printed = new ManualResetEvent(false), screenPaintDone = new ManualResetEvent(false);
+            int printThread = Thread.CurrentThread.ManagedThreadId;
+            cad.BeforePaintLayers += (s, e) => { if (Thread.CurrentThread.ManagedThreadId != printThread) { screenPaintStarted.Set(); printed.WaitOne(5000); } };
+            control.RepaintAsyncCompleted += (s, e) => screenPaintDone.Set();
+            using (Bitmap screen = new Bitmap(100, 100))
+            using (Bitmap page = new Bitmap(100, 100))
+            using (Graphics pageGraphics = Graphics.FromImage(page))
+            {
+                Graphics screenGraphics = Graphics.FromImage(screen);
+                ThreadPool.QueueUserWorkItem(_ => gm.Painter.RepaintAsync(gm.Grapher, gm.Grapher.VisualWindow, screenGraphics, null));
+                Assert.True(screenPaintStarted.WaitOne(5000));
+                gm.Painter.PaintShapes(gm.Grapher.VisualWindow, cad, pageGraphics, gm.Grapher, null, PrintMode.All, null);
+                printed.Set();
+                Assert.True(screenPaintDone.WaitOne(5000));
+                // The finished screen paint releases its own Graphics, not the printer's.
+                pageGraphics.FillRectangle(Brushes.Red, 0, 0, 1, 1);
+                Assert.ThrowsAny<Exception>(() => screenGraphics.FillRectangle(Brushes.Red, 0, 0, 1, 1));
+            }
+        }
+
+        [Fact]
         public void ThematicRangesSplitTheValues()
         {
             Cad cad = new Cad();
             cad.New();
             DBColumnCollection cols = new DBColumnCollection();
             cols.Add("Pop", typeof(int), 0);
+            cols.Add("Kind", typeof(string), 10);
             Layer layer = cad.Layers[cad.AddLayer("Towns", cols)];
             for (int i = 0; i < 6; i++)
             {
                 DBColumnCollection v = new DBColumnCollection();
                 v.Add("Pop", typeof(int), 0).Value = i * 10;
+                v.Add("Kind", typeof(string), 10).Value = "town";
                 layer.AddShape(Square(i * 20, 0, 10), v);
             }
             Thematic th = new Thematic();
@@ -139,6 +183,14 @@ namespace Marketing.Tests.Lorbefen
             th.CreateAutomaticThematicRange(layer, 3, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, false, false, false, 0, 0);
             th.RecalculateFrequency(layer);
             Assert.Equal(new[] { 2, 2, 2 }, new[] { th.Renderers[0].Frequency, th.Renderers[1].Frequency, th.Renderers[2].Frequency });
+            // One distinct text value, or one range asked for, gives one renderer in the start colour.
+            th.CreateAutomaticThematicRangeStrField(layer, "Kind", Color.White, Color.Red, Color.Black, Color.Black, false);
+            Assert.Equal(1, th.Renderers.Count);
+            Assert.Equal(Color.White.ToArgb(), ((AreaRenderer)th.Renderers[0]).BrushStyle.Color.ToArgb());
+            th.CreateAutomaticThematicRange(layer, 1, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            th.RecalculateFrequency(layer);
+            Assert.Equal(1, th.Renderers.Count);
+            Assert.Equal(6, th.Renderers[0].Frequency);
         }
     }
 }
