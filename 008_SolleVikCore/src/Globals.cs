@@ -1695,9 +1695,10 @@ namespace SolleVik.Core
             PointReal[] Pts, TempPts;
             ClipCodes Flags;
 
-            // The arrays are sized to the point count plus 4, which allows for the clip corners
-            // added on top of the original points.
-            MaxPts = Vector.Count + 4;
+            // Each edge keeps at most two points in the X pass (its start and its exit), and each
+            // edge of that ring at most two in the Y pass, so four points per original point
+            // plus the closing point always fit.
+            MaxPts = Vector.Count * 4 + 1;
 
             Pts = new PointReal[MaxPts];
             TempPts = new PointReal[MaxPts];

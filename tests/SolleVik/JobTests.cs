@@ -138,6 +138,10 @@ namespace Marketing.Tests.SolleVik
             Vector clipped = new Vector();
             Globals.ClipPolygonToArea(TestMap.Square(0, 0, 10).Points, clipped, new RectReal(2, -5, 20, 4));
             Assert.Equal(new RectReal(2, 0, 10, 4), clipped.Bounds);
+            // A zigzag that leaves and re-enters the area at every edge keeps its parts inside it.
+            clipped = new Vector();
+            Globals.ClipPolygonToArea(new Vector(new[] { new PointReal(-5, 0), new PointReal(15, 1), new PointReal(-5, 2), new PointReal(15, 3), new PointReal(-5, 4), new PointReal(15, 5) }), clipped, new RectReal(0, -10, 10, 10));
+            Assert.Equal(new RectReal(0, 0.25, 10, 4.75), clipped.Bounds);
 
             // A line across a square away from the origin keeps only the part inside it.
             Shape cut = MapUtils.ClipPolylineAgainstPolygon(new PolylineShape(new[] { new PointReal(0, 15), new PointReal(40, 15) }), TestMap.Square(10, 10, 10));
