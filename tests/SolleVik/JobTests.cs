@@ -8,6 +8,7 @@ using SolleVik.Core.Expressions;
 using SolleVik.Core.GMap;
 using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.Projections;
+using SolleVik.Core.ScriptParser;
 using Xunit;
 using FontStyle = System.Drawing.FontStyle;
 
@@ -153,6 +154,25 @@ namespace Marketing.Tests.SolleVik
             Vector segment = new Vector();
             new Vector(new[] { new PointReal(0, 0), new PointReal(10, 0) }).ClipLiangBarsky(new RectReal(2, -1, 6, 1), segment);
             Assert.Equal(new RectReal(2, 0, 6, 0), segment.Bounds);
+        }
+
+        [Fact]
+        public void TypedInput_ParsesValuesAndPoints()
+        {
+            // A single typed number is a value, a pair a point.
+            ParsedData single = new ParsedData();
+            Parser.ParsedData = single;
+            Parser.DataSource = null;
+            Scanner.Init("25");
+            Parser.Parse();
+            Assert.Equal(InputType.FloatValue, single.Command);
+            Assert.Equal(25, single.FloatValue);
+            ParsedData pair = new ParsedData();
+            Parser.ParsedData = pair;
+            Scanner.Init("3,4");
+            Parser.Parse();
+            Assert.Equal(InputType.PointValue, pair.Command);
+            Assert.Equal(new PointReal(3, 4), pair.PointValue);
         }
 
         [Fact]

@@ -171,8 +171,7 @@ namespace SolleVik.Core.ScriptParser
                         Error(12);
                 }
 
-                // Two values give a point; a single value is stored in FloatValue while Command is
-                // still PointValue.
+                // Two values give a point; a single value is stored in FloatValue.
                 if (isRel)
                 {
                     ParsedData.Command = InputType.PointValue;
@@ -180,7 +179,7 @@ namespace SolleVik.Core.ScriptParser
                 }
                 else
                 {
-                    ParsedData.Command = InputType.PointValue;
+                    ParsedData.Command = InputType.FloatValue;
                     ParsedData.FloatValue = fx;
                 }
 
