@@ -97,8 +97,8 @@ namespace SolleVik.Core
 		#region Find 二分查找
 
 		/// <summary>
-		/// Moving toward lower indices when the middle item is smaller means this search expects
-		/// the values in descending order. index is -1 when the value is not found.
+		/// Binary search of a list in ascending order, as Sort leaves it. index is -1 when the
+		/// value is not found.
 		/// </summary>
 		public bool Find(int value, ref int index)
 		{
@@ -109,9 +109,9 @@ namespace SolleVik.Core
 		    {
 		        int m=(l+r)/2;
 		        if(base[m]<value)
-			        r=m-1;
+			        l=m+1;
 		        else if(base[m]>value)
-			        l=m+1;	
+			        r=m-1;	
 		        else
 		        {
 			        index=m;

@@ -173,6 +173,14 @@ namespace Marketing.Tests.SolleVik
             Parser.Parse();
             Assert.Equal(InputType.PointValue, pair.Command);
             Assert.Equal(new PointReal(3, 4), pair.PointValue);
+
+            // A sorted list is searched by halves.
+            IntegerList sorted = new IntegerList(new[] { 9, 1, 7, 3, 5 });
+            sorted.Sort();
+            int index = -1;
+            Assert.True(sorted.Find(7, ref index));
+            Assert.Equal(3, index);
+            Assert.False(sorted.Find(4, ref index));
         }
 
         [Fact]
