@@ -412,8 +412,8 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// The read order must match SaveToStream exactly. The version byte is read but does not
-        /// change the layout.
+        /// The read order must match SaveToStream exactly. From version 101 on, FormatFlags is
+        /// stored as an Int32; before that as a single byte.
         /// </summary>
         public void LoadFromStream(BinaryReader reader)
         {
@@ -422,11 +422,10 @@ namespace SolleVik.Core
             _rowSpan = reader.ReadInt32();
             _fillColSpan = reader.ReadInt32();
             _fillRowSpan = reader.ReadInt32();
-            // Enums are stored as single bytes. Any FormatFlags bits above the low eight are lost
-            // in the round-trip.
+            // The other enums are stored as single bytes.
             _flign = (StringAlignment)reader.ReadByte();
             _lineAlign = (StringAlignment)reader.ReadByte();
-            _formatFlags = (StringFormatFlags)reader.ReadByte();
+            _formatFlags = (StringFormatFlags)(version >= 101 ? reader.ReadInt32() : reader.ReadByte());
             _stringTrimming = (StringTrimming)reader.ReadByte();
             _backColor = Globals.ReadColor(reader);
             _ruleStyle = (ButtonBorderStyle)reader.ReadByte();
@@ -574,12 +573,12 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// The leading 100 is a format version byte. Any new field must be added in the same
+        /// The leading 101 is a format version byte. Any new field must be added in the same
         /// position in LoadFromStream.
         /// </summary>
         public void SaveToStream(BinaryWriter writer)
         {
-            byte version = 100;
+            byte version = 101;
             writer.Write(version);
             writer.Write(_colSpan);
             writer.Write(_rowSpan);
@@ -588,7 +587,7 @@ namespace SolleVik.Core
 
             writer.Write((byte)(int)_flign);
             writer.Write((byte)(int)_lineAlign);
-            writer.Write((byte)(int)_formatFlags);
+            writer.Write((int)_formatFlags);
             writer.Write((byte)(int)_stringTrimming);
             Globals.WriteColor(_backColor, writer);
             writer.Write((byte)(int)_ruleStyle);

@@ -157,6 +157,19 @@ namespace Marketing.Tests.SolleVik
         }
 
         [Fact]
+        public void Shapes_KeepTextFormatFlagsWhenStoredAndCopied()
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            TableShape table = new TableShape(new PointReal(0, 0), new PointReal(10, 10));
+            table.RowCount = 1;
+            table.ColCount = 1;
+            table.Cells[0, 0].FormatFlags = StringFormatFlags.NoWrap;
+            TableShape storedTable = (TableShape)zones.LoadShape(zones.AddShape(table));
+            Assert.Equal(StringFormatFlags.NoWrap, storedTable.Cells[0, 0].FormatFlags);
+        }
+
+        [Fact]
         public void TypedInput_ParsesValuesAndPoints()
         {
             // A single typed number is a value, a pair a point.
