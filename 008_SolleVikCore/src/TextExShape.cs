@@ -112,14 +112,14 @@ namespace SolleVik.Core
 
         /// <summary>
         /// The fields must be read in the same order and with the same sizes that SaveToStream
-        /// writes them: three bytes and then a double.
+        /// writes them: two bytes, an Int32 and then a double.
         /// </summary>
         public override void LoadFromStream(BinaryReader r)
         {
             base.LoadFromStream (r);
             _Alignment = (StringAlignment)r.ReadByte();
             _LineAlignment = (StringAlignment)r.ReadByte();
-            _FormatFlags = (StringFormatFlags)r.ReadByte();
+            _FormatFlags = (StringFormatFlags)r.ReadInt32();
             _Height = r.ReadDouble();
             // The points and bounds are rebuilt from the loaded Height and angle because the
             // stored corners are not read back here.
@@ -173,8 +173,8 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// Each enum is written as a single byte, so FormatFlags bits above 255 are lost on save.
-        /// LoadFromStream must mirror this layout.
+        /// The alignments are written as single bytes and FormatFlags as an Int32, as its flags go
+        /// above 255. LoadFromStream must mirror this layout.
         /// </summary>
         public override void SaveToStream(BinaryWriter w)
         {
@@ -183,8 +183,7 @@ namespace SolleVik.Core
             w.Write(_alignment);
             _alignment = (byte)_LineAlignment;
             w.Write(_alignment);
-            _alignment = (byte)_FormatFlags;
-            w.Write(_alignment);
+            w.Write((int)_FormatFlags);
             w.Write(_Height);
         }
 

@@ -167,6 +167,11 @@ namespace Marketing.Tests.SolleVik
             table.Cells[0, 0].FormatFlags = StringFormatFlags.NoWrap;
             TableShape storedTable = (TableShape)zones.LoadShape(zones.AddShape(table));
             Assert.Equal(StringFormatFlags.NoWrap, storedTable.Cells[0, 0].FormatFlags);
+
+            TextExShape text = new TextExShape(new PointReal(1, 1), "Note", 8, 2, 1, 0);
+            text.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+            Assert.Equal(text.FormatFlags, ((TextExShape)text.Clone()).FormatFlags);
+            Assert.Equal(text.FormatFlags, ((TextExShape)zones.LoadShape(zones.AddShape(text))).FormatFlags);
         }
 
         [Fact]
