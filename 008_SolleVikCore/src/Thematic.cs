@@ -486,20 +486,21 @@ namespace SolleVik.Core
                 numRanges = list.Count;
 
                 // Integer steps spread the colours from start at i = 0 to stop at the last index.
-                // For example, start 0 and stop 255 with 3 values gives 0, 127, 255.
+                // For example, start 0 and stop 255 with 3 values gives 0, 127, 255; a single
+                // value gets the start colour.
                 for (i = 0; i < numRanges; i++)
                 {
                     // brush
-                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / (numRanges - 1)));
-                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / (numRanges - 1)));
-                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / (numRanges - 1)));
+                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     colorStart = System.Drawing.Color.FromArgb(r, g, b);
 
                     // line
-                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / (numRanges - 1)));
-                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / (numRanges - 1)));
-                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / (numRanges - 1)));
+                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
 
@@ -772,9 +773,9 @@ namespace SolleVik.Core
                         // the last colour.
                         colorStart = rangesColors[Math.Min(rangesColors.Length - 1, i)];
                         // line - user scale
-                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / (numRanges - 1)));
-                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / (numRanges - 1)));
-                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / (numRanges - 1)));
+                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
+                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
+                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
 
                         lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                     }
@@ -786,16 +787,16 @@ namespace SolleVik.Core
                 else
                 {
                     // brush
-                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / (numRanges - 1)));
-                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / (numRanges - 1)));
-                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / (numRanges - 1)));
+                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     colorStart = System.Drawing.Color.FromArgb(r, g, b);
 
                     // line - user scale
-                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / (numRanges - 1)));
-                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / (numRanges - 1)));
-                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / (numRanges - 1)));
+                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
+                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
+                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
 
                     lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                 }

@@ -254,6 +254,12 @@ namespace Marketing.Tests.SolleVik
             ranges.CreateAutomaticThematicRange(towns, 2, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
             ranges.RecalculateFrequency(towns);
             Assert.Equal(new[] { 2, 3 }, ranges.Renderers.ConvertAll(r => r.Frequency));
+            // One band, and a text field whose records hold a single value, each give one renderer.
+            ranges.CreateAutomaticThematicRange(towns, 1, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            Assert.Equal(1, ranges.Renderers.Count);
+            for (int oid = 2; oid <= 5; oid++) towns.DeleteShape(oid);
+            ranges.CreateAutomaticThematicRangeStrField(towns, "Name", Color.White, Color.Red, Color.Black, Color.Black, false);
+            Assert.Equal(new[] { "Alba" }, ranges.Renderers.ConvertAll(r => r.Legend));
         }
 
         [Fact]
