@@ -8,6 +8,7 @@ using SolleVik.Core.Expressions;
 using SolleVik.Core.GMap;
 using SolleVik.Core.GMap.Internals;
 using SolleVik.Core.GMap.Projections;
+using SolleVik.Core.ScriptParser;
 using Xunit;
 using FontStyle = System.Drawing.FontStyle;
 
@@ -138,6 +139,10 @@ namespace Marketing.Tests.SolleVik
             Vector clipped = new Vector();
             Globals.ClipPolygonToArea(TestMap.Square(0, 0, 10).Points, clipped, new RectReal(2, -5, 20, 4));
             Assert.Equal(new RectReal(2, 0, 10, 4), clipped.Bounds);
+            // A zigzag that leaves and re-enters the area at every edge keeps its parts inside it.
+            clipped = new Vector();
+            Globals.ClipPolygonToArea(new Vector(new[] { new PointReal(-5, 0), new PointReal(15, 1), new PointReal(-5, 2), new PointReal(15, 3), new PointReal(-5, 4), new PointReal(15, 5) }), clipped, new RectReal(0, -10, 10, 10));
+            Assert.Equal(new RectReal(0, 0.25, 10, 4.75), clipped.Bounds);
 
             // A line across a square away from the origin keeps only the part inside it.
             Shape cut = MapUtils.ClipPolylineAgainstPolygon(new PolylineShape(new[] { new PointReal(0, 15), new PointReal(40, 15) }), TestMap.Square(10, 10, 10));
@@ -149,6 +154,51 @@ namespace Marketing.Tests.SolleVik
             Vector segment = new Vector();
             new Vector(new[] { new PointReal(0, 0), new PointReal(10, 0) }).ClipLiangBarsky(new RectReal(2, -1, 6, 1), segment);
             Assert.Equal(new RectReal(2, 0, 6, 0), segment.Bounds);
+        }
+
+        [Fact]
+        public void Shapes_KeepTextFormatFlagsWhenStoredAndCopied()
+        {
+            Layer towns, zones;
+            TestMap.Create(out towns, out zones);
+            TableShape table = new TableShape(new PointReal(0, 0), new PointReal(10, 10));
+            table.RowCount = 1;
+            table.ColCount = 1;
+            table.Cells[0, 0].FormatFlags = StringFormatFlags.NoWrap;
+            TableShape storedTable = (TableShape)zones.LoadShape(zones.AddShape(table));
+            Assert.Equal(StringFormatFlags.NoWrap, storedTable.Cells[0, 0].FormatFlags);
+
+            TextExShape text = new TextExShape(new PointReal(1, 1), "Note", 8, 2, 1, 0);
+            text.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+            Assert.Equal(text.FormatFlags, ((TextExShape)text.Clone()).FormatFlags);
+            Assert.Equal(text.FormatFlags, ((TextExShape)zones.LoadShape(zones.AddShape(text))).FormatFlags);
+        }
+
+        [Fact]
+        public void TypedInput_ParsesValuesAndPoints()
+        {
+            // A single typed number is a value, a pair a point.
+            ParsedData single = new ParsedData();
+            Parser.ParsedData = single;
+            Parser.DataSource = null;
+            Scanner.Init("25");
+            Parser.Parse();
+            Assert.Equal(InputType.FloatValue, single.Command);
+            Assert.Equal(25, single.FloatValue);
+            ParsedData pair = new ParsedData();
+            Parser.ParsedData = pair;
+            Scanner.Init("3,4");
+            Parser.Parse();
+            Assert.Equal(InputType.PointValue, pair.Command);
+            Assert.Equal(new PointReal(3, 4), pair.PointValue);
+
+            // A sorted list is searched by halves.
+            IntegerList sorted = new IntegerList(new[] { 9, 1, 7, 3, 5 });
+            sorted.Sort();
+            int index = -1;
+            Assert.True(sorted.Find(7, ref index));
+            Assert.Equal(3, index);
+            Assert.False(sorted.Find(4, ref index));
         }
 
         [Fact]
@@ -204,6 +254,12 @@ namespace Marketing.Tests.SolleVik
             ranges.CreateAutomaticThematicRange(towns, 2, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
             ranges.RecalculateFrequency(towns);
             Assert.Equal(new[] { 2, 3 }, ranges.Renderers.ConvertAll(r => r.Frequency));
+            // One band, and a text field whose records hold a single value, each give one renderer.
+            ranges.CreateAutomaticThematicRange(towns, 1, "Pop", Color.White, Color.Red, Color.Black, Color.Black, null, false, true, false, false, 0, 0);
+            Assert.Equal(1, ranges.Renderers.Count);
+            for (int oid = 2; oid <= 5; oid++) towns.DeleteShape(oid);
+            ranges.CreateAutomaticThematicRangeStrField(towns, "Name", Color.White, Color.Red, Color.Black, Color.Black, false);
+            Assert.Equal(new[] { "Alba" }, ranges.Renderers.ConvertAll(r => r.Legend));
         }
 
         [Fact]
