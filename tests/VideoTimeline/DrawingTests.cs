@@ -247,6 +247,37 @@ namespace Marketing.Tests.VideoTimeline
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(10, 50).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(15, 15).ToArgb());
             }
+
+            // A callout is its body joined to its tail: with the default tail, whose tip lies
+            // below the body, both the body and the tip are filled.
+            MediaRoundRectCalloutShape callout = new MediaRoundRectCalloutShape(new PointReal(50, 100), new PointReal(150, 150));
+            callout.BrushStyle.Style = FillStyle.Solid;
+            callout.FillColor = Color.Blue;
+            using (Bitmap bmp = new Bitmap(200, 200))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                Grapher grapher = new Grapher(96, 96);
+                grapher.SetViewPort(new Size(200, 200));
+                grapher.SetWindow(new RectReal(0, 0, 200, 200));
+                Bitmap none = null;
+                callout.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
+                Point body = grapher.RealToPoint(new PointReal(120, 130));
+                Point tip = grapher.RealToPoint(new PointReal(80, 96));
+                Point beside = grapher.RealToPoint(new PointReal(60, 96));
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(body.X, body.Y).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(tip.X, tip.Y).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(beside.X, beside.Y).ToArgb());
+
+                // The same while it is being moved, drawn through its transform.
+                g.Clear(Color.White);
+                callout.TransformMatrix = Globals.Translate2D(10, 0);
+                callout.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.RubberPen);
+                body = grapher.RealToPoint(new PointReal(130, 130));
+                tip = grapher.RealToPoint(new PointReal(90, 96));
+                Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(body.X, body.Y).ToArgb());
+                Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(tip.X, tip.Y).ToArgb());
+            }
         }
 
         [Fact]

@@ -191,10 +191,10 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                 users.Add(user);
                 origs.Add(orig);
 
-                // The drawn outline is the INTERSECTION of the body polygon and the tail triangle.
+                // The drawn outline is the UNION of the body polygon and the tail triangle.
                 // When the clip returns nothing the whole shape is skipped, and only results[0] is
                 // used, so any further result polygons are not drawn.
-                ClipPolygon.PolygonClip(PolygonClipOperation.INTERSECTION, users, origs, results, null);
+                ClipPolygon.PolygonClip(PolygonClipOperation.Union, users, origs, results, null);
                 if (results.Count == 0)
                     return;
                 Vector points = results[0].Points;
@@ -320,8 +320,8 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                         rectPath.AddArc(pr, 90, 90);
                     //close        
                     rectPath.CloseFigure();
-                    // Flatten turns the arcs into line segments, so PathPoints can be clipped as a
-                    // plain polygon against the tail triangle.
+                    // Flatten turns the arcs into line segments, so PathPoints can be joined as a
+                    // plain polygon with the tail triangle.
                     rectPath.Flatten();
 
                     PointF[] pf = rectPath.PathPoints;
@@ -342,7 +342,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                 users.Add(user);
                 origs.Add(orig);
 
-                ClipPolygon.PolygonClip(PolygonClipOperation.INTERSECTION, users, origs, results, null);
+                ClipPolygon.PolygonClip(PolygonClipOperation.Union, users, origs, results, null);
                 if (results.Count == 0)
                     return;
                 Vector clipPoints = results[0].Points;
