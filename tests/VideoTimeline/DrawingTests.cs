@@ -277,6 +277,16 @@ namespace Marketing.Tests.VideoTimeline
                 tip = grapher.RealToPoint(new PointReal(90, 96));
                 Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(body.X, body.Y).ToArgb());
                 Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(tip.X, tip.Y).ToArgb());
+
+                // A turned callout keeps its body about its own centre.
+                g.Clear(Color.White);
+                callout.TransformMatrix = null;
+                callout.RotateAngle = 0.3;
+                callout.UpdateBounds();
+                callout.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
+                body = grapher.RealToPoint(new PointReal(100, 125));
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(body.X, body.Y).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(5, 5).ToArgb());
             }
         }
 

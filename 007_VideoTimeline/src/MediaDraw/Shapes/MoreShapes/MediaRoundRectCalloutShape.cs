@@ -264,8 +264,8 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                     Rectangle pr;
                     Point ofs = new Point(0, 0);
                     // When rotated, the device transform is reset and path points are made
-                    // relative to the rectangle centre. This assumes the rotation is applied
-                    // around that centre elsewhere.
+                    // relative to the rectangle centre. They are put back and turned about that
+                    // centre when the outline is read below.
                     if (RotateAngle != 0)
                     {
                         graphics.ResetTransform();
@@ -328,7 +328,8 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
 
                     foreach (PointF point in pf)
                     {
-                        rect.Add(grapher.PointToReal(point));
+                        PointReal pt = grapher.PointToReal(new PointF(point.X + ofs.X, point.Y + ofs.Y));
+                        rect.Add(rotTransf == null ? pt : Globals.TransformPoint2D(pt, rotTransf));
                     }
 
                 }
