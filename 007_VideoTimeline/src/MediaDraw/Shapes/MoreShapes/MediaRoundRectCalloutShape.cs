@@ -191,10 +191,10 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                 users.Add(user);
                 origs.Add(orig);
 
-                // The drawn outline is the INTERSECTION of the body polygon and the tail triangle.
+                // The drawn outline is the UNION of the body polygon and the tail triangle.
                 // When the clip returns nothing the whole shape is skipped, and only results[0] is
                 // used, so any further result polygons are not drawn.
-                ClipPolygon.PolygonClip(PolygonClipOperation.INTERSECTION, users, origs, results, null);
+                ClipPolygon.PolygonClip(PolygonClipOperation.Union, users, origs, results, null);
                 if (results.Count == 0)
                     return;
                 Vector points = results[0].Points;
@@ -264,8 +264,8 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                     Rectangle pr;
                     Point ofs = new Point(0, 0);
                     // When rotated, the device transform is reset and path points are made
-                    // relative to the rectangle centre. This assumes the rotation is applied
-                    // around that centre elsewhere.
+                    // relative to the rectangle centre. They are put back and turned about that
+                    // centre when the outline is read below.
                     if (RotateAngle != 0)
                     {
                         graphics.ResetTransform();
@@ -320,15 +320,16 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                         rectPath.AddArc(pr, 90, 90);
                     //close        
                     rectPath.CloseFigure();
-                    // Flatten turns the arcs into line segments, so PathPoints can be clipped as a
-                    // plain polygon against the tail triangle.
+                    // Flatten turns the arcs into line segments, so PathPoints can be joined as a
+                    // plain polygon with the tail triangle.
                     rectPath.Flatten();
 
                     PointF[] pf = rectPath.PathPoints;
 
                     foreach (PointF point in pf)
                     {
-                        rect.Add(grapher.PointToReal(point));
+                        PointReal pt = grapher.PointToReal(new PointF(point.X + ofs.X, point.Y + ofs.Y));
+                        rect.Add(rotTransf == null ? pt : Globals.TransformPoint2D(pt, rotTransf));
                     }
 
                 }
@@ -342,7 +343,7 @@ namespace VideoTimeline.MediaDraw.Shapes.MoreShapes
                 users.Add(user);
                 origs.Add(orig);
 
-                ClipPolygon.PolygonClip(PolygonClipOperation.INTERSECTION, users, origs, results, null);
+                ClipPolygon.PolygonClip(PolygonClipOperation.Union, users, origs, results, null);
                 if (results.Count == 0)
                     return;
                 Vector clipPoints = results[0].Points;
