@@ -112,14 +112,15 @@ namespace SolleVik.Core
 
         /// <summary>
         /// The fields must be read in the same order and with the same sizes that SaveToStream
-        /// writes them: two bytes, an Int32 and then a double.
+        /// writes them: three bytes (four when the third has bit 0x80) and then a double.
         /// </summary>
         public override void LoadFromStream(BinaryReader r)
         {
             base.LoadFromStream (r);
             _Alignment = (StringAlignment)r.ReadByte();
             _LineAlignment = (StringAlignment)r.ReadByte();
-            _FormatFlags = (StringFormatFlags)r.ReadInt32();
+            byte b = r.ReadByte();
+            _FormatFlags = (StringFormatFlags)((b & 0x80) != 0 ? (b & 0x7F) | (r.ReadByte() << 8) : b);
             _Height = r.ReadDouble();
             // The points and bounds are rebuilt from the loaded Height and angle because the
             // stored corners are not read back here.
@@ -173,8 +174,9 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// The alignments are written as single bytes and FormatFlags as an Int32, as its flags go
-        /// above 255. LoadFromStream must mirror this layout.
+        /// Each enum is written as a single byte. FormatFlags above 255, such as NoWrap, go in a
+        /// second byte, marked by bit 0x80 of the first, which no flag uses, so flags up to 255
+        /// keep the one byte of older saves. LoadFromStream must mirror this layout.
         /// </summary>
         public override void SaveToStream(BinaryWriter w)
         {
@@ -183,7 +185,10 @@ namespace SolleVik.Core
             w.Write(_alignment);
             _alignment = (byte)_LineAlignment;
             w.Write(_alignment);
-            w.Write((int)_FormatFlags);
+            _alignment = (byte)((int)_FormatFlags > 0xFF ? ((int)_FormatFlags & 0x7F) | 0x80 : (int)_FormatFlags);
+            w.Write(_alignment);
+            if ((_alignment & 0x80) != 0)
+                w.Write((byte)((int)_FormatFlags >> 8));
             w.Write(_Height);
         }
 
