@@ -494,19 +494,20 @@ namespace Lorbefen.BrimeNia.Core
                 // Integer steps spread the colours from start at i = 0 to stop at the last index.
                 // For example, start 0 and stop 255 with 3 values gives 0, 127, 255. A single
                 // value gets the start colour.
+                int colorSteps = Math.Max(numRanges - 1, 1);
                 for (i = 0; i < numRanges; i++)
                 {
                     // brush
-                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / Math.Max(numRanges - 1, 1)));
-                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / Math.Max(numRanges - 1, 1)));
-                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / Math.Max(numRanges - 1, 1)));
+                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / colorSteps));
+                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / colorSteps));
+                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / colorSteps));
 
                     colorStart = System.Drawing.Color.FromArgb(r, g, b);
 
                     // line
-                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
-                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
-                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
+                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / colorSteps));
+                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / colorSteps));
+                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / colorSteps));
 
                     lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
 
@@ -768,6 +769,9 @@ namespace Lorbefen.BrimeNia.Core
             vectorLineRGB[1] = lnColor_.G - startLineRGB[1];
             vectorLineRGB[2] = lnColor_.B - startLineRGB[2];
 
+            // One range gets the start colour.
+            int colorSteps = Math.Max(numRanges - 1, 1);
+
             // In positional mode the width is count / numRanges + 1. For example, 10 records in 3
             // bands gives 4, so positions 1–4, 4–7 and 7–10.
             for (i = 0; i < numRanges; i++)
@@ -781,9 +785,9 @@ namespace Lorbefen.BrimeNia.Core
                         // the last colour.
                         colorStart = rangesColors[Math.Min(rangesColors.Length - 1, i)];
                         // line - user scale
-                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
-                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
-                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
+                        r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / colorSteps));
+                        g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / colorSteps));
+                        b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / colorSteps));
 
                         lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                     }
@@ -795,16 +799,16 @@ namespace Lorbefen.BrimeNia.Core
                 else
                 {
                     // brush
-                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / Math.Max(numRanges - 1, 1)));
-                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / Math.Max(numRanges - 1, 1)));
-                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / Math.Max(numRanges - 1, 1)));
+                    r = (byte)(startBrushRGB[0] + (i * vectorBrushRGB[0] / colorSteps));
+                    g = (byte)(startBrushRGB[1] + (i * vectorBrushRGB[1] / colorSteps));
+                    b = (byte)(startBrushRGB[2] + (i * vectorBrushRGB[2] / colorSteps));
 
                     colorStart = System.Drawing.Color.FromArgb(r, g, b);
 
                     // line - user scale
-                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / Math.Max(numRanges - 1, 1)));
-                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / Math.Max(numRanges - 1, 1)));
-                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / Math.Max(numRanges - 1, 1)));
+                    r = (byte)(startLineRGB[0] + (i * vectorLineRGB[0] / colorSteps));
+                    g = (byte)(startLineRGB[1] + (i * vectorLineRGB[1] / colorSteps));
+                    b = (byte)(startLineRGB[2] + (i * vectorLineRGB[2] / colorSteps));
 
                     lnColorStart = System.Drawing.Color.FromArgb(r, g, b);
                 }
