@@ -262,6 +262,11 @@ namespace Marketing.Tests.App
                 customers.Position = 1;
                 Mouse(mc, "MouseDown", a);
                 picked = customers.Current;
+                // A click on empty map space leaves no customer current, and Ana's marker picks her again.
+                Mouse(mc, "MouseDown", new Point(a.X - 100, a.Y));
+                Assert.Null(customers.Current);
+                Mouse(mc, "MouseDown", a);
+                Assert.Same(picked, customers.Current);
                 form.Dispose(); // Close is refused while the form shows errors (FormCliente_FormClosing).
             }, MarkerImages);
             Assert.Equal(59.5, centre.Lat, 4);

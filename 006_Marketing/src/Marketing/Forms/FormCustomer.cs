@@ -1189,10 +1189,11 @@ namespace Marketing.Forms {
 		private void MyAction_TrackedShapeClick(object sender, TrackedShapeClickEventArgs e)
 		{
 			// A click on empty map space, or a shape without a positive Oid, clears the selection
-			// instead of keeping the last customer.
+			// instead of keeping the last customer. Position -1 alone is moved back to the first
+			// customer while the list has any, so the form is bound to an empty list of the type.
 			if (e.Layer == null || e.Oid <= 0)
 			{
-				customerBindingSource.Position = -1;
+				customerBindingSource.DataSource = typeof(Customer);
 				return;
 			}
 			// The layer record is looked up in the main window's session. Only its CustomerOid is
@@ -1201,7 +1202,7 @@ namespace Marketing.Forms {
 
 			if (cliente == null)
 			{
-				customerBindingSource.Position = -1;
+				customerBindingSource.DataSource = typeof(Customer);
 				return;
 			}
 			GetCustomer(cliente.CustomerOid);
@@ -1212,9 +1213,11 @@ namespace Marketing.Forms {
 		/// </summary>
 		private void GetCustomer(int Id_Customer) {
 			customerSelected = Id_Customer;
+			// A click on empty space left the form on an empty list of the customer type.
+			customerBindingSource.DataSource = Customers;
 
 			// Find returns -1 when the customer is not in Customers. The position then stays where
-			// it was, but customerSelected is still updated.
+			// it was (the first customer after an empty click), but customerSelected is still updated.
 			int nuevapos = customerBindingSource.Find("ID", customerSelected);
 			if (nuevapos >= 0)
 				customerBindingSource.Position = nuevapos;
