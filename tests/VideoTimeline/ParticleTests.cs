@@ -84,7 +84,7 @@ namespace Marketing.Tests.VideoTimeline
             MediaEllipseShape spark = new MediaEllipseShape(new PointReal(0, 0), new PointReal(10, 10)) { Visible = false };
             spark.BrushStyle.Style = FillStyle.Solid;
             foreach (BaseShape s in new[] { zone, spark }) { s.UpdateBounds(null); canvas.AddShape(s); }
-            EventParticleFireworks fireworks = new EventParticleFireworks(canvas, 1) { Delay = 0, Duration = 20000, ZoneAreaGuide = "Canvas.zone" };
+            EventParticleFireworks fireworks = new EventParticleFireworks(canvas, 1) { Delay = 0, Duration = 20000, ZoneAreaGuide = "Canvas.zon" };
             Grapher grapher = new Grapher(96, 96);
             grapher.SetViewPort(new Size(source.Width, source.Height));
             grapher.SetWindow(0, source.Width, 0, source.Height);
@@ -95,6 +95,10 @@ namespace Marketing.Tests.VideoTimeline
                 using (Bitmap bmp = new Bitmap(source.Width, source.Height))
                 using (Graphics g = Graphics.FromImage(bmp))
                 {
+                    // A guide name not found fails the start; once it is put right the runs below work.
+                    fireworks.Start(source, item, grapher, bmp);
+                    Assert.Throws<ArgumentException>(() => fireworks.AnimateAt(TimeSpan.Zero, g));
+                    fireworks.ZoneAreaGuide = "Canvas.zone";
                     // A first run to 8 s, then a second from the start: once the first run's sparks
                     // have died, new bursts must still be lit.
                     foreach (int end in new[] { 8000, 6000 })

@@ -120,9 +120,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
             if (!_Setup)
             {
                 _Shape = Layer.LoadShape(Oid);
-                _Setup = true;
-                // The flag is set before the checks, so a missing shape or guide throws once and
-                // later starts skip setup with no bounds.
+                // The flag is set only after the emitters are made, so a missing shape or guide
+                // throws again on the next start.
                 if (_Shape == null) throw new ArgumentException(string.Format("Shape not found {0}.{1}", Layer.Name, Oid));
 
                 Layer lsource;
@@ -146,6 +145,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 _emitters.Clear();
                 for (int i = 0; i < _NumEmitters; i++) _emitters.Add(new FlintSharp.Emitters.Emitter());
+                _Setup = true;
             }
 
             // Negative times mark "no frame yet" so the first Update of each start starts both
