@@ -220,6 +220,27 @@ namespace Marketing.Tests.VideoTimeline
             List<int> oids = new List<int>();
             while (found.MoveNext()) oids.Add(found.Oid);
             Assert.Equal(new[] { oid }, oids);
+
+            // Drawn with the caller's region, the canvas content stays inside the shape rectangle.
+            MediaAnimatorShape small = new MediaAnimatorShape(new PointReal(20, 20), new PointReal(60, 60)) { MovieWidth = 40, MovieHeight = 40 };
+            MediaEllipseShape big = new MediaEllipseShape(new PointReal(-40, -40), new PointReal(80, 80));
+            big.BrushStyle.Style = FillStyle.Solid;
+            big.FillColor = Color.Blue;
+            big.UpdateBounds();
+            small.Cad.Layers[0].AddShape(big);
+            using (Bitmap bmp = new Bitmap(100, 100))
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (Region all = new Region(new Rectangle(0, 0, 100, 100)))
+            {
+                g.Clear(Color.White);
+                Grapher grapher = new Grapher(96, 96);
+                grapher.SetViewPort(new Size(100, 100));
+                grapher.SetWindow(new RectReal(0, 0, 100, 100));
+                Bitmap none = null;
+                small.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, all, ShapeDrawMode.Normal);
+                Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(40, 40).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(10, 10).ToArgb());
+            }
         }
 
         [Fact]

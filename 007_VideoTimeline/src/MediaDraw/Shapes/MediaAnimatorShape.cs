@@ -227,12 +227,12 @@ namespace VideoTimeline.MediaDraw.Shapes {
         setWindow = true;
       }
 
-      // Drawing is clipped to the shape rectangle, joined with the caller's region if one is
+      // Drawing is clipped to the shape rectangle, narrowed to the caller's region if one is
       // given. The clip is reset once the layers are drawn.
       using (Region region2 = new Region(Rect)) {
         graphics.SetClip(region2, CombineMode.Replace);
         if (region != null) {
-          graphics.SetClip(region, CombineMode.Union);
+          graphics.SetClip(region, CombineMode.Intersect);
         }
 
         using (Brush brush = new SolidBrush(this.BackColor))
