@@ -43,6 +43,11 @@ namespace Marketing.Tests.MarketingBO
                 int second = layer.AddShape(new PointShape(new PointReal(3, 4)));
                 var fls = (FileLayerStorage)layer.Storage;
                 Assert.Equal(fls.LoadShapeStorage(second).Geometry.Length, fls.LoadShapeStorage(1).Geometry.Length);
+                var twoParts = new PolylineShape(new[] { new PointReal(0, 0), new PointReal(1, 1), new PointReal(2, 2), new PointReal(3, 3) });
+                twoParts.Points.Parts.Add(0);
+                twoParts.Points.Parts.Add(2);
+                layer.UpdateShape(1, twoParts);
+                Assert.Equal(2, fls.LoadShapeStorage(1).NumParts);
                 var row = uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("VentasLayerXpoId = ?", second));
                 row.Customer = new Customer(uow) { Name = "Ana" };
                 uow.CommitChanges();

@@ -881,6 +881,7 @@ namespace MarketingBO.FileAndXpo
                 rec.RecLength = 0;
                 rec.RecNumber = fss.RecordNo;
                 rec.NumPoints = fss.NumPoints;
+                rec.NumParts = fss.NumParts;
 
                 rec.SaveToStream(bw);
                 bw.Write(fss.Geometry);
