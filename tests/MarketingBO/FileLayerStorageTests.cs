@@ -48,6 +48,7 @@ namespace Marketing.Tests.MarketingBO
                 twoParts.Points.Parts.Add(2);
                 layer.UpdateShape(1, twoParts);
                 Assert.Equal(2, fls.LoadShapeStorage(1).NumParts);
+                Assert.False(fls.GetStorageEnumerator(99).MoveNext());
                 var row = uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("VentasLayerXpoId = ?", second));
                 row.Customer = new Customer(uow) { Name = "Ana" };
                 uow.CommitChanges();

@@ -668,11 +668,11 @@ namespace MarketingBO.FileAndXpo
             public bool MoveNext()
             {
                 // Only the first call loads the record. Reset or Dispose clear Current so it can
-                // be loaded again.
+                // be loaded again. A number outside 1..NumEntities yields no step.
                 if (_ShapeStorage == null)
                 {
                     _ShapeStorage = _Storage.LoadShapeStorage(_Oid);
-                    return true;
+                    return _ShapeStorage != null;
                 }
                 return false;
             }
