@@ -55,6 +55,7 @@ namespace Marketing.Tests.MarketingBO
                 layer.DeleteShape(1);
                 layer.Storage.Save();
                 ((FileLayerStorage)layer.Storage).Close();
+                Assert.False(layer.IsOpened);
             }
             using (var uow = new UnitOfWork(data))
             {

@@ -246,6 +246,7 @@ namespace MarketingBO.FileAndXpo
                 _RTreeStream = null;
 
                 Layer.CustomFields.Clear();
+                Layer.IsOpened = false;
             }
         }
 
