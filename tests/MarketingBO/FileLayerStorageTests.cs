@@ -56,6 +56,7 @@ namespace Marketing.Tests.MarketingBO
                 layer.Storage.Save();
                 ((FileLayerStorage)layer.Storage).Close();
                 Assert.False(layer.IsOpened);
+                new FileStream(file + ".grtree", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             }
             using (var uow = new UnitOfWork(data))
             {

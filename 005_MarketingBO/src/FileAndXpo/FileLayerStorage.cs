@@ -201,6 +201,11 @@ namespace MarketingBO.FileAndXpo
                     ZapRTree();
                 }
 
+                // A tree stream left open by ZapRTree, here or in Zap, is released before the file
+                // is opened again.
+                if (_RTreeStream != null)
+                    _RTreeStream.Dispose();
+
                 _RTreeStream = new StreamFiler(rtFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
 
                 _RTreeHeader.LoadFromStream(_RTreeStream.Reader);
