@@ -1388,13 +1388,16 @@ namespace MarketingBO.FileAndXpo
             var idx = new FileIndexData();
             // Returns 1-based record numbers rather than DB Oids, and skips records flagged
             // deleted.
-            for (var j = 1; j <= Header.NumEntities; j++)
+            lock (locker)
             {
-                _IdxStream.Stream.Seek(j * FileIndexData.Size(), SeekOrigin.Begin);
-                idx.LoadFromStream(_IdxStream.Reader);
-                if (idx.IsDeleted) continue;
+                for (var j = 1; j <= Header.NumEntities; j++)
+                {
+                    _IdxStream.Stream.Seek(j * FileIndexData.Size(), SeekOrigin.Begin);
+                    idx.LoadFromStream(_IdxStream.Reader);
+                    if (idx.IsDeleted) continue;
 
-                ret.Add(j);
+                    ret.Add(j);
+                }
             }
 
             return ret;

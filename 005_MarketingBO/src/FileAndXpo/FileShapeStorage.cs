@@ -35,7 +35,7 @@ namespace MarketingBO.FileAndXpo
                 if (_DbObject == null && _UnitOfWork != null)
                 {
                     FileIndexData idx = new FileIndexData();
-                    lock (_IdxStream)
+                    lock (FileLayerStorage.locker)
                     {
                         _IdxStream.Stream.Seek(RecordNo * FileIndexData.Size(), SeekOrigin.Begin);
                         idx.LoadFromStream(_IdxStream.Reader);
