@@ -66,6 +66,9 @@ namespace Marketing.Tests.MarketingBO
                 layer.Storage.Pack();
                 Assert.Equal(1, layer.RecordCount);
                 Assert.Equal(new PointReal(3, 4), layer.LoadShape(1).Points[0]);
+                var found = new System.Collections.Generic.List<int>();
+                layer.RTree.Search(new RectReal(2, 3, 4, 5), found);
+                Assert.Equal(new[] { 1 }, found);
                 Assert.Equal("Ana", uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("ShapeRecordNo = 1")).Customer.Name);
             }
         }

@@ -1208,6 +1208,14 @@ namespace MarketingBO.FileAndXpo
 
             // Do the memebers reset
             Open();
+
+            // The tree still holds the old record numbers, so it is built again from the packed records.
+            ZapRTree();
+            for (var k = 1; k <= Header.NumEntities; k++)
+            {
+                var s = (IShapeStorage) LoadShapeStorageObject(k);
+                Layer.RTree.Insert(new RectReal(s.Xmin, s.Ymin, s.Xmax, s.Ymax), k);
+            }
         }
 
         /// <summary>
