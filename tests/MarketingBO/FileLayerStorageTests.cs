@@ -43,12 +43,20 @@ namespace Marketing.Tests.MarketingBO
                 int second = layer.AddShape(new PointShape(new PointReal(3, 4)));
                 var fls = (FileLayerStorage)layer.Storage;
                 Assert.Equal(fls.LoadShapeStorage(second).Geometry.Length, fls.LoadShapeStorage(1).Geometry.Length);
+                var twoParts = new PolylineShape(new[] { new PointReal(0, 0), new PointReal(1, 1), new PointReal(2, 2), new PointReal(3, 3) });
+                twoParts.Points.Parts.Add(0);
+                twoParts.Points.Parts.Add(2);
+                layer.UpdateShape(1, twoParts);
+                Assert.Equal(2, fls.LoadShapeStorage(1).NumParts);
+                Assert.False(fls.GetStorageEnumerator(99).MoveNext());
                 var row = uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("VentasLayerXpoId = ?", second));
                 row.Customer = new Customer(uow) { Name = "Ana" };
                 uow.CommitChanges();
                 layer.DeleteShape(1);
                 layer.Storage.Save();
                 ((FileLayerStorage)layer.Storage).Close();
+                Assert.False(layer.IsOpened);
+                new FileStream(file + ".grtree", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             }
             using (var uow = new UnitOfWork(data))
             {
@@ -58,6 +66,9 @@ namespace Marketing.Tests.MarketingBO
                 layer.Storage.Pack();
                 Assert.Equal(1, layer.RecordCount);
                 Assert.Equal(new PointReal(3, 4), layer.LoadShape(1).Points[0]);
+                var found = new System.Collections.Generic.List<int>();
+                layer.RTree.Search(new RectReal(2, 3, 4, 5), found);
+                Assert.Equal(new[] { 1 }, found);
                 Assert.Equal("Ana", uow.FindObject<CustomersLayer>(CriteriaOperator.Parse("ShapeRecordNo = 1")).Customer.Name);
             }
         }

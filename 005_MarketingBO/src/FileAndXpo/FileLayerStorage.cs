@@ -201,6 +201,11 @@ namespace MarketingBO.FileAndXpo
                     ZapRTree();
                 }
 
+                // A tree stream left open by ZapRTree, here or in Zap, is released before the file
+                // is opened again.
+                if (_RTreeStream != null)
+                    _RTreeStream.Dispose();
+
                 _RTreeStream = new StreamFiler(rtFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
 
                 _RTreeHeader.LoadFromStream(_RTreeStream.Reader);
@@ -246,6 +251,7 @@ namespace MarketingBO.FileAndXpo
                 _RTreeStream = null;
 
                 Layer.CustomFields.Clear();
+                Layer.IsOpened = false;
             }
         }
 
@@ -668,11 +674,11 @@ namespace MarketingBO.FileAndXpo
             public bool MoveNext()
             {
                 // Only the first call loads the record. Reset or Dispose clear Current so it can
-                // be loaded again.
+                // be loaded again. A number outside 1..NumEntities yields no step.
                 if (_ShapeStorage == null)
                 {
                     _ShapeStorage = _Storage.LoadShapeStorage(_Oid);
-                    return true;
+                    return _ShapeStorage != null;
                 }
                 return false;
             }
@@ -881,6 +887,7 @@ namespace MarketingBO.FileAndXpo
                 rec.RecLength = 0;
                 rec.RecNumber = fss.RecordNo;
                 rec.NumPoints = fss.NumPoints;
+                rec.NumParts = fss.NumParts;
 
                 rec.SaveToStream(bw);
                 bw.Write(fss.Geometry);
@@ -1201,6 +1208,14 @@ namespace MarketingBO.FileAndXpo
 
             // Do the memebers reset
             Open();
+
+            // The tree still holds the old record numbers, so it is built again from the packed records.
+            ZapRTree();
+            for (var k = 1; k <= Header.NumEntities; k++)
+            {
+                var s = (IShapeStorage) LoadShapeStorageObject(k);
+                Layer.RTree.Insert(new RectReal(s.Xmin, s.Ymin, s.Xmax, s.Ymax), k);
+            }
         }
 
         /// <summary>
@@ -1381,13 +1396,16 @@ namespace MarketingBO.FileAndXpo
             var idx = new FileIndexData();
             // Returns 1-based record numbers rather than DB Oids, and skips records flagged
             // deleted.
-            for (var j = 1; j <= Header.NumEntities; j++)
+            lock (locker)
             {
-                _IdxStream.Stream.Seek(j * FileIndexData.Size(), SeekOrigin.Begin);
-                idx.LoadFromStream(_IdxStream.Reader);
-                if (idx.IsDeleted) continue;
+                for (var j = 1; j <= Header.NumEntities; j++)
+                {
+                    _IdxStream.Stream.Seek(j * FileIndexData.Size(), SeekOrigin.Begin);
+                    idx.LoadFromStream(_IdxStream.Reader);
+                    if (idx.IsDeleted) continue;
 
-                ret.Add(j);
+                    ret.Add(j);
+                }
             }
 
             return ret;
