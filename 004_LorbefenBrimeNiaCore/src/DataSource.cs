@@ -665,10 +665,15 @@ namespace Lorbefen.BrimeNia.Core
             add { Events.AddHandler(BeforeDragDropEventKey, value); }
             remove { Events.RemoveHandler(BeforeDragDropEventKey, value); }
         }
-		public void OnBeforeDragDrop(Layer layer, int oid, bool accept)
+		public void OnBeforeDragDrop(Layer layer, int oid, ref bool accept)
 		{
 			ShapeAcceptEventHandler handler = Events[BeforeDragDropEventKey] as ShapeAcceptEventHandler;
-			if (handler != null) handler(this, new ShapeAcceptEventArgs(layer, oid, accept));
+			if (handler != null)
+			{
+				ShapeAcceptEventArgs e = new ShapeAcceptEventArgs(layer, oid, accept);
+				handler(this, e);
+				accept = e.Accept;
+			}
 		}
 		public bool OnIsBeforeDragDrop()
 		{

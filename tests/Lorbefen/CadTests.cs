@@ -65,6 +65,10 @@ namespace Marketing.Tests.Lorbefen
             layer.CurrentRow["Pop"] = 7;
             layer.CurrentRow.SaveDBColumnsChanges();
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop = 7").ToArray());
+            bool accept = true;
+            cad.BeforeDragDrop += (s, e) => e.Accept = false;
+            cad.OnBeforeDragDrop(layer, a, ref accept);
+            Assert.False(accept);
             Assert.True(layer.DeleteShape(a));
             Assert.True(layer.IsDeleted(a));
             Assert.True(layer.Recall(a));
