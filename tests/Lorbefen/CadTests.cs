@@ -127,6 +127,9 @@ namespace Marketing.Tests.Lorbefen
             int a = AddSquare(layer, 0, 0, 10, "Alpha", 5);
             int b = AddSquare(layer, 20, 0, 10, "Beta", 12);
             Assert.Equal(new[] { a }, cad.QueryExpression("Towns", "Name LIKE 'Al%'").ToArray());
+            Assert.Empty(cad.QueryExpression("Towns", "Name LIKE '%t%e%' OR Name LIKE 'Al!_ha%' ESCAPE '!' OR 'x100%' LIKE '100!%' ESCAPE '!'"));
+            Assert.Equal(new[] { a, b }, cad.QueryExpression("Towns", "'A_1' LIKE 'A!_1' ESCAPE '!'").ToArray());
+            Assert.Empty(cad.QueryExpression("Towns", "Name LIKE 'A_h%' OR Name LIKE '%l_a' OR Name LIKE 'Bet__%' OR '' LIKE '%_'"));
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "DECODE(Name, 'Beta', 1, 0) = 1").ToArray());
             Assert.Equal(new[] { b }, cad.QueryExpression("Towns", "Pop * 2 + 1 > SQRT(100) + 10 AND AREA() = 100").ToArray());
             Assert.Equal(new[] { a, b }, cad.QueryExpression("Towns", "DISTANCE(0, 0, 3, 4) = 5").ToArray());

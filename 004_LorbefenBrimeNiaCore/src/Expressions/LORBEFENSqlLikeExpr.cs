@@ -46,6 +46,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
     {
         private bool IsNotLike;
         private LikeList LikeList = new LikeList();
+        // Stands in a piece for an unescaped '_', so an escaped '_' stays a plain character.
+        private const char AnyChar = '\uFFFF';
 
         public SQLLikeExpr(ParameterCollection Parameters, bool isNotLike)
             : base(Parameters)
@@ -78,7 +80,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 bool foundUnderscores = false;
                 bool foundPercent = false;
                 // The scan stops at the first '%'. Only patterns made of literals and '_' are
-                // treated as one fixed-length match.
+                // treated as one fixed-length match; with an escape character the loop below does it.
                 for (i = 0; i < Str1.Length; i++)
                 {
                     if (Str1[i] == '%')
@@ -89,10 +91,10 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     else if (Str1[i] == '_')
                         foundUnderscores = true;
                 }
-                if (foundUnderscores && !foundPercent)
+                if (foundUnderscores && !foundPercent && EscapeChar == '\0')
                 {
                     LikeItem = LikeList.Add();
-                    LikeItem.LikeText = Str1;
+                    LikeItem.LikeText = Str1.Replace('_', AnyChar);
                     LikeItem.LikePos = LikePos.Left;
                     LikeItem.LikeCode = LikeCode.OnlyUnderscores;
                     return;
@@ -106,14 +108,14 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                 while (i < Str1.Length)
                 {
                     // A wildcard is literal when it directly follows the escape character. With no
-                    // escape character set, every '%' is a wildcard.
+                    // escape character set, every '%' and '_' is a wildcard. A '%' ends a piece;
+                    // a '_' stays in its piece as AnyChar.
                     if (((Str1[i] == '%') && (EscapeChar == '\0'))
-                        || ((Str1[i] == '%') && (esc != EscapeChar))
-                        || ((Str1[i] == '_') && (esc != EscapeChar)))
+                        || ((Str1[i] == '%') && (esc != EscapeChar)))
                     {
                         if (Substr.Length > 0)
                         {
-                            // The text before the first wildcard must match at the start (Left).
+                            // The text before the first '%' must match at the start (Left).
                             // Later pieces may match anywhere after the previous one (Middle).
                             if (j == 0)
                             {
@@ -133,6 +135,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                         Substr = new StringBuilder();
                         j++;
                     }
+                    else if ((Str1[i] == '_') && ((EscapeChar == '\0') || (esc != EscapeChar)))
+                        Substr.Append(AnyChar);
                     else
                     {
                         // The escape character itself is never added to the text.
@@ -142,12 +146,13 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     esc = Str1[i];
                     i++;
                 }
-                // The trailing literal must match at the end of the value.
+                // The trailing literal must match at the end of the value; with no '%' before it,
+                // it is the whole pattern and must match the whole value.
                 if (Substr.Length > 0)
                 {
                     LikeItem = LikeList.Add();
-                    LikeItem.LikePos = LikePos.Right;
-                    LikeItem.LikeCode = LikeCode.Multiple;
+                    LikeItem.LikePos = (j == 0) ? LikePos.Left : LikePos.Right;
+                    LikeItem.LikeCode = (j == 0) ? LikeCode.OnlyUnderscores : LikeCode.Multiple;
                     LikeItem.LikeText = Substr.ToString();
                 }
             }
@@ -157,7 +162,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
 
         /// <summary>
         /// Returns the match index or int.MinValue. On success, Start is moved to the end of the
-        /// match. '_' in Substr matches any one character.
+        /// match. AnyChar in Substr matches any one character.
         /// </summary>
         private int SQLPos(ref int Start, string Substr, string Str)
         {
@@ -171,8 +176,8 @@ namespace Lorbefen.BrimeNia.Core.Expressions
             if (lenStr == 0 || lenSubstr == 0 || lenSubstr > lenStr)
                 return int.MinValue;
 
-            // From position zero with no '_', the search falls back to a plain IndexOf.
-            if ((Start == 0) && Substr.IndexOf("_") < 0)
+            // From position zero with no AnyChar, the search falls back to a plain IndexOf.
+            if ((Start == 0) && Substr.IndexOf(AnyChar) < 0)
             {
                 RetPos = Str.IndexOf(Substr);
                 if (RetPos >= 0)
@@ -185,7 +190,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                     found = 0;
                     j = 0;
                     not_hit = true;
-                    while (not_hit && (i + j < lenStr) && (j < lenSubstr) && (Substr[j] == '_' || Str[i + j] == Substr[j]))
+                    while (not_hit && (i + j < lenStr) && (j < lenSubstr) && (Substr[j] == AnyChar || Str[i + j] == Substr[j]))
                     {
                         found++;
                         j++;
@@ -250,7 +255,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                         case LikePos.Left:
                             start = 0;
                             if (LikeItem.LikeCode == LikeCode.Single)
-                                Str1.Append('_');
+                                Str1.Append(AnyChar);
                             v = SQLPos(ref start, Str1.ToString(), Str) == 0;
                             if (v && LikeItem.LikeCode == 0 && Str1.Length != Str.Length)
                                 v = false;
@@ -268,7 +273,7 @@ namespace Lorbefen.BrimeNia.Core.Expressions
                             {
                                 start = LenStr;
                                 if (LikeItem.LikeCode == LikeCode.Single)
-                                    Str1.Insert(0, '_');
+                                    Str1.Insert(0, AnyChar);
                                 v = SQLPos(ref start, Str1.ToString(), Str) == LenStr;
                                 if (v && LikeItem.LikeCode == 0 && Str1.Length != Str.Length)
                                     v = false;

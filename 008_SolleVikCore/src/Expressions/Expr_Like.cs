@@ -22,13 +22,15 @@ namespace SolleVik.Core.Expressions
     
 	/// <summary>
 	/// Param(0) is the value and Param(1) the pattern. An optional Param(2) supplies the escape
-	/// character. The pattern is split at unescaped % and _ into Left, Middle and Right pieces.
+	/// character. The pattern is split at unescaped % into Left, Middle and Right pieces.
 	/// Example: "ab%cd%ef" gives Left "ab", Middle "cd", Right "ef".
 	/// </summary>
 	public class SQLLikeExpr : Function
 	{
 		private bool IsNotLike;
 		private List<LikeItem> LikeList = new List<LikeItem>();  
+		// Stands in a piece for an unescaped '_', so an escaped '_' stays a plain character.
+		private const char AnyChar = '\uFFFF';
 
 		public SQLLikeExpr (ParameterCollection Parameters, bool isNotLike)
 			: base (Parameters)
@@ -60,7 +62,7 @@ namespace SolleVik.Core.Expressions
 				bool has_percent = false;
 
 				// The loop stops at the first %, so the underscore-only branch is taken only when
-				// the pattern has no % at all.
+				// the pattern has no % at all (and no escape character: the loop below does that).
 				for (i=0; i<s.Length; i++)
 				{
 					if (s[i] == '%') 
@@ -72,10 +74,10 @@ namespace SolleVik.Core.Expressions
 						only_underscores = true;
 				}
 
-				if ((only_underscores == true) && (has_percent == false))
+				if ((only_underscores == true) && (has_percent == false) && (Esc == '\0'))
 				{
 					item = new LikeItem();
-					item.LikeText = s;
+					item.LikeText = s.Replace('_', AnyChar);
 					item.LikePos  = LikePos.Left;
 					item.LikeCode = LikeCode.OnlyUnderscores;
 					LikeList.Add(item);
@@ -89,15 +91,15 @@ namespace SolleVik.Core.Expressions
 				while (i<s.Length)
 				{
 					// A wildcard counts only if the previous character is not the escape. The
-					// escape character itself is never copied into a piece.
+					// escape character itself is never copied into a piece. A % ends a piece; a _
+					// stays in its piece as AnyChar.
 					need = ((s[i] == '%') && (Esc == '\0')) || ((s[i] == '%') && (p != Esc));
-					need = need || (s[i] == '_') && (p != Esc);
 					if (need == true)
 					{
 						if (ls.Length > 0)
 						{
-							// j counts wildcards seen, so j == 0 means the piece starts the
-							// pattern. The code is Multi after %, and None after _.
+							// j counts % wildcards seen, so j == 0 means the piece starts the
+							// pattern. A piece ends at a %, so its code is Multi.
 							if (j == 0)
 							{
 								item = new LikeItem();
@@ -118,6 +120,8 @@ namespace SolleVik.Core.Expressions
 						ls = new StringBuilder();
 						j++;
 					}
+					else if ((s[i] == '_') && ((Esc == '\0') || (p != Esc)))
+						ls.Append(AnyChar);
 					else
 					{
 						if ((Esc == '\0') || (s[i] != Esc))
@@ -126,11 +130,13 @@ namespace SolleVik.Core.Expressions
 					p = s[i];
 					i++;
 				}
+				// With no % before it, the last piece is the whole pattern and must match the
+				// whole value.
 				if (ls.Length > 0)
 				{
 					item = new LikeItem();
-					item.LikePos = LikePos.Right;
-					item.LikeCode = LikeCode.Multi;
+					item.LikePos = (j == 0 ? LikePos.Left : LikePos.Right);
+					item.LikeCode = (j == 0 ? LikeCode.OnlyUnderscores : LikeCode.Multi);
 					item.LikeText = ls.ToString();
 					LikeList.Add(item);
 				}
@@ -138,7 +144,7 @@ namespace SolleVik.Core.Expressions
 		}
 
 		/// <summary>
-		/// Searches Str from Start, with '_' in Substr matching any character. Returns int.MinValue
+		/// Searches Str from Start, with AnyChar in Substr matching any character. Returns int.MinValue
 		/// when Str or Substr is empty, or when Substr is longer than Str.
 		/// </summary>
 		private int SQLPos(ref int Start, string Substr, string Str)
@@ -151,7 +157,7 @@ namespace SolleVik.Core.Expressions
 			m    = Substr.Length;
 
 			if ((n == 0) || (m == 0) || (m > n)) return res;
-			if ((Start == 0) && (Substr.IndexOf("_") < 0))
+			if ((Start == 0) && (Substr.IndexOf(AnyChar) < 0))
 			{
 				res = Str.IndexOf(Substr);
 				if (res >= 0) Start = res + Substr.Length;
@@ -165,7 +171,7 @@ namespace SolleVik.Core.Expressions
 					k = 0;
 					flag = true;
 					while ((flag == true) && (i + k < n) && (k < m) && 
-						((Substr[k] == '_') || (Str[i + k] == Substr[k])))
+						((Substr[k] == AnyChar) || (Str[i + k] == Substr[k])))
 					{
 						j++;
 						k++;
@@ -227,7 +233,7 @@ namespace SolleVik.Core.Expressions
 						case LikePos.Left :
 							pos = 0;
 							if (item.LikeCode == LikeCode.Single)
-								ls.Append('_');
+								ls.Append(AnyChar);
 							flg = (SQLPos(ref pos, ls.ToString(), s) == 0);
 							if ((flg == true) && (item.LikeCode == LikeCode.None) && (ls.Length != s.Length))
 								flg = false;
@@ -243,7 +249,7 @@ namespace SolleVik.Core.Expressions
 							{
 								pos = n;
 								if (item.LikeCode == LikeCode.Single)
-									ls.Insert(0, '_');
+									ls.Insert(0, AnyChar);
 								flg = (SQLPos(ref pos, ls.ToString(), s) == n);
 								if ((flg == true) && (item.LikeCode == LikeCode.None) && (ls.Length != s.Length))
 									flg = false;
