@@ -193,10 +193,11 @@ namespace Lorbefen.BrimeNia.Core
                     return x;
             }
             // The sign defaults to positive. A leading minus makes the result negative, and a
-            // trailing S or W letter overrides the sign below.
+            // trailing S or W letter overrides the sign below. The sign is skipped, so that it
+            // is not read again into the first number.
             sign = StrTemp[0];
             if (sign != '+' && sign != '-') sign = '+';
-            i = 0;
+            i = StrTemp[0] == sign ? 1 : 0;
             j = i;
             x = 0;
             k = 0;

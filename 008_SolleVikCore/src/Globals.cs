@@ -2524,35 +2524,22 @@ namespace SolleVik.Core
             double x, y;
             if (StrTemp.Length == 0)
                 return 0;
-            try
-            {
-                // A plain number is returned without conversion. A failed parse is reported
-                // through the general error handler before the method tries the other forms.
-                x = double.Parse(StrTemp);
+            // A plain number is returned without conversion; any other text goes on to the
+            // other forms.
+            if (double.TryParse(StrTemp, out x))
                 return x;
-            }
-            catch (Exception ex)
-            {
-                Preferences.OnGeneralError(ex);
-            }
             // A trailing R marks a plain number, which is returned without conversion.
             if (StrTemp.Length > 1 && StrTemp[StrTemp.Length - 1] == 'R')
             {
-                try
-                {
-                    x = double.Parse(StrTemp.Substring(0, StrTemp.Length - 1));
+                if (double.TryParse(StrTemp.Substring(0, StrTemp.Length - 1), out x))
                     return x;
-                }
-                catch (Exception ex)
-                {
-                    Preferences.OnGeneralError(ex);
-                }
             }
             // The sign defaults to positive. A leading minus makes the result negative, and a
-            // trailing S or W letter overrides the sign below.
+            // trailing S or W letter overrides the sign below. The sign is skipped, so that it
+            // is not read again into the first number.
             sign = StrTemp[0];
             if (sign != '+' && sign != '-') sign = '+';
-            i = 0;
+            i = StrTemp[0] == sign ? 1 : 0;
             j = i;
             x = 0;
             k = 0;

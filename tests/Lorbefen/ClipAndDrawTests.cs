@@ -62,6 +62,10 @@ namespace Marketing.Tests.Lorbefen
             global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.Parse();
             Assert.Equal(InputType.FloatValue, single.Command);
             Assert.Equal(12, single.FloatValue);
+            // A typed angle with a leading minus is negative as a whole.
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Scanner.Init("-10d30'");
+            global::Lorbefen.BrimeNia.Core.ScriptParser.Parser.Parse();
+            Assert.Equal(-10.5, single.FloatValue, 9);
         }
 
         [Fact]

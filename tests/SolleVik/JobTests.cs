@@ -191,6 +191,10 @@ namespace Marketing.Tests.SolleVik
             Parser.Parse();
             Assert.Equal(InputType.PointValue, pair.Command);
             Assert.Equal(new PointReal(3, 4), pair.PointValue);
+            // A typed angle in degrees and minutes, with a leading minus, is negative as a whole.
+            Scanner.Init("-10d30'");
+            Parser.Parse();
+            Assert.Equal(-10.5, pair.FloatValue, 9);
 
             // A sorted list is searched by halves.
             IntegerList sorted = new IntegerList(new[] { 9, 1, 7, 3, 5 });
