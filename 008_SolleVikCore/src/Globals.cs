@@ -2504,15 +2504,15 @@ namespace SolleVik.Core
         {
             int d, m;
             double tm, ts;
-            double deg = radians * Globals.RadToDeg;
-            // The degrees are floored, and minutes and seconds come from the absolute remainder.
-            // For example, 10.5 degrees becomes 10d30'0".
+            double deg = Math.Abs(radians * Globals.RadToDeg);
+            // The degrees of the size are floored, and minutes and seconds come from the remainder;
+            // a negative angle gets a leading minus. For example, -10.5 degrees becomes -10d30'0".
             d = (int)(Math.Floor(deg));
             tm = Math.Abs(deg - d);
             m = (int)Math.Floor(tm * 60);
             ts = tm * 60.0 - m;
             ts = ts * 60;
-            return string.Format("{0}d{1}'{2:N" + decimals.ToString() + "}\"", d, m, ts);
+            return string.Format("{0}{1}d{2}'{3:N" + decimals.ToString() + "}\"", radians < 0 ? "-" : "", d, m, ts);
         }
 
         public static double DMSToRad(string ins)

@@ -195,6 +195,7 @@ namespace Marketing.Tests.SolleVik
             Scanner.Init("-10d30'");
             Parser.Parse();
             Assert.Equal(-10.5, pair.FloatValue, 9);
+            Assert.Equal("-10d30'0\"", Globals.RadToDMS(-10.5 * Math.PI / 180, 0));
 
             // A sorted list is searched by halves.
             IntegerList sorted = new IntegerList(new[] { 9, 1, 7, 3, 5 });
