@@ -1649,17 +1649,19 @@ namespace SolleVik.Core
                 P = vector[i - 1];
                 Q = vector[i];
                 Flags = Globals.ClipLine2D(clipArea, ref P, ref Q);
-                if ((Flags & ClipCodes.NotVisible) == 0)
+                // A piece starts at the first visible point (or the entry point); later segments
+                // start where the previous one ended, so only their end is added.
+                if ((Flags & ClipCodes.NotVisible) == 0 && clippedVector.Count == 0)
                     clippedVector.Add(P);
                 // When a segment leaves the area, the current piece ends at its exit point and a
-                // new piece is started. One polyline can therefore produce several pieces.
+                // new, empty piece is started. One polyline can therefore produce several pieces.
                 if ((Flags & ClipCodes.Second) != 0)
                 {
                     clippedVector.Add(Q);
                     clippedList.Add(clippedVector);
                     clippedVector = new Vector(vector.Count);
                 }
-                if ((Flags & ClipCodes.NotVisible) == 0)
+                else if ((Flags & ClipCodes.NotVisible) == 0)
                     clippedVector.Add(Q);
             }
             // A trailing piece is kept only if it has at least two points.

@@ -143,6 +143,13 @@ namespace Marketing.Tests.SolleVik
             clipped = new Vector();
             Globals.ClipPolygonToArea(new Vector(new[] { new PointReal(-5, 0), new PointReal(15, 1), new PointReal(-5, 2), new PointReal(15, 3), new PointReal(-5, 4), new PointReal(15, 5) }), clipped, new RectReal(0, -10, 10, 10));
             Assert.Equal(new RectReal(0, 0.25, 10, 4.75), clipped.Bounds);
+            // A line that leaves the area and comes back gives two pieces, the second from where it re-enters.
+            List<Vector> pieces = new List<Vector>();
+            Globals.ClipPolylineToArea(new Vector(new[] { new PointReal(2, 2), new PointReal(20, 2), new PointReal(20, 6), new PointReal(6, 6), new PointReal(4, 8) }), pieces, new RectReal(0, 0, 10, 10));
+            Assert.Equal(2, pieces.Count);
+            Assert.Equal(2, pieces[0].Count);
+            Assert.Equal(3, pieces[1].Count);
+            Assert.Equal(new PointReal(10, 6), pieces[1][0]);
 
             // A line across a square away from the origin keeps only the part inside it.
             Shape cut = MapUtils.ClipPolylineAgainstPolygon(new PolylineShape(new[] { new PointReal(0, 15), new PointReal(40, 15) }), TestMap.Square(10, 10, 10));
