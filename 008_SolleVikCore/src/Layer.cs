@@ -351,11 +351,11 @@ namespace SolleVik.Core
         }
 
         /// <summary>
-        /// The records in the given spatial relation to a polygon (Contains, FullyContains and
-        /// ContainsCentroid: the polygon holds the shape; Intersects, Outside and FullyOutside:
+        /// The records in the given spatial relation to a polygon or polyline (Contains, FullyContains
+        /// and ContainsCentroid: the polygon holds the shape; Intersects, Outside and FullyOutside:
         /// the shape meets or avoids the polygon) that also satisfy the expression.
         /// </summary>
-        public ShapeItems GetShapeItems(PolygonShape polygon, string expression, SpatialRelation relation)
+        public ShapeItems GetShapeItems(Shape polygon, string expression, SpatialRelation relation)
         {
             polygon.UpdateBounds();
             ShapeItems candidates = (relation == SpatialRelation.Outside || relation == SpatialRelation.FullyOutside)

@@ -1439,9 +1439,8 @@ namespace SolleVik.Core
         /// <param name="relation"></param>
         public static void DoPolygonSelect(GraphicMaster gm, Layer layer, Shape polygon, string queryExpression, SpatialRelation relation)
         {
-            // The area must be a PolygonShape or the cast throws; polylines and buffers are passed
-            // through this path too.
-            using (ShapeItems items = layer.GetShapeItems((PolygonShape)polygon, queryExpression, relation))
+            // Polygons, polylines and buffers are all passed through this path.
+            using (ShapeItems items = layer.GetShapeItems(polygon, queryExpression, relation))
             {
                 for (int i = 0; i <= items.Count - 1; i++)
                 {

@@ -114,6 +114,10 @@ namespace Marketing.Tests.SolleVik
             gm.Selection.Clear();
             MapUtils.PolygonSelect(gm, new PolygonShape(new[] { new PointReal(14, 40), new PointReal(40, 14), new PointReal(40, 40), new PointReal(14, 40) }), "Zones", "", SpatialRelation.Intersects);
             Assert.Equal(new[] { 2 }, gm.Selection[zones]);
+            // A line selects the zones it crosses.
+            gm.Selection.Clear();
+            MapUtils.PolylineSelect(gm, new PolylineShape(new[] { new PointReal(35, 20), new PointReal(35, 50) }), "Zones", "");
+            Assert.Equal(new[] { 2 }, gm.Selection[zones]);
 
             Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
             Layer hitLayer;
