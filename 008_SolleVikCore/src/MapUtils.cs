@@ -616,10 +616,10 @@ namespace SolleVik.Core
         /// <returns></returns>
         public static int PointRelate(GraphicMaster gm, Shape shape, int aperture, double x, double y)
         {
-            // The halved aperture is not passed on; PointCode receives a fixed zero distance.
+            // The halved aperture, in screen pixels, goes to PointCode as a world distance.
             aperture = aperture / 2;
 
-            double distance = 0.0;
+            double distance = gm.Grapher.PixelsToRealX(aperture);
             double dCenter = 0.0;
 
             return shape.PointCode(new PointReal(x, y), distance, ref dCenter, Globals.Preferences.SelectPickingInside, true);

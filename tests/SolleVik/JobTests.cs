@@ -118,6 +118,8 @@ namespace Marketing.Tests.SolleVik
             gm.Selection.Clear();
             MapUtils.PolylineSelect(gm, new PolylineShape(new[] { new PointReal(35, 20), new PointReal(35, 50) }), "Zones", "");
             Assert.Equal(new[] { 2 }, gm.Selection[zones]);
+            // A point a unit outside a zone's edge lies on it within an aperture of 8 pixels (2 units each side here).
+            Assert.Equal(Globals.PICKED_SEGMENT, MapUtils.PointRelate(gm, zones.LoadShape(1), 8, 16, 7));
 
             Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
             Layer hitLayer;
