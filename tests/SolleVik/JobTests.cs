@@ -333,6 +333,8 @@ namespace Marketing.Tests.SolleVik
                 level.Width = 900;
                 Assert.True(db.SaveLevelInfo(3, level));
                 Assert.Equal(900, db.GetLevelInfo(3).Width);
+                Assert.True(db.SaveLevelInfo(3, new DbZoomLevelInfo { Width = 700 }));
+                Assert.Equal(700, db.GetLevelInfo(3).Width);
                 Assert.Null(db.GetLevelInfo(4));
                 Assert.True(db.DeleteTile(1, 2, 3));
                 Assert.False(db.DeleteTile(1, 2, 3));

@@ -168,10 +168,9 @@ namespace SolleVik.Core.Db
             }
             else
             {
-                // On update the row is matched through levelInfo.Zoom, not the zoom argument, so
-                // the two should agree.
+                // On update the row found above is matched through the zoom argument, as on insert.
                 UpdateCommandConfig updateCfg = new UpdateCommandConfig( "LevelInfo");
-                updateCfg.FilterParams["Zoom"] = levelInfo.Zoom;
+                updateCfg.FilterParams["Zoom"] = zoom;
                 updateCfg.Params["Width"] = levelInfo.Width;
                 updateCfg.Params["Height"] = levelInfo.Height;
                 updateCfg.Params["HorizontalTiles"] = levelInfo.HorizontalTiles;
