@@ -1649,17 +1649,19 @@ namespace SolleVik.Core
                 P = vector[i - 1];
                 Q = vector[i];
                 Flags = Globals.ClipLine2D(clipArea, ref P, ref Q);
-                if ((Flags & ClipCodes.NotVisible) == 0)
+                // A piece starts at the first visible point (or the entry point); later segments
+                // start where the previous one ended, so only their end is added.
+                if ((Flags & ClipCodes.NotVisible) == 0 && clippedVector.Count == 0)
                     clippedVector.Add(P);
                 // When a segment leaves the area, the current piece ends at its exit point and a
-                // new piece is started. One polyline can therefore produce several pieces.
+                // new, empty piece is started. One polyline can therefore produce several pieces.
                 if ((Flags & ClipCodes.Second) != 0)
                 {
                     clippedVector.Add(Q);
                     clippedList.Add(clippedVector);
                     clippedVector = new Vector(vector.Count);
                 }
-                if ((Flags & ClipCodes.NotVisible) == 0)
+                else if ((Flags & ClipCodes.NotVisible) == 0)
                     clippedVector.Add(Q);
             }
             // A trailing piece is kept only if it has at least two points.
@@ -2504,15 +2506,15 @@ namespace SolleVik.Core
         {
             int d, m;
             double tm, ts;
-            double deg = radians * Globals.RadToDeg;
-            // The degrees are floored, and minutes and seconds come from the absolute remainder.
-            // For example, 10.5 degrees becomes 10d30'0".
+            double deg = Math.Abs(radians * Globals.RadToDeg);
+            // The degrees of the size are floored, and minutes and seconds come from the remainder;
+            // a negative angle gets a leading minus. For example, -10.5 degrees becomes -10d30'0".
             d = (int)(Math.Floor(deg));
             tm = Math.Abs(deg - d);
             m = (int)Math.Floor(tm * 60);
             ts = tm * 60.0 - m;
             ts = ts * 60;
-            return string.Format("{0}d{1}'{2:N" + decimals.ToString() + "}\"", d, m, ts);
+            return string.Format("{0}{1}d{2}'{3:N" + decimals.ToString() + "}\"", radians < 0 ? "-" : "", d, m, ts);
         }
 
         public static double DMSToRad(string ins)
@@ -2524,35 +2526,22 @@ namespace SolleVik.Core
             double x, y;
             if (StrTemp.Length == 0)
                 return 0;
-            try
-            {
-                // A plain number is returned without conversion. A failed parse is reported
-                // through the general error handler before the method tries the other forms.
-                x = double.Parse(StrTemp);
+            // A plain number is returned without conversion; any other text goes on to the
+            // other forms.
+            if (double.TryParse(StrTemp, out x))
                 return x;
-            }
-            catch (Exception ex)
-            {
-                Preferences.OnGeneralError(ex);
-            }
             // A trailing R marks a plain number, which is returned without conversion.
             if (StrTemp.Length > 1 && StrTemp[StrTemp.Length - 1] == 'R')
             {
-                try
-                {
-                    x = double.Parse(StrTemp.Substring(0, StrTemp.Length - 1));
+                if (double.TryParse(StrTemp.Substring(0, StrTemp.Length - 1), out x))
                     return x;
-                }
-                catch (Exception ex)
-                {
-                    Preferences.OnGeneralError(ex);
-                }
             }
             // The sign defaults to positive. A leading minus makes the result negative, and a
-            // trailing S or W letter overrides the sign below.
+            // trailing S or W letter overrides the sign below. The sign is skipped, so that it
+            // is not read again into the first number.
             sign = StrTemp[0];
             if (sign != '+' && sign != '-') sign = '+';
-            i = 0;
+            i = StrTemp[0] == sign ? 1 : 0;
             j = i;
             x = 0;
             k = 0;

@@ -616,10 +616,10 @@ namespace SolleVik.Core
         /// <returns></returns>
         public static int PointRelate(GraphicMaster gm, Shape shape, int aperture, double x, double y)
         {
-            // The halved aperture is not passed on; PointCode receives a fixed zero distance.
+            // The halved aperture, in screen pixels, goes to PointCode as a world distance.
             aperture = aperture / 2;
 
-            double distance = 0.0;
+            double distance = gm.Grapher.PixelsToRealX(aperture);
             double dCenter = 0.0;
 
             return shape.PointCode(new PointReal(x, y), distance, ref dCenter, Globals.Preferences.SelectPickingInside, true);
@@ -1439,9 +1439,8 @@ namespace SolleVik.Core
         /// <param name="relation"></param>
         public static void DoPolygonSelect(GraphicMaster gm, Layer layer, Shape polygon, string queryExpression, SpatialRelation relation)
         {
-            // The area must be a PolygonShape or the cast throws; polylines and buffers are passed
-            // through this path too.
-            using (ShapeItems items = layer.GetShapeItems((PolygonShape)polygon, queryExpression, relation))
+            // Polygons, polylines and buffers are all passed through this path.
+            using (ShapeItems items = layer.GetShapeItems(polygon, queryExpression, relation))
             {
                 for (int i = 0; i <= items.Count - 1; i++)
                 {

@@ -117,6 +117,12 @@ namespace Marketing.Tests.SolleVik
             gm.Selection.Clear();
             MapUtils.PolygonSelect(gm, new PolygonShape(new[] { new PointReal(14, 40), new PointReal(40, 14), new PointReal(40, 40), new PointReal(14, 40) }), "Zones", "", SpatialRelation.Intersects);
             Assert.Equal(new[] { 2 }, gm.Selection[zones]);
+            // A line selects the zones it crosses.
+            gm.Selection.Clear();
+            MapUtils.PolylineSelect(gm, new PolylineShape(new[] { new PointReal(35, 20), new PointReal(35, 50) }), "Zones", "");
+            Assert.Equal(new[] { 2 }, gm.Selection[zones]);
+            // A point a unit outside a zone's edge lies on it within an aperture of 8 pixels (2 units each side here).
+            Assert.Equal(Globals.PICKED_SEGMENT, MapUtils.PointRelate(gm, zones.LoadShape(1), 8, 16, 7));
 
             Point screen = gm.Grapher.RealToPoint(new PointReal(31, 31));
             Layer hitLayer;
@@ -146,6 +152,13 @@ namespace Marketing.Tests.SolleVik
             clipped = new Vector();
             Globals.ClipPolygonToArea(new Vector(new[] { new PointReal(-5, 0), new PointReal(15, 1), new PointReal(-5, 2), new PointReal(15, 3), new PointReal(-5, 4), new PointReal(15, 5) }), clipped, new RectReal(0, -10, 10, 10));
             Assert.Equal(new RectReal(0, 0.25, 10, 4.75), clipped.Bounds);
+            // A line that leaves the area and comes back gives two pieces, the second from where it re-enters.
+            List<Vector> pieces = new List<Vector>();
+            Globals.ClipPolylineToArea(new Vector(new[] { new PointReal(2, 2), new PointReal(20, 2), new PointReal(20, 6), new PointReal(6, 6), new PointReal(4, 8) }), pieces, new RectReal(0, 0, 10, 10));
+            Assert.Equal(2, pieces.Count);
+            Assert.Equal(2, pieces[0].Count);
+            Assert.Equal(3, pieces[1].Count);
+            Assert.Equal(new PointReal(10, 6), pieces[1][0]);
 
             // A line across a square away from the origin keeps only the part inside it.
             Shape cut = MapUtils.ClipPolylineAgainstPolygon(new PolylineShape(new[] { new PointReal(0, 15), new PointReal(40, 15) }), TestMap.Square(10, 10, 10));
@@ -194,6 +207,11 @@ namespace Marketing.Tests.SolleVik
             Parser.Parse();
             Assert.Equal(InputType.PointValue, pair.Command);
             Assert.Equal(new PointReal(3, 4), pair.PointValue);
+            // A typed angle in degrees and minutes, with a leading minus, is negative as a whole.
+            Scanner.Init("-10d30'");
+            Parser.Parse();
+            Assert.Equal(-10.5, pair.FloatValue, 9);
+            Assert.Equal("-10d30'0\"", Globals.RadToDMS(-10.5 * Math.PI / 180, 0));
 
             // A sorted list is searched by halves.
             IntegerList sorted = new IntegerList(new[] { 9, 1, 7, 3, 5 });
@@ -318,6 +336,8 @@ namespace Marketing.Tests.SolleVik
                 level.Width = 900;
                 Assert.True(db.SaveLevelInfo(3, level));
                 Assert.Equal(900, db.GetLevelInfo(3).Width);
+                Assert.True(db.SaveLevelInfo(3, new DbZoomLevelInfo { Width = 700 }));
+                Assert.Equal(700, db.GetLevelInfo(3).Width);
                 Assert.Null(db.GetLevelInfo(4));
                 Assert.True(db.DeleteTile(1, 2, 3));
                 Assert.False(db.DeleteTile(1, 2, 3));
