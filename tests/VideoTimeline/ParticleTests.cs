@@ -124,6 +124,45 @@ namespace Marketing.Tests.VideoTimeline
         }
 
         [Fact]
+        public void ParticleEventsSetUpOnceTheirGuideIsDrawn()
+        {
+            TracksSource source = new TracksSource();
+            new MemSourceStorage(source).New();
+            source.Width = 200; source.Height = 200;
+            AnimatorTrackItem item = new AnimatorTrackItem();
+            Layer canvas = item.Cad.Layers[0];
+            MediaEllipseShape drop = new MediaEllipseShape(new PointReal(0, 0), new PointReal(10, 10)) { Visible = false };
+            drop.BrushStyle.Style = FillStyle.Solid;
+            drop.UpdateBounds(null);
+            int oid = canvas.AddShape(drop);
+            EventBase[] events = { new EventParticleFountain(canvas, oid) { Duration = 2000, DeathZoneAreaGuide = "Canvas.zone", EmitterAreaGuide = "Canvas.zone" },
+                new EventParticleSpark(canvas, oid) { Duration = 2000, AnimationPath = "Canvas.path" } };
+            Grapher grapher = new Grapher(96, 96);
+            grapher.SetViewPort(new Size(source.Width, source.Height));
+            grapher.SetWindow(0, source.Width, 0, source.Height);
+            using (Bitmap bmp = new Bitmap(source.Width, source.Height))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                // Played before their guide is drawn, the events fail; once it is there they set up and draw.
+                foreach (EventBase ev in events) { ev.Start(source, item, grapher, bmp); Assert.Throws<ArgumentException>(() => ev.AnimateAt(TimeSpan.Zero, g)); }
+                BaseShape zone = new MediaRoundRectangleShape(new PointReal(0, 0), new PointReal(200, 200)) { Name = "zone", Visible = false };
+                BaseShape path = new MediaPolylineGuideShape(new[] { new PointReal(20, 100), new PointReal(180, 100) }) { Name = "path" };
+                foreach (BaseShape s in new[] { zone, path }) { s.UpdateBounds(null); canvas.AddShape(s); }
+                foreach (EventBase ev in events)
+                {
+                    g.Clear(Color.White);
+                    ev.Start(source, item, grapher, bmp);
+                    ev.AnimateAt(TimeSpan.FromMilliseconds(1000), g);
+                    int lit = 0;
+                    for (int x = 0; x < bmp.Width; x++)
+                        for (int y = 0; y < bmp.Height; y++)
+                            if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) lit++;
+                    Assert.True(lit > 0, ev.Caption);
+                }
+            }
+        }
+
+        [Fact]
         public void ParticleSettingsRoundTripThroughTheirStream()
         {
             MultiZoneInfo multi = new MultiZoneInfo();

@@ -150,13 +150,13 @@ namespace VideoTimeline.MediaDraw.EventsDef
         //---------------------------------------------------------------
         public override void BeforeStart()
         {
-            // Runs once; the emitter is built only on the first call, so changes to settings after
-            // that have no effect.
+            // Runs once; the emitter is built only on the first call that finds the shape and both
+            // guides, so changes to settings after that have no effect.
             if (_Setup == false)
             {
                 _Shape = Layer.LoadShape(Oid);
-                // Set before the checks below, so a failed lookup is not retried on later calls.
-                _Setup = true;
+                // The flag is set only after the emitter is built, so a failed lookup throws again
+                // on the next call.
                 if (_Shape == null)
                     throw new ArgumentException(string.Format("Shape not found {0}.{1}", Layer.Name, Oid));
 
@@ -201,6 +201,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 _emitter.Start();
                 // -1 marks that no frame has run yet, so the first step uses a time delta of zero.
                 _TimeLast = -1;
+                _Setup = true;
             }
             base.BeforeStart();
         }

@@ -154,16 +154,14 @@ namespace VideoTimeline.MediaDraw.EventsDef
         Rectangle _Bounds;
 
         /// <summary>
-        /// Builds the emitter only once per instance; the flag is set before the checks, so a
-        /// missing shape throws only on the first call.
+        /// Builds the emitter only once per instance; the flag is set after the emitter is built,
+        /// so a missing shape or guide throws again on the next call.
         /// </summary>
         public override void BeforeStart()
         {
             if (!_Setup)
             {
                 _Shape = this.Layer.LoadShape(this.Oid);
-
-                _Setup = true;
 
                 if (_Shape == null)
                     throw new ArgumentException(string.Format("Shape not found {0}.{1}", this.Layer.Name, this.Oid));
@@ -214,6 +212,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 // A negative last time marks the first played frame, which advances by zero.
                 _TimeLast = -1;
+                _Setup = true;
 
             }
             base.BeforeStart();

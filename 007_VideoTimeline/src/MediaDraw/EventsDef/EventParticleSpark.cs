@@ -221,7 +221,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
 			if ( !_Setup )
 			{
 				_Shape = Layer.LoadShape( Oid );
-				_Setup = true;
 				if ( _Shape == null )
 					throw new ArgumentException( string.Format( "Shape not found {0}.{1}", Layer.Name, Oid ) );
 
@@ -292,6 +291,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 // -1 marks that no frame has been seen yet, so the first update advances by zero
                 // time.
                 _TimeLast = -1;
+                // Set only now, so a missing shape or path throws again on the next call.
+                _Setup = true;
 			}
 			base.BeforeStart();
 		}

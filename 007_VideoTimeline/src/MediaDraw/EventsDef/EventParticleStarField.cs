@@ -126,12 +126,11 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
         public override void BeforeStart()
         {
-            // Setup runs only once. _Setup is set before the checks, so if a check throws, later
-            // calls do not retry it.
+            // Setup runs only once. _Setup is set after the emitter is built, so if a check throws,
+            // the next call retries it.
             if (!_Setup)
             {
                 _Shape = this.Layer.LoadShape(Oid);
-                _Setup = true;
                 //
                 if(_Shape == null) throw new System.ArgumentException(string.Format("Shape not found {0}.{1}", this.Layer.Name, this.Oid));
                 VideoTimeline.FlintSharp.Utils.ScreenSize = new SizeF(this.TracksSource.Width, this.TracksSource.Height);
@@ -165,6 +164,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 float ratime = (float)_RunAhead / 1000;
                 _emitters[0].RunAhead(ratime, (float)this.TracksSource.FrameRate);
                 _TimeLast = -1;
+                _Setup = true;
             }
             //
             base.BeforeStart();

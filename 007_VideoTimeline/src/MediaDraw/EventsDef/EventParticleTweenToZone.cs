@@ -132,7 +132,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
             {
                 // Setup Shape
                 _Shape = Layer.LoadShape(Oid);
-                _Setup = true;
                 if (_Shape == null)
                     throw new ArgumentException(string.Format("Shape not found {0}.{1}", Layer.Name, Oid));
 
@@ -278,6 +277,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
 
                 // Reset time
                 _TimeLast = -1;
+                // Set only now, so a missing shape or zone throws again on the next call.
+                _Setup = true;
             }
             
             base.BeforeStart();
