@@ -137,10 +137,48 @@ namespace Marketing.Tests.VideoTimeline
             canvas.AddShape(new MediaPolylineGuideShape(new[] { new PointReal(0, 0), new PointReal(100, 0) }) { Name = "path" });
             int oid = canvas.AddShape(new MediaEllipseShape(new PointReal(-10, -5), new PointReal(10, 5)));
             // To above 1 runs past the path's end, as an overshooting easing does.
-            EventAnimate animate = new EventAnimate(canvas, oid) { AnimationPath = "Canvas.path", AnimationType = AnimationType.Normal, To = 1.5, Duration = 1000 };
+            EventAnimate animate = new EventAnimate(canvas, oid) { AnimationPath = "Canvas.pat", AnimationType = AnimationType.Normal, To = 1.5, Duration = 1000 };
+            // A path name not found fails the start; once it is put right the run below works.
+            animate.Start(null, null, new Grapher(96, 96), null);
+            Assert.Throws<ArgumentException>(() => animate.AnimateAt(TimeSpan.Zero, null));
+            animate.AnimationPath = "Canvas.path";
             animate.Start(null, null, new Grapher(96, 96), null);
             animate.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
             Assert.Equal(150, canvas.LoadShape(oid).Bounds.Center.X, 6);
+        }
+
+        [Fact]
+        public void ShapeEventsSetUpAgainAfterAStartThatFailed()
+        {
+            MemoryCad cad = new MemoryCad();
+            cad.New();
+            cad.AddLayer("Canvas");
+            Layer canvas = cad.Layers[0];
+            int oid = canvas.AddShape(new MediaEllipseShape(new PointReal(0, 0), new PointReal(20, 10)));
+            int area = canvas.AddShape(new MediaAreaGuideShape(new PointReal(100, 0), new PointReal(120, 10)) { Name = "area" });
+            // On a shape that is no image, the image events fail every start, not only the first.
+            foreach (EventBase ev in new EventBase[] { new EventImageJitter(canvas, oid), new EventImageGaussianBlur(canvas, oid), new EventExplodeImage(canvas, oid) })
+                for (int run = 0; run < 2; run++)
+                {
+                    ev.Start(null, null, new Grapher(96, 96), null);
+                    Assert.Throws<ArgumentException>(() => ev.AnimateAt(TimeSpan.Zero, null));
+                }
+            // Once its guide name is put right, the transform takes the shape onto the guide.
+            EventTransformToAreaGuide transform = new EventTransformToAreaGuide(canvas, oid) { AreaGuide = "Canvas.are", Duration = 1000 };
+            transform.Start(null, null, new Grapher(96, 96), null);
+            Assert.Throws<ArgumentException>(() => transform.AnimateAt(TimeSpan.Zero, null));
+            transform.AreaGuide = "Canvas.area";
+            transform.Start(null, null, new Grapher(96, 96), null);
+            transform.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
+            Assert.Equal(110, canvas.LoadShape(oid).Bounds.Center.X, 6);
+            // First set to no shape, a rotate turns the shape it is then set to about that shape's centre.
+            EventRotate rotate = new EventRotate(canvas, area + 1) { RotationAngle = 90, Duration = 1000 };
+            rotate.Start(null, null, new Grapher(96, 96), null);
+            Assert.Throws<ArgumentException>(() => rotate.AnimateAt(TimeSpan.Zero, null));
+            rotate.Oid = area;
+            rotate.Start(null, null, new Grapher(96, 96), null);
+            rotate.AnimateAt(TimeSpan.FromMilliseconds(2000), null);
+            Assert.Equal(110, canvas.LoadShape(area).Bounds.Center.X, 6);
         }
 
         [Fact]

@@ -138,16 +138,16 @@ namespace VideoTimeline.MediaDraw.EventsDef
 		public override void BeforeStart()
 		{
 			BaseShape s = Layer.LoadShape(Oid);
-			// The path shape is looked up only on the first run, so renaming or deleting it later
-			// is not noticed until a new instance is made.
+			// The path shape is looked up only until a run finds it, so renaming or deleting it
+			// later is not noticed until a new instance is made.
 			if (!_Setup)
 			{
-				_Setup = true;
 				if (s == null) throw new ArgumentException(string.Format("Shape not found {0}.{1}", Layer.Name, Oid));
 				int lIndex;
 				Layer sLay;
 				_Path = Layer.Layers.DataSource.FindShapeByName(_AnimationPath, out sLay, out lIndex);
 				if (_Path == null) throw new ArgumentException("Animation path not found", _AnimationPath);
+				_Setup = true;
 			}
 			// The working path is rebuilt every run because the branches below shift it relative
 			// to the shape's current centre.

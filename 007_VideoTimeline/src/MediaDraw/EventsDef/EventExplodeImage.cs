@@ -110,11 +110,10 @@ namespace VideoTimeline.MediaDraw.EventsDef
         public override void BeforeStart()
         {
             BaseShape shape = Layer.LoadShape(Oid);
-            // The image check and the guide lookups run only on the first start. Later starts
+            // The image check and the guide lookups run until a start passes them. Later starts
             // reuse the origin and death zone found then, even if the guides have moved.
             if (!_Setup)
             {
-                _Setup = true;
                 if (shape == null || !(shape is MediaImageShape))
                     throw new ArgumentException(string.Format("Shape not found or shape is not an image {0}.{1}", Layer.Name, Oid));
                 //
@@ -133,6 +132,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 // The death zone is kept in drawing coordinates, so it can be compared directly
                 // with particle positions.
                 this._DeathZone = Grapher.RealToRect(deathZoneShape.Bounds);                
+                _Setup = true;
             }
             //
             _emitters.Clear();

@@ -66,12 +66,10 @@ namespace VideoTimeline.MediaDraw.EventsDef
         {
             _Shape = Layer.LoadShape(Oid);
 
-            // The shape is reloaded on every start, but its type is checked only on the first
-            // call.
+            // The shape is reloaded on every start, but its type is checked only until a call
+            // passes the check.
             if (!this._Setup)
             {
-                this._Setup = true;
-
                 if (this._Shape == null ||
                     !(this._Shape is MediaImageShape) &&
                     !(this._Shape is MediaImageWarpShape) &&
@@ -80,6 +78,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
                 {
                     throw new ArgumentException(string.Format("Shape not found or shape is not an image {0}.{1}", Layer.Name, Oid));
                 }
+                this._Setup = true;
             }
 
             base.BeforeStart();

@@ -65,9 +65,9 @@ namespace VideoTimeline.MediaDraw.EventsDef
 	    }
 
 	    /// <summary>
-	    /// The shape is reloaded on every start, but its type is checked only on the first call. A
-	    /// shape that is missing or has the wrong type throws an ArgumentException with the layer
-	    /// name and oid.
+	    /// The shape is reloaded on every start, but its type is checked only until a call passes
+	    /// the check. A shape that is missing or has the wrong type throws an ArgumentException with
+	    /// the layer name and oid.
 	    /// </summary>
 	    public override void BeforeStart()
 	    {
@@ -76,8 +76,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
 		    // Setup only once
 		    if( !_Setup )
 		    {
-			    _Setup = true;
-
 			    if ((_Shape == null) || 
 				    !(_Shape is Shapes.MediaImageShape) &&
 				    !(_Shape is Shapes.MediaImageWarpShape) && 
@@ -85,6 +83,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 				    !(_Shape is Shapes.MediaVideoWarpShape)
 				    )
 				    throw new ArgumentException(string.Format("Shape not found or shape is not an image {0}.{1}", Layer.Name,Oid));
+			    _Setup = true;
 		    }
 
 

@@ -96,7 +96,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
 			BaseShape shape = null;
 			if (!_Setup)
 			{
-				_Setup = true;
 				if (!read)
 				{
 					shape = Layer.LoadShape(Oid);
@@ -118,6 +117,7 @@ namespace VideoTimeline.MediaDraw.EventsDef
 					}
 				}
 				_PreviousAngle = 0;
+				_Setup = true;
 			}
 			else
 			{

@@ -209,7 +209,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
 			}
 			if ( !_Setup )
 			{
-				_Setup = true;
 				Layer aLayer;
 				int _oid;
 				BaseShape shapeGuide = Layer.Layers.DataSource.FindShapeByName( _AreaGuide, out aLayer, out _oid );
@@ -246,6 +245,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
 					if ( _Path == null )
 						throw new ArgumentException( "Animation path not found", _AnimationPath );
 				}
+				// Set only now, so a guide or path not found throws again on the next call.
+				_Setup = true;
 			}
 			// _Path is only assigned inside the one-time setup. Turning FollowPath on after setup
 			// leaves _Path null here.

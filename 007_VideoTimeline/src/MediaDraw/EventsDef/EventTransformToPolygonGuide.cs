@@ -71,7 +71,6 @@ namespace VideoTimeline.MediaDraw.EventsDef
 			
 			if (!_Setup)
 			{
-				_Setup = true;
 				// get the list of points we need to apply as a delta to this image.
 				Layer outlayer;
 				int outIndex;
@@ -91,6 +90,8 @@ namespace VideoTimeline.MediaDraw.EventsDef
 					_PreviousTx.Add(0);
 					_PreviousTy.Add(0);
 				}
+				// Set only now, so a guide not found throws again on the next call.
+				_Setup = true;
 			}
 			_Init = false;
 			base.BeforeStart();
