@@ -36,6 +36,15 @@ namespace Marketing.Tests.VideoTimeline
             Globals.RegisteredShapes.AddRange(_Registry);
         }
 
+        // A grapher drawing the square 0..size onto a bitmap of that size, pixel for unit.
+        private static Grapher Square(int size)
+        {
+            Grapher grapher = new Grapher(96, 96);
+            grapher.SetViewPort(new Size(size, size));
+            grapher.SetWindow(new RectReal(0, 0, size, size));
+            return grapher;
+        }
+
         // A timeline control a test gives mouse input to and repaints, as the user and the screen would.
         private class Timeline : TrackControl
         {
@@ -271,9 +280,7 @@ namespace Marketing.Tests.VideoTimeline
             using (Region all = new Region(new Rectangle(0, 0, 100, 100)))
             {
                 g.Clear(Color.White);
-                Grapher grapher = new Grapher(96, 96);
-                grapher.SetViewPort(new Size(100, 100));
-                grapher.SetWindow(new RectReal(0, 0, 100, 100));
+                Grapher grapher = Square(100);
                 Bitmap none = null;
                 small.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, all, ShapeDrawMode.Normal);
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(40, 40).ToArgb());
@@ -294,9 +301,7 @@ namespace Marketing.Tests.VideoTimeline
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 g.Clear(Color.White);
-                Grapher grapher = new Grapher(96, 96);
-                grapher.SetViewPort(new Size(100, 100));
-                grapher.SetWindow(new RectReal(0, 0, 100, 100));
+                Grapher grapher = Square(100);
                 Bitmap none = null;
                 ellipse.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
                 Assert.True(g.Transform.IsIdentity);
@@ -316,9 +321,7 @@ namespace Marketing.Tests.VideoTimeline
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 g.Clear(Color.White);
-                Grapher grapher = new Grapher(96, 96);
-                grapher.SetViewPort(new Size(200, 200));
-                grapher.SetWindow(new RectReal(0, 0, 200, 200));
+                Grapher grapher = Square(200);
                 Bitmap none = null;
                 callout.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
                 Point body = grapher.RealToPoint(new PointReal(120, 130));
@@ -378,9 +381,7 @@ namespace Marketing.Tests.VideoTimeline
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 g.Clear(Color.White);
-                Grapher grapher = new Grapher(96, 96);
-                grapher.SetViewPort(new Size(100, 100));
-                grapher.SetWindow(new RectReal(0, 0, 100, 100));
+                Grapher grapher = Square(100);
                 Bitmap none = null;
                 back.Draw(grapher, ref none, g, grapher.CurrentParams.VisualWindow, null, ShapeDrawMode.Normal);
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(50, 50).ToArgb());

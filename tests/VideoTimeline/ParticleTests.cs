@@ -60,6 +60,24 @@ namespace Marketing.Tests.VideoTimeline
             }
         }
 
+        // A grapher drawing the whole frame of the project, pixel for unit.
+        private static Grapher FrameGrapher(TracksSource source)
+        {
+            Grapher grapher = new Grapher(96, 96);
+            grapher.SetViewPort(new Size(source.Width, source.Height));
+            grapher.SetWindow(0, source.Width, 0, source.Height);
+            return grapher;
+        }
+
+        private static int LitPixels(Bitmap bmp)
+        {
+            int lit = 0;
+            for (int x = 0; x < bmp.Width; x++)
+                for (int y = 0; y < bmp.Height; y++)
+                    if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) lit++;
+            return lit;
+        }
+
         [Fact]
         public void ParticleEventAtTimeIsRepeatableAndRenders()
         {
@@ -85,9 +103,7 @@ namespace Marketing.Tests.VideoTimeline
             spark.BrushStyle.Style = FillStyle.Solid;
             foreach (BaseShape s in new[] { zone, spark }) { s.UpdateBounds(null); canvas.AddShape(s); }
             EventParticleFireworks fireworks = new EventParticleFireworks(canvas, 1) { Delay = 0, Duration = 20000, ZoneAreaGuide = "Canvas.zon" };
-            Grapher grapher = new Grapher(96, 96);
-            grapher.SetViewPort(new Size(source.Width, source.Height));
-            grapher.SetWindow(0, source.Width, 0, source.Height);
+            Grapher grapher = FrameGrapher(source);
             bool sequential = TimelineGlobals.PlayingSequentially;
             TimelineGlobals.PlayingSequentially = true;
             try
@@ -110,10 +126,7 @@ namespace Marketing.Tests.VideoTimeline
                             fireworks.AnimateAt(TimeSpan.FromMilliseconds(ms), g);
                         }
                     }
-                    int lit = 0;
-                    for (int x = 0; x < bmp.Width; x++)
-                        for (int y = 0; y < bmp.Height; y++)
-                            if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) lit++;
+                    int lit = LitPixels(bmp);
                     Assert.True(lit > 0, lit.ToString());
                 }
             }
@@ -137,9 +150,7 @@ namespace Marketing.Tests.VideoTimeline
             int oid = canvas.AddShape(drop);
             EventBase[] events = { new EventParticleFountain(canvas, oid) { Duration = 2000, DeathZoneAreaGuide = "Canvas.zone", EmitterAreaGuide = "Canvas.zone" },
                 new EventParticleSpark(canvas, oid) { Duration = 2000, AnimationPath = "Canvas.path" } };
-            Grapher grapher = new Grapher(96, 96);
-            grapher.SetViewPort(new Size(source.Width, source.Height));
-            grapher.SetWindow(0, source.Width, 0, source.Height);
+            Grapher grapher = FrameGrapher(source);
             using (Bitmap bmp = new Bitmap(source.Width, source.Height))
             using (Graphics g = Graphics.FromImage(bmp))
             {
@@ -153,10 +164,7 @@ namespace Marketing.Tests.VideoTimeline
                     g.Clear(Color.White);
                     ev.Start(source, item, grapher, bmp);
                     ev.AnimateAt(TimeSpan.FromMilliseconds(1000), g);
-                    int lit = 0;
-                    for (int x = 0; x < bmp.Width; x++)
-                        for (int y = 0; y < bmp.Height; y++)
-                            if (bmp.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) lit++;
+                    int lit = LitPixels(bmp);
                     Assert.True(lit > 0, ev.Caption);
                 }
             }
